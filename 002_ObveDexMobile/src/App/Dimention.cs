@@ -1,0 +1,17 @@
+namespace ObveDex.Mobile.App
+{
+    /// <summary>
+    /// 次元
+    /// </summary>
+    public enum Dimention
+    {
+        /// <summary>
+        /// 2次元
+        /// </summary>
+        Dimention_2D,
+        /// <summary>
+        /// 3次元
+        /// </summary>
+        Dimention_3D,
+    }
+}

@@ -1,0 +1,25 @@
+namespace ObveDex.Mobile.App
+{
+    /// <summary>
+    /// 座標-角距オフセット　IBA処理状態
+    /// </summary>
+    public enum SurfaceNavType
+    {
+        /// <summary>
+        /// 終了
+        /// </summary>
+        OK,
+        /// <summary>
+        /// 右
+        /// </summary>
+        KIRI,
+        /// <summary>
+        /// 左
+        /// </summary>
+        MORI,
+        /// <summary>
+        /// 不明
+        /// </summary>
+        UNKNOWN,
+    }
+}

@@ -1,0 +1,12 @@
+namespace ObveDex.Mobile.DBManager
+{
+    public enum JobType
+    {
+        /// <summary>
+        /// TSForm2006 is zero and is the default job type.
+        /// </summary>
+        TSForm2006,
+
+        Muramasa
+    }
+}

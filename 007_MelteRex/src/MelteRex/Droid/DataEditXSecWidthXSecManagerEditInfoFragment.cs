@@ -1,0 +1,47 @@
+namespace MelteRex.Droid {
+  using System;
+  using Android.Content;
+  using Android.Database;
+  using Android.Graphics;
+  using Android.Net;
+  using Android.OS;
+  using Android.Runtime;
+  using Android.Views;
+  using Android.Widget;
+  using SiteMeasure;
+  using MelteRex.Service;
+  using ObveDex.Mobile.App;
+  using ObveDex.Mobile.Common;
+  using ObveDex.Mobile.DataExchange;
+
+  /**
+   * データ編集（横断地形）の横断管理編集情報フラグメントクラス
+  */
+  public class DataEditXSecWidthXSecManagerEditInfoFragment : BaseInitSettFragment {
+
+    /**
+     * インスタンスの作成
+     * @param dataCenter データセンタ
+    */
+    protected override BaseView OnCreateInstance(DataCenter dataCenter) {
+      return (GlobalData.SurveyXSectionEditLogic.GetDataEditXSecWidthXSecManagerEditInfoView());
+    }
+
+    /**
+     * ビュー毎入力中
+    */
+    public override void OnDoWork() {
+      try {
+        DataEditXSecWidthXSecManagerEditInfoView instance = Instance as DataEditXSecWidthXSecManagerEditInfoView;
+
+        if (instance != null) {
+          // Applies the info tab input to the shared management data.
+          instance.DoWork();
+        }
+      }
+      catch(Exception ex) {
+        MesBox.ShowUnexpected(ex);
+      }
+    }
+  }
+}

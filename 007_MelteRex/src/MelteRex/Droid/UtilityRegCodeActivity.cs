@@ -1,0 +1,42 @@
+namespace MelteRex.Droid
+{
+    using System;
+    using Android.OS;
+    using ObveDex.Mobile.App;
+    using ObveDex.Mobile.Common;
+
+    /// <summary>
+    /// ユーティリティ　追加認証（ライセンス）アクティビティ (クラス) 
+    /// </summary>
+    public class UtilityRegCodeActivity : BaseActivity
+    {
+        /// <summary>
+        /// タイトル文字列プロパティ
+        /// </summary>
+        public override string ApplicationTitle
+        {
+            get
+            {
+                return AppResources.MainMenu_Utility_RegCode;
+            }
+        }
+
+        /// <summary>
+        /// アクティビティの初回起動時の処理を実行します。
+        /// </summary>
+        /// <param name="bundle">アクティビティを再初期化させるのに必要なデータが格納されているオブジェクト</param>
+        protected override void OnCreate(Bundle bundle)
+        {
+            try
+            {
+                base.OnCreate(bundle);
+                // The activity only hosts the licence registration fragment.
+                this.StartFragment(bundle, typeof(UtilityRegCodeFragment));
+            }
+            catch (Exception e)
+            {
+                MesBox.ShowUnexpected(e);
+            }
+        }
+    }
+}

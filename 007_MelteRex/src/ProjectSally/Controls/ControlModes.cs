@@ -1,0 +1,18 @@
+namespace ProjectSally.Controls
+{
+	public enum DispMode
+	{
+		Numeric,
+		HyphenAngle,
+		DmsAngle,
+		HyphenDmsAngle
+	}
+
+	public enum JoystickDrawMode
+	{
+		Up,
+		Right,
+		Down,
+		Left
+	}
+}

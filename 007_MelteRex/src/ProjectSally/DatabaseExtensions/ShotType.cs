@@ -1,0 +1,9 @@
+namespace ProjectSally.DatabaseExtensions
+{
+	public enum ShotType
+	{
+		StationSetup,
+		Resection,
+		Collect
+	}
+}

@@ -1,0 +1,8 @@
+namespace ProjectSally.ViewModel
+{
+	public enum InputType
+	{
+		No,
+		Name
+	}
+}

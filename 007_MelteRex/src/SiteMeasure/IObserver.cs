@@ -1,0 +1,6 @@
+using Logicross.NET.Framework.NetE;
+
+namespace SiteMeasure
+{
+	public delegate void TypedEventHandler<TSender, TResult>(TSender sender, TResult args);
+}

@@ -1,0 +1,9 @@
+namespace SiteMeasure
+{
+    public enum LightDismissOverlayMode
+    {
+        Auto,
+        On,
+        Off
+    }
+}

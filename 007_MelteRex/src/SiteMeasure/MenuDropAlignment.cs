@@ -1,0 +1,8 @@
+namespace SiteMeasure
+{
+    public enum MenuDropAlignment
+    {
+        OpenToRight,
+        OpenToLeft
+    }
+}

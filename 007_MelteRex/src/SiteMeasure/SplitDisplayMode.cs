@@ -1,0 +1,16 @@
+namespace SiteMeasure
+{
+    public enum SplitViewDisplayMode
+    {
+        Overlay,
+        Inline,
+        CompactOverlay,
+        CompactInline
+    }
+
+    public enum SplitViewPanePlacement
+    {
+        Left,
+        Right
+    }
+}
