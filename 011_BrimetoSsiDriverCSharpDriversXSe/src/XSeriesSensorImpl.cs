@@ -249,10 +249,10 @@ namespace Brimeto.Ssi.Driver.CSharpDrivers.XSeries
         {
             switch (error)
             {
-                case ErrorType.SDCardFileSystemError:
-                case ErrorType.SDCardNotPresent:
-                case ErrorType.SDCardNotWriteable:
-                case ErrorType.SDCardStorageLimit:
+                case ErrorType.SDCardNotSupported:
+                case ErrorType.SDCardMissing:
+                case ErrorType.SDCardReadOnly:
+                case ErrorType.SDCardFull:
                     return true;
                 default:
                     return false;
@@ -719,8 +719,8 @@ namespace Brimeto.Ssi.Driver.CSharpDrivers.XSeries
         }
 
         /// <summary>
-        /// Scan files whose name contains an underscore are classified as Impact scans, all others
-        /// as Stationary.
+        /// Scan files whose name contains an underscore are classified as area scans, all others
+        /// as full-dome scans.
         /// </summary>
         internal ScanFileInfo XSeriesFileInfoFromScanInfo(ScanInfo instrFileInfo)
         {
@@ -746,7 +746,7 @@ namespace Brimeto.Ssi.Driver.CSharpDrivers.XSeries
                 0d,
                 -1d,
                 0d,
-                fileName.Contains("_") ? ScanType.Impact : ScanType.Stationary);
+                fileName.Contains("_") ? ScanType.AreaScan : ScanType.FullDome);
 
             return new ScanFileInfo
             {

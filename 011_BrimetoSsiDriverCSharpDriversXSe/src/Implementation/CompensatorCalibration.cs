@@ -23,6 +23,15 @@ namespace Brimeto.Ssi.Driver.CSharpDrivers.XSeries.Implementation
 
         private bool _canceled;
 
+        /// <summary>
+        /// The whole calibration, tilt and field part, is one step of the runner.
+        /// </summary>
+        public CompensatorCalibration(XSeriesSensorImpl sensor, SsiCalibrationBase calibrationBase)
+        {
+            _sensor = sensor;
+            _calibrationBase = calibrationBase;
+            _runner = new CalibrationRunner(new CalibrationStep("Compensator calibration", DoCalibration, CancelAction));
+        }
 
         /// <summary>
         /// Sets the flag before cancelling so DoCalibration sees it once WaitForTask returns; it

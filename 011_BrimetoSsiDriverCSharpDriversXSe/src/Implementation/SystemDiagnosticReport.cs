@@ -19,6 +19,13 @@ namespace Brimeto.Ssi.Driver.CSharpDrivers.XSeries.Implementation
         private int _currentTaskId;
         private bool _canceled;
 
+        public SystemDiagnosticReport(XSeriesSensorImpl sensor, SsiCalibrationBase calibrationBase)
+        {
+            _sensor = sensor;
+            _calibrationBase = calibrationBase;
+            _runner = new CalibrationRunner(new CalibrationStep("System diagnostic report", DoCalibration, CancelAction));
+        }
+
         /// <summary>
         /// The flag is set first so that DoCalibration reports the cancel even if the instrument
         /// call below throws.
