@@ -1,8 +1,6 @@
 using ObveDex.Mobile.Common;
 using ObveDex.Mobile.Communications;
 using Brimeto.Ssi.Interfaces.Subscriptions;
-using SsiPlatform = Brimeto.Ssi.Core.Foundation.Platform;
-using SsiResources = Brimeto.Ssi.Core.Foundation.Resources;
 using System;
 using System.Collections.Generic;
 

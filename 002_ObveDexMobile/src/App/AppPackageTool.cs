@@ -1,5 +1,4 @@
 using ObveDex.Mobile.Common;
-using GARTEBEX.Licensing;
 using System;
 using System.Threading.Tasks;
 

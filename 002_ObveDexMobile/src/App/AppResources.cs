@@ -167,7 +167,7 @@ namespace ObveDex.Mobile.App
         public static String ToStringAbs(Distance input)
         {
             // The sign is dropped before formatting. For example, −1.234 m is shown like 1.234 m.
-            return ToString(Math.Abs(input));
+            return ToString((Distance)Math.Abs(input));
         }
         #endregion
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using ObveDex.Mobile.Common;
 using ObveDex.Mobile.App.Properties;
-using ObveDex.Mobile.Meas;
 namespace ObveDex.Mobile.App
 {
 

@@ -9,12 +9,10 @@ namespace ObveDex.Mobile.App
     using System.Windows.Controls;
     using System.Windows.Media.Imaging;
     using ObveDex.Mobile.Common;
-    using ObveDex.Mobile.File;
     using ObveDex.Mobile.Cad;
     using ObveDex.Mobile.App;
     using ObveDex.Mobile.BgiManager;
     using ObveDex.Mobile.DBManager;
-    using ObveDex.Mobile.Dxf;
 
     // =================================================================
     //  [1] public class

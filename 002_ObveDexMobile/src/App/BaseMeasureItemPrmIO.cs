@@ -1,6 +1,6 @@
 using System;
 using ObveDex.Mobile.Common;
-using ObveDex.Mobile.App.MeasureDataTool;
+using static ObveDex.Mobile.App.MeasureDataTool;
 using System.Collections.Generic;
 using System.Linq;
 

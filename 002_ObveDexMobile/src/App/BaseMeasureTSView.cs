@@ -1343,7 +1343,7 @@ namespace ObveDex.Mobile.App
             return this.TSControl.SynchronizeSettings(false, mode);
         }
 
-        private bool SynchronizeQuestion(TSControlDR.DoYouSetData data)
+        private bool SynchronizeQuestion(Communications.TSControlDR.DoYouSetData data)
         {
            
             return true;//同期する

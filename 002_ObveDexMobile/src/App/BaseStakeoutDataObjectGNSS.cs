@@ -2,7 +2,7 @@ using ObveDex.Mobile.Common;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using MeasureDataTool;
+using static ObveDex.Mobile.App.MeasureDataTool;
 
 namespace ObveDex.Mobile.App
 {

@@ -1,9 +1,8 @@
 using System;
 using ObveDex.Mobile.App.Properties;
-using ObveDex.Mobile.App.Sound;
 using ObveDex.Mobile.Common;
 using ObveDex.Mobile.Communications;
-using CommonSound = ObveDex.Mobile.App.Sound.CommonSound;
+using CommonSound = ObveDex.Mobile.Common.Sound.CommonSound;
 
 namespace ObveDex.Mobile.App
 {

@@ -1,4 +1,3 @@
-using ObveDex.Mobile.BusinessData;
 using ObveDex.Mobile.Cad;
 using ObveDex.Mobile.Common;
 using System;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using ObveDex.Mobile.Common;
-using ObveDex.Mobile.Communications.Interface;
 
 namespace ObveDex.Mobile.App
 {

@@ -6,8 +6,6 @@ using System.Threading.Tasks;
 using ObveDex.Mobile.Common;
 using ObveDex.Mobile.DBManager;
 using ObveDex.Mobile.App.Properties;
-using Brimeto.Ssi.Core;
-using Brimeto.Sil.Interfaces.Tracking;
 
 
 #region SubRouthineMain

@@ -1,5 +1,4 @@
 using ObveDex.Mobile.Common;
-using ObveDex.Mobile.Framework;
 
 
 namespace ObveDex.Mobile.App

@@ -1,4 +1,3 @@
-using Logicross.Drivers.Gnss;
 
 using ObveDex.Mobile.Common;
 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using ObveDex.Mobile.Common;
-using ObveDex.Mobile.Communications.GNSSControl;
+using static ObveDex.Mobile.Communications.GNSSControl;
 using ObveDex.Mobile.App.Properties;
 using System.Drawing;
 

@@ -1,5 +1,4 @@
 using System;
-using ObveDex.Mobile.DataStorage;
 using ObveDex.Mobile.Common;
 
 namespace ObveDex.Mobile.App

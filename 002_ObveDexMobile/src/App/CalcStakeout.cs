@@ -1,7 +1,7 @@
 using ObveDex.Mobile.Common;
 using ObveDex.Mobile.Common.Calculation;
 using ObveDex.Mobile.Communications;
-using ObveDex.Mobile.Communications.GNSSControl;
+using static ObveDex.Mobile.Communications.GNSSControl;
 
 namespace ObveDex.Mobile.App
 {

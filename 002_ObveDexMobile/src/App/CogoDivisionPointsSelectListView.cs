@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using ObveDex.Mobile.Common;
-using ObveDex.Mobile.Common.ViewObjectDetail;
 
 namespace ObveDex.Mobile.App
 {

@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using ObveDex.Mobile.Cad;
 using ObveDex.Mobile.Common;
-using ObveDex.Mobile.Common.ViewObjectDetail;
 
 namespace ObveDex.Mobile.App
 {

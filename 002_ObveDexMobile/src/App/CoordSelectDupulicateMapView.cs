@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using ObveDex.Mobile.Common;
 using ObveDex.Mobile.Cad;
 using ObveDex.Mobile.App.Properties;
-using ObveDex.Mobile.FileService;
 
 
 namespace ObveDex.Mobile.App

@@ -1,6 +1,5 @@
 using ObveDex.Mobile.App.Properties;
 using ObveDex.Mobile.Common;
-using ObveDex.Mobile.DBManager.Linework;
 
 namespace ObveDex.Mobile.App
 {

@@ -1,4 +1,3 @@
-using DataOperation;
 using ObveDex.Mobile.App.Properties;
 using ObveDex.Mobile.Common;
 using System.Drawing;

@@ -1,4 +1,3 @@
-using Logicross.Shared;
 using ObveDex.Mobile.Common;
 using ObveDex.Mobile.DBManager;
 using System;

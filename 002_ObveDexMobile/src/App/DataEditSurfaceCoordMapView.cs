@@ -2,7 +2,6 @@ using ObveDex.Mobile.App.Properties;
 using ObveDex.Mobile.BgiManager;
 using ObveDex.Mobile.Common;
 using ObveDex.Mobile.Cad;
-using ObveDex.Mobile.CoordTransform;
 using ObveDex.Mobile.DBManager;
 using System.Collections.Generic;
 using static ObveDex.Mobile.App.CoordSelectModule;

@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Brimeto.Ssi.Interfaces.Device;
 
 namespace ObveDex.Mobile.App
 {

@@ -1,7 +1,6 @@
 using ObveDex.Mobile.Calculation;
 using ObveDex.Mobile.Cad;
 using ObveDex.Mobile.Common;
-using ObveDex.Mobile.CreateContourCalc;
 using ObveDex.Mobile.DBManager;
 using System;
 using System.Collections.Generic;

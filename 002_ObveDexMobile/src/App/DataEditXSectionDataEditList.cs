@@ -5,7 +5,6 @@ using ObveDex.Mobile.Common;
 using ObveDex.Mobile.DBManager;
 using ObveDex.Mobile.Cad;
 using System.Windows.Forms;
-using ObveDex.Mobile.UserInterface;
 
 namespace ObveDex.Mobile.App
 {

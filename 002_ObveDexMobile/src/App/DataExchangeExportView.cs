@@ -1,8 +1,6 @@
 using ObveDex.Mobile.Common;
 using ObveDex.Mobile.DataExchange;
 using ObveDex.Mobile.DBManager;
-using ObveDex.Mobile.Surface;
-using Logicross.MVVM.Bind;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,7 +1,7 @@
 using ObveDex.Mobile.BgiManager;
 using ObveDex.Mobile.Common;
 using ObveDex.Mobile.DataExchange;
-using ObveDex.Mobile.DataExchange.Context;
+using static ObveDex.Mobile.DataExchange.Context;
 using ObveDex.Mobile.DBManager;
 using static ObveDex.Mobile.DBManager.XmlImport;
 using static ObveDex.Mobile.App.USBTool;
@@ -142,7 +142,7 @@ namespace ObveDex.Mobile.App
 			private set;
 		}
 
-		public System.Collections.Generic.List<ErrorInfo> ErrorInfoList
+		public System.Collections.Generic.List<Context.ErrorInfo> ErrorInfoList
 		{
 			get;
 			set;

@@ -1,5 +1,4 @@
 using ObveDex.Mobile.Common;
-using GARTEBEX.DataExchange.Enums;
 using GARTEBEX.DataExchange.Models;
 using System.Collections.Generic;
 using System.Windows.Threading;

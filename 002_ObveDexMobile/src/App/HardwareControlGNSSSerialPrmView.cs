@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 
-using Brimeto.Ssi.Interfaces.Gnss.Protocol;
 
 using ObveDex.Mobile.Common;
 using ObveDex.Mobile.Communications;

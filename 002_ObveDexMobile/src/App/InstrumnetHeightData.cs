@@ -1,4 +1,3 @@
-using EVVARIX.Mobile.Driver.TSC1;
 using ObveDex.Mobile.Common;
 using ObveDex.Mobile.Communications;
 using ObveDex.Mobile.DBManager;

@@ -2,7 +2,6 @@ using ObveDex.Mobile.BgiManager;
 using ObveDex.Mobile.Cad;
 using ObveDex.Mobile.Common;
 using ObveDex.Mobile.DBManager;
-using ObveDex.Mobile.Sil;
 using System;
 using System.IO;
 

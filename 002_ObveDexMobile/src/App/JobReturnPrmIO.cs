@@ -1,5 +1,4 @@
 using Brimeto.Ssi.Interfaces;
-using Logicross.Shared;
 
 namespace ObveDex.Mobile.App
 {

@@ -89,7 +89,7 @@ namespace ObveDex.Mobile.App
                 if(stationReturnCallBack != null) {
                     stationReturnCallBack?.Invoke(DataCenter.CurrentStation);
                 }
-                MesBox.ShowToast(Resources.JobRestorationMessage_Completed, ObveDex.Mobile.Sound.CommonSound.SKY_Stt, null);
+                MesBox.ShowToast(Resources.JobRestorationMessage_Completed, ObveDex.Mobile.Common.Sound.CommonSound.SKY_Stt, null);
                 return true;
             }
             catch (Exception ex)

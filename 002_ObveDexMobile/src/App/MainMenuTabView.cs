@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using ObveDex.Mobile.Util;
-using ObveDex.Mobile.Util.Imaging;
 using ObveDex.Mobile.Common;
 
 namespace ObveDex.Mobile.App

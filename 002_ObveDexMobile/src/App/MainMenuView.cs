@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using ObveDex.Mobile.Common;
-using ObveDex.Mobile.Common.Instrument;
 
 namespace ObveDex.Mobile.App
 {
@@ -136,7 +135,7 @@ namespace ObveDex.Mobile.App
                 {
                     // Anything but Connected counts as None, so the disconnect option is hidden
                     // while a connection is still being set up or torn down.
-                    this.ConnectType = (tscontrol.ConnectionState != Communications.ConnectionState.Connected) ? Connect_Type.None : Connect_Type.TotalStation;
+                    this.ConnectType = (tscontrol.ConnectionState != Communications.TSControl.TConnectionState.Connected) ? Connect_Type.None : Connect_Type.TotalStation;
                 }
             }
             else
@@ -147,7 +146,7 @@ namespace ObveDex.Mobile.App
                 }
                 else
                 {
-                    this.ConnectType = (gnssControl.ConnectionState != Communications.ConnectionState.Connected) ? Connect_Type.None : Connect_Type.GNSS;
+                    this.ConnectType = (gnssControl.ConnectionState != Communications.TSControl.TConnectionState.Connected) ? Connect_Type.None : Connect_Type.GNSS;
                 }
             }
         }

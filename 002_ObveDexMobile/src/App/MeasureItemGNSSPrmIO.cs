@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using ObveDex.Mobile.App.MeasureDataTool;
+using static ObveDex.Mobile.App.MeasureDataTool;
 
 namespace ObveDex.Mobile.App
 {

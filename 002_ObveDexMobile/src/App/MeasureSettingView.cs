@@ -1,4 +1,3 @@
-using ObveDex.Mobile.Api;
 using ObveDex.Mobile.Common;
 using ObveDex.Mobile.Communications;
 

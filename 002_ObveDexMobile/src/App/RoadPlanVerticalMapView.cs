@@ -1,5 +1,4 @@
 using ObveDex.Mobile.Cad;
-using ObveDex.Mobile.Cad.Tool;
 using ObveDex.Mobile.Common;
 using ObveDex.Mobile.DBManager;
 using System;

@@ -1,5 +1,5 @@
 using ObveDex.Mobile.App.Properties;
-using ProjectSally.Ssi.Util;
+using ObveDex.Mobile.Common;
 namespace ObveDex.Mobile.App
 { 
  /// <summary>

@@ -336,7 +336,7 @@ namespace ObveDex.Mobile.App
         /// <returns></returns>
         private static bool CalcDivisionCircleMain(Coordinate center, Distance radius, int divNum, ref List<Coordinate> list)
         {
-            var result = new Calculation.DivisionResult();
+            var result = new Common.Calculation.DivisionResult();
             if (Calculation.BasicCalc2D.CalcCurveDivision(center, radius, divNum, out result) ==
                     Calculation.BasicCalc2D.Status.NormalEnd)
             {
@@ -351,7 +351,7 @@ namespace ObveDex.Mobile.App
         /// </summary>
         /// <param name="divisionResult"></param>
         /// <param name="list"></param>
-        private static void GetDivisionResults(Calculation.DivisionResult divisionResult, ref List<Coordinate> list)
+        private static void GetDivisionResults(Common.Calculation.DivisionResult divisionResult, ref List<Coordinate> list)
         {
             // The list is always replaced with a new one, so any earlier contents of the caller's
             // list are dropped.
@@ -382,7 +382,7 @@ namespace ObveDex.Mobile.App
         /// <returns>true:計算成功、false:計算失敗、null:分割ピッチ・中心線長を超過する</returns>
         private static bool? CalcDivisionCirclePitchMain(Coordinate center, Distance radius, Distance pitch, ref List<Coordinate> list)
         {
-            var result = new Calculation.DivisionResult();
+            var result = new Common.Calculation.DivisionResult();
             if (Calculation.BasicCalc2D.CalcCurveDivision(center, radius, pitch, out result) ==
                     Calculation.BasicCalc2D.Status.NormalEnd)
             {

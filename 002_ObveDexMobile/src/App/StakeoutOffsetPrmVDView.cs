@@ -1,5 +1,4 @@
 using ObveDex.Mobile.Common;
-using ObveDex.Mobile.Common.Controls;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

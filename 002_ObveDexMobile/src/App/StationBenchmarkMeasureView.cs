@@ -1,4 +1,3 @@
-using Logicross.Shared;
 using System;
 using ObveDex.Mobile.Common;
 using ObveDex.Mobile.Communications;

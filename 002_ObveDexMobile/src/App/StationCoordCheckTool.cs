@@ -1,6 +1,7 @@
 using ObveDex.Mobile.Common;
 using System.Threading.Tasks;
 using System.Windows;
+using ObveDex.Mobile.DBManager;
 
 namespace ObveDex.Mobile.App
 {

@@ -1,6 +1,6 @@
 using ObveDex.Mobile.Common;
 using ObveDex.Mobile.Common.Calculation;
-using ObveDex.Mobile.Common.StationSetupPrmIO;
+using static ObveDex.Mobile.Common.StationSetupPrmIO;
 using System;
 using System.Collections.Generic;
 using Angle = ObveDex.Mobile.Common.Angle;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Brimeto.Ssi.Interfaces;
-using Brimeto.SSi.Hardware.Instruments.TotalStation;
 using ObveDex.Mobile.Common;
 using ObveDex.Mobile.Communications;
 using ObveDex.Mobile.DBManager;

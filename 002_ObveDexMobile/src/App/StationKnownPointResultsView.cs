@@ -6,7 +6,7 @@ using ObveDex.Mobile.Common;
 using ObveDex.Mobile.Communications;
 using ObveDex.Mobile.DBManager;
 using ObveDex.Mobile.App.Properties;
-using ObveDex.Mobile.Common.StationSetupPrmIO;
+using static ObveDex.Mobile.Common.StationSetupPrmIO;
 using static ObveDex.Mobile.App.StationSetupTools;
 
 namespace ObveDex.Mobile.App

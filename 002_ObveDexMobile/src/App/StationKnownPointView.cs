@@ -2,6 +2,7 @@ using ObveDex.Mobile.Common;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using ObveDex.Mobile.DBManager;
 
 namespace ObveDex.Mobile.App
 {

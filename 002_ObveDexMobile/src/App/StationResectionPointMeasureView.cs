@@ -4,8 +4,6 @@ using System;
 using System.Collections.Generic;
 using ObveDex.Mobile.Communications;
 using ObveDex.Mobile.Common;
-using ObveDex.Mobile.Common.TSException;
-using ObveDex.Utilities;
 
 public class StationResectionPointMeasureView : BaseStationSetupMeasureView
 {

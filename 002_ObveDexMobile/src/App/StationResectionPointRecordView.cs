@@ -3,9 +3,7 @@ namespace ObveDex.Mobile.App
 using System;
 using ObveDex.Mobile.Communications;
 using ObveDex.Mobile.Common;
-using ObveDex.Mobile.Common.TSException;
 using ObveDex.Mobile.DBManager;
-using ObveDex.Utilities;
 using System.Threading.Tasks;
 
 public class StationResectionPointRecordView : BaseCoordInputView

@@ -5,8 +5,6 @@ using System.Collections.Generic;
 using System.Linq;
 using ObveDex.Mobile.Communications;
 using ObveDex.Mobile.Common;
-using ObveDex.Mobile.Common.TSException;
-using ObveDex.Utilities;
 using System.Threading.Tasks;
 
 public class StationResectionPointResultsView : BaseView

@@ -1,7 +1,6 @@
 using ObveDex.Mobile.App.Properties;
 using ObveDex.Mobile.Common;
 using ObveDex.Mobile.Common.Calculation;
-using ObveDex.Mobile.Common.Dimension;
 using ObveDex.Mobile.DBManager;
 using System.Threading;
 

@@ -4,10 +4,7 @@ using System.Collections.Generic;
 using ObveDex.Mobile.Common;
 using ObveDex.Mobile.DBManager;
 using ObveDex.Mobile.Communications;
-using ObveDex.Mobile.Log;
-using ObveDex.Mobile.TotalStation;
 using ObveDex.Mobile.App.Properties;
-using ObveDex.Mobile.Sound;
 namespace ObveDex.Mobile.App
 {
     /// <summary>

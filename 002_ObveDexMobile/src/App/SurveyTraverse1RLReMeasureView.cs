@@ -3,10 +3,8 @@ using System;
 using ObveDex.Mobile.Common;
 using ObveDex.Mobile.Communications;
 using ObveDex.Mobile.DBManager;
-using ObveDex.Mobile.Log;
-using ObveDex.Mobile.TotalStation;
 using ObveDex.Mobile.App.Properties;
-using ObveDex.Mobile.Sound;
+using static ObveDex.Mobile.Common.Sound;
 namespace ObveDex.Mobile.App
 {
     /// <summary>

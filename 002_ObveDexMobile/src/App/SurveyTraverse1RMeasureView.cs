@@ -5,9 +5,7 @@ using ObveDex.Mobile.App;
 using ObveDex.Mobile.Common;
 using ObveDex.Mobile.Communications;
 using ObveDex.Mobile.DBManager;
-using Status;
-using Sound;
-using Survey;
+using static ObveDex.Mobile.Common.Sound;
 
 namespace ObveDex.Mobile.App
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using Survey;
 
 using ObveDex.Mobile.App;
 using ObveDex.Mobile.Common;

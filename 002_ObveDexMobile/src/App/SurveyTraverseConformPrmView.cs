@@ -5,7 +5,7 @@ namespace ObveDex.Mobile.App
     using System.Threading.Tasks;
     using ObveDex.Mobile.App.Properties;
     using ObveDex.Mobile.Common;
-    using ObveDex.Mobile.Communications.TSControl;
+    using static ObveDex.Mobile.Communications.TSControl;
     using ObveDex.Mobile.DBManager;
 
     /// <summary>

@@ -4,7 +4,7 @@ namespace ObveDex.Mobile.App
     using System.Collections.Generic;
     using ObveDex.Mobile.App.Properties;
     using ObveDex.Mobile.Common;
-    using ObveDex.Mobile.Communications.TSControl;
+    using static ObveDex.Mobile.Communications.TSControl;
     using ObveDex.Mobile.DBManager;
 
     /// <summary>

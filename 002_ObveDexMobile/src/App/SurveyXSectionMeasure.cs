@@ -1,5 +1,4 @@
 using ObveDex.Mobile.Common;
-using ObveDex.Mobile.Communications.Interface;
 
 namespace ObveDex.Mobile.App
 {

@@ -1,9 +1,5 @@
 using ObveDex.Mobile.Common;
-using GARTEBEX.DataExchange.Enums;
-using GARTEBEX.DataExchange.Logic;
 using GARTEBEX.DataExchange.Models;
-using GARTEBEX.ErrorHandling.Logic;
-using GARTEBEX.Synchronization;
 using System;
 using System.Collections.Generic;
 using System.IO;

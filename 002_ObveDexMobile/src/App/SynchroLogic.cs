@@ -1,4 +1,3 @@
-using GARTEBEX.DataExchange.Enums;
 using GARTEBEX.DataExchange.Models;
 using System.Collections.Generic;
 

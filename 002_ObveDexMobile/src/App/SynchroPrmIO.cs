@@ -1,4 +1,4 @@
-using GARTEBEX.DataExchange.FileManager;
+using static GARTEBEX.DataExchange.FileManager;
 using ObveDex.Mobile.Common;
 
 namespace ObveDex.Mobile.App

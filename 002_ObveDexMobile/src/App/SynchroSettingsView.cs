@@ -7,8 +7,7 @@ using System.Windows.Forms;
 using ObveDex.Mobile.App.Properties;
 using ObveDex.Mobile.Common;
 using ObveDex.Mobile.Communications;
-using ObveDex.Mobile.Communications.SerialPortTool;
-using ObveDex.Mobile.Communications.Wireless;
+using static ObveDex.Mobile.Communications.SerialPortTool;
 using GARTEBEX.DataExchange;
 using GARTEBEX.DataExchange.WebClient;
 

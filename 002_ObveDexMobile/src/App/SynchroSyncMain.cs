@@ -5,7 +5,7 @@ using System.Threading.Tasks;
 using ObveDex.Mobile.App.Properties;
 using ObveDex.Mobile.Common;
 using ObveDex.Mobile.Communications;
-using ObveDex.Mobile.Communications.SerialPortTool;
+using static ObveDex.Mobile.Communications.SerialPortTool;
 using GARTEBEX.DataExchange;
 using GARTEBEX.DataExchange.Devices;
 using GARTEBEX.DataExchange.Models;

@@ -4,17 +4,11 @@ using System.IO;
 using Brimeto.Ssi.Interfaces;
 using Brimeto.Ssi.Interfaces.Gnss;
 
-using Logicross.Shared.Intf;
 using Brimeto.Ssi.Interfaces.Scanner;
-using ObveDex.Mobile.SMDCSummitIO;
 
 using ObveDex.Mobile.Cad;
 using ObveDex.Mobile.Common;
 using ObveDex.Mobile.DBManager;
-using ObveDex.Mobile.Tps;
-using ObveDex.Mobile.Instrument;
-using ObveDex.Mobile.Tps.Instrument;
-using ObveDex.Mobile.GNSS;
 using GARTEBEX.DataExchange.Models;
 
 using System.Windows;

@@ -1,6 +1,6 @@
 using Microsoft.Win32;
 using ObveDex.Mobile.Common;
-using ObveDex.Mobile.Communications.TSControl;
+using static ObveDex.Mobile.Communications.TSControl;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using ObveDex.Mobile.Common;
-using ObveDex.Mobile.Communications.TSControl;
+using static ObveDex.Mobile.Communications.TSControl;
 using ObveDex.Mobile.DBManager;
 
 namespace ObveDex.Mobile.App

@@ -2,11 +2,7 @@ using ObveDex.Mobile.Communications;
 using ObveDex.Mobile.Common;
 using ObveDex.Mobile.Common.Calculation;
 using ObveDex.Mobile.DBManager;
-using ObveDex.Mobile.TSLib.V2.Core.Parameters.Surveying.FormCtrl;
 using System.Windows.Interop;
-using ObveDex.Mobile.TSLib.V2.Core;
-using ObveDex.Mobile.ResourceManager;
-using ObveDex.Mobile.TSLib.V2.Core.Parameters.Surveying.Tsuikai;
 
 
 namespace ObveDex.Mobile.App

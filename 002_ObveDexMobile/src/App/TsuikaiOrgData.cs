@@ -1,5 +1,4 @@
 using ObveDex.Mobile.Common;
-using ObveDex.Mobile.TotalStation;
 
 namespace ObveDex.Mobile.App
 {

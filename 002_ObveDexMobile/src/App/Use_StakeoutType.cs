@@ -1,11 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 
-using ObveDex.Mobile.TSLib.V2.Core;
-using ObveDex.Mobile.TSLib.V2.Core.Parameters.Staking;
-using ObveDex.Mobile.TSLib.V2.Core.SpatialTools;
-using ObveDex.Mobile.TSLib.V2.Core.Tasks;
-using TSLib.DesignData.Models;
 
 namespace ObveDex.Mobile.App
 {

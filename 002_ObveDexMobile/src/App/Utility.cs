@@ -5,12 +5,10 @@ using System.Diagnostics;
 using System.Resources;
 using System.Text;
 using System.Windows;
-using Brimeto.Ssi.Util;
 using ObveDex.Mobile.Common;
 using ObveDex.Mobile.Communications;
 using ObveDex.Mobile.App.Properties;
 using ProjectSally.Ssi;
-using Brimeto.Ssi.Core;
 using Brimeto.Ssi.Interfaces;
 using System.IO.IsolatedStorage;
 using System.Linq;
@@ -579,7 +577,7 @@ namespace ObveDex.Mobile.App
   /// </summary>
   /// <param name="SyncData"></param>
   /// <returns></returns>
-  public static bool IsSameSyncData(TSControlDR.DoYouSetData SyncData)
+  public static bool IsSameSyncData(Communications.TSControlDR.DoYouSetData SyncData)
   {
    // No data counts as matching.
    if (SyncData == null)

@@ -3,14 +3,9 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.Windows.Media.Imaging;
 using System.Xml.Serialization;
-using ObveDex.Mobile.Business;
-using ObveDex.Mobile.Business.Domains.Implementations;
-using ObveDex.Mobile.Business.Domains.Interfaces;
 using ObveDex.Mobile.Common;
-using ObveDex.Mobile.Common.Helper;
 
 using ObveDex.Mobile.Communications;
-using ObveDex.Mobile.Data.IO;
 using ObveDex.Mobile.App.Properties;
 
 namespace ObveDex.Mobile.App

@@ -4,7 +4,7 @@ using System.IO;
 using System.Threading.Tasks;
 using ObveDex.Mobile.Common;
 using ObveDex.Mobile.Communications;
-using Utility = ObveDex.Mobile.Common.Utility;
+using Utility = ObveDex.Mobile.App.Utility;
 
 namespace ObveDex.Mobile.App
 {

@@ -1,6 +1,5 @@
 using ObveDex.Mobile.Common;
 using ObveDex.Mobile.Communications;
-using ObveDex.Mobile.Misc;
 using ProjectSally.Ssi;
 using System.Collections.Generic;
 

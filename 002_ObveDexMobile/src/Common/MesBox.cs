@@ -325,7 +325,7 @@ namespace ObveDex.Mobile.Common
 
             // 音が再生する
             if (Sound.CommonSound.Err != sound)
-                ObveDex.Mobile.App.Sound.Play(sound);
+                ObveDex.Mobile.Common.Sound.Play(sound);
 
             // ポップアップ表示終了処理
             _ShowToastDialog?.Invoke(message, dispTime, bgBrush, () =>

@@ -152,7 +152,7 @@ namespace ObveDex.Mobile.Common
         {
             // The call is handed to SoundService.Play, so how it blocks or returns is decided
             // there.
-            SoundService.Play(sound);
+            App.SoundService.Play(sound);
         }
 
         /// <summary>
@@ -165,7 +165,7 @@ namespace ObveDex.Mobile.Common
             // caller responsive, and awaiting this task waits for playback to end.
             await Task.Run(() =>
             {
-                SoundService.PlaySync(sound);
+                App.SoundService.PlaySync(sound);
                 return;
             });
         }

@@ -1,6 +1,7 @@
 using System;
 using ObveDex.Mobile.DBManager;
 using static ObveDex.Mobile.Common.CoordinateControl;
+using ObveDex.Mobile.App;
 
 namespace ObveDex.Mobile.Common
 {

@@ -1,6 +1,5 @@
 using ObveDex.Mobile.App;
 using ObveDex.Mobile.Communications;
-using ObveDex.Mobile.Measure;
 using System;
 
 namespace ObveDex.Mobile.Common

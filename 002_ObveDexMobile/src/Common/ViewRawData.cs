@@ -1,5 +1,4 @@
 using ObveDex.Mobile.App;
-using ObveDex.Mobile.Measure;
 
 namespace ObveDex.Mobile.Common
 {

@@ -1,10 +1,5 @@
 using System;
 using System.Linq;
-using Brimeto.Ssi.Geo;
-using Brimeto.Ssi.TopoLib;
-using Brimeto.Ssi.Interop;
-using Brimeto.Ssi.FieldBook;
-using Brimeto.Ssi.MathNet.Numerics.Algebra;
 
 namespace ObveDex.Mobile.Common
 {

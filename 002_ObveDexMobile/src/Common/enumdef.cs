@@ -6,7 +6,6 @@ namespace ObveDex.Mobile.Common
     /// </summary>
     public enum CoordInputType { Coordinate, LatiLong }
     public enum PointDspStyle { NO_AddDist, CumulativeDist, SP_CumulativeDist, SK_3digit, SK_2digit, Absolute }
-    public enum AngleUnit { DMS, Degree, Gon, Mil, Radian }
     public enum DistanceUnit { Meter, IFeet, UFeet }
     public enum TemperatureUnit { Celsius, Fahrenheit }
     public enum PressureUnit { HechtPascal, MillimeterHg, InchHg }

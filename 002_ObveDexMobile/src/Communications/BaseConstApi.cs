@@ -1,15 +1,10 @@
 using System;
-using ObveDex.Definitions;
 using Brimeto.Ssi;
 using Brimeto.Ssi.Connection;
-using Brimeto.Ssi.Diagnostics;
 using Brimeto.Ssi.Interfaces.Gnss.Antenna;
 using Brimeto.Ssi.Interfaces.Power;
 using Brimeto.Ssi.Interfaces.SensorProperties;
 using Brimeto.Ssi.Interfaces.TotalStation;
-using Brimeto.Ssi.Interfaces.TotalStation.Measurement;
-using Brimeto.Ssi.Interfaces.TotalStation.Measurement.Settings;
-using Brimeto.Ssi.Interfaces.TotalStation.Settings;
 
 namespace ObveDex.Mobile.Communications
 {

@@ -6,7 +6,6 @@ using System.Net.NetworkInformation;
 using System.Threading;
 using System.Threading.Tasks;
 using Brimeto.Csi.IO;
-using Brimeto.Csi.IO.Win32;
 
 namespace ObveDex.Mobile.Communications
 {

@@ -1,14 +1,12 @@
 using Newtonsoft.Json.Linq;
 
 using ObveDex.Mobile.Common;
-using ObveDex.Mobile.TotalStation;
 
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 
-using Brimeto.Ssi.Interfaces.Gnss.Observations;
 using Brimeto.Ssi.Interfaces.Subscriptions;
 using Brimeto.Ssi.Interfaces.TotalStation;
 using Brimeto.Ssi.Interfaces.TotalStation.Observations;

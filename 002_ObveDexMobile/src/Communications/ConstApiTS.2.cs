@@ -115,7 +115,7 @@ namespace ObveDex.Mobile.Communications
                         return true;
                     }
                 }
-                catch (OperationCanceledException)
+                catch (Brimeto.Ssi.OperationCanceledException)
                 {
                 }
                 catch (OperationTimeoutException)
@@ -465,7 +465,7 @@ namespace ObveDex.Mobile.Communications
                         return true;
                     }
                 }
-                catch (OperationCanceledException ex)
+                catch (Brimeto.Ssi.OperationCanceledException ex)
                 {
                     if (callBack != null)
                         callBack(ex);
@@ -763,7 +763,7 @@ namespace ObveDex.Mobile.Communications
                             instance.Search(param);
                             return true;
                         }
-                        catch (OperationCanceledException)
+                        catch (Brimeto.Ssi.OperationCanceledException)
                         {
                         }
                         catch (OperationTimeoutException)

@@ -15,21 +15,16 @@ using Brimeto.Ssi.Interfaces.StartupConfiguration;
 using Brimeto.Ssi.Interfaces.StatusLight;
 using Brimeto.Ssi.Interfaces.Scanner;
 using Brimeto.Ssi.Interfaces.TotalStation;
-using Brimeto.Ssi.Interfaces.TotalStation.Alignment;
-using Brimeto.Ssi.Interfaces.TotalStation.AlignmentTotalStation;
 using Brimeto.Ssi.Interfaces.TotalStation.Observations;
 using Brimeto.Ssi.Interfaces.TotalStation.RadioConfigurationTS;
 using Brimeto.Ssi.Interfaces.TotalStation.Targets;
 using Brimeto.Ssi.Interfaces.Servo;
-using Brimeto.Ssi.Interfaces.TotalStation.AlignmentTotalStation.Driver;
-using Brimeto.Ssi.Interfaces.TotalStation.AlignmentTotalStation.Driver.Descriptor;
 using Brimeto.Ssi.Interfaces.WifiConfiguration;
 using Brimeto.Ssi.Interfaces.Vision;
 using Brimeto.Ssi.Interfaces.Gnss;
 using Brimeto.Sil.SpatialImageProvider;
-using Logicross.Shared;
 using Brimeto.Ssi;
-using TSControl;
+using static ObveDex.Mobile.Communications.TSControl;
 
 namespace ObveDex.Mobile.Communications
 {
@@ -417,7 +412,7 @@ namespace ObveDex.Mobile.Communications
                 // Connected, then waits for the next signal.
                 for (int i = 0; i < 50; i++)
                 {
-                    if (sensor.ConnectionState == ConnectionState.Connected)
+                    if (sensor.ConnectionState == Brimeto.Ssi.Connection.ConnectionState.Connected)
                     {
                         break;
                     }

@@ -1,11 +1,9 @@
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using System.Windows.Controls;
-using Logicross.Community.MobileData.DataTransfers;
-using Brimeto.Core.Configuration.Shared;
+using Brimeto.Ssi;
 using Brimeto.Ssi.Connection;
 using Brimeto.Ssi.Interfaces;
-using Brimeto.Ssi.Interfaces.Comm;
 using Brimeto.Ssi.Interfaces.TotalStation;
 
 namespace ObveDex.Mobile.Communications

@@ -1,4 +1,3 @@
-using Logicross.Shared.Communications;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
@@ -14,7 +13,6 @@ using Brimeto.Ssi.Interfaces.TotalStation;
 using Brimeto.Ssi.Interfaces.TotalStation.Observations;
 using ObveDex.Mobile.Common;
 using Brimeto.Ssi.Interfaces.TotalStation.Targets;
-using Logicross.Shared;
 using ObveDex.Mobile.App.Properties;
 
 namespace ObveDex.Mobile.Communications

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using ObveDex.Mobile.Common;
 using System.Threading.Tasks;
-using static ObveDex.Mobile.Com.TSControl;
+using static ObveDex.Mobile.Communications.TSControl;
 
 namespace ObveDex.Mobile.Communications
 {
@@ -124,7 +124,7 @@ namespace ObveDex.Mobile.Communications
             // These snapshots are created after the wiring, but only the handlers write to them,
             // and those handlers run through BeginInvoke-free copies, so a PositionChanged
             // arriving early would still find them set before any UI read.
-            this.GNSSRawData = new ObveDex.Mobile.App.GNSSRawData();
+            this.GNSSRawData = new ObveDex.Mobile.Common.GNSSRawData();
             this.SatelliteInfo = new SatelliteInfo();
         }
         #endregion
@@ -517,7 +517,7 @@ namespace ObveDex.Mobile.Communications
         /// <summary>
         /// 機器と通信可能かを取得します．
         /// </summary>
-        public ObveDex.Mobile.Com.TSControl.TConnectionState ConnectionState
+        public ObveDex.Mobile.Communications.TSControl.TConnectionState ConnectionState
         {
             get { return this.SensorData.ConnectionState; }
         }
@@ -525,7 +525,7 @@ namespace ObveDex.Mobile.Communications
         /// <summary>
         /// 接続種別を取得します．
         /// </summary>
-        public ObveDex.Mobile.Com.TSControl.TConnectionType ConnectionType
+        public ObveDex.Mobile.Communications.TSControl.TConnectionType ConnectionType
         {
             get { return this.SensorData.ConnectionType; }
         }
@@ -538,7 +538,7 @@ namespace ObveDex.Mobile.Communications
             get { return this.SensorData.ConnectError; }
         }
 
-        public ObveDex.Mobile.App.GNSSRawData GNSSRawData { get; private set; }
+        public ObveDex.Mobile.Common.GNSSRawData GNSSRawData { get; private set; }
 
         public SatelliteInfo SatelliteInfo { get; private set; }
 

@@ -1,15 +1,8 @@
-using MobileCore.Communications;
-using MobileCore.Communications.CommnunicationInfo;
-using MobileCore.Communications.GlobalNavigationSatelliteSystem;
-using MobileCore.Communications.GlobalNavigationSatelliteSystem.Events;
-using MobileCore.Communications.GlobalNavigationSatelliteSystem.ParameterItems;
-using MobileCore.Communications.GlobalNavigationSatelliteSystem.Results;
 using ObveDex.Mobile.App;
 using ObveDex.Mobile.Common;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
-using TSControl;
 
 namespace ObveDex.Mobile.Communications
 {

@@ -1,6 +1,6 @@
 using ObveDex.Mobile.App;
 using ObveDex.Mobile.Common;
-using Brimeto.Sil.Interfaces.TotalStation;
+using TotalStation = ObveDex.Mobile.Communications.TSControl;
 
 namespace ObveDex.Mobile.Communications
 {

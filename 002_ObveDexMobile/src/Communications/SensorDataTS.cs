@@ -19,7 +19,6 @@ using Brimeto.Ssi.Interfaces.TotalStation.Observations;
 using Brimeto.Ssi.Interfaces.TotalStation.Search;
 using Brimeto.Ssi.Interfaces.TotalStation.Targets;
 using Brimeto.Ssi.Interfaces.WifiConfiguration;
-using TSControl = Brimeto.Sil.Interfaces.TotalStation.TotalStation;
 
 namespace ObveDex.Mobile.Communications
 {

@@ -1,7 +1,6 @@
-using EventCommunication;
 using ObveDex.Mobile.App;
 using ObveDex.Mobile.App.Properties;
-using ObveDex.Mobile.App.UtilityCommPrmTSManualView;
+using static ObveDex.Mobile.App.UtilityCommPrmTSManualView;
 using ObveDex.Mobile.Common;
 using ObveDex.Mobile.Common.Calculation;
 using ObveDex.Mobile.Communications.TSControlDR;
@@ -3428,7 +3427,7 @@ namespace ObveDex.Mobile.Communications
 			if (radioConnectPrmIO.RadioType == View_RadioType.RadioType.Serial)
 			{
 				TSControl._SerialPort.BaudRate = radioConnectPrmIO.BaudRate;
-				TSControl._SerialPort.Parity = Parity.None;
+				TSControl._SerialPort.Parity = System.IO.Ports.Parity.None;
 				TSControl._SerialPort.StopBits = StopBits.One;
 			}
 			try

@@ -1,7 +1,7 @@
 using ObveDex.Mobile.Common;
 using System;
 using Brimeto.Ssi.Connection;
-using static ObveDex.Mobile.Com.TSControl;
+using static ObveDex.Mobile.Communications.TSControl;
 
 namespace ObveDex.Mobile.Communications
 {

@@ -1,5 +1,4 @@
 using ObveDex.Mobile.DBManager;
-using ObveDex.Mobile.DataExchange.BellerioDomDeserialize;
 using System.Xml;
 
 namespace ObveDex.Mobile.DBManager

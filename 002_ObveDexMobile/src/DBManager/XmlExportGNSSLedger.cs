@@ -10,7 +10,6 @@ using static ObveDex.Mobile.Common.TransCoord;
 using ObveDex.Mobile.Communications;
 using ObveDex.Mobile.DBManager;
 using ObveDex.Mobile.DBManager.Tables;
-using ObveDex.Mobile.Log;
 
 namespace ObveDex.Mobile.DBManager
 {

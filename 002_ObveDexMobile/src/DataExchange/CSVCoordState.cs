@@ -4,7 +4,6 @@ using ObveDex.Mobile.DBManager;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
-using Point = Brimeto.Ssi.Interfaces.Vision.Utility.Point;
 
 namespace ObveDex.Mobile.DataExchange
 {

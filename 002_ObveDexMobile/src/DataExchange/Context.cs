@@ -3,7 +3,6 @@ using System.IO;
 using System.Collections.Generic;
 using ObveDex.Mobile.App;
 using System.Threading.Tasks;
-using System.Runtime.Remoting.Messaging;
 using ObveDex.Mobile.App.Properties;
 using ObveDex.Mobile.Common;
 

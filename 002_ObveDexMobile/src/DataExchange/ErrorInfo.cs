@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using ObveDex.Mobile.App;
 using ObveDex.Mobile.Common;
 using ObveDex.Mobile.DBManager;
-using ObveDex.Mobile.Device;
 namespace ObveDex.Mobile.DataExchange
 {
     /// <summary>

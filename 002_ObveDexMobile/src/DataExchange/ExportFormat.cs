@@ -1,5 +1,3 @@
-using ObveDex.Mobile.ResourceManager;
-using ObveDex.Mobile.TSLib.V2.Core.Parameters.Staking;
 
 namespace ObveDex.Mobile.DataExchange
 {

@@ -1,6 +1,4 @@
 using ObveDex.Mobile.DBManager;
-using ObveDex.Mobile.Task.Staking.Design;
-using ObveDex.Mobile.TSLib.V2.Core.Parameters.Staking;
 
 namespace ObveDex.Mobile.DataExchange
 {

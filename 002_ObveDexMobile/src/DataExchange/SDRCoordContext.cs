@@ -1,6 +1,5 @@
 using ObveDex.Mobile.App;
 using ObveDex.Mobile.Common;
-using ObveDex.Mobile.Driver;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

@@ -5,9 +5,7 @@ using ObveDex.Mobile.App.Properties;
 using ObveDex.Mobile.Common;
 using System.Threading.Tasks;
 using System.Windows.Forms;
-using ObveDex.Mobile.Driver;
 using System.Text.RegularExpressions;
-using ObveDex.Mobile.Device;
 
 namespace ObveDex.Mobile.DataExchange
 {

@@ -3,7 +3,7 @@
 namespace Brimeto.Ssi
 {
     /// <summary>A horizontal and a vertical angle in radians.</summary>
-    public partial struct SphericalAngles
+    public partial class SphericalAngles
     {
         public SphericalAngles(double horizontalAngle, double verticalAngle)
         {
@@ -17,7 +17,7 @@ namespace Brimeto.Ssi
         public double HorizontalAngle { get; }
         public double VerticalAngle { get; }
 
-        /// <summary>True for the default value, which holds no angles.</summary>
+        /// <summary>True when the instance holds no angles.</summary>
         public bool IsEmpty => !_hasValue;
     }
 }

@@ -18,15 +18,40 @@ namespace Brimeto.Ssi.Interfaces.WifiConfiguration
 {
     public enum WifiParameterType { Channel, Restrictions, Encryption }
 
-    /// <summary>Wi-Fi channels by number: 2.4 GHz 1-13, 5 GHz 36-165; Auto lets the sensor choose.</summary>
+    /// <summary>
+    /// Wi-Fi channel of the sensor's access point: Automatic lets the sensor choose, Ch_01-Ch_13 are
+    /// the 2.4 GHz channels, DFS_Ch_100-DFS_Ch_140 the 5 GHz radar (DFS) channels, and Frequency_5GHz
+    /// lets the sensor choose a 5 GHz channel.
+    /// </summary>
     public enum Channel
     {
-        Auto = 0,
-        Ch01 = 1, Ch02 = 2, Ch03 = 3, Ch04 = 4, Ch05 = 5, Ch06 = 6, Ch07 = 7, Ch08 = 8, Ch09 = 9, Ch10 = 10,
-        Ch11 = 11, Ch12 = 12, Ch13 = 13,
-        Ch36 = 36, Ch40 = 40, Ch44 = 44, Ch48 = 48, Ch52 = 52, Ch56 = 56, Ch60 = 60, Ch64 = 64,
-        Ch100 = 100, Ch104 = 104, Ch108 = 108, Ch112 = 112, Ch116 = 116, Ch120 = 120, Ch124 = 124, Ch128 = 128,
-        Ch132 = 132, Ch136 = 136, Ch140 = 140, Ch149 = 149, Ch153 = 153, Ch157 = 157, Ch161 = 161, Ch165 = 165,
+        Automatic,
+        Ch_01,
+        Ch_02,
+        Ch_03,
+        Ch_04,
+        Ch_05,
+        Ch_06,
+        Ch_07,
+        Ch_08,
+        Ch_09,
+        Ch_10,
+        Ch_11,
+        Ch_12,
+        Ch_13,
+        DFS_Ch_100,
+        DFS_Ch_104,
+        DFS_Ch_108,
+        DFS_Ch_112,
+        DFS_Ch_116,
+        DFS_Ch_120,
+        DFS_Ch_124,
+        DFS_Ch_128,
+        DFS_Ch_132,
+        DFS_Ch_136,
+        DFS_Ch_140,
+        Frequency_5GHz,
+        Ch01 = Ch_01,
     }
 
     /// <summary>Country whose radio rules apply; the AutoSelect members let the sensor choose (with radar channels for AutoSelectDFS).</summary>

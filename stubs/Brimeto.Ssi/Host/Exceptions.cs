@@ -46,11 +46,6 @@ namespace Brimeto.Ssi
         public OperationCanceledException(string message) : base(message) { }
     }
 
-    public partial class NoTargetException : SsiException
-    {
-        public NoTargetException(string message) : base(message) { }
-    }
-
     public partial class ScanErrorException : SsiException
     {
         public ScanErrorException(string message) : base(message) { }

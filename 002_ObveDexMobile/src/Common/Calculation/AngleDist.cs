@@ -1,9 +1,5 @@
 using System.Linq;
 using Brimeto.Ssi;
-using Brimeto.Ssi.CSILib;
-using Brimeto.Ssi.MathNet;
-using Brimeto.Ssi.TotalStation;
-using Brimeto.Ssi.Math;
 using ObveDex.Mobile.Common;
 
 namespace ObveDex.Mobile.Common.Calculation

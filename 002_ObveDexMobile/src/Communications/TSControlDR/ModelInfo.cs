@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 
 namespace ObveDex.Mobile.Communications.TSControlDR {
-  using TSControl = Interfaces.TSControl;
+  using TSControl = Communications.TSControl;
 
   /// <summary>
   /// A static catalogue shared by the whole process: built-in models are fixed at type

@@ -923,28 +923,28 @@ namespace ObveDex.Mobile.Communications.TSControlDR
 					this.remoteObjectField.RemoteCommandReceived -= this.remoteObjectField_RemoteCommandReceived;
 					switch (info.Protocol)
 					{
-						case global::ObveDex.Mobile.Communications.TSControlDR.TSControl.TSProtocolType.BellerioDR:
+						case global::ObveDex.Mobile.Communications.TSControl.TSProtocolType.BellerioDR:
 							this.remoteObjectField = new TSRemoteBellerio();
 							break;
-						case global::ObveDex.Mobile.Communications.TSControlDR.TSControl.TSProtocolType.Sokkia:
+						case global::ObveDex.Mobile.Communications.TSControl.TSProtocolType.Sokkia:
 							this.remoteObjectField = new TSRemoteSokkia();
 							break;
-						case global::ObveDex.Mobile.Communications.TSControlDR.TSControl.TSProtocolType.Topcon:
+						case global::ObveDex.Mobile.Communications.TSControl.TSProtocolType.Topcon:
 							this.remoteObjectField = new TSRemoteTopcon();
 							break;
-						case global::ObveDex.Mobile.Communications.TSControlDR.TSControl.TSProtocolType.Topcon2:
+						case global::ObveDex.Mobile.Communications.TSControl.TSProtocolType.Topcon2:
 							this.remoteObjectField = new TSRemoteTopcon2();
 							break;
-						case global::ObveDex.Mobile.Communications.TSControlDR.TSControl.TSProtocolType.Leica:
+						case global::ObveDex.Mobile.Communications.TSControl.TSProtocolType.Leica:
 							this.remoteObjectField = new TSRemoteLeica();
 							break;
-						case global::ObveDex.Mobile.Communications.TSControlDR.TSControl.TSProtocolType.Leica2:
+						case global::ObveDex.Mobile.Communications.TSControl.TSProtocolType.Leica2:
 							this.remoteObjectField = new TSRemoteLeica2();
 							break;
-						case global::ObveDex.Mobile.Communications.TSControlDR.TSControl.TSProtocolType.Pentax:
+						case global::ObveDex.Mobile.Communications.TSControl.TSProtocolType.Pentax:
 							this.remoteObjectField = new TSRemotePentax();
 							break;
-						case global::ObveDex.Mobile.Communications.TSControlDR.TSControl.TSProtocolType.Pentax2:
+						case global::ObveDex.Mobile.Communications.TSControl.TSProtocolType.Pentax2:
 							this.remoteObjectField = new TSRemotePentax2();
 							break;
 						default:

@@ -1,8 +1,5 @@
-using Logicross.Shared;
-using ObveDex.Mobile.Common.Resources;
 using System;
 using System.Text.RegularExpressions;
-using TSCommonLibrary;
 using Brimeto.Contracts;
 
 namespace ObveDex.Mobile.Communications.TSControlDR

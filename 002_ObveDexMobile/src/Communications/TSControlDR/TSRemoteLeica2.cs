@@ -2,7 +2,6 @@ using System;
 using System.Threading;
 using System.IO.Ports;
 using ObveDex.Mobile.Common;
-using Bellerio.MobileLib.CommonClass;
 
 namespace ObveDex.Mobile.Communications.TSControlDR
 {

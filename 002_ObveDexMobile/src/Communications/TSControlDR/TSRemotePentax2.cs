@@ -4,7 +4,7 @@ using System.Text.RegularExpressions;
 
 namespace ObveDex.Mobile.Communications.TSControlDR
 {
-	using TSControl;
+	using static TSControl;
 	using Common;
 
     #region class TSRemotePentax2

@@ -1,5 +1,4 @@
-using Logicross.Shared.Filing;
-using ObveDex.Mobile.Cad.CadEntity;
+using static ObveDex.Mobile.Cad.CadEntity;
 using System;
 using System.Collections.Generic;
 using System.Data.Common;

@@ -1,4 +1,3 @@
-using Logicross.Shared.Filing;
 using ObveDex.Mobile.Common;
 using System;
 using System.Collections.Generic;

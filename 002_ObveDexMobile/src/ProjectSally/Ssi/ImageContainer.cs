@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Media.Media3D;
 using Logicross.Calc;
-using ObveDex.Mobile.Common.Collections;
 using ObveDex.Mobile.Common.Wrap;
 using Brimeto.Contracts.SpatialImaging;
 using Brimeto.Sil.Interfaces;

@@ -4,8 +4,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Logicross.Calc;
-using ObveDex.Mobile.App.UtilityCommSubMenuTSView;
-using Brimeto.Contracts.TotalStation;
+using static ObveDex.Mobile.App.UtilityCommSubMenuTSView;
 using Brimeto.Ssi.Interfaces.SensorProperties;
 using Brimeto.Ssi.Interfaces.TotalStation.Targets;
 using Brimeto.Ssi.Interfaces.Utilities.Frame;
@@ -22,7 +21,6 @@ using Brimeto.Sil.Interfaces;
 using Brimeto.Ssi.Interfaces;
 using Brimeto.Ssi;
 using Brimeto.Ssi.Interfaces.SensorProperties;
-using Brimeto.Ssi.Interfaces.TotalStation.Prism;
 
 namespace ProjectSally.Ssi
 {

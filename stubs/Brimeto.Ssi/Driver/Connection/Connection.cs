@@ -15,13 +15,17 @@ namespace Brimeto.Ssi.Connection
         Connect_Cancellation_Pending,
         /// <summary>Another name of Connected.</summary>
         Translating = Connected,
+        Available,
+        Busy,
+        ConnectionFailed,
+        Open,
+        TimedOut,
+        Unavailable,
     }
 
-    public enum ConnectionType { TCPIP, TCPIPWifi, TCP, Serial, Bluetooth, Radio, RadioBT, Direct }
+    public enum ConnectionType { TCPIP, TCPIPWifi, TCP, Serial, Bluetooth, Radio, RadioBT, Direct, BluetoothClassic, Mounted, Remote, Serialv24, USB, WiFi }
 
     public enum ConnectionParameterType { IPSettings, WifiSettings, SerialSettings, RadioCommonSettings, BluetoothAutoFind }
-
-    public enum DisconnectMode { Normal, PreserveConnectionSettings }
 
     public partial interface IConnectionParameter
     {

@@ -37,7 +37,7 @@ namespace Brimeto.Ssi.Interfaces.Calibration
 
     public enum CalibrationRequirementType { }
 
-    public enum CalibrationState { Running, Done, Canceled }
+    public enum CalibrationState { Running, Done, Canceled, Completed }
 
     public partial interface ICalibrationParameter
     {

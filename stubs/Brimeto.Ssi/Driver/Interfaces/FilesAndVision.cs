@@ -97,9 +97,16 @@ namespace Brimeto.Ssi.Interfaces.Vision.Camera
     {
         Default,
         Ladybug5_360 = Default,
+        CameraEye,
+        CameraEyeZoomedAutomatic,
+        Laser,
+        None,
+        SpatialImage,
+        Standard,
+        Telescope,
     }
 
-    public enum CameraFeatureType { Basic }
+    public enum CameraFeatureType { Basic, Focus, Image, Panoramic, Video }
 
     public partial interface ICameraFeature
     {
@@ -133,6 +140,16 @@ namespace Brimeto.Ssi.Interfaces.Vision.CaptureParameter
         DynamicRange,
         CapturedSurface = WhiteBalance,
         Panorama_Overlap = Overlap,
+        Brightness,
+        DigitalZoom,
+        Frame,
+        ImageResolution,
+        PanoramaExposureMode,
+        PanoramaOverlap = Overlap,
+        Sharpness,
+        VideoFrameRate,
+        VideoQuality,
+        VideoResolution,
     }
 
     public enum DynamicRange
@@ -165,7 +182,7 @@ namespace Brimeto.Ssi.Interfaces.Vision.CaptureParameter
 
 namespace Brimeto.Ssi.Interfaces.Vision.Image
 {
-    public enum WhiteBalanceType { Mode_Sun, Mode_Cloude, Mode_General, Mode_Sky, Mode_Grass }
+    public enum WhiteBalanceType { Mode_Sun, Mode_Cloude, Mode_General, Mode_Sky, Mode_Grass, Daylight = Mode_Sun, Cloudy = Mode_Cloude, Automatic = Mode_General, AWB = Mode_General, LightBulb }
 }
 
 namespace Brimeto.Ssi.Interfaces.Vision.Property

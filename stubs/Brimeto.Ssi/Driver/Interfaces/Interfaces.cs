@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace Brimeto.Ssi.Interfaces
 {
-    public enum StreamingState { Inactive, Active, Stopping, Error }
+    public enum StreamingState { Inactive, Active, Stopping, Error, Off = Inactive, Stopped = Inactive, On = Active, Started = Active, Streaming = Active, Unknown }
 
     /// <summary>The instrument's internal storage cannot serve the request.</summary>
     public partial class InternalStorageException : SsiException

@@ -11,7 +11,7 @@ namespace Brimeto.Ssi.Interfaces.Joystick
 {
     public enum JoystickTurnType { VariableDirection, PresetDirection }
 
-    public enum TurningState { StoppedByUser, Starting, Moving, Stopping }
+    public enum TurningState { StoppedByUser, Starting, Moving, Stopping, Finished, Inactive, Stop, UnknownTurningState }
 
     public enum PresetDirection { Left, Right, Up, Down }
 
@@ -50,9 +50,9 @@ namespace Brimeto.Ssi.Interfaces.Joystick
 
 namespace Brimeto.Ssi.Interfaces.Servo
 {
-    public enum TurnToParameterType { Angle }
+    public enum TurnToParameterType { Angle, Units }
 
-    public enum TurnToFeatureType { }
+    public enum TurnToFeatureType { Speed }
 
     public enum TurnToState { Turning, Done }
 
@@ -95,22 +95,6 @@ namespace Brimeto.Ssi.Interfaces.Servo
     }
 }
 
-namespace Brimeto.Ssi.Interfaces.Utilities.Types
-{
-    /// <summary>A horizontal and a vertical (zenith) angle in radians.</summary>
-    public partial struct HaVaAngles
-    {
-        public HaVaAngles(double horizontalAngle, double verticalAngle)
-        {
-            HorizontalAngle = horizontalAngle;
-            VerticalAngle = verticalAngle;
-        }
-
-        public double HorizontalAngle { get; }
-        public double VerticalAngle { get; }
-    }
-}
-
 namespace Brimeto.Ssi.Interfaces.Utilities.Time
 {
     /// <summary>Elapsed, remaining and predicted total duration of an operation.</summary>
@@ -131,8 +115,6 @@ namespace Brimeto.Ssi.Interfaces.Utilities.Time
 
 namespace Brimeto.Ssi.Interfaces.Utilities.Frame
 {
-    public enum FrameType { Full, Rectangular }
-
     public partial interface IFrame
     {
         FrameType FrameType { get; }
@@ -192,7 +174,7 @@ namespace Brimeto.Ssi.Interfaces.Scanner
         Internal = InternalStorage,
     }
 
-    public enum ScanState { None, Initialize, Scanning, Stopping, EstimatedTimeUpdate, Resuming, Panorama, Suspended }
+    public enum ScanState { None, Initialize, Scanning, Stopping, EstimatedTimeUpdate, Resuming, Panorama, Suspended, Cancelled }
 
     public partial interface IScanResolution : IEquatable<IScanResolution>
     {

@@ -5,7 +5,7 @@ using Brimeto.Ssi.Interfaces.Tilt;
 
 namespace Brimeto.Ssi.Interfaces.Tilt
 {
-    public enum TiltState { Okay, Centering, Tilted, OutOfRange, Error, InCoarseRange, InFineRange, InQuickRange, NoCompensation, NotLeveled }
+    public enum TiltState { Okay, Centering, Tilted, OutOfRange, Error, InCoarseRange, InFineRange, InQuickRange, NoCompensation, NotLeveled, Invalid, NeedsCheck, OK, OffsetCalibration, OnRange, OnTilt, OverRange, OverTilt, RequiresCheck, RequiresSetup, Undefined, Unknown, VibrationDetected }
 
     /// <summary>A tilt reading: its state and the longitudinal and cross components (radians).</summary>
     public partial class LevelTilt
@@ -55,7 +55,7 @@ namespace Brimeto.Ssi.Interfaces.Tilt
 
 namespace Brimeto.Ssi.Interfaces.TotalStation
 {
-    public enum InstrumentFace { Face1, Face2 }
+    public enum InstrumentFace { Face1, Face2, FaceLeft }
 
     public partial class IdleAnglesEventArgs : EventArgs
     {
@@ -78,7 +78,7 @@ namespace Brimeto.Ssi.Interfaces.TotalStation
 
 namespace Brimeto.Ssi.Interfaces.TotalStation.Targets
 {
-    public enum TargetType { DirectReflex }
+    public enum TargetType { DirectReflex, Cateye360Degree, DirectReflexAdvanced, GreenHighPowerLaser, LaserPointerAdvanced, MT1000, Null, P360, Prism360Degree, PrismAdvanced, REFSHEET, ReflectiveFoilSticker, ReflectorLess, RemoteTargetLED, SensorOrCamera, T360Max, Target360, Target360ID, TargetType_360PrismCustomOrient, TargetType_360PrismCustomSeparated, TargetType_360PrismNikkoOrient, TargetType_360PrismNikkoSeparated, TargetType_BareDirectReflex, TargetType_GPSRTK, TargetType_GPSRover, TargetType_GreenDirectReflex, TargetType_Kodak2X, TargetType_KodakDR200, TargetType_KodakPhotoGrammetry, TargetType_KodakPro2X, TargetType_LightHouse, TargetType_None, TargetType_Oscar, TargetType_Prismless, TargetType_PrismlessD, TargetType_PrismlessF, TargetType_PrismlessReflectiveFoilSticker, Unknown }
 
     public partial interface ITarget
     {
@@ -104,11 +104,11 @@ namespace Brimeto.Ssi.Interfaces.TotalStation.Targets
 
 namespace Brimeto.Ssi.Interfaces.TotalStation.Observations
 {
-    public enum MeasurementType { Angle, AngleAndDistance }
+    public enum MeasurementType { Angle, AngleAndDistance, Distance }
 
-    public enum MeasurementParameterType { }
+    public enum MeasurementParameterType { DistancePrecision }
 
-    public enum MeasurementState { Measuring, Done, Canceled }
+    public enum MeasurementState { Measuring, Done, Canceled, Cancelled, Idle, Ready, Running }
 
     public partial interface IMeasurementParameter
     {

@@ -125,12 +125,6 @@ namespace Brimeto.Ssi.DriverCommon.Interfaces.Calibration
 
 namespace Brimeto.Ssi.DriverCommon.Interfaces.Joystick
 {
-    public partial class TurningStateChangedEventArgs : EventArgs
-    {
-        public TurningStateChangedEventArgs(TurningState turningState) { TurningState = turningState; }
-        public TurningState TurningState { get; }
-    }
-
     public abstract partial class SsiJoystickBase : ISsiJoystick
     {
         private TurningState _turningState;
