@@ -83,10 +83,15 @@ namespace DriverHost
 
     public static class Program
     {
-        public static int Main()
+        /// <param name="args">Optionally the host and port of an X-Series instrument to connect to.</param>
+        public static int Main(string[] args)
         {
             var manager = Host.LoadDrivers(AppContext.BaseDirectory, Console.Out);
             Host.Report(manager, Console.Out);
+            if (args.Length == 2)
+            {
+                XSeriesSession.Run(manager, args[0], int.Parse(args[1]), Console.Out);
+            }
             return 0;
         }
     }

@@ -43,11 +43,11 @@ internal class SsiWifiConfiguration : SsiWifiConfigurationBase
     {
         _sensor.CheckConnection();
         _sensor.Instrument.GetWifiInfo(out _, out var channel, out _, out var key, out _, out var securityMode,
-            out var regionCode, out _, out var indoorOnly, out var useDf60, out var useDf600);
+            out var regionCode, out var wifiBand, out var indoorOnly, out var useDf60, out var useDf600);
 
         var parameters = new List<IWifiParameter>
         {
-            new WifiParameterChannel(SupportedChannels()) { Channel = (Channel)channel },
+            new WifiParameterChannel(SupportedChannels()) { Channel = MapChannel(channel, wifiBand) },
             new WifiParameterRestrictions
             {
                 CountryCode = MapRegionCode(regionCode, useDf60 || useDf600),
@@ -90,12 +90,12 @@ internal class SsiWifiConfiguration : SsiWifiConfigurationBase
             switch (parameter)
             {
                 case IWifiParameterChannel channelParameter:
-                    if (channelParameter.Channel != Channel.Auto && !SupportedChannels().Contains(channelParameter.Channel))
+                    if (!SupportedChannels().Contains(channelParameter.Channel))
                     {
                         throw new ArgumentException(string.Format("Channel {0} is not allowed in this region.", channelParameter.Channel), nameof(wifiSettings));
                     }
 
-                    channel = (int)channelParameter.Channel;
+                    MapChannel(channelParameter.Channel, out channel, out wifiBand);
                     break;
                 case IWifiParameterRestrictions restrictions:
                     regionCode = MapCountryCode(restrictions.CountryCode);
@@ -126,10 +126,61 @@ internal class SsiWifiConfiguration : SsiWifiConfigurationBase
         }
     }
 
+    /// <summary>
+    /// Automatic, and the channels the instrument's region allows; the 5 GHz channels that are not
+    /// radar channels are offered together as Frequency_5GHz.
+    /// </summary>
     private IEnumerable<Channel> SupportedChannels()
     {
-        return (_sensor.Instrument.RequestWifiRestrictions() ?? new List<WifiRestriction>())
-            .Select(restriction => (Channel)restriction.Channel);
+        return new[] { Channel.Automatic }
+            .Concat((_sensor.Instrument.RequestWifiRestrictions() ?? new List<WifiRestriction>())
+                .Select(restriction => MapChannel(restriction.Channel, WifiBand.both)))
+            .Distinct();
+    }
+
+    /// <summary>
+    /// Channels 1-13 and the radar channels 100-140 keep their number. Channel 0 means the
+    /// instrument chooses: Automatic, or Frequency_5GHz when it keeps to the 5 GHz band; the other
+    /// 5 GHz channels show as Frequency_5GHz.
+    /// </summary>
+    private static Channel MapChannel(int channel, WifiBand wifiBand)
+    {
+        if (channel >= 1 && channel <= 13)
+        {
+            return Channel.Ch_01 + (channel - 1);
+        }
+
+        if (channel >= 100 && channel <= 140 && channel % 4 == 0)
+        {
+            return Channel.DFS_Ch_100 + (channel - 100) / 4;
+        }
+
+        return channel == 0 && wifiBand != WifiBand.only_5_GHz ? Channel.Automatic : Channel.Frequency_5GHz;
+    }
+
+    /// <summary>
+    /// The reverse of MapChannel: Automatic and Frequency_5GHz leave the channel (0) to the
+    /// instrument, on both bands or on the 5 GHz band only.
+    /// </summary>
+    private static void MapChannel(Channel channel, out int number, out WifiBand wifiBand)
+    {
+        wifiBand = WifiBand.both;
+        if (channel >= Channel.Ch_01 && channel <= Channel.Ch_13)
+        {
+            number = channel - Channel.Ch_01 + 1;
+        }
+        else if (channel >= Channel.DFS_Ch_100 && channel <= Channel.DFS_Ch_140)
+        {
+            number = 100 + 4 * (channel - Channel.DFS_Ch_100);
+        }
+        else
+        {
+            number = 0;
+            if (channel == Channel.Frequency_5GHz)
+            {
+                wifiBand = WifiBand.only_5_GHz;
+            }
+        }
     }
 
     /// <summary>
