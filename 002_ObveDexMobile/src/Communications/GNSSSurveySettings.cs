@@ -114,6 +114,10 @@ namespace ObveDex.Mobile.Communications
         }
         public enum Type
         {
+            /// <summary>
+            /// No correction source known (GNSSRawData.Clear); -1 keeps the stored numbers of the others.
+            /// </summary>
+            Unknown = -1,
             VRSRover,
             RTKRover,
             RTKBase,

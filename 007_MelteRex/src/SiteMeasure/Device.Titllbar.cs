@@ -15,10 +15,8 @@ using ObveDex.Mobile;
 using ObveDex.Mobile.App;
 using ObveDex.Mobile.Common;
 using ObveDex.Mobile.Communications;
-using ObveDex.Mobile.Configuration;
 using ProjectSally;
 using ProjectSally.Ssi;
-using SiteMeasureCore;
 using SystemFont = System.Windows.SystemFonts;
 using Brimeto.Ssi.Interfaces.TotalStation.Targets;
 
@@ -677,7 +675,7 @@ namespace SiteMeasure
         }
 
 
-        public static WpfActivity IsTopFragment(WpfFragment fragment, ref bool ret)
+        public static WpfActivity IsTopFragment(WpfFragment fragment, out bool ret)
         {
             var topActivity = Activities.LastOrDefault();
             if (fragment == null

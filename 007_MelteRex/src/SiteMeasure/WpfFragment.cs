@@ -1,6 +1,5 @@
 namespace SiteMeasure
 {
-    using SiteMeasure.Windows;
     using System;
     using System.Collections.Generic;
     using System.Threading.Tasks;

@@ -1,4 +1,3 @@
-using SiteMeasure.Windows;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;

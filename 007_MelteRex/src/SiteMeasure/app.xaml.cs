@@ -1,9 +1,6 @@
 namespace SiteMeasure
 {
     using ProjectSally.Sde;
-    using ProjectSally.Sde.Common;
-    using SiteMeasure.ViewModel;
-    using SiteMeasureCore;
     using System;
     using System.Diagnostics;
     using System.Threading;

@@ -1,8 +1,6 @@
 using System;
 using Android.App;
 using Android.OS;
-using Android.Graphics;
-using Android.Content.Res;
 using Android.Views;
 using Android.Widget;
 using Android.Content;

@@ -1,6 +1,5 @@
 using Android.App;
 using System;
-using Android.Content.Res;
 using Android.Content;
 using Android.OS;
 using SiteMeasure;
@@ -9,8 +8,6 @@ using System.Threading.Tasks;
 using ObveDex.Mobile.App;
 using ObveDex.Mobile.Common;
 using ObveDex.Mobile.Communications;
-using ObveDex.Mobile.Database;
-using MelteRex.Copy;
 
 namespace MelteRex.Droid
 {

@@ -8,7 +8,6 @@ using System.Threading.Tasks;
 using System.IO;
 using Android.Content;
 using Android.OS;
-using Android.Graphics;
 using ObveDex.Mobile.DataExchange;
 using ObveDex.Mobile.DBManager;
 

@@ -1,8 +1,5 @@
 using System;
-using Android.Hardware;
 using Android.OS;
-using Android.Util;
-using Java.Interop;
 using Java.Lang;
 using ObveDex.Mobile.App;
 using ObveDex.Mobile.Common;

@@ -7,7 +7,6 @@ using Android.Content;
 
 using ObveDex.Mobile.App;
 using ObveDex.Mobile.Common;
-using ObveDex.Mobile.Driver;
 
 namespace MelteRex.Droid
 {

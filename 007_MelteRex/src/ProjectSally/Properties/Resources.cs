@@ -52,5 +52,32 @@ namespace ProjectSally.Properties
         public static readonly string Enter = "確定";
         public static readonly string Close = "閉じる";
         public static readonly string Recapture = "再撮影";
+        /// <summary>
+        /// Labels whose texts the first commit does not hold: each shows its own name until the text
+        /// is known.
+        /// </summary>
+        public static readonly string AllHide = "AllHide";
+        public static readonly string ButtonFitToExtents = "ButtonFitToExtents";
+        public static readonly string ButtonGOTO = "ButtonGOTO";
+        public static readonly string ButtonNumericFilter = "ButtonNumericFilter";
+        public static readonly string ButtonNumericSet = "ButtonNumericSet";
+        public static readonly string ChangeDefaultView = "ChangeDefaultView";
+        public static readonly string ColorPanelOverWhite = "ColorPanelOverWhite";
+        public static readonly string ColorScheme = "ColorScheme";
+        public static readonly string ColorSchemeByBrightness = "ColorSchemeByBrightness";
+        public static readonly string ColorSchemeByColor = "ColorSchemeByColor";
+        public static readonly string ColorSchemeByHeight = "ColorSchemeByHeight";
+        public static readonly string ColorSchemeByInstrument = "ColorSchemeByInstrument";
+        public static readonly string ColorSchemeByScan = "ColorSchemeByScan";
+        public static readonly string LookDownward = "LookDownward";
+        public static readonly string LookEast = "LookEast";
+        public static readonly string LookSouth = "LookSouth";
+        public static readonly string LookUpward = "LookUpward";
+        public static readonly string LookWest = "LookWest";
+        public static readonly string ModelList = "ModelList";
+        public static readonly string NoFilter = "NoFilter";
+        public static readonly string NumericRange = "NumericRange";
+        public static readonly string NumericUnit = "NumericUnit";
+        public static readonly string ScanColorToggle = "ScanColorToggle";
     }
 }

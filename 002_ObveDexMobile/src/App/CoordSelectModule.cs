@@ -1,0 +1,50 @@
+namespace ObveDex.Mobile.App
+{
+    /// <summary>
+    /// 座標選択の定義（選択できる座標の種類と、座標欄のメニュー項目）
+    /// </summary>
+    public class CoordSelectModule
+    {
+        /// <summary>
+        /// 選択できる座標の種類
+        /// </summary>
+        public enum Type
+        {
+            /// <summary>全ての点（検索あり）</summary>
+            AllPoint,
+            /// <summary>全てのデータ</summary>
+            All,
+            /// <summary>全ての点（検索なし）</summary>
+            NoSearch,
+            /// <summary>観測点</summary>
+            Survey,
+            /// <summary>座標点</summary>
+            CoordPoint,
+            /// <summary>任意点（基準点）</summary>
+            ControlPoint,
+            /// <summary>任意点と制御点</summary>
+            Control,
+            /// <summary>任意点と水準点</summary>
+            ControlAndBMPoint,
+            /// <summary>任意点・制御点・水準点の全て</summary>
+            ControlAllKpointBMPoint,
+            /// <summary>水準点</summary>
+            BM,
+            /// <summary>測設点</summary>
+            SS,
+            /// <summary>中心線上の点</summary>
+            CenterPoint,
+            /// <summary>全ての点（地図に座標を描かない）</summary>
+            NoDrawCoordinate,
+        }
+
+        /// <summary>
+        /// 座標欄のメニュー項目
+        /// </summary>
+        public enum PopupMenuItem
+        {
+            /// <summary>座標を選択する</summary>
+            Select,
+        }
+    }
+}
