@@ -1766,7 +1766,7 @@ namespace ObveDex.Mobile.App
         /// <param name="traverseData">トラバースデータ</param>
         public static void DelPointDataF1F2(ref TraverseData traverseData)
         {
-            TraverseDataBlock traverseDataBlock = traverseData.SvyData;
+            TraverseSvyData traverseDataBlock = traverseData.SvyData;
             int pointIndex = GetTraversePointDataIndex(traverseData.SvyData.PointIndex, traverseData.SvyData.PointDataList);
             TkSurveyType tkSurveyType = traverseData.CurrentTkSurveyType;
             List<TraversePointData> pointDataList = traverseData.SvyData.PointDataList;
@@ -1899,7 +1899,7 @@ namespace ObveDex.Mobile.App
         /// <param name="traverseNum">トラバース計算回数</param>
         public static void DelTsuikaiData(ref TraverseData traverseData, int traverseNum)
         {
-            TraverseDataBlock traverseDataBlock = traverseData.SvyData;
+            TraverseSvyData traverseDataBlock = traverseData.SvyData;
             TkSurveyType tkSurveyType = traverseData.CurrentTkSurveyType;
             List<TraversePointData> pointDataList = traverseData.SvyData.PointDataList;
             List<TraversePointData> pointBackList = traverseData.SvyData.PointBackList;
