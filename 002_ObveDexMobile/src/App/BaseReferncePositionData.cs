@@ -1,3 +1,5 @@
+using ObveDex.Mobile.Common;
+
 namespace ObveDex.Mobile.App
 {
 	public abstract class BaseReferncePositionData
