@@ -69,6 +69,9 @@ namespace ObveDex.Mobile.Common
 			/// <summary>高さの移動量を記録した点の移動量（その他の点は NaN）</summary>
 			public double HOffset { get; set; }
 
+			/// <summary>観測点を測った GNSS 観測データの ID（無い場合は null）</summary>
+			public int? RawID { get; set; }
+
 			/// <summary>水平の計算に使えるか</summary>
 			internal bool IsHorizontal
 			{

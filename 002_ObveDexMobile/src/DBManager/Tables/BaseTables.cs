@@ -104,9 +104,14 @@ namespace ObveDex.Mobile.DBManager.Tables
                 dbConnection.RollBackTransaction();
                 return false;
             }
+            catch
+            {
+                dbConnection.RollBackTransaction();
+                throw;
+            }
         }
 
-        /// <summary>Updates this row with sqlText; true when a row was changed.</summary>
+        /// <summary>Updates this row with sqlText; true when a row was changed, false on a database error.</summary>
         public bool UpdateToDB(DBConnection dbConnection, string sqlText)
         {
             if (dbConnection == null)
@@ -118,7 +123,14 @@ namespace ObveDex.Mobile.DBManager.Tables
                 DbCommand sqlCommand = command;
                 OnSetupParameters(dbConnection, ref sqlCommand, true);
                 OnSetupDatas(dbConnection, ref sqlCommand, true, this);
-                return (0 < sqlCommand.ExecuteNonQuery());
+                try
+                {
+                    return (0 < sqlCommand.ExecuteNonQuery());
+                }
+                catch (DbException)
+                {
+                    return false;
+                }
             }
         }
 
@@ -287,6 +299,11 @@ namespace ObveDex.Mobile.DBManager.Tables
             {
                 dbConnection.RollBackTransaction();
                 return false;
+            }
+            catch
+            {
+                dbConnection.RollBackTransaction();
+                throw;
             }
         }
         #endregion
