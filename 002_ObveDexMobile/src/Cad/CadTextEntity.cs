@@ -57,7 +57,11 @@ namespace ObveDex.Mobile.Cad
             /// <summary>
             /// HRight_VBottom
             /// </summary>
-            HRight_VBottom
+            HRight_VBottom,
+            /// <summary>
+            /// Not set
+            /// </summary>
+            Unknown
         };
         #endregion
 

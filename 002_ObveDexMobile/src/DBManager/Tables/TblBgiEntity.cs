@@ -30,7 +30,7 @@ namespace ObveDex.Mobile.DBManager.Tables
             EOrder = -1;
             ColorCode = -1;
             LineStyle = LineStyle.NONE;
-            SourceType = SrcEntityType.NONE;
+            SourceType = SrcEntityType.None;
         }
         //Primary Key
         //----------------------------------------------------------------------
