@@ -43,6 +43,18 @@ namespace ObveDex.Mobile.Common
         }
 
         /// <summary>
+        /// 配列から取得
+        /// </summary>
+        /// <typeparam name="T">配列のデータ構造タイプ</typeparam>
+        /// <param name="array">取得元</param>
+        /// <param name="index">取得場所</param>
+        /// <returns></returns>
+        public static T Find<T>(T[] array, int index)
+        {
+            return array != null && 0 <= index && index < array.Length ? array[index] : default(T);
+        }
+
+        /// <summary>
         /// リストから取得
         /// </summary>
         /// <typeparam name="T">リストのデータ構造タイプ</typeparam>

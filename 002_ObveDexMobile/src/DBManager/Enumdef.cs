@@ -176,7 +176,8 @@ namespace ObveDex.Mobile.DBManager
         RateHeight,
         WidthHeight,
         Width2D,
-        WidthRate
+        WidthRate,
+        None
     }
 
     public enum StationType { NO, SP, STA, Cumulative }
