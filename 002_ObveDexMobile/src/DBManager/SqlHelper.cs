@@ -7,11 +7,11 @@ namespace ObveDex.Mobile.DBManager
     {
         /// <summary>
         /// Builds a search condition on an integer column, for example "BgiID = 5". The value is
-        /// an int, so the text cannot carry SQL.
+        /// an int, so the text cannot carry SQL; no value gives "BgiID IS NULL".
         /// </summary>
-        public static string MakeID(string columnName, int id)
+        public static string MakeID(string columnName, int? id)
         {
-            return string.Format("{0} = {1}", columnName, id);
+            return id.HasValue ? string.Format("{0} = {1}", columnName, id.Value) : columnName + " IS NULL";
         }
 
         /// <summary>
