@@ -259,12 +259,12 @@ namespace ObveDex.Mobile.App
             int maxWaitMs = 15000;
             int interval = 100;
             // 15000 / 100 gives 150 checks, about 15 seconds. The method returns as soon as the
-            // state is anything other than Connect, or silently when the time runs out.
+            // state is anything other than Connected, or silently when the time runs out.
             int count = maxWaitMs / interval;
             for (int i = 0; i < count; i++)
             {
                 // 通信がきれているか確認
-                if (TSControl.ConnectionState != CommunicationsState.Connect)
+                if (TSControl.ConnectionState != TSControl.TConnectionState.Connected)
                 {
                     break;
                 }

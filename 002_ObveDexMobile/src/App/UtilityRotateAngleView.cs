@@ -180,7 +180,7 @@ namespace ObveDex.Mobile.App
                 va = VA;
             }
 
-            if ((TSControl.ConnectionState == TSCtrlState.Online) && (ha != Angle.DataEmpty)
+            if ((TSControl.ConnectionState == TSControl.TConnectionState.Connected) && (ha != Angle.DataEmpty)
                 && (va != Angle.DataEmpty))
             {
                 // TurnTo blocks, so it runs off the UI thread.

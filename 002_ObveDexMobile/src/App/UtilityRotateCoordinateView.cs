@@ -90,7 +90,7 @@ namespace ObveDex.Mobile.App
 
             // All checks run before the target set is read, and nothing moves unless the station
             // is set up and the instrument is online.
-            if ((!CheckInputData(DataCenter, data)) || (TSControl == null) || (TSControl.ConnectionState != TSCtrlState.Online))
+            if ((!CheckInputData(DataCenter, data)) || (TSControl == null) || (TSControl.ConnectionState != TSControl.TConnectionState.Connected))
             {
                 return false;
             }

@@ -165,7 +165,7 @@ namespace ObveDex.Mobile.App
                 return false;
             }
 
-            if (TSControl.ConnectionState == TSCtrlState.Online)
+            if (TSControl.ConnectionState == TSControl.TConnectionState.Connected)
             {
                 // Live angle updates are switched on only for the search and switched off on both
                 // paths afterwards. CheckSearchFinshed reads them.
@@ -305,7 +305,7 @@ namespace ObveDex.Mobile.App
                 while (!SearchOperation.IsFinished())
                 {
                     //接続状態判断
-                    if (tsControl.ConnectionState != TSCtrlState.Online)
+                    if (tsControl.ConnectionState != TSControl.TConnectionState.Connected)
                     {
                         SearchOperation = null;
                         Errorcode = ErrorType.CommunicationError;
@@ -319,7 +319,7 @@ namespace ObveDex.Mobile.App
                         while (!SearchOperation.IsFinished())
                         {
                             await Task.Delay(10);
-                            if (tsControl.ConnectionState != TSCtrlState.Online)
+                            if (tsControl.ConnectionState != TSControl.TConnectionState.Connected)
                             {
                                 break;
                             }
@@ -399,7 +399,7 @@ namespace ObveDex.Mobile.App
                 var count = 0;
                 while (!tsControl.IsTargetIdLocked)
                 {
-                    if (tsControl.ConnectionState != TSCtrlState.Online)
+                    if (tsControl.ConnectionState != TSControl.TConnectionState.Connected)
                     {
                         return null;
                     }
@@ -425,7 +425,7 @@ namespace ObveDex.Mobile.App
             if ((tsControl != null)
                 && originalHA.HasValue
                 && originalVA.HasValue
-                && (tsControl.ConnectionState == TSCtrlState.Online))
+                && (tsControl.ConnectionState == TSControl.TConnectionState.Connected))
             {
                 tsControl.TurnTo(originalHA, originalVA, true);
             }

@@ -117,7 +117,7 @@ namespace ObveDex.Mobile.App
 
                     if (dbCoord != null)
                     {
-                        return CoordinateControl.ConvertToSurveyCoordinate(dbCoord);
+                        return Common.CoordinateControl.ConvertToSurveyCoordinate(dbCoord);
                     }
                 }
 
@@ -133,7 +133,7 @@ namespace ObveDex.Mobile.App
 
                     if (dbCoord != null)
                     {
-                        return CoordinateControl.ConvertToSurveyCoordinate(dbCoord);
+                        return Common.CoordinateControl.ConvertToSurveyCoordinate(dbCoord);
                     }
                 }
 
@@ -168,7 +168,7 @@ namespace ObveDex.Mobile.App
                     DBManager.DbElementPnt dbPnt = DBManager.DbElementPnt.SearchDB(dataCenter.DBConnection, pntID);
                     if (dbPnt != null)
                     {
-                        return CoordinateControl.ConvertToSurveyCoordinate(dbPnt);
+                        return Common.CoordinateControl.ConvertToSurveyCoordinate(dbPnt);
                     }
                 }
             }
@@ -242,14 +242,14 @@ namespace ObveDex.Mobile.App
         private static bool CheckInputData(DataCenter dataCenter, SurveyCoordinate coordBP, SurveyCoordinate coordEP)
         {
             // データが存在するか
-            if (!CoordinateControl.CheckCoordinate(coordBP.Coordinate))
+            if (!Common.CoordinateControl.CheckCoordinate(coordBP.Coordinate))
             {
                 // Both missing start and missing end give the same message, so the user is not
                 // told which one is empty.
                 Common.MesBox.ShowWarning(Properties.Resources.CommonMessage_NotCoordData);
                 return false;
             }
-            if (!CoordinateControl.CheckCoordinate(coordEP.Coordinate))
+            if (!Common.CoordinateControl.CheckCoordinate(coordEP.Coordinate))
             {
                 Common.MesBox.ShowWarning(Properties.Resources.CommonMessage_NotCoordData);
                 return false;

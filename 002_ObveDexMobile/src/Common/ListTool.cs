@@ -401,9 +401,9 @@ namespace ObveDex.Mobile.Common
             string stringFirstAxis = AppResources.ToString(prm.GetCoordinateFirst(coord));
             string stringSecondAxis = AppResources.ToString(prm.GetCoordinateSecond(coord));
             string stringThird = AppResources.ToString(prm.GetCoordinateThird(coord));
-            // FirstSecondThird gives first, second, third. Any other order puts the third value
+            // XYZ gives first, second, third. Any other order puts the third value
             // first, but only when a third value exists.
-            if (prm.Prm.CoordListOrder == CoordListOrder.FirstSecondThird)
+            if (prm.Prm.CoordListOrder == CoordinatePrmIO.TypeCoordZOrder.XYZ)
             {
                 // An empty third value drops to a two-part string, for example "N:1.000 E:2.000".
                 if (!string.IsNullOrEmpty(stringThird))
@@ -442,7 +442,7 @@ namespace ObveDex.Mobile.Common
             string stringThird = AppResources.ToString(prm.GetCoordinateThird(coord));
             // This has the same ordering rules as GetStringCoordinate, but uses the difference
             // labels.
-            if (prm.Prm.CoordListOrder == CoordListOrder.FirstSecondThird)
+            if (prm.Prm.CoordListOrder == CoordinatePrmIO.TypeCoordZOrder.XYZ)
             {
                 if (!string.IsNullOrEmpty(stringThird))
                 {
@@ -499,7 +499,7 @@ namespace ObveDex.Mobile.Common
         {
             string text = string.Empty;
             // TL追加処理
-            if (instrumnetHeightData.HeightMeasurementType == InstrumentHeightMeasurementType.TL)
+            if (instrumnetHeightData.HeightMeasurementType == HeightMeasurementType.TrueHeight)
             {
                 // TL
                 AddList(ObveDex.Mobile.App.Properties.Resources.StationDetail_Height_HI, instrumnetHeightData.HeightTrue, ref viewList);

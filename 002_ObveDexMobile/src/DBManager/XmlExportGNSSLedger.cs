@@ -1482,7 +1482,7 @@ namespace ObveDex.Mobile.DBManager
             XElement element = new XElement("date", firstRaw.TimeStamp.ToShortDateString());
             xml.Add(element);
 
-            string processor = firstRaw.DataSourceType == GnssDataSource.RtkNetwork ? "ＲＴＫ－ＧＮＳＳ（ＶＲＳ）" : "ＲＴＫ－ＧＰＳ";
+            string processor = firstRaw.DataSourceType == GNSSSurveySettings.Type.VRSRover ? "ＲＴＫ－ＧＮＳＳ（ＶＲＳ）" : "ＲＴＫ－ＧＰＳ";
             element = new XElement("analysisSoftware", processor);
             xml.Add(element);
 
@@ -1497,7 +1497,7 @@ namespace ObveDex.Mobile.DBManager
             element = new XElement("frequencyTypeRover", type);
             xml.Add(element);
 
-            string gnssMode = firstRaw.DataSourceType == GnssDataSource.RtkNetwork ? "ネットワーク型RTK" : "RTK-OTF";
+            string gnssMode = firstRaw.DataSourceType == GNSSSurveySettings.Type.VRSRover ? "ネットワーク型RTK" : "RTK-OTF";
             element = new XElement("gnssType", gnssMode);
             xml.Add(element);
 

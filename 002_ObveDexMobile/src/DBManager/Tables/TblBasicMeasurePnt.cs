@@ -119,7 +119,7 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static TblBasicMeasurePnt ReadFromDB(DBConnection dbConnection, int basicMsrPntID)
         {
             var tblBasicMeasurePnt = new TblBasicMeasurePnt();
-            return tblBasicMeasurePnt.ReadFromDB(dbConnection, basicMsrPntID);
+            return tblBasicMeasurePnt.ReadFromDB<TblBasicMeasurePnt>(dbConnection, basicMsrPntID);
         }
         /// <summary>
         /// Returns all rows in the base class's ascending order.
@@ -127,28 +127,28 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static List<TblBasicMeasurePnt> SearchDB(DBConnection dbConnection)
         {
             var table = new TblBasicMeasurePnt();
-            return table.SearchDB(dbConnection, null, table.GetOrderCommandUp());
+            return table.SearchDB<TblBasicMeasurePnt>(dbConnection, null, table.GetOrderCommandUp());
         }
         public static List<TblBasicMeasurePnt> SearchDB(DBConnection dbConnection, string searchCondition, string orderCondition)
         {
             var table = new TblBasicMeasurePnt();
-            return table.SearchDB(dbConnection, searchCondition, orderCondition);
+            return table.SearchDB<TblBasicMeasurePnt>(dbConnection, searchCondition, orderCondition);
         }
         public static List<TblBasicMeasurePnt> SearchDB(DBConnection dbConnection, string commandText)
         {
             var table = new TblBasicMeasurePnt();
-            return table.SearchDB(dbConnection, commandText);
+            return table.SearchDB<TblBasicMeasurePnt>(dbConnection, commandText);
         }
         public static int Count(DBConnection dbConnection, string searchCondition)
         {
             var table = new TblBasicMeasurePnt();
-            return table.Count(dbConnection, searchCondition);
+            return table.Count<TblBasicMeasurePnt>(dbConnection, searchCondition);
         }
 
         public static bool DeleteFromDB(DBConnection dbConnection, int basicMsrPntID)
         {
             var basicMeasurePnt = new TblBasicMeasurePnt();
-            return basicMeasurePnt.DeleteFromDB(dbConnection, basicMsrPntID);
+            return basicMeasurePnt.DeleteFromDB<TblBasicMeasurePnt>(dbConnection, basicMsrPntID);
         }
 
         /// <summary>
@@ -157,14 +157,14 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static int DeleteFromDB(DBConnection dbConnection, string searchCondition)
         {
             var basicMeasurePnt = new TblBasicMeasurePnt();
-            return basicMeasurePnt.DeleteFromDB(dbConnection, searchCondition);
+            return basicMeasurePnt.DeleteFromDB<TblBasicMeasurePnt>(dbConnection, searchCondition);
         }
 
 
         public static List<int> GetPrimarykeyList(DBConnection dbConnection, string searchCondition, bool desc)
         {
             var project = new TblBasicMeasurePnt();
-            return project.GetPrimarykeyList(dbConnection, searchCondition, desc);
+            return project.GetPrimarykeyList<TblBasicMeasurePnt>(dbConnection, searchCondition, desc);
         }
         public bool UpdateToDB(DBConnection dbConnection)
         {

@@ -119,12 +119,12 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static TblBgiLayer ReadFromDB(DBConnection dbConnection, int layerID)
         {
             var tblBgiLayer = new TblBgiLayer();
-            return tblBgiLayer.ReadFromDB(dbConnection, layerID);
+            return tblBgiLayer.ReadFromDB<TblBgiLayer>(dbConnection, layerID);
         }
         public static List<TblBgiLayer> SearchDB(DBConnection dbConnection, string searchCondition, string orderCondition)
         {
             var table = new TblBgiLayer();
-            return table.SearchDB(dbConnection, searchCondition, orderCondition);
+            return table.SearchDB<TblBgiLayer>(dbConnection, searchCondition, orderCondition);
         }
         /// <summary>
         /// Returns every layer of one drawing, unordered.
@@ -139,7 +139,7 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static int Count(DBConnection dbConnection, string searchCondition)
         {
             var project = new TblBgiLayer();
-            return project.Count(dbConnection, searchCondition);
+            return project.Count<TblBgiLayer>(dbConnection, searchCondition);
         }
         /// <summary>
         /// Despite the parameter name, the value is matched against the primary key LayerID, not
@@ -148,7 +148,7 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static bool DeleteFromDB(DBConnection dbConnection, int bgiID)
         {
             var table = new TblBgiLayer();
-            return table.DeleteFromDB(dbConnection, bgiID);
+            return table.DeleteFromDB<TblBgiLayer>(dbConnection, bgiID);
         }
         /// <summary>
         /// Removes all layers of one drawing; returns false when no row matched, for example for a
@@ -162,7 +162,7 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static List<int> GetPrimarykeyList(DBConnection dbConnection, string searchCondition, bool desc)
         {
             var project = new TblBgiLayer();
-            return project.GetPrimarykeyList(dbConnection, searchCondition, desc);
+            return project.GetPrimarykeyList<TblBgiLayer>(dbConnection, searchCondition, desc);
         }
         /// <summary>
         /// The update also rewrites BgiID, so changing it moves the layer to another drawing.

@@ -92,14 +92,14 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static TblBgiManager ReadFromDB(DBConnection dbConnection, int bgiID)
         {
             var tblBgiManager = new TblBgiManager();
-            return tblBgiManager.ReadFromDB(dbConnection, bgiID);
+            return tblBgiManager.ReadFromDB<TblBgiManager>(dbConnection, bgiID);
         }
 
         public static List<TblBgiManager> SearchDB(DBConnection dbConnection,
             string searchCondition, string orderCondition)
         {
             var table = new TblBgiManager();
-            return table.SearchDB(dbConnection, searchCondition, orderCondition);
+            return table.SearchDB<TblBgiManager>(dbConnection, searchCondition, orderCondition);
         }
       
         /// <summary>
@@ -109,7 +109,7 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static bool DeleteFromDB(DBConnection dbConnection, int bgiID)
         {
             var table = new TblBgiManager();
-            return table.DeleteFromDB(dbConnection, bgiID);
+            return table.DeleteFromDB<TblBgiManager>(dbConnection, bgiID);
         }
         public bool UpdateToDB(DBConnection dbConnection)
         {

@@ -78,12 +78,12 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static TblBgiPolylineVertex ReadFromDB(DBConnection dbConnection, Int32 entityID)
         {
             var tblBgiLayer = new TblBgiPolylineVertex();
-            return tblBgiLayer.ReadFromDB(dbConnection, entityID);
+            return tblBgiLayer.ReadFromDB<TblBgiPolylineVertex>(dbConnection, entityID);
         }
         public static List<TblBgiPolylineVertex> SearchDB(DBConnection dbConnection, string searchCondition, string orderCondition)
         {
             var table = new TblBgiPolylineVertex();
-            return table.SearchDB(dbConnection, searchCondition, orderCondition);
+            return table.SearchDB<TblBgiPolylineVertex>(dbConnection, searchCondition, orderCondition);
         }
         /// <summary>
         /// Despite the parameter name, the value is matched against EntityID, returning all
@@ -98,7 +98,7 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static Int32 Count(DBConnection dbConnection, string searchCondition)
         {
             var project = new TblBgiPolylineVertex();
-            return project.Count(dbConnection, searchCondition);
+            return project.Count<TblBgiPolylineVertex>(dbConnection, searchCondition);
         }
 
         /// <summary>
@@ -108,7 +108,7 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static bool DeleteFromDB(DBConnection dbConnection, Int32 id)
         {
             var table = new TblBgiPolylineVertex();
-            return table.DeleteFromDB(dbConnection, id);
+            return table.DeleteFromDB<TblBgiPolylineVertex>(dbConnection, id);
         }
 
         /// <summary>
@@ -123,7 +123,7 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static List<int> GetPrimarykeyList(DBConnection dbConnection, string searchCondition, bool desc)
         {
             var project = new TblBgiPolylineVertex();
-            return project.GetPrimarykeyList(dbConnection, searchCondition, desc);
+            return project.GetPrimarykeyList<TblBgiPolylineVertex>(dbConnection, searchCondition, desc);
         }
 
         public bool AddToDB(DBConnection dbConnection)
