@@ -466,7 +466,7 @@ namespace ObveDex.Mobile.Common
             {
                 if (TSControl != null)
                 {
-                    if (TSControl.ConnectionState == ConnectionState.ONLINE)
+                    if (TSControl.ConnectionState == TSControl.TConnectionState.Connected)
                     {
                         // The guide light blinks only if it was OFF, so a light the user has
                         // turned on is left alone.

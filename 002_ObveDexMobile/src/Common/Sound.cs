@@ -26,6 +26,10 @@ namespace ObveDex.Mobile.Common
             /// </summary>
             Fail,
             /// <summary>
+            /// [エラー] Fail と同じ音
+            /// </summary>
+            Err = Fail,
+            /// <summary>
             /// [測定]
             /// </summary>
             Measure,
