@@ -61,7 +61,18 @@ namespace ObveDex.Mobile.Cad
             /// <summary>
             /// Not set
             /// </summary>
-            Unknown
+            Unknown,
+
+            // Names the DXF importer uses for the same positions.
+            TopLeft = HLeft_VTop,
+            TopCenter = HCenter_VTop,
+            TopRight = HRight_VTop,
+            MiddleLeft = HLeft_VCenter,
+            MiddleCenter = HCenter_VCenter,
+            MiddleRight = HRight_VCenter,
+            BottomLeft = HLeft_VBottom,
+            BottomCenter = HCenter_VBottom,
+            BottomRight = HRight_VBottom
         };
         #endregion
 

@@ -28,7 +28,7 @@ namespace ObveDex.Mobile.Common
         /// <param name="list">取得元</param>
         /// <param name="index">取得場所</param>
         /// <returns></returns>
-        public static T Find<T>(List<T> list, int index)
+        public static T Find<T>(this List<T> list, int index)
         {
             // A null list or an out-of-range index returns default(T) instead of throwing; the
             // caller cannot tell that from a stored default value.

@@ -38,6 +38,10 @@ namespace ObveDex.Mobile.BgiManager.DXF
           BYBLOCK = 0
         , DEFAULT = 7
         , BYLAYER = 256
+        /// <summary>
+        /// Never produced by the reader; a layer check rejects it with BYLAYER.
+        /// </summary>
+        , UNKOWN = -1
     }
 
     enum DxfLineStyle
@@ -57,6 +61,7 @@ namespace ObveDex.Mobile.BgiManager.DXF
         , HIDDEN = 8
         , PHANTOM = 9
         , BYLAYER = 256
+        , UNKOWN = -1
     }
 
     /// <summary>

@@ -16,5 +16,14 @@ namespace ObveDex.Mobile.DBManager.Tables
         , TEXT
         , LWPOLYLINE
         , SPLINE
+        // Names the DXF importer uses for the same types.
+        , Arc = ARC
+        , Circle = CIRCLE
+        , Line = LINE
+        , Point = POINT
+        , Polyline = POLYLINE
+        , Text = TEXT
+        , LwPolyline = LWPOLYLINE
+        , Spline = SPLINE
     }
 }

@@ -1,0 +1,116 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
+using ObveDex.Mobile.Communications;
+using Xunit;
+using PortData = ObveDex.Mobile.Communications.SerialPortTool.SerialPortData;
+
+namespace ObveDexMobile.Tests
+{
+    public class CommunicationsTests
+    {
+        [Fact]
+        public void PortFiltersSelectByNameAndBluetoothPeer()
+        {
+            var ports = new List<PortData>
+            {
+                new PortData(1, "通信ポート (COM1)", @"ACPI\PNP0501\1", ""),
+                new PortData(5, "Bluetooth リンク経由の標準シリアル (COM5)", @"BTHENUM\{00001101-0000-1000-8000-00805F9B34FB}_LOCALMFG&0002\7&1&0&001122334455_C00000000", "TS-1"),
+                new PortData(6, "Bluetooth リンク経由の標準シリアル (COM6)", @"BTHENUM\{00001101-0000-1000-8000-00805F9B34FB}_LOCALMFG&0000\7&1&0&000000000000_000000000", ""),
+            };
+            Assert.Equal(new[] { 1 }, SerialPortTool.Filter(ports, new List<string> { "Serial Port", "通信ポート" }).ConvertAll(p => p.PortNo));
+            Assert.Equal(new[] { 5, 6 }, SerialPortTool.Filter(ports, new List<string> { "Bluetooth リンク経由" }).ConvertAll(p => p.PortNo));
+            Assert.Equal(new[] { 5 }, SerialPortTool.FilterBluetoothDevice(ports).ConvertAll(p => p.PortNo));
+        }
+
+        [Fact]
+        public void WriteExOnAClosedPortFails()
+        {
+            // No device: the port is never opened, so nothing can be sent.
+            var port = new BaseSerialPort { PortName = "COM250" };
+            Assert.False(port.WriteEx("GET/M/WI11\r\n"));
+        }
+
+        // A minimal FTP server for one session: answers the commands the client sends and
+        // stores an uploaded file in memory.
+        private static async Task<(string file, string name)> ServeOnce(TcpListener listener, string password)
+        {
+            using (var client = await listener.AcceptTcpClientAsync())
+            using (var stream = client.GetStream())
+            using (var reader = new StreamReader(stream, Encoding.ASCII))
+            {
+                var writer = new StreamWriter(stream, Encoding.ASCII) { NewLine = "\r\n", AutoFlush = true };
+                await writer.WriteLineAsync("220-Welcome\r\n220 ready");
+                TcpListener data = null;
+                string file = null, name = null;
+                string line;
+                while ((line = await reader.ReadLineAsync()) != null)
+                {
+                    string cmd = line.Split(' ')[0], arg = line.Length > cmd.Length ? line.Substring(cmd.Length + 1) : "";
+                    switch (cmd)
+                    {
+                        case "USER": await writer.WriteLineAsync("331 password"); break;
+                        case "PASS": await writer.WriteLineAsync(arg == password ? "230 ok" : "530 denied"); break;
+                        case "TYPE": await writer.WriteLineAsync("200 ok"); break;
+                        case "CWD": await writer.WriteLineAsync(arg == "logfiles" ? "250 ok" : "550 no"); break;
+                        case "PASV":
+                            data = new TcpListener(IPAddress.Loopback, 0);
+                            data.Start();
+                            int port = ((IPEndPoint)data.LocalEndpoint).Port;
+                            await writer.WriteLineAsync($"227 Entering Passive Mode (127,0,0,1,{port / 256},{port % 256})");
+                            break;
+                        case "STOR":
+                            name = arg;
+                            await writer.WriteLineAsync("150 open");
+                            using (var dc = await data.AcceptTcpClientAsync())
+                            using (var dr = new StreamReader(dc.GetStream()))
+                            {
+                                file = await dr.ReadToEndAsync();
+                            }
+                            data.Stop();
+                            await writer.WriteLineAsync("226 done");
+                            break;
+                        case "QUIT": await writer.WriteLineAsync("221 bye"); return (file, name);
+                        default: await writer.WriteLineAsync("502 no"); break;
+                    }
+                }
+                return (file, name);
+            }
+        }
+
+        [Fact]
+        public async Task FtpUploadsAFileIntoTheDirectory()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            try
+            {
+                int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+                var server = ServeOnce(listener, "secret");
+                var ftp = new FTP("127.0.0.1") { Port = port, ConnectionTimeout = 5000 };
+                Assert.True(ftp.Connect("user", "secret"));
+                Assert.False(ftp.ChangeDirectory("missing"));
+                Assert.True(ftp.ChangeDirectory("logfiles"));
+                using (var content = new MemoryStream(Encoding.ASCII.GetBytes("log line")))
+                {
+                    Assert.True(ftp.SendFile(content, "/tmp/out/20261213.zip"));
+                }
+                ftp.Disconnect();
+                Assert.Equal(("log line", "20261213.zip"), await server);
+
+                // Wrong password: the login is refused and the client is left disconnected.
+                server = ServeOnce(listener, "secret");
+                Assert.False(ftp.Connect("user", "wrong"));
+                Assert.False(ftp.IsConnected);
+                await server;
+            }
+            finally
+            {
+                listener.Stop();
+            }
+        }
+    }
+}
