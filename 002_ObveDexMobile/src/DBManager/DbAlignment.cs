@@ -88,17 +88,6 @@ namespace ObveDex.Mobile.DBManager
     #endregion staticメソッド
 
     #region メソッド
-    public bool ReadFromDB(DBConnection dbConnection, int id)
-    {
-      Tables.TblAlignment tbl = Tables.TblAlignment.ReadFromDB(dbConnection, id);
-      if (tbl != null)
-      {
-        tblAlignmentField = tbl;
-        return true;
-      }
-      return false;
-    }
-
     public void AddToDB(DBConnection dbConnection)
     {
       tblAlignmentField.AddToDB(dbConnection);
@@ -107,11 +96,6 @@ namespace ObveDex.Mobile.DBManager
     public void UpdateToDB(DBConnection dbConnection)
     {
       tblAlignmentField.UpdateToDB(dbConnection);
-    }
-
-    public void DeleteFromDB(DBConnection dbConnection)
-    {
-      tblAlignmentField.DeleteFromDB(dbConnection);
     }
     #endregion メソッド
   }

@@ -91,17 +91,6 @@ namespace ObveDex.Mobile.DBManager
     #endregion staticメソッド
 
     #region メソッド
-    public bool ReadFromDB(DBConnection dbConnection, int id)
-    {
-      Tables.TblBrake tbl = Tables.TblBrake.ReadFromDB(dbConnection, id);
-      if (tbl != null)
-      {
-        tblBrakeField = tbl;
-        return true;
-      }
-      return false;
-    }
-
     public void AddToDB(DBConnection dbConnection)
     {
       tblBrakeField.AddToDB(dbConnection);

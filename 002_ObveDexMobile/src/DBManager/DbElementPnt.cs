@@ -20,13 +20,6 @@ namespace ObveDex.Mobile.DBManager
       tblElementPntField = new Tables.TblElementPnt();
     }
 
-    /// <summary>An element point of the given coordinate (its rows are shared).</summary>
-    public DbElementPnt(DbCoordBase coord)
-      : base(coord.dbPointCtrlField, coord.tblCoordinateField)
-    {
-      tblElementPntField = new Tables.TblElementPnt();
-    }
-
     internal DbElementPnt(DbPointNameControl dbPointCtrl, Tables.TblCoordinate tblCoordinate, Tables.TblElementPnt tblElementPnt)
       : base(dbPointCtrl, tblCoordinate)
     {
@@ -48,6 +41,13 @@ namespace ObveDex.Mobile.DBManager
 
     /// <summary>累加距離</summary>
     public Distance CumulativeDist
+    {
+      get { return tblElementPntField.CumulativeDist; }
+      set { tblElementPntField.CumulativeDist = value; }
+    }
+
+    /// <summary>累加距離 (the same value; the app sets it from the point's position on the alignment)</summary>
+    public Distance _CumulativeDist
     {
       get { return tblElementPntField.CumulativeDist; }
       set { tblElementPntField.CumulativeDist = value; }

@@ -153,17 +153,6 @@ namespace ObveDex.Mobile.DBManager
     #endregion staticメソッド
 
     #region メソッド
-    public bool ReadFromDB(DBConnection dbConnection, int id)
-    {
-      Tables.TblGmElement tbl = Tables.TblGmElement.ReadFromDB(dbConnection, id);
-      if (tbl != null)
-      {
-        tblGmElementField = tbl;
-        return true;
-      }
-      return false;
-    }
-
     public void AddToDB(DBConnection dbConnection)
     {
       tblGmElementField.AddToDB(dbConnection);

@@ -137,7 +137,7 @@ namespace ObveDex.Mobile.DBManager
     /// and intermediate points (their coordinates too when autoCoordDelete, else the coordinates
     /// stay without the usage bit). Runs in the caller's transaction.
     /// </summary>
-    public static void DeleteRelatedDataFromDB(DBConnection dbConnection, int horizontalID, bool autoCoordDelete)
+    internal static void DeleteRelatedDataFromDB(DBConnection dbConnection, int horizontalID, bool autoCoordDelete)
     {
       string searchCondition = SqlHelper.MakeID("HorizontalID", horizontalID);
       // Geometry elements refer to the element points and IPs, so they go first.
@@ -151,17 +151,6 @@ namespace ObveDex.Mobile.DBManager
     #endregion staticメソッド
 
     #region メソッド
-    public bool ReadFromDB(DBConnection dbConnection, int id)
-    {
-      Tables.TblHorizontal tbl = Tables.TblHorizontal.ReadFromDB(dbConnection, id);
-      if (tbl != null)
-      {
-        tblHorizontalField = tbl;
-        return true;
-      }
-      return false;
-    }
-
     public void AddToDB(DBConnection dbConnection)
     {
       tblHorizontalField.AddToDB(dbConnection);

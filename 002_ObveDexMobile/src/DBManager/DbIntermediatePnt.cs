@@ -7,8 +7,8 @@ namespace ObveDex.Mobile.DBManager
   /// <summary>中間点 (測点杭)</summary>
   /// <remarks>
   /// Intermediate point (station stake) of a horizontal alignment: a coordinate with its point
-  /// name and an IntermediatePnt row, whose IntermediatePntID is the CoordID of the coordinate. The coordinate holds the
-  /// IntermediatePoint bit of PointType while the row exists.
+  /// name and an IntermediatePnt row, whose IntermediatePntID is the CoordID of the coordinate.
+  /// The coordinate holds the IntermediatePoint bit of PointType while the row exists.
   /// </remarks>
   public class DbIntermediatePnt : DbCoordBase
   {
@@ -16,13 +16,6 @@ namespace ObveDex.Mobile.DBManager
 
     public DbIntermediatePnt()
       : base()
-    {
-      tblIntermediatePntField = new Tables.TblIntermediatePnt();
-    }
-
-    /// <summary>An intermediate point of the given coordinate (its rows are shared).</summary>
-    public DbIntermediatePnt(DbCoordBase coord)
-      : base(coord.dbPointCtrlField, coord.tblCoordinateField)
     {
       tblIntermediatePntField = new Tables.TblIntermediatePnt();
     }
@@ -97,8 +90,9 @@ namespace ObveDex.Mobile.DBManager
     }
 
     /// <summary>
-    /// Deletes the intermediate point; with autoCoordDelete its coordinate too (and the point name
-    /// when nothing else refers to it), else the coordinate stays without the IntermediatePoint bit.
+    /// Deletes the intermediate point; with autoCoordDelete its coordinate too (and the point
+    /// name when nothing else refers to it), else the coordinate stays without the
+    /// IntermediatePoint bit.
     /// </summary>
     public static bool DeleteFromDB(DBConnection dbConnection, int id, bool autoCoordDelete)
     {
@@ -141,8 +135,8 @@ namespace ObveDex.Mobile.DBManager
     }
 
     /// <summary>
-    /// Stores the point name, the coordinate (with the IntermediatePoint bit) and the intermediate point
-    /// row in one transaction.
+    /// Stores the point name, the coordinate (with the IntermediatePoint bit) and the
+    /// intermediate point row in one transaction.
     /// </summary>
     public override void AddToDB(DBConnection dbConnection)
     {

@@ -21,13 +21,6 @@ namespace ObveDex.Mobile.DBManager
       tblPIField = new Tables.TblPI();
     }
 
-    /// <summary>An IP of the given coordinate (its rows are shared).</summary>
-    public DbPI(DbCoordBase coord)
-      : base(coord.dbPointCtrlField, coord.tblCoordinateField)
-    {
-      tblPIField = new Tables.TblPI();
-    }
-
     internal DbPI(DbPointNameControl dbPointCtrl, Tables.TblCoordinate tblCoordinate, Tables.TblPI tblPI)
       : base(dbPointCtrl, tblCoordinate)
     {
@@ -46,7 +39,6 @@ namespace ObveDex.Mobile.DBManager
       get { return tblPIField.HorizontalID; }
       set { tblPIField.HorizontalID = value; }
     }
-
 
     #region staticメソッド
     public static DbPI SearchDB(DBConnection dbConnection, int id)

@@ -104,17 +104,6 @@ namespace ObveDex.Mobile.DBManager
     #endregion staticメソッド
 
     #region メソッド
-    public bool ReadFromDB(DBConnection dbConnection, int id)
-    {
-      Tables.TblPVIPnt tbl = Tables.TblPVIPnt.ReadFromDB(dbConnection, id);
-      if (tbl != null)
-      {
-        tblPVIPntField = tbl;
-        return true;
-      }
-      return false;
-    }
-
     public void AddToDB(DBConnection dbConnection)
     {
       tblPVIPntField.AddToDB(dbConnection);

@@ -74,36 +74,15 @@ namespace ObveDex.Mobile.DBManager
       return list != null ? list.ConvertAll((Tables.TblVertical tbl) => new DbVertical(tbl)) : null;
     }
 
-    /// <summary>Deletes the vertical alignment with its PVI points.</summary>
-    public static void DeleteRelatedDataFromDB(DBConnection dbConnection, int verticalID)
+    /// <summary>Deletes the vertical alignment with its PVI points (in the caller's transaction).</summary>
+    internal static void DeleteRelatedDataFromDB(DBConnection dbConnection, int verticalID)
     {
-      try
-      {
-        dbConnection.BeginTransaction();
-        Tables.TblPVIPnt.DeleteFromDB(dbConnection, SqlHelper.MakeID("VerticalID", verticalID));
-        Tables.TblVertical.DeleteFromDB(dbConnection, verticalID);
-        dbConnection.CommitTransaction();
-      }
-      catch
-      {
-        dbConnection.RollBackTransaction();
-        throw;
-      }
+      Tables.TblPVIPnt.DeleteFromDB(dbConnection, SqlHelper.MakeID("VerticalID", verticalID));
+      Tables.TblVertical.DeleteFromDB(dbConnection, verticalID);
     }
     #endregion staticメソッド
 
     #region メソッド
-    public bool ReadFromDB(DBConnection dbConnection, int id)
-    {
-      Tables.TblVertical tbl = Tables.TblVertical.ReadFromDB(dbConnection, id);
-      if (tbl != null)
-      {
-        tblVerticalField = tbl;
-        return true;
-      }
-      return false;
-    }
-
     public void AddToDB(DBConnection dbConnection)
     {
       tblVerticalField.AddToDB(dbConnection);
