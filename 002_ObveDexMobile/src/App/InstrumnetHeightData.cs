@@ -163,7 +163,7 @@ namespace ObveDex.Mobile.App
             // In data-recorder mode the offsets and measurement type are left untouched.
             if (TSControl.IsDataRecorderMode == false)
             {
-                if (tsControl != null && tsControl.SensorData != null && tsControl.SensorData.ConnectionState == ConnectionState.Connected)
+                if (tsControl != null && tsControl.SensorData != null && tsControl.SensorData.ConnectionState == TSControl.TConnectionState.Connected)
                 {
                     Distance offH;
                     Distance offV;

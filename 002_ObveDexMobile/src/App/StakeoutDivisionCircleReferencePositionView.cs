@@ -6,6 +6,8 @@ using System.Threading.Tasks;
 
 namespace ObveDex.Mobile.App
 {
+    using Calculation = ObveDex.Mobile.Common.Calculation;
+
     /// <summary>
     /// 基準点ビュー
     /// </summary>

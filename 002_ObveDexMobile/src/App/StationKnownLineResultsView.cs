@@ -252,7 +252,7 @@ namespace ObveDex.Mobile.App
 			if (stationknownLineLogicData != null)
 			{
 				List<ResectionArray> arraryData = stationknownLineLogicData.ResectionArray;
-				Calculation.KnownLineResult calcResult = stationknownLineLogicData.KnownLineResult;
+				Common.Calculation.KnownLineResult calcResult = stationknownLineLogicData.KnownLineResult;
 
 				if (arraryData != null)
 				{
