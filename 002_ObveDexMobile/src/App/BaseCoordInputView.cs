@@ -33,7 +33,8 @@ namespace ObveDex.Mobile.App
         {
             UniquePointName = 0,
             ExsitSamePointName = 1,
-            OverWrite = 2
+            OverWrite = 2,
+            UnknownError = 3
         }
 
         /// <summary>

@@ -421,9 +421,11 @@ namespace ObveDex.Mobile.App
             JobSelect = 1,
             SaveCoord = 2,
             RecordRaw = 3,
+            RawDataConfirmation = RecordRaw,
             SubMenu = 4,
             StationSetup = 5,
             CoordinateNo = 6, 
+            CoordTransformation = 7,
         };
 
         /// <param name="dataCenter">データセンタークラス</param>

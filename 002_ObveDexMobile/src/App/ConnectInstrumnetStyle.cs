@@ -29,5 +29,9 @@ namespace ObveDex.Mobile.App
         /// TS-Moter（通信IDなし）
         /// </summary>
         TSMoterNoID,
+        Auto,
+        L1,
+        L2,
+        L5,
     }
 }

@@ -103,6 +103,7 @@ namespace ObveDex.Mobile.App
             /// saved settings.
             /// </summary>
             None,	// なし
+            Off = None,
             One,	// 1種類(インデックス予測)
             Two,	// 2種類(個人設定軸選択)	
         };

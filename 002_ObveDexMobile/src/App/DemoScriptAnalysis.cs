@@ -679,6 +679,7 @@ namespace ObveDex.Mobile.App
         public enum ErrType
         {
             NONE,
+            Noerr = NONE,
             INVALID,
             TIMEWRONG,
             COMMNDINVALID,

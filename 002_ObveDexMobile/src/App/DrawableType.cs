@@ -1087,5 +1087,17 @@ namespace ObveDex.Mobile.App
         x004_lc_trackinglight_voff,
         x005_bluetooth_ellipse,
         x007_change_appearance,
+        CoordSelectChecked,
+        CoordSelectUnChecked,
+        Icon_CoordFieldCheckSetting,
+        Icon_SelectCheckOn,
+        Icon_SelectCheckOff,
+        MapTypeCheckOn,
+        MapTypeCheckOff,
+        Measure,
+        MeasureGNSS,
+        icon_msr_rtk_fix,
+        icon_msr_rtk_error,
+        icon_msr_rtk_fix_caution,
     };
 }

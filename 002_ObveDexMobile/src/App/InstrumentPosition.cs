@@ -13,5 +13,7 @@ namespace ObveDex.Mobile.App
         /// その他
         /// </summary>
         Other,
+        Left,
+        Right,
     }
 }

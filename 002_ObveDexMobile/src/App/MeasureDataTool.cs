@@ -60,6 +60,7 @@ namespace ObveDex.Mobile.App
         public enum MeasureViewType
         {
             None,
+            Null = None,
             Angle,          //角度
             AngleAverage,   //角度平均
             AngleSigma,     //角度標準偏差
@@ -93,12 +94,15 @@ namespace ObveDex.Mobile.App
             PageDistance,       //距離
             PageSlope,          //斜面
             PageCoordinate,     //座標
+            PageCoord = PageCoordinate,
             PageBubble,         //円形気泡管
             PageAR,             // AR情報
             PageAdd0,           //追加
             PageAdd1,           //追加
             PageAdd2,           //追加
             PageAdd3,           //追加
+            PageStation,
+            PageCheckDist,
         };
 
         //Title 内部

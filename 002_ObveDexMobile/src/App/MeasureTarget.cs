@@ -13,6 +13,7 @@ namespace ObveDex.Mobile.App
         /// ノンプリズム
         /// </summary>
         DirectReflection,
+        Reflectorless = DirectReflection,
         /// <summary>
         /// リフレクタシート貼り付け
         /// </summary>
@@ -21,5 +22,7 @@ namespace ObveDex.Mobile.App
         /// 不明
         /// </summary>
         Unknown,
+        HighReflectiveFilm,
+        Target15,
     }
 }

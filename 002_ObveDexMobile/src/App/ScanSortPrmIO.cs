@@ -17,6 +17,7 @@ namespace ObveDex.Mobile.App
             /// order.
             /// </summary>
             New = 0,
+            Down = New,
             Old
         }
 

@@ -13,5 +13,6 @@ namespace ObveDex.Mobile.App
         /// 古い順
         /// </summary>
         Old,
+        Asc = Old,
     }
 }

@@ -13,5 +13,6 @@ namespace ObveDex.Mobile.App
         /// 点名
         /// </summary>
         PointName,
+        Asc_Desc,
     }
 }

@@ -427,6 +427,11 @@ namespace ObveDex.Mobile.App
             Prism360DegreePrismConst,
             Cateye360Degree,
             ReflectiveFoilSticker,
+            HighReflectiveFilm,
+            Ts_350_HT,
+            Ref_30mmPrism1,
+            Ref_62mmPrism1,
+            Ref_62mmPrism2,
         }
 
         /// <summary>

@@ -35,6 +35,7 @@ namespace ObveDex.Mobile.App
             /// a real survey class.
             /// </summary>
             UNKNOWN,
+            None = UNKNOWN,
             Class1,     //一等トラバース
             Class2,     //二等トラバース
             Class3,		//三等トラバース

@@ -60,6 +60,7 @@ namespace ObveDex.Mobile.App
         public enum FaceDirectionType
         {
             Face1,
+            Face1R = Face1,
             Face2,
             None,
         }
@@ -68,6 +69,7 @@ namespace ObveDex.Mobile.App
         {
             OFF,
             ALL,
+            ON = ALL,
             Half,
         }
 
@@ -85,6 +87,7 @@ namespace ObveDex.Mobile.App
             /// 追加点再測
             /// </summary>
             ReMsrTsuikai,
+            WeatherMode,
         }
         #endregion
 

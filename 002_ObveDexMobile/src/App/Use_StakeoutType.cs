@@ -14,6 +14,7 @@ namespace ObveDex.Mobile.App
         /// </summary>
         All,
         StakeoutPointAll,
+        StakeoutPoint = StakeoutPointAll,
         StakeoutPointMeasured,
         StakeoutPointNotMeasured
    }

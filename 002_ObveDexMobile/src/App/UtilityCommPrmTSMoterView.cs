@@ -21,6 +21,7 @@ namespace ObveDex.Mobile.App
                 BluetoothID,
                 USB,
                 Onbord,
+                ESeries,
             }
 
             #region Constructor

@@ -3743,7 +3743,7 @@ namespace ObveDex.Mobile.Cad
 
         public enum Rotation { R0, R90, R180, R270 }
 
-        public enum Type { Road = 0, XSection, Vertical, Expand }
+        public enum Type { Road = 0, XSection, Vertical, Expand, Default, VIKING }
 
         #endregion
 

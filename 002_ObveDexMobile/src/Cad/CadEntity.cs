@@ -23,7 +23,7 @@ namespace ObveDex.Mobile.Cad
 
         public enum LineStyle
         {
-            LayerDependence, SOLID, BORDER, CENTER, DASHDOT, DASHED, DIVIDE, DOT, HIDDEN, PHANTOM, NONE
+            LayerDependence, BYLAYER = LayerDependence, SOLID, BORDER, CENTER, DASHDOT, DASHED, DIVIDE, DOT, HIDDEN, PHANTOM, NONE
         };
 
         public enum SearchBound

@@ -26,6 +26,7 @@ namespace ObveDex.Mobile.Common
         /// The mil.
         /// </summary>
         Mil,
+        MIL = Mil,
         /// <summary>
         /// The radian.
         /// </summary>
@@ -395,6 +396,15 @@ namespace ObveDex.Mobile.Common
             // Exact match with the sentinel, so a computed value equal to 1e-37 also counts as
             // empty.
             get { return ((Angle)AngleValue != DataEmpty); }
+        }
+
+		//-------------------------------------
+        /// <summary>
+        /// The angle itself, read after a check of HasValue.
+        /// </summary>
+        public Angle Value
+        {
+            get { return this; }
         }
 
 		//-------------------------------------

@@ -225,15 +225,16 @@ namespace ObveDex.Mobile.Common
         #endregion
 
         /// <summary>
-        /// Clear stores -1 for this enum, which matches none of the named values and marks the
-        /// status as unknown.
+        /// Clear stores -1 for this enum, which is Unknown.
         /// </summary>
         public enum IMUAlignmentStatus
         {
             NotAvailable,
             Unaligned,
+            NotAligned = Unaligned,
             Coarse,
-            Fine
+            Fine,
+            Unknown = -1
         }
         /// <summary>
         /// As with the alignment status, -1 from Clear marks the state as unknown.

@@ -112,7 +112,8 @@ namespace ObveDex.Mobile.Common
             /// <summary>
             /// 測量成果未配置警告[CoarseLocation/エラー]
             /// </summary>
-            Coarse
+            Coarse,
+            NonSound
         }
 
         /// <summary>

@@ -36,7 +36,9 @@ namespace ObveDex.Mobile.Common
         public enum Station_SetupWay
         {
             Coordinate,
+            KNOWNPOINT = Coordinate,
             Angle,
+            Distance,
         }
 
         private class DefaultValue

@@ -4,7 +4,7 @@ namespace ObveDex.Mobile.Common
     /// Declaration order sets the stored values, so reordering members would change what saved
     /// settings mean.
     /// </summary>
-    public enum CoordInputType { Coordinate, LatiLong }
+    public enum CoordInputType { Coordinate, CoordinateSystem = Coordinate, LatiLong, DirectGNSS }
     public enum PointDspStyle { NO_AddDist, CumulativeDist, SP_CumulativeDist, SK_3digit, SK_2digit, Absolute }
     public enum DistanceUnit { Meter, IFeet, UFeet }
     public enum TemperatureUnit { Celsius, Fahrenheit }

@@ -21,12 +21,16 @@ namespace ObveDex.Mobile.Communications
         public enum ConnectError
         {
             None,
+            Success = None,
             Fail,
             BatteryLow,
             Timeout,
             SubscriptionNotSupported,
             SubscriptionExpired,
             SubscriptionExpireSoon,
+            SubscriptionNearRenewaltime = SubscriptionExpireSoon,
+            Disconnected,
+            PeripheralNotReady,
         }
 
         #region Variable

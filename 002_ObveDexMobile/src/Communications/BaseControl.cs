@@ -35,7 +35,7 @@ namespace ObveDex.Mobile.Communications
                 );
             }
         }
-        public void BeginInvoke(Delegate method, object[] @params)
+        public void BeginInvoke(Delegate method, params object[] @params)
         {
             if (Activity != null)
             {

@@ -243,6 +243,14 @@ namespace ObveDex.Mobile.Communications
             }
         }
 
+        /// <summary>
+        /// Reads the battery from the sensor itself (no power source event at hand).
+        /// </summary>
+        protected bool UpdateBattery(bool forceUpdate)
+        {
+            return UpdateBattery(forceUpdate, null);
+        }
+
         protected bool UpdateBattery(object sender, Brimeto.Ssi.Interfaces.Power.PowerSourceEventArgs e)
         {
             // The sender must be a boxed bool. True forces the events and the state update even

@@ -175,6 +175,14 @@ namespace ObveDex.Mobile.Communications
             Callback = callback;
         }
 
+        /// <summary>
+        /// For a command that takes no input (the input is null), so no type can be inferred.
+        /// </summary>
+        public void SetFunction(Brimeto.Ssi.ISensor? sensor, Object? input, Func<CommandItem, bool> function, Object? callback = null)
+        {
+            SetFunction<Object?>(sensor, input, function, callback);
+        }
+
         public void GetFunction(Brimeto.Ssi.ISensor? sensor,  Func<CommandItem, Object?> function, Object? callback = null)
         {
             Sensor = sensor;
@@ -439,6 +447,11 @@ namespace ObveDex.Mobile.Communications
             return SetCommand(CommandItem.Attribute.Normal, CommandItem.ID.None, millisecondsTimeout);
         }
 
+        public Boolean SetCommand(int timeout, Boolean waitOne)
+        {
+            return SetCommand(CommandItem.Attribute.Normal, CommandItem.ID.None, timeout, waitOne);
+        }
+
         public Boolean SetCommand()
         {
             return SetCommand(CommandItem.Attribute.Normal, CommandItem.ID.None);
@@ -460,6 +473,11 @@ namespace ObveDex.Mobile.Communications
                 return !waitOne || (waitOne && WaitOne(millisecondsTimeout));
             }
             return false;
+        }
+
+        public Boolean SetCommand(List<CommandItem>? list, int millisecondsTimeout)
+        {
+            return SetCommand(list, millisecondsTimeout, true);
         }
 
         static Boolean AddRangeList(List<CommandItem>? list, ref List<CommandItem>? listData)
@@ -495,6 +513,11 @@ namespace ObveDex.Mobile.Communications
         {
             // The default wait for a get is 1000 ms, which is shorter than SetTimeOut (3000 ms).
             return GetCommand<TResult>(type, commandID, 1000, defaultValue);
+        }
+
+        public TResult GetCommand<TResult>(CommandItem.Attribute type, CommandItem.ID commandID)
+        {
+            return GetCommand<TResult>(type, commandID, default(TResult)!);
         }
 
         public TResult GetCommand<TResult>(CommandItem.Attribute type, CommandItem.ID commandID, int millisecondsTimeout, TResult defaultValue)
@@ -533,6 +556,16 @@ namespace ObveDex.Mobile.Communications
         public TResult GetCommand<TResult>(TResult defaultValue)
         {
             return GetCommand<TResult>(CommandItem.Attribute.Normal, CommandItem.ID.None, defaultValue);
+        }
+
+        public TResult GetCommand<TResult>()
+        {
+            return GetCommand<TResult>(default(TResult)!);
+        }
+
+        public TResult GetInput<TResult>()
+        {
+            return GetInput<TResult>(default(TResult)!);
         }
 
         public TResult GetInput<TResult>(TResult defaultValue)

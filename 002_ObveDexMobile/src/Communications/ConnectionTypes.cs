@@ -25,6 +25,7 @@ namespace ObveDex.Mobile.Communications
         , ResumeConnectFailed
         , SuspendLost
         , GNSSInitFailed
+        , Unspecified
     }
 
     public delegate void HarButtonClickedEventHandler(object sender, HardButtonClickedEventArgs e);

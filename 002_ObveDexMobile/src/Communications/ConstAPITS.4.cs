@@ -544,6 +544,13 @@ namespace ObveDex.Mobile.Communications
 
         #region トラッキング停止
         /// <summary>
+        /// トラッキング停止 (no handler is detached)
+        /// </summary>
+        public static bool BeginStopTracking(Brimeto.Ssi.ISensor sensor)
+        {
+            return BeginStopTracking(sensor, null);
+        }
+        /// <summary>
         /// トラッキング停止
         /// </summary>
         public static bool BeginStopTracking(Brimeto.Ssi.ISensor sensor, EventHandler<TrackingObservationsEventArgs> MeasureCompleted_Tracking)

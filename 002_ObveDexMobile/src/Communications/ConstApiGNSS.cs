@@ -351,7 +351,7 @@ namespace ObveDex.Mobile.Communications
                     GetObservation<IIMUAlignmentStatusObservation>(ObservationType.IMUAlignmentStatus);
                 if (imu != null)
                 {
-                    gnssRawData.AlignmentStatus = imu.AlignmentStatus;
+                    gnssRawData.AlignmentStatus = (GNSSRawData.IMUAlignmentStatus)imu.AlignmentStatus;
                 }
                 // Velocity
                 IVelocityObservation velocity = observationContainer.
@@ -367,7 +367,7 @@ namespace ObveDex.Mobile.Communications
                     GetObservation<IMotionStateObservation>(ObservationType.MotionState);
                 if (motionState != null)
                 {
-                    gnssRawData.State = motionState.State;
+                    gnssRawData.State = (GNSSRawData.MotionState)motionState.State;
                 }
                 // Tilt
                 ITiltObservation tilt = observationContainer.

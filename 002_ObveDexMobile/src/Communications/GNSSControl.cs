@@ -33,6 +33,7 @@ namespace ObveDex.Mobile.Communications
             Ok,
             NeedsCalibration,
             CalibrationExpired,
+            Unknown,
         }
 
         /// <summary>
@@ -576,7 +577,25 @@ namespace ObveDex.Mobile.Communications
             {
                 return false;
             }
-            return sensor.Disconnect(mode);
+            return sensor.Disconnect(ToSsiDisconnectMode(mode));
+        }
+
+        /// <summary>
+        /// The SDK's own disconnect mode for each mode of this class.
+        /// </summary>
+        private static Brimeto.Ssi.DisconnectMode ToSsiDisconnectMode(DisconnectMode mode)
+        {
+            switch (mode)
+            {
+                case DisconnectMode.ShutDown:
+                    return Brimeto.Ssi.DisconnectMode.StopIfInstrumentSupportsIt;
+                case DisconnectMode.RestartCommunication:
+                    return Brimeto.Ssi.DisconnectMode.PreserveConnectionSettings;
+                case DisconnectMode.Restart:
+                    return Brimeto.Ssi.DisconnectMode.Normal;
+                default:
+                    return Brimeto.Ssi.DisconnectMode.Continuous;
+            }
         }
 
         public async Task<bool> Reconnect()
@@ -938,9 +957,16 @@ namespace ObveDex.Mobile.Communications
         {
             if (this.SensorData != null)
             {
-                return ConstApiGNSS.GetInertialNavigationMode(this.SensorData.Sensor);
+                switch (ConstApiGNSS.GetInertialNavigationMode(this.SensorData.Sensor))
+                {
+                    case Brimeto.Ssi.Interfaces.Gnss.InertialNavigation.InertialNavigationMode.Off:
+                        return InertialNavigationMode.Off;
+                    case Brimeto.Ssi.Interfaces.Gnss.InertialNavigation.InertialNavigationMode.RTKTilt:
+                        return InertialNavigationMode.SurveyPole;
+                }
             }
-            // With no sensor this returns -1, a value outside the enum; callers comparing against
+            // With no sensor, or an SDK mode with no name here, this returns -1, a value outside the
+            // enum; callers comparing against
             // the named members get no match.
             return (InertialNavigationMode)(-1);
         }
@@ -954,7 +980,14 @@ namespace ObveDex.Mobile.Communications
         {
             if (this.SensorData != null)
             {
-                return await ConstApiGNSS.SetInertialNavigationMode(this.SensorData.Sensor, newState);
+                // The SDK has no mode for a vehicle, so OffRoadVehicle cannot be set.
+                switch (newState)
+                {
+                    case InertialNavigationMode.Off:
+                        return await ConstApiGNSS.SetInertialNavigationMode(this.SensorData.Sensor, Brimeto.Ssi.Interfaces.Gnss.InertialNavigation.InertialNavigationMode.Off);
+                    case InertialNavigationMode.SurveyPole:
+                        return await ConstApiGNSS.SetInertialNavigationMode(this.SensorData.Sensor, Brimeto.Ssi.Interfaces.Gnss.InertialNavigation.InertialNavigationMode.RTKTilt);
+                }
             }
             return false;
         }

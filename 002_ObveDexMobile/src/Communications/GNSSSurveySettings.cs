@@ -119,6 +119,7 @@ namespace ObveDex.Mobile.Communications
             /// </summary>
             Unknown = -1,
             VRSRover,
+            VRS = VRSRover,
             RTKRover,
             RTKBase,
             RTKLongRangeRover,
@@ -593,6 +594,18 @@ namespace ObveDex.Mobile.Communications
 
             NS_JGD2011_VRS_CMR_X = 47,
             NS_JGD2011_VRS_RTCM = 48,
+
+            TJ_RTK_RTCM23 = 49,
+            TJ_RTK_RTCM23_GPS = 50,
+            TJ_RTK_RTCM24_GPS = 51,
+            TJ_RTK_RTCM30 = 52,
+            TJ_RTK_RTCM30_GPS = 53,
+            TJ_RTK_RTCM31 = 54,
+            TJ_RTK_RTCM32 = 55,
+            TJ_RTK_RTCM32_GLO = 56,
+            TJ_RTK_RTCM32_MSM = 57,
+            TJ_RTK_RTCM32_MSM5 = 58,
+            TJ_RTK_RTCM32_MSM7 = 59,
             #endregion
         }
 

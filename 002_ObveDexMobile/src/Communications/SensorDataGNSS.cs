@@ -21,7 +21,7 @@ namespace ObveDex.Mobile.Communications
         /// <summary>
         /// 전자기포 최종 수신 정보
         /// </summary>
-        private GNSSControl.TiltData lastTiltDataField = null;
+        private GNSSControl.TiltData lastTiltDataField;
 
         /// <summary>
         /// インスタンス

@@ -317,7 +317,7 @@ namespace ObveDex.Mobile.Communications
 
                 // The command thread must be running before AutoConnect, because SDK calls are
                 // routed through it.
-                this.CommandThread.Start();
+                CommandThread.Start();
 
                 // The state handler is attached before connecting so the Connected transition is
                 // caught; on every failure path it is removed again so that handlers do not pile
@@ -350,7 +350,7 @@ namespace ObveDex.Mobile.Communications
 
                 // After a failed connect the sensor manager releases the device, so the next
                 // attempt starts from a clean state.
-                this.SensorManagerCommon.DisconnectSensor();
+                SensorManagerCommon.DisconnectSensor();
             }
             return false;
         }

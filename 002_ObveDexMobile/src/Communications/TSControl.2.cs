@@ -110,9 +110,19 @@ namespace ObveDex.Mobile.Communications
     {
         StartAccMsr
         ,
+        StartAccurateMsr = StartAccMsr
+        ,
+        StartMsrAccurate = StartAccMsr
+        ,
         StartNormalMsr
         ,
+        StartMsrNormal = StartNormalMsr
+        ,
+        StartQuickMsr = StartNormalMsr
+        ,
         StartTrackingMsr
+        ,
+        StartMsrContinuous = StartTrackingMsr
         ,
         GetDistData
         ,
@@ -121,6 +131,12 @@ namespace ObveDex.Mobile.Communications
         StopMsr
         ,
         ResetMsr
+        ,
+        StartMsr
+        ,
+        KeepMsr
+        ,
+        TimeOutMsr
     }
 
     /// <summary>

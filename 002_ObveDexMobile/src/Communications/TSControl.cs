@@ -3724,7 +3724,9 @@ namespace ObveDex.Mobile.Communications
 		public enum AngleStatus
 		{
 			MSR_STABLE,
-			MSR_MOVING
+			OK = MSR_STABLE,
+			MSR_MOVING,
+			ANGLE_NOTUSED
 		}
 
 		public enum CalibrationState
@@ -3745,7 +3747,8 @@ namespace ObveDex.Mobile.Communications
 		{
 			OFF,
 			TCR_SINGLE,
-			TCR_DUAL
+			TCR_DUAL,
+			ON
 		}
 
 		public enum CorrectionValue
@@ -3757,14 +3760,18 @@ namespace ObveDex.Mobile.Communications
 		public enum CurrentUsed
 		{
 			BATTERY_LEFT,
+			IntBattery = BATTERY_LEFT,
 			BATTERY_RIGHT,
-			EXBATTERY
+			EXBATTERY,
+			ExtBattery = EXBATTERY
 		}
 
 		public enum DistDataType
 		{
 			DIST_NONE,
-			DIST_EXIST
+			DIST_UNGET = DIST_NONE,
+			DIST_EXIST,
+			DIST_GET = DIST_EXIST
 		}
 
 		public delegate bool DoYouSetValuesInTSDelegate(DoYouSetData data);
@@ -3816,7 +3823,9 @@ namespace ObveDex.Mobile.Communications
 			ON_NORMAL,
 			ON_FAST,
 			ON_VERYFAST,
-			ON_SLOW
+			ON_SLOW,
+			ON_LOW,
+			ON_HIGH
 		}
 
 		/// <summary>
@@ -3884,7 +3893,9 @@ namespace ObveDex.Mobile.Communications
 		public enum MeasuringType
 		{
 			OFF,
+			MSR_END = OFF,
 			ON,
+			MSRING = ON,
 			OnFocus
 		}
 
@@ -3899,6 +3910,7 @@ namespace ObveDex.Mobile.Communications
 		public enum MsrTarget
 		{
 			TARGET_PR,
+			MSR_PRISM = TARGET_PR,
 			TARGET_DR,
 			TARGET_RS
 		}
@@ -4196,6 +4208,7 @@ namespace ObveDex.Mobile.Communications
 		{
 			Unknown = -1,
 			BellerioDR,
+			Bellerio = BellerioDR,
 			Topcon,
 			Topcon2,
 			Sokkia,
@@ -4232,7 +4245,8 @@ namespace ObveDex.Mobile.Communications
 			TILT_NeedsCalibration,
 			TILT_AngleSensorNeedsCheck,
 			TILT_AngleSensorNeedsCalibration,
-			TILT_AngleSensorCalibrationLimitsExceeded
+			TILT_AngleSensorCalibrationLimitsExceeded,
+			TILT_NON_INIT
 		}
 
 		public enum TiltSensorType

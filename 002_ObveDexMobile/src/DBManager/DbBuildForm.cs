@@ -114,5 +114,10 @@ namespace ObveDex.Mobile.DBManager
       // Flagged 0x04: after the change only when every form of the section is flagged so.
       return (list == null) || !list.Exists(delegate (DbBuildForm bf) { return (bf.Attributes & BeforeXSectChange) == 0; });
     }
+
+    public void AddToDB(DBConnection dbConnection)
+    {
+      tblBuildFormField.AddToDB(dbConnection);
+    }
   }
 }

@@ -137,5 +137,10 @@ namespace ObveDex.Mobile.DBManager
       }
       return retValue;
     }
+
+    public void AddToDB(DBConnection dbConnection)
+    {
+      tblComposedPntField.AddToDB(dbConnection);
+    }
   }
 }

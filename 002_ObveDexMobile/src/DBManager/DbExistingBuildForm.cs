@@ -55,5 +55,10 @@ namespace ObveDex.Mobile.DBManager
       }
       return retValue;
     }
+
+    public void AddToDB(DBConnection dbConnection)
+    {
+      tblExistingBuildFormField.AddToDB(dbConnection);
+    }
   }
 }

@@ -69,5 +69,10 @@ namespace ObveDex.Mobile.DBManager
       }
       return retValue;
     }
+
+    public void AddToDB(DBConnection dbConnection)
+    {
+      tblExistingComposedPntField.AddToDB(dbConnection);
+    }
   }
 }

@@ -121,5 +121,10 @@ namespace ObveDex.Mobile.DBManager
       }
       return retValue;
     }
+
+    public void AddToDB(DBConnection dbConnection)
+    {
+      tblFormControlMeasurePntField.AddToDB(dbConnection);
+    }
   }
 }

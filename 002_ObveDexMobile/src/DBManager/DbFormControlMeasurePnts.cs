@@ -94,5 +94,10 @@ namespace ObveDex.Mobile.DBManager
       }
       return false;
     }
+
+    public void AddToDB(DBConnection dbConnection)
+    {
+      tblFormControlMeasurePntsField.AddToDB(dbConnection);
+    }
   }
 }

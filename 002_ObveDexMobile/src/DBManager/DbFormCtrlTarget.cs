@@ -93,5 +93,10 @@ namespace ObveDex.Mobile.DBManager
       }
       return retValue;
     }
+
+    public void AddToDB(DBConnection dbConnection)
+    {
+      tblFormCtrlTargetField.AddToDB(dbConnection);
+    }
   }
 }

@@ -60,5 +60,10 @@ namespace ObveDex.Mobile.DBManager
       }
       return retValue;
     }
+
+    public void AddToDB(DBConnection dbConnection)
+    {
+      tblFormCtrlTargetPntField.AddToDB(dbConnection);
+    }
   }
 }

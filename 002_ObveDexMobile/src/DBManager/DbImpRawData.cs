@@ -81,5 +81,10 @@ namespace ObveDex.Mobile.DBManager
       Tables.TblImpRawData tbl = Tables.TblImpRawData.ReadFromDB(dbConnection, id);
       return (tbl != null) ? new DbImpRawData(tbl) : null;
     }
+
+    public void AddToDB(DBConnection dbConnection)
+    {
+      tblImpRawDataField.AddToDB(dbConnection);
+    }
   }
 }

@@ -35,5 +35,10 @@ namespace ObveDex.Mobile.DBManager
       Tables.TblXSectType tbl = Tables.TblXSectType.ReadFromDB(dbConnection, id);
       return (tbl != null) ? new DbXSectType(tbl) : null;
     }
+
+    public void AddToDB(DBConnection dbConnection)
+    {
+      tblXSectTypeField.AddToDB(dbConnection);
+    }
   }
 }

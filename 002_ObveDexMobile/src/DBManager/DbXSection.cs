@@ -134,5 +134,10 @@ namespace ObveDex.Mobile.DBManager
       }
       return retValue;
     }
+
+    public void AddToDB(DBConnection dbConnection)
+    {
+      tblXSectionField.AddToDB(dbConnection);
+    }
   }
 }

@@ -67,5 +67,10 @@ namespace ObveDex.Mobile.DBManager
       }
       return retValue;
     }
+
+    public void AddToDB(DBConnection dbConnection)
+    {
+      tblXSectionsField.AddToDB(dbConnection);
+    }
   }
 }

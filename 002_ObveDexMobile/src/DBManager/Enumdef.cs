@@ -67,7 +67,8 @@ namespace ObveDex.Mobile.DBManager
         Class2,
         Class3,
         Class4,
-        RTK_GNSS
+        RTK_GNSS,
+        TS
     }
 
     public enum FormCtrlItemType
@@ -80,7 +81,10 @@ namespace ObveDex.Mobile.DBManager
         Depth,
         XSectArea,
         Area,
-        TwoPoint
+        TwoPoint,
+        All,
+        Nothing,
+        Template
     }
 
     public enum FormCtrlItemUserType
@@ -89,7 +93,8 @@ namespace ObveDex.Mobile.DBManager
         HeightComposedPnt,
         Width,
         SlopeLength,
-        Depth
+        Depth,
+        Unknown
     }
 
     public enum FormCtrlPntType
@@ -108,7 +113,7 @@ namespace ObveDex.Mobile.DBManager
 
     public enum HorizontalMethod { IPCoord, IPAngDist, BearingDist, Element }
 
-    public enum IPType { Normal, Hairpin }
+    public enum IPType { Normal, Hairpin, Unknown }
 
     /// <summary>
     /// Values are implicit, starting with Unfixed as zero.
@@ -210,7 +215,7 @@ namespace ObveDex.Mobile.DBManager
 
     public enum TkPointType { Normal, Offset, Check }
 
-    public enum TkSurveyType { Traverse, Brder, Radial }
+    public enum TkSurveyType { Traverse, Trb = Traverse, Brder, Radial }
 
     public enum VerticalPviType { StartPoint, IntermediatePoint, EndPoint }
 

@@ -6,7 +6,13 @@ namespace ObveDex.Mobile.DBManager
         /// TSForm2006 is zero and is the default job type.
         /// </summary>
         TSForm2006,
+        Normal = TSForm2006,
 
-        Muramasa
+        Muramasa,
+        Control,
+        Coordinate,
+        GNSSRTKStakeout,
+        SiteMeasure,
+        MeasureSite = SiteMeasure
     }
 }

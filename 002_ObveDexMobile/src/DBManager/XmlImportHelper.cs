@@ -44,6 +44,12 @@ namespace ObveDex.Mobile.DBManager
         /// <summary>CrsID of each CRS written by ConvertCRS, by CRSName</summary>
         private Dictionary<string, int> CrsIDList { get; } = new Dictionary<string, int>();
 
+        /// <summary>StationID of each station written by ConvertSurveySets, by the SurveySets name</summary>
+        private Dictionary<string, int> StationIDList { get; } = new Dictionary<string, int>();
+
+        /// <summary>XSectTypeID of each kind of work written by ConvertXSections, by name</summary>
+        private Dictionary<string, int> XSectTypeIDList { get; } = new Dictionary<string, int>();
+
         #region Load
 
         /// <summary>
@@ -651,6 +657,455 @@ namespace ObveDex.Mobile.DBManager
         }
         #endregion
 
+        #region XSections
+
+        /// <summary>
+        /// Writes the cross sections: first the reference points (Pnt) the sections aim at, then
+        /// each XSections element as a section set with its sections, build forms, composed points,
+        /// existing forms and form-control targets.
+        /// </summary>
+        /// <remarks>
+        /// XmlExportHelper writes a section whose shape changes as two XSection elements at the same
+        /// cumulative distance: the part before the change without xSectChg, then the part after it
+        /// with xSectChg="true". Such a pair is read back into one section record (XSectChg2 2), the
+        /// forms of the part before marked 0x04 and those of the part after marked XSectChg. A
+        /// single element with xSectChg="true" is a section that is not split (XSectChg2 1).
+        /// </remarks>
+        /// <exception cref="XmlSchemaException">A reference names an alignment, vertical alignment,
+        /// section, build form or composed point the file does not define.</exception>
+        public bool ConvertXSections()
+        {
+            XmlElement root = this.Document?.DocumentElement;
+            if (root == null || this.DBConnection == null)
+            {
+                return false;
+            }
+            Dictionary<string, DbXSectionRefPnt> refPnts = ConvertXSectionRefPnts(root);
+            foreach (XmlElement element in Elements(root, "XSections"))
+            {
+                ConvertXSectionSet(element, refPnts);
+            }
+            return true;
+        }
+
+        /// <summary>Writes each Pnt element as a section reference point; the first of each name is kept.</summary>
+        private Dictionary<string, DbXSectionRefPnt> ConvertXSectionRefPnts(XmlElement root)
+        {
+            var refPnts = new Dictionary<string, DbXSectionRefPnt>();
+            foreach (XmlElement element in Elements(root, "Pnt"))
+            {
+                string pntName = element.GetAttribute("pntName");
+                if (refPnts.ContainsKey(pntName))
+                {
+                    continue;
+                }
+                var refPnt = new DbXSectionRefPnt();
+                refPnt.PointCtrl.PointName = pntName;
+                refPnt.GroupName = element.GetAttribute("group");
+                // A point written without a time is a date only (midnight).
+                refPnt.MsrDate = ParseDate(element.GetAttribute("timeStamp")) ?? DateTime.UtcNow.Date;
+                refPnt.Note = element.GetAttribute("desc");
+                refPnt.CoordValue = ParseCoordText(element.InnerText);
+                refPnt.PointType = PointTypeT.Undefined;
+                refPnt.DataSource = DataSource.Design;
+                refPnt.RecordedFunction = RecordedFunction.Undefined;
+                refPnt.AddToDB(this.DBConnection);
+                refPnts[pntName] = refPnt;
+            }
+            return refPnts;
+        }
+
+        private void ConvertXSectionSet(XmlElement element, Dictionary<string, DbXSectionRefPnt> refPnts)
+        {
+            DbAlignment alignment = FindAlignment(element.GetAttribute("refAlign"));
+            if (alignment == null)
+            {
+                throw new XmlSchemaException();
+            }
+            string refVertical = element.GetAttribute("refVertical");
+            List<DbVertical> verticals = DbVertical.GetVerticalListFromDB(this.DBConnection, alignment.AlignmentID);
+            DbVertical vertical = (verticals == null) ? null : verticals.Find(delegate (DbVertical v) { return v.Name == refVertical; });
+            if (vertical == null)
+            {
+                throw new XmlSchemaException();
+            }
+
+            var xSections = new DbXSections();
+            xSections.AlignmentID = alignment.AlignmentID;
+            xSections.VerticalID = vertical.VerticalID;
+            // Only alignment="false" is written; an absent attribute leaves the flag unset.
+            string alignmentValid = element.GetAttribute("alignment");
+            if (alignmentValid == "false")
+            {
+                xSections.AlignmentValid = false;
+            }
+            else if (alignmentValid == "true")
+            {
+                xSections.AlignmentValid = true;
+            }
+            xSections.ProjectPhase = element.GetAttribute("projectPhase");
+            xSections.AddToDB(this.DBConnection);
+
+            var sectionElements = new List<XmlElement>(Elements(element, "XSection"));
+            var xSectionList = new List<DbXSection>();
+            for (int i = 0; i < sectionElements.Count; i++)
+            {
+                XmlElement before = sectionElements[i];
+                XmlElement after = null;
+                if (i + 1 < sectionElements.Count && !IsXSectChg(before) && IsXSectChg(sectionElements[i + 1]) &&
+                    IsSameDist(ParseDistance(before.GetAttribute("cumulativeDist")), ParseDistance(sectionElements[i + 1].GetAttribute("cumulativeDist"))))
+                {
+                    after = sectionElements[++i];
+                }
+                xSectionList.Add(ConvertXSection(xSections, before, after, refPnts));
+            }
+
+            // From schema 4.0 on the targets follow the sections; in 2.0 they are inside each BuildForm.
+            foreach (XmlElement targetElement in Elements(element, "FormCtrlTarget"))
+            {
+                ConvertFormCtrlTarget(targetElement, xSections, xSectionList);
+            }
+        }
+
+        /// <summary>Writes one section from a single XSection element, or from the pair before and after a change.</summary>
+        private DbXSection ConvertXSection(DbXSections xSections, XmlElement element, XmlElement after, Dictionary<string, DbXSectionRefPnt> refPnts)
+        {
+            var xSection = new DbXSection();
+            xSection.XSectionsID = xSections.XSectionsID;
+            xSection.XSectionName = element.GetAttribute("name");
+            xSection.CumulativeDist = ParseDistance(element.GetAttribute("cumulativeDist"));
+            xSection.ControlSect = (element.GetAttribute("controlSect") == "true");
+            xSection.DirectionAngle = ParseDirectionAngle(element.GetAttribute("directionAngle"));
+            xSection.TargetPntID = FindXSectionRefPntID(refPnts, element.GetAttribute("targetPntID"));
+            if (after == null)
+            {
+                xSection.XSectChg = IsXSectChg(element);
+                // 1: the shape changes here, but the section has no parts before and after.
+                xSection.XSectChg2 = xSection.XSectChg ? (int?)1 : null;
+            }
+            else
+            {
+                xSection.XSectChg = true;
+                xSection.XSectChg2 = 2;
+                xSection.XSectionName2 = after.GetAttribute("name");
+                xSection.ControlSect2 = (after.GetAttribute("controlSect") == "true") ? 0x02 : 0;
+                xSection.DirectionAngle2 = ParseDirectionAngle(after.GetAttribute("directionAngle"));
+                xSection.TargetPntID2 = FindXSectionRefPntID(refPnts, after.GetAttribute("targetPntID"));
+            }
+            xSection.Attributes = XSectAttributesT.DesignedData;
+            xSection.AddToDB(this.DBConnection);
+
+            if (after == null)
+            {
+                ConvertBuildForms(element, xSections, xSection, BuildFormAttributesT.None);
+            }
+            else
+            {
+                // 0x04: a form of the part before the change.
+                ConvertBuildForms(element, xSections, xSection, 0x04);
+                ConvertBuildForms(after, xSections, xSection, BuildFormAttributesT.XSectChg);
+            }
+            return xSection;
+        }
+
+        /// <summary>Writes the BuildForm and ExistingBuildForm elements of one XSection element.</summary>
+        private void ConvertBuildForms(XmlElement element, DbXSections xSections, DbXSection xSection, int attributes)
+        {
+            foreach (XmlElement formElement in Elements(element, "BuildForm"))
+            {
+                var buildForm = new DbBuildForm();
+                buildForm.XSectionID = xSection.XSectionID;
+                buildForm.Name = formElement.GetAttribute("name");
+                buildForm.XSectTypeID = GetXSectTypeID(formElement.GetAttribute("xSectType"));
+                buildForm.Attributes = attributes;
+                buildForm.AddToDB(this.DBConnection);
+
+                Dictionary<string, DbComposedPnt> composedPnts = ConvertComposedPnts(formElement, buildForm);
+
+                // Schema 2.0: the targets of the form, with the codes of its composed points as text.
+                foreach (XmlElement targetElement in Elements(formElement, "FormCtrlTarget"))
+                {
+                    var target = new DbFormCtrlTarget();
+                    SetFormCtrlTarget(targetElement, xSections, target);
+                    target.AddToDB(this.DBConnection);
+                    foreach (string code in targetElement.InnerText.Split(new[] { ' ', '\t', '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries))
+                    {
+                        DbComposedPnt composedPnt;
+                        if (!composedPnts.TryGetValue(code, out composedPnt))
+                        {
+                            throw new XmlSchemaException();
+                        }
+                        AddFormCtrlTargetPnt(target, buildForm, composedPnt);
+                    }
+                }
+            }
+
+            foreach (XmlElement formElement in Elements(element, "ExistingBuildForm"))
+            {
+                var existingForm = new DbExistingBuildForm();
+                existingForm.XSectionID = xSection.XSectionID;
+                existingForm.Name = formElement.GetAttribute("name");
+                existingForm.AddToDB(this.DBConnection);
+                foreach (XmlElement pntElement in Elements(formElement, "ExistingComposedPnt"))
+                {
+                    // "offset height"
+                    double[] values = ParseNumbers(pntElement.InnerText);
+                    if (values.Length < 2)
+                    {
+                        throw new XmlSchemaException();
+                    }
+                    var existingPnt = new DbExistingComposedPnt();
+                    existingPnt.ExistingBuildFormID = existingForm.ExistingBuildFormID;
+                    existingPnt.Name = pntElement.GetAttribute("name");
+                    existingPnt.CLOffset = values[0];
+                    existingPnt.H = values[1];
+                    existingPnt.AddToDB(this.DBConnection);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Writes the ComposedPnt elements of a build form. The first point gives its offset and
+        /// height; every later one gives the segment from the point before it on its side (the
+        /// centre point for the first point of a side), as XmlExportHelper.GetSlopeData writes it.
+        /// </summary>
+        /// <returns>The composed points by code.</returns>
+        private Dictionary<string, DbComposedPnt> ConvertComposedPnts(XmlElement formElement, DbBuildForm buildForm)
+        {
+            var composedPnts = new Dictionary<string, DbComposedPnt>();
+            DbComposedPnt first = null;
+            DbComposedPnt center = null;
+            DbComposedPnt lastLeft = null;
+            DbComposedPnt lastRight = null;
+            DbComposedPnt last = null;
+            foreach (XmlElement element in Elements(formElement, "ComposedPnt"))
+            {
+                var composedPnt = new DbComposedPnt();
+                composedPnt.BuildFormID = buildForm.BuildFormID;
+                composedPnt.CPCode = element.GetAttribute("code");
+                composedPnt.LocationType = ParseLocationType(element.GetAttribute("location"));
+                composedPnt.ComponentType = ParseComponentType(element.GetAttribute("componentType"));
+                // Only seriesPnt="false" is written.
+                composedPnt.SeriesPnt = (element.GetAttribute("seriesPnt") != "false");
+                // Schema 2.0 names the attribute slopeType, later versions dataType.
+                composedPnt.SlopeType = ParseSlopeType(element.HasAttribute("dataType") ? element.GetAttribute("dataType") : element.GetAttribute("slopeType"));
+                string existence = element.GetAttribute("existence");
+                if (existence == "true")
+                {
+                    composedPnt.Existence = true;
+                }
+                else if (existence == "false")
+                {
+                    composedPnt.Existence = false;
+                }
+
+                double[] values = ParseNumbers(element.InnerText);
+                if (values.Length < 2)
+                {
+                    throw new XmlSchemaException();
+                }
+                if (first == null)
+                {
+                    composedPnt.CLOffset = values[0];
+                    composedPnt.H = values[1];
+                    if (composedPnt.LocationType == LocationType.Center)
+                    {
+                        composedPnt.SlopeType = SlopeType.Center;
+                    }
+                }
+                else
+                {
+                    // Each side starts from the centre point; without one, from the point before.
+                    DbComposedPnt prev = (composedPnt.LocationType == LocationType.Left) ? lastLeft : lastRight;
+                    SetSlopeData(composedPnt, prev ?? center ?? last, values);
+                }
+                composedPnt.AddToDB(this.DBConnection);
+
+                if (first == null)
+                {
+                    first = composedPnt;
+                }
+                switch (composedPnt.LocationType)
+                {
+                    case LocationType.Center:
+                        if (center == null)
+                        {
+                            center = composedPnt;
+                        }
+                        break;
+                    case LocationType.Left:
+                        lastLeft = composedPnt;
+                        break;
+                    default:
+                        lastRight = composedPnt;
+                        break;
+                }
+                last = composedPnt;
+                if (!composedPnts.ContainsKey(composedPnt.CPCode))
+                {
+                    composedPnts[composedPnt.CPCode] = composedPnt;
+                }
+            }
+            return composedPnts;
+        }
+
+        /// <summary>
+        /// Offset and height of a composed point from the segment text, the reverse of
+        /// XmlExportHelper.GetSlopeData: "width percent" (PercentWidth), "width height change"
+        /// (WidthHeight), else "height change slope" with the width as slope times the height
+        /// change. The width is measured outwards from the point before (to the left for a left point).
+        /// </summary>
+        private static void SetSlopeData(DbComposedPnt composedPnt, DbComposedPnt prevPnt, double[] values)
+        {
+            double width;
+            double heightChange;
+            if (composedPnt.SlopeType == SlopeType.PercentWidth)
+            {
+                width = values[0];
+                heightChange = values[1] / 100.0 * Math.Abs(width);
+            }
+            else if (composedPnt.SlopeType == SlopeType.WidthHeight)
+            {
+                width = values[0];
+                heightChange = values[1];
+            }
+            else
+            {
+                // Schema 2.0 writes the rate without its sign; the width is then taken outwards.
+                heightChange = values[0];
+                width = values[1] * Math.Abs(heightChange);
+            }
+            double offset = (double)prevPnt.CLOffset;
+            composedPnt.CLOffset = (composedPnt.LocationType == LocationType.Left) ? offset - width : offset + width;
+            composedPnt.H = (double)prevPnt.H + heightChange;
+        }
+
+        /// <summary>Writes a schema 4.0 FormCtrlTarget element and its FormCtrlTargetPnt children.</summary>
+        private void ConvertFormCtrlTarget(XmlElement element, DbXSections xSections, List<DbXSection> xSectionList)
+        {
+            var target = new DbFormCtrlTarget();
+            SetFormCtrlTarget(element, xSections, target);
+            target.AddToDB(this.DBConnection);
+            foreach (XmlElement pntElement in Elements(element, "FormCtrlTargetPnt"))
+            {
+                Distance cumulativeDist = ParseDistance(pntElement.GetAttribute("cumulativeDist"));
+                DbXSection xSection = xSectionList.Find(delegate (DbXSection x) { return IsSameDist(x.CumulativeDist, cumulativeDist); });
+                if (xSection == null)
+                {
+                    throw new XmlSchemaException();
+                }
+                DbBuildForm buildForm;
+                DbComposedPnt composedPnt = FindComposedPnt(xSection, IsXSectChg(pntElement), pntElement.GetAttribute("buildFormName"), pntElement.GetAttribute("code"), out buildForm);
+                if (composedPnt == null)
+                {
+                    throw new XmlSchemaException();
+                }
+                AddFormCtrlTargetPnt(target, buildForm, composedPnt);
+            }
+        }
+
+        /// <summary>Attributes of a FormCtrlTarget element (workType only in schema 2.0).</summary>
+        private static void SetFormCtrlTarget(XmlElement element, DbXSections xSections, DbFormCtrlTarget target)
+        {
+            target.XSectionsID = xSections.XSectionsID;
+            target.WorkType = ParseFormCtrlWorkType(element.GetAttribute("workType"));
+            target.ControlItem = ParseFormCtrlItemType(element.GetAttribute("controlItem"));
+            target.TargetScope = element.GetAttribute("targetScope");
+            target.TargetRegio = element.GetAttribute("targetRegio");
+            target.TargetPntType = ParseFormCtrlPntType(element.GetAttribute("targetPntType"));
+        }
+
+        private void AddFormCtrlTargetPnt(DbFormCtrlTarget target, DbBuildForm buildForm, DbComposedPnt composedPnt)
+        {
+            var targetPnt = new DbFormCtrlTargetPnt();
+            targetPnt.FormCtrlTargetID = target.FormCtrlTargetID;
+            targetPnt.BuildFormID = buildForm.BuildFormID;
+            targetPnt.ComposedPntID = composedPnt.ComposedPntID;
+            targetPnt.AddToDB(this.DBConnection);
+        }
+
+        /// <summary>
+        /// The composed point with this code in the section's part before (xSectChg false) or after
+        /// the change, in the form of this name (any form when the name is empty).
+        /// </summary>
+        /// <returns>The point, or null when there is none; buildForm is its form.</returns>
+        private DbComposedPnt FindComposedPnt(DbXSection xSection, bool xSectChg, string buildFormName, string code, out DbBuildForm buildForm)
+        {
+            buildForm = null;
+            List<DbBuildForm> buildFormList = DbBuildForm.GetBuildFormListFromDB(this.DBConnection, xSection.XSectionID);
+            if (buildFormList == null)
+            {
+                return null;
+            }
+            foreach (DbBuildForm form in buildFormList)
+            {
+                if (!string.IsNullOrEmpty(buildFormName) && form.Name != buildFormName)
+                {
+                    continue;
+                }
+                // Only a section read from a pair of elements has forms of two parts.
+                if (xSection.XSectChg2 == 2 && form.CheckAttributesXSectChg(this.DBConnection) != xSectChg)
+                {
+                    continue;
+                }
+                List<DbComposedPnt> composedPntList = DbComposedPnt.GetComposedPntListFromDB(this.DBConnection, form.BuildFormID);
+                DbComposedPnt composedPnt = (composedPntList == null) ? null : composedPntList.Find(delegate (DbComposedPnt cp) { return cp.CPCode == code; });
+                if (composedPnt != null)
+                {
+                    buildForm = form;
+                    return composedPnt;
+                }
+            }
+            return null;
+        }
+
+        /// <summary>XSectTypeID of the kind of work, added on first use. No name is 掘削工, as XmlExportHelper writes a missing type.</summary>
+        private int GetXSectTypeID(string name)
+        {
+            if (string.IsNullOrEmpty(name))
+            {
+                name = "掘削工";
+            }
+            int xSectTypeID;
+            if (!this.XSectTypeIDList.TryGetValue(name, out xSectTypeID))
+            {
+                var xSectType = new DbXSectType();
+                xSectType.Name = name;
+                xSectType.AddToDB(this.DBConnection);
+                xSectTypeID = xSectType.XSectTypeID;
+                this.XSectTypeIDList[name] = xSectTypeID;
+            }
+            return xSectTypeID;
+        }
+
+        /// <summary>Alignment of this name in the job (null when there is none).</summary>
+        private DbAlignment FindAlignment(string name)
+        {
+            List<DbAlignment> alignments = DbAlignment.GetAlignmentListFromDB(this.DBConnection);
+            return (alignments == null) ? null : alignments.Find(delegate (DbAlignment a) { return a.Name == name; });
+        }
+
+        /// <exception cref="XmlSchemaException">A name that no Pnt element defines.</exception>
+        private static int? FindXSectionRefPntID(Dictionary<string, DbXSectionRefPnt> refPnts, string pntName)
+        {
+            if (string.IsNullOrEmpty(pntName))
+            {
+                return null;
+            }
+            DbXSectionRefPnt refPnt;
+            if (!refPnts.TryGetValue(pntName, out refPnt))
+            {
+                throw new XmlSchemaException();
+            }
+            return refPnt.XSectionRefPntID;
+        }
+
+        private static bool IsXSectChg(XmlElement element)
+        {
+            return element.GetAttribute("xSectChg") == "true";
+        }
+        #endregion
+
         #region SurveySets
 
         /// <summary>
@@ -693,6 +1148,8 @@ namespace ObveDex.Mobile.DBManager
                     }
                 }
                 station.AddToDB(this.DBConnection);
+                // MeasurePnt elements name their station by this name (surveySets).
+                this.StationIDList[element.GetAttribute("name")] = station.StationID;
 
                 foreach (XmlElement refElement in Elements(element, "SurveyRefPnt"))
                 {
@@ -723,6 +1180,203 @@ namespace ObveDex.Mobile.DBManager
             pointCtrl.PointName = pointName;
             pointCtrl.AddToDB(this.DBConnection);
             return pointCtrl.PointID;
+        }
+        #endregion
+
+        #region MeasurePnts
+
+        /// <summary>
+        /// Writes each MeasurePnts element as a form-control measure point group and its MeasurePnt
+        /// elements as measure points. Each point's observation is stored as imported raw data (the
+        /// station from surveySets, the time, target and GNSS counts); the point is tied to the
+        /// cross section at controlSect (the part after the change with xSectChg), the build form
+        /// and the composed point targetPnt names, or keeps targetPnt as the user's code.
+        /// Run after ConvertXSections and ConvertSurveySets.
+        /// </summary>
+        /// <param name="importMsrCoordinate">True to store each point's coordinate with its raw data.</param>
+        /// <returns>False when a group names an alignment, or a point a cross section, the job does not hold.</returns>
+        public bool ConvertMsrPnts(bool importMsrCoordinate)
+        {
+            XmlElement root = this.Document?.DocumentElement;
+            if (root == null || this.DBConnection == null)
+            {
+                return false;
+            }
+            foreach (XmlElement element in Elements(root, "MeasurePnts"))
+            {
+                var msrPnts = new DbFormControlMeasurePnts();
+                msrPnts.Classification = element.GetAttribute("classification");
+                msrPnts.WorkName = element.GetAttribute("koujimei");
+                // Schema 2.0 names the observer sokuteisha, later versions operator.
+                msrPnts.Observer = element.HasAttribute("operator") ? element.GetAttribute("operator") : element.GetAttribute("sokuteisha");
+                msrPnts.Note = element.GetAttribute("desc");
+                // Only deliverable groups are written to the file.
+                msrPnts.Deliverable = true;
+                List<DbXSection> xSectionList = null;
+                string refAlign = element.GetAttribute("refAlign");
+                if (!string.IsNullOrEmpty(refAlign))
+                {
+                    DbAlignment alignment = FindAlignment(refAlign);
+                    if (alignment == null)
+                    {
+                        return false;
+                    }
+                    msrPnts.AlignmentID = alignment.AlignmentID;
+                    xSectionList = GetXSectionList(alignment.AlignmentID);
+                }
+                msrPnts.AddToDB(this.DBConnection);
+
+                foreach (XmlElement pntElement in Elements(element, "MeasurePnt"))
+                {
+                    if (!ConvertMsrPnt(pntElement, msrPnts, xSectionList, importMsrCoordinate))
+                    {
+                        return false;
+                    }
+                }
+            }
+            return true;
+        }
+
+        private bool ConvertMsrPnt(XmlElement element, DbFormControlMeasurePnts msrPnts, List<DbXSection> xSectionList, bool importMsrCoordinate)
+        {
+            var msrPnt = new DbFormControlMeasurePnt();
+            msrPnt.FCMsrPntsID = msrPnts.FCMsrPntsID;
+            msrPnt.CumulativeDist = ParseDistance(element.GetAttribute("cumulativeDist"));
+            msrPnt.CLOffset = ParseDistance(element.GetAttribute("cLOffset"));
+            msrPnt.Note = element.GetAttribute("desc");
+            // A template is not named in the file.
+            msrPnt.TemplateID = 0;
+
+            // ExtraFormControl points have no cross section.
+            string targetPnt = element.GetAttribute("targetPnt");
+            string controlSect = element.GetAttribute("controlSect");
+            DbComposedPnt composedPnt = null;
+            if (!string.IsNullOrEmpty(controlSect))
+            {
+                Distance cumulativeDist = ParseDistance(controlSect);
+                DbXSection xSection = (xSectionList == null) ? null : xSectionList.Find(delegate (DbXSection x) { return IsSameDist(x.CumulativeDist, cumulativeDist); });
+                if (xSection == null)
+                {
+                    return false;
+                }
+                msrPnt.XSectionID = xSection.XSectionID;
+                DbBuildForm buildForm = null;
+                if (!string.IsNullOrEmpty(targetPnt))
+                {
+                    composedPnt = FindComposedPnt(xSection, IsXSectChg(element), element.GetAttribute("buildFormName"), targetPnt, out buildForm);
+                }
+                if (buildForm == null)
+                {
+                    buildForm = FindBuildForm(xSection, IsXSectChg(element), element.GetAttribute("buildFormName"));
+                }
+                if (buildForm != null)
+                {
+                    msrPnt.BuildFormID = buildForm.BuildFormID;
+                }
+            }
+            if (composedPnt != null)
+            {
+                msrPnt.TargetPointID = composedPnt.ComposedPntID;
+            }
+            else
+            {
+                msrPnt.UserCode = targetPnt;
+            }
+
+            DbImpRawData impRaw = ConvertImpRawData(element, importMsrCoordinate);
+            msrPnt.ImpRawID = impRaw.ImpRawID;
+            msrPnt.AddToDB(this.DBConnection);
+            return true;
+        }
+
+        /// <summary>The observation of a MeasurePnt element as imported raw data, with its coordinate when wanted.</summary>
+        private DbImpRawData ConvertImpRawData(XmlElement element, bool importMsrCoordinate)
+        {
+            var impRaw = new DbImpRawData();
+            string pntName = element.GetAttribute("pntName");
+            // The coordinate is written only when N, E and height are all known.
+            double[] values = ParseNumbers(element.InnerText);
+            if (importMsrCoordinate && values.Length >= 3)
+            {
+                var coordinate = new DbCoordinate();
+                coordinate.PointCtrl.PointName = pntName;
+                coordinate.CoordValue = new Coordinate(values[0], values[1], values[2]);
+                coordinate.PointType = PointTypeT.MeasurePoint;
+                coordinate.DataSource = DataSource.Upload;
+                coordinate.RecordedFunction = RecordedFunction.FormControl;
+                coordinate.AddToDB(this.DBConnection);
+                impRaw.PointID = coordinate.PointCtrl.PointID;
+                impRaw.CoordID = coordinate.CoordID;
+            }
+            else if (!string.IsNullOrEmpty(pntName))
+            {
+                impRaw.PointID = AddPointName(pntName);
+            }
+
+            int stationID;
+            // 0: no station.
+            impRaw.StationID = this.StationIDList.TryGetValue(element.GetAttribute("surveySets"), out stationID) ? stationID : 0;
+            impRaw.MsrDate = ParseDate(element.GetAttribute("timeStamp")) ?? DateTime.UtcNow;
+            // Reverse of XmlWriteHelper.GetMeasureTarget: 1 is NonPrism.
+            string prismMethod = element.GetAttribute("prismMethod");
+            if (prismMethod == "NonPrism")
+            {
+                impRaw.TargetType = 1;
+            }
+            else if (prismMethod == "Prism")
+            {
+                impRaw.TargetType = 0;
+            }
+            impRaw.NumSatellite = ParseInt(element.GetAttribute("satNum"));
+            Distance rms = ParseDistance(element.GetAttribute("rms"));
+            if (rms.HasValue)
+            {
+                impRaw.RMS = (double)rms;
+            }
+            impRaw.EpocNum = ParseInt(element.GetAttribute("epocNum"));
+            impRaw.AddToDB(this.DBConnection);
+            return impRaw;
+        }
+
+        /// <summary>The sections of every section set of the alignment.</summary>
+        private List<DbXSection> GetXSectionList(int alignmentID)
+        {
+            var xSectionList = new List<DbXSection>();
+            List<DbXSections> xSectionsList = DbXSections.GetXSectionsListFromDB(this.DBConnection);
+            if (xSectionsList != null)
+            {
+                foreach (DbXSections xSections in xSectionsList)
+                {
+                    if (xSections.AlignmentID == alignmentID)
+                    {
+                        List<DbXSection> list = DbXSection.GetXSectionListFromDB(this.DBConnection, xSections.XSectionsID);
+                        if (list != null)
+                        {
+                            xSectionList.AddRange(list);
+                        }
+                    }
+                }
+            }
+            return xSectionList;
+        }
+
+        /// <summary>The form of this name in the section's part before or after the change (null when there is none).</summary>
+        private DbBuildForm FindBuildForm(DbXSection xSection, bool xSectChg, string buildFormName)
+        {
+            if (string.IsNullOrEmpty(buildFormName))
+            {
+                return null;
+            }
+            List<DbBuildForm> buildFormList = DbBuildForm.GetBuildFormListFromDB(this.DBConnection, xSection.XSectionID);
+            if (buildFormList == null)
+            {
+                return null;
+            }
+            return buildFormList.Find(delegate (DbBuildForm form)
+            {
+                return form.Name == buildFormName &&
+                    (xSection.XSectChg2 != 2 || form.CheckAttributesXSectChg(this.DBConnection) == xSectChg);
+            });
         }
         #endregion
 
@@ -1020,6 +1674,155 @@ namespace ObveDex.Mobile.DBManager
                 default:
                     // "NO", and any other text, as SetStationType in XmlImport treats unknown types.
                     return StationType.NO;
+            }
+        }
+
+        /// <summary>Cumulative distances equal to the 0.0001 m the file writes.</summary>
+        private static bool IsSameDist(Distance lhs, Distance rhs)
+        {
+            return lhs.HasValue && rhs.HasValue && Math.Abs((double)lhs - (double)rhs) < 0.00005;
+        }
+
+        /// <summary>Coordinate from "N E" or "N E height" text; other text gives an empty coordinate.</summary>
+        private static Coordinate ParseCoordText(string text)
+        {
+            double[] values = ParseNumbers(text);
+            if (values.Length >= 3)
+            {
+                return new Coordinate(values[0], values[1], values[2]);
+            }
+            if (values.Length == 2)
+            {
+                return new Coordinate(values[0], values[1]);
+            }
+            return new Coordinate(Distance.DataEmpty, Distance.DataEmpty);
+        }
+
+        /// <summary>Direction angle in radians from the "d-mm-ss.sssss" text XmlWriteHelper writes; empty text gives null.</summary>
+        private static double? ParseDirectionAngle(string text)
+        {
+            if (string.IsNullOrEmpty(text))
+            {
+                return null;
+            }
+            Angle angle = Angle.Parse(text, AngleUnit.DMS);
+            return angle.HasValue ? (double?)angle : null;
+        }
+
+        /// <summary>Reverse of XmlWriteHelper.GetLocationType.</summary>
+        private static LocationType ParseLocationType(string text)
+        {
+            switch (text)
+            {
+                case "Center":
+                    return LocationType.Center;
+                case "Left":
+                    return LocationType.Left;
+                case "Right":
+                    return LocationType.Right;
+                default:
+                    return LocationType.Unknown;
+            }
+        }
+
+        /// <summary>Reverse of XmlWriteHelper.GetComponentType, for the labels of every schema version; other text gives null.</summary>
+        private static ComponentType? ParseComponentType(string text)
+        {
+            switch (text)
+            {
+                case "Roadbed(Fill)":
+                    return ComponentType.RoadbedFill;
+                case "Roadbed(Cut)":
+                    return ComponentType.RoadbedCut;
+                case "Slope(Fill)":
+                    return ComponentType.SlopeFill;
+                case "Slope(Cut)":
+                    return ComponentType.SlopeCut;
+                case "Berm(Fill)":
+                    return ComponentType.BermFill;
+                case "Berm(Cut)":
+                    return ComponentType.BermCut;
+                case "Other":
+                    return ComponentType.Other;
+                case "Roadbed":
+                    return ComponentType.Roadbed;
+                case "Slope":
+                    return ComponentType.Slope;
+                case "Berm":
+                    return ComponentType.Berm;
+                default:
+                    return null;
+            }
+        }
+
+        /// <summary>Reverse of XmlWriteHelper.GetSlopeType; no text is None.</summary>
+        private static SlopeType ParseSlopeType(string text)
+        {
+            switch (text)
+            {
+                case "WidthHeight":
+                    return SlopeType.WidthHeight;
+                case "Percent":
+                    return SlopeType.PercentWidth;
+                case "Rate":
+                    return SlopeType.RateHeight;
+                default:
+                    return SlopeType.None;
+            }
+        }
+
+        /// <summary>Reverse of XmlWriteHelper.GetFormCtrlWorkType.</summary>
+        private static FormCtrlWorkType ParseFormCtrlWorkType(string text)
+        {
+            return (text == "RE_FillWork") ? FormCtrlWorkType.RE_FillWork : FormCtrlWorkType.RE_CutWork;
+        }
+
+        /// <summary>Reverse of XmlWriteHelper.GetFormCtrlItemType; other text is Height.</summary>
+        private static FormCtrlItemType ParseFormCtrlItemType(string text)
+        {
+            switch (text)
+            {
+                case "SlopeLength":
+                    return FormCtrlItemType.SlopeLength;
+                case "Width":
+                    return FormCtrlItemType.Width;
+                case "Length":
+                    return FormCtrlItemType.Length;
+                case "Thickness":
+                    return FormCtrlItemType.Thickness;
+                case "Depth":
+                    return FormCtrlItemType.Depth;
+                case "XSectArea":
+                    return FormCtrlItemType.XSectArea;
+                case "Area":
+                    return FormCtrlItemType.Area;
+                default:
+                    return FormCtrlItemType.Height;
+            }
+        }
+
+        /// <summary>Reverse of XmlWriteHelper.GetFormCtrlPntType (schema 2.0 writes ShoulderToe without the space); other text is None.</summary>
+        private static FormCtrlPntType ParseFormCtrlPntType(string text)
+        {
+            switch (text)
+            {
+                case "Shoulder Toe":
+                case "ShoulderToe":
+                    return FormCtrlPntType.ShoulderToe;
+                case "Toe Shoulder":
+                    return FormCtrlPntType.ToeShoulder;
+                case "Inner Outer":
+                    return FormCtrlPntType.InnerOuter;
+                case "Left Right":
+                    return FormCtrlPntType.LeftRight;
+                case "TargetPnt":
+                    return FormCtrlPntType.TargetPnt;
+                case "Upper Lower":
+                    return FormCtrlPntType.UpperLower;
+                case "Lower Upper":
+                    return FormCtrlPntType.LowerUpper;
+                default:
+                    return FormCtrlPntType.None;
             }
         }
         #endregion

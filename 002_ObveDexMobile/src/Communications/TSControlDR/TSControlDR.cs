@@ -19,7 +19,13 @@ namespace ObveDex.Mobile.Communications.TSControlDR
         /// </summary>
         MSR_ACCURATE = 1,
         MSR_NORMAL = 2,
-        MSR_TRACING = 3
+        Msr_Normal = MSR_NORMAL,
+        MSR_TRACING = 3,
+        MSR_TRACE = MSR_TRACING,
+        MSR_TRACKING = MSR_TRACING,
+        MSR_RAPID = 4,
+        MSR_SIGNAL_CHECK = 5,
+        MSR_INDEF = 6
     }
 
     public enum TsMsrTargetType
@@ -28,8 +34,13 @@ namespace ObveDex.Mobile.Communications.TSControlDR
         /// Zero means a prism target, so a default value selects a prism.
         /// </summary>
         TARGET_PR = 0,
+        PRISM = TARGET_PR,
+        Prism = TARGET_PR,
+        TARGET_Pr1 = TARGET_PR,
         TARGET_DR = 1,
-        TARGET_RS = 2
+        DR = TARGET_DR,
+        TARGET_RS = 2,
+        TARGET_Seesheet = TARGET_RS
     }
 
     public enum TsLumiguideSwitch
@@ -38,6 +49,7 @@ namespace ObveDex.Mobile.Communications.TSControlDR
         /// OFF is zero, so a default value means the guide light is off.
         /// </summary>
         OFF = 0,
+        TS_LUMI_OFF = OFF,
         ON_NORMAL = 1,
         ON_FAST = 2,
         ON_VERYFAST = 3,

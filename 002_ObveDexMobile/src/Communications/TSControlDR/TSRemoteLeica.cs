@@ -281,7 +281,7 @@ namespace ObveDex.Mobile.Communications.TSControlDR
 		private void NormalMeasureStart()
 		{
 			// A non-prism target always uses MeasureAccurateCmdNP, whatever the requested mode.
-			string command = ((TargetType != TSControl.TargetType.NON_PRISM) ? "SET/161/1" : "SET/161/7");
+			string command = ((TargetType != TsMsrTargetType.TARGET_DR) ? "SET/161/1" : "SET/161/7");
 			int timeoutForData = TimeoutForCmdReceived;
 			OnMsrDistChanged(MsrDistEventType.StartNormalMsr);
 			MeasureStart(command, timeoutForData);
@@ -290,7 +290,7 @@ namespace ObveDex.Mobile.Communications.TSControlDR
 
 		private void AccurateMeasureStart()
 		{
-			string command = ((TargetType != TSControl.TargetType.NON_PRISM) ? "SET/161/0" : "SET/161/7");
+			string command = ((TargetType != TsMsrTargetType.TARGET_DR) ? "SET/161/0" : "SET/161/7");
 			int timeoutForData = TimeoutForCmdReceived;
 			OnMsrDistChanged(MsrDistEventType.StartAccMsr);
 			MeasureStart(command, timeoutForData);

@@ -39,6 +39,7 @@ namespace ObveDex.Mobile.Communications.TSControlDR
 		protected const string ResponseSuccess = "i";           // 成功コード
 
 		protected const char EXT_CODE = (char)0x03;				// 拡張コマンドコード
+		protected const string CRLF = "\r\n";				// 受信データの終端
 
 		private Thread anglePollingThreadField = null;
 

@@ -50,7 +50,8 @@ namespace GARTEBEX.DataExchange.Devices
             EOF,
             ACK,
             NAK,
-            PSH
+            PSH,
+            NON
         }
         /// <summary>
         /// Every path received from the remote side is resolved under this local folder.

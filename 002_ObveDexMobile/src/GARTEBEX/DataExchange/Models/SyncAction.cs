@@ -45,6 +45,11 @@ namespace GARTEBEX.DataExchange.Models
         /// <summary>
         /// Indicates the file should be deleted from both the device and the PC.
         /// </summary>
-        DeleteBoth
+        DeleteBoth,
+
+        /// <summary>
+        /// Indicates the file is the same on the device and the PC and needs no copy.
+        /// </summary>
+        Skip
     }
 }
