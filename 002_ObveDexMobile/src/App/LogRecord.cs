@@ -172,6 +172,12 @@ namespace ObveDex.Mobile.App
             Set(atrNo, value ?? string.Empty);
         }
 
+        /// <summary>型を指定した値（文字列・整数など、不変カルチャで文字列にする）</summary>
+        public void LogOutValue<T>(AtrNo atrNo, T value)
+        {
+            Set(atrNo, Convert.ToString(value, CultureInfo.InvariantCulture) ?? string.Empty);
+        }
+
         /// <summary>数値</summary>
         public void LogOutValue(AtrNo atrNo, double value)
         {
