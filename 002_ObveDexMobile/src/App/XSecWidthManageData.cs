@@ -1,6 +1,50 @@
+using System.Collections.Generic;
+using ObveDex.Mobile.Common;
+
 namespace ObveDex.Mobile.App
 {
-    public class XSecWidthManageData
+    /// <summary>
+    /// 横断幅杭測量の測点管理データ
+    /// </summary>
+    /// <remarks>
+    /// The stations of the width survey shown for management, the station being added or edited
+    /// and how (XSectionManageType).
+    /// </remarks>
+    public class XSecWidthManageData : BaseLogicData
     {
+        public XSecWidthManageData(DataCenter dataCenter)
+            : base(dataCenter)
+        {
+            this.XMeasurePnts = new XMeasurePnts();
+            this.XSectionManageType = XSectionManageType.New;
+        }
+
+        /// <summary>
+        /// 測点一覧
+        /// </summary>
+        public List<XMeasurePnts> ListPnts { get; set; }
+
+        /// <summary>
+        /// 追加・編集する測点
+        /// </summary>
+        public XMeasurePnts XMeasurePnts { get; set; }
+
+        /// <summary>
+        /// 追加か編集か
+        /// </summary>
+        public XSectionManageType XSectionManageType { get; set; }
+
+        public static XSecWidthManageData GetInstance(BaseLogicData data)
+        {
+            return data as XSecWidthManageData;
+        }
+
+        /// <summary>
+        /// 気温・気圧の設定値
+        /// </summary>
+        public void ReadTempPressPrm(out Temperature temperature, out Pressure pressure)
+        {
+            BaseMeasure.ReadTempPressPrm(out temperature, out pressure);
+        }
     }
 }

@@ -43,6 +43,14 @@ namespace ObveDex.Mobile.Common
         }
 
         /// <summary>
+        /// リストの先頭を取得
+        /// </summary>
+        public static T Find<T>(List<T> list)
+        {
+            return Find(list, 0);
+        }
+
+        /// <summary>
         /// 配列から取得
         /// </summary>
         /// <typeparam name="T">配列のデータ構造タイプ</typeparam>

@@ -1,5 +1,6 @@
 using ProjectSally.Ssi;
 using Brimeto.Ssi.Interfaces.Vision;
+using Image = Brimeto.Ssi.Interfaces.Vision.Image;
 
 namespace ObveDex.Mobile.Common
 {

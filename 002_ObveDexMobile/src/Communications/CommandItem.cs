@@ -664,5 +664,10 @@ namespace ObveDex.Mobile.Communications
             }
             return (TTT)Feature;
         }
+
+        public TTT GetFeature<TTT>()
+        {
+            return GetFeature<TTT>(default(TTT)!);
+        }
     }
 }

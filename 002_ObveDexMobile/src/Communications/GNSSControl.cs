@@ -966,8 +966,7 @@ namespace ObveDex.Mobile.Communications
                 }
             }
             // With no sensor, or an SDK mode with no name here, this returns -1, a value outside the
-            // enum; callers comparing against
-            // the named members get no match.
+            // enum; callers comparing against the named members get no match.
             return (InertialNavigationMode)(-1);
         }
 

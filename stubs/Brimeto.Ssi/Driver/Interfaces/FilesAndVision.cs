@@ -182,7 +182,7 @@ namespace Brimeto.Ssi.Interfaces.Vision.CaptureParameter
 
 namespace Brimeto.Ssi.Interfaces.Vision.Image
 {
-    public enum WhiteBalanceType { Mode_Sun, Mode_Cloude, Mode_General, Mode_Sky, Mode_Grass, Daylight = Mode_Sun, Cloudy = Mode_Cloude, Automatic = Mode_General, AWB = Mode_General, LightBulb }
+    public enum WhiteBalanceType { Mode_Sun, Mode_Cloude, Mode_General, Mode_Sky, Mode_Grass, Daylight = Mode_Sun, Cloudy = Mode_Cloude, Automatic = Mode_General, AWB = Mode_General, LightBulb, AUTO = Mode_General, OUT_DOOR = Mode_Sun }
 }
 
 namespace Brimeto.Ssi.Interfaces.Vision.Property
