@@ -44,6 +44,18 @@ namespace ObveDex.Mobile.App
                 {
                     gm.Length = CenterLineTool.CalcClothoidLength(gm.R1, gm.A, gm.R2);
                 }
+                if (!(gm.Length.HasValue && gm.Length > 0.0))
+                {
+                    // 予約入力（方向角・長さ無し）の要素は終点の座標で決まる
+                    if (!CalcByEndPoint(gm, start, end, cumulative, ref prevTangent))
+                    {
+                        MesBox.ShowError(Properties.Resources.CommonMessage_CalculationFailed);
+                        return false;
+                    }
+                    cumulative += gm.Length;
+                    end.CumulativeDist = (Distance)cumulative;
+                    continue;
+                }
                 if ((gm.LineType != LineElementType.StraightLine && i > 0) || !gm.TangentAngle.HasValue)
                 {
                     gm.TangentAngle = prevTangent;
@@ -87,6 +99,32 @@ namespace ObveDex.Mobile.App
                 tool.DBConnection.RollBackTransaction();
                 throw;
             }
+            return true;
+        }
+
+        /// <summary>
+        /// 終点の座標がある要素：長さを始終点から求め、始点の接線方向角を要素の形を弦に合わせて求めます。
+        /// 終点の座標は動かしません。prevTangent は終点の接線方向角になります。
+        /// </summary>
+        private static bool CalcByEndPoint(DbGmElement gm, DbElementPnt start, DbElementPnt end, double cumulative, ref Angle prevTangent)
+        {
+            double length = ElementCalc.CalcLength(gm, start.CoordValue, end.CoordValue);
+            if (!(length > 0.0))
+            {
+                return false;
+            }
+            gm.Length = (Distance)length;
+            gm.TangentAngle = Angle.DataEmpty;
+            List<DbElementPnt> pnts = new List<DbElementPnt> { start, end };
+            List<DbGmElement> gms = new List<DbGmElement> { gm };
+            RoadPositionInfo startInfo = RoadCalculator.CalcCoordinate((Distance)cumulative, (Distance)0.0, pnts, gms, null, true, true);
+            RoadPositionInfo endInfo = RoadCalculator.CalcCoordinate((Distance)(cumulative + length), (Distance)0.0, pnts, gms, null, true, true);
+            if (startInfo == null || endInfo == null)
+            {
+                return false;
+            }
+            gm.TangentAngle = startInfo.TangentLineAngle;
+            prevTangent = endInfo.TangentLineAngle;
             return true;
         }
     }

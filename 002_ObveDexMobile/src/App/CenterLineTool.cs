@@ -418,11 +418,6 @@ namespace ObveDex.Mobile.App
                 return true;
             }
 
-            if (index == 0 && GmElementList.Count == 0)
-            {
-                MesBox.ShowError(Properties.Resources.RoadPlanMessage_CannotInsertBeginning);
-                return false;
-            }
             // 要素 index は新しい要素点から始まる
             DbGmElement next = GmElementList[index];
             newGm.StartPntID = next.StartPntID;

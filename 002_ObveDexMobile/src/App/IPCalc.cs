@@ -344,15 +344,17 @@ namespace ObveDex.Mobile.App
                     if (last.Coord.CalcHorizontalDistance(ip) < CenterLineTool.SamePointRange)
                     {
                         // 前の曲線の終わりがそのまま終点
-                        if (!isIP)
+                        if (!isIP && ep != null)
                         {
                             last.Existing = ep;
                         }
                         prevT2 = 0.0;
                         continue;
                     }
-                    AddLine(plan, last.Coord, ip, isIP ? GetPointName(piList[k - 1], string.Empty) : ep.PointCtrl.PointName,
-                            isIP ? null : ep, isIP ? (int?)piList[k - 1].PI_ID : null);
+                    // 終点が無いときは最後のIPが線形の終わり
+                    bool isEnd = !isIP && ep != null;
+                    AddLine(plan, last.Coord, ip, isEnd ? ep.PointCtrl.PointName : GetPointName(piList[k - 1], string.Empty),
+                            isEnd ? ep : null, isEnd ? null : (int?)piList[k - 1].PI_ID);
                     prevT2 = 0.0;
                     continue;
                 }

@@ -1,0 +1,6 @@
+namespace ObveDex.Mobile.App
+{
+    public class FormCtrlTargetPnt
+    {
+    }
+}
