@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.Linq;
 using System.Drawing;
+using Color = System.Drawing.Color;
 
 namespace ObveDex.Mobile.App
 {
