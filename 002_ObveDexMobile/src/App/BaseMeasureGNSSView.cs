@@ -1221,15 +1221,15 @@ namespace ObveDex.Mobile.App
 
         protected override void OnInitMsrTitles()
         {
-            this.MeasureTitleTool.ClearMsr();
+            MeasureTitleTool.ClearMsr();
 
-            this.MeasureTitleTool.AddMsr(MeasureDataTool.MeasureViewItemsType.Lat, Properties.Resources.Items_Lat);
-            this.MeasureTitleTool.AddMsr(MeasureDataTool.MeasureViewItemsType.Lon, Properties.Resources.Items_Lon);
-            this.MeasureTitleTool.AddMsr(MeasureDataTool.MeasureViewItemsType.WgsHgt, Properties.Resources.Items_WgsHgt);
-            this.MeasureTitleTool.AddMsr(MeasureDataTool.MeasureViewItemsType.GeoidH, Properties.Resources.CommonDetail_Elevation);
-            this.MeasureTitleTool.AddMsr(MeasureDataTool.MeasureViewItemsType.h, "h");
-            this.MeasureTitleTool.AddMsr(MeasureDataTool.MeasureViewItemsType.H, "H");
-            this.MeasureTitleTool.AddMsr(MeasureDataTool.MeasureViewItemsType.None,  string.Empty);
+            MeasureTitleTool.AddMsr(MeasureDataTool.MeasureViewItemsType.Lat, Properties.Resources.Items_Lat);
+            MeasureTitleTool.AddMsr(MeasureDataTool.MeasureViewItemsType.Lon, Properties.Resources.Items_Lon);
+            MeasureTitleTool.AddMsr(MeasureDataTool.MeasureViewItemsType.WgsHgt, Properties.Resources.Items_WgsHgt);
+            MeasureTitleTool.AddMsr(MeasureDataTool.MeasureViewItemsType.GeoidH, Properties.Resources.CommonDetail_Elevation);
+            MeasureTitleTool.AddMsr(MeasureDataTool.MeasureViewItemsType.h, "h");
+            MeasureTitleTool.AddMsr(MeasureDataTool.MeasureViewItemsType.H, "H");
+            MeasureTitleTool.AddMsr(MeasureDataTool.MeasureViewItemsType.None,  string.Empty);
         }
 
         /// <summary>

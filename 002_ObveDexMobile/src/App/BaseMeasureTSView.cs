@@ -476,17 +476,17 @@ namespace ObveDex.Mobile.App
         /// </summary>
         protected override void OnInitMsrTitles()
         {
-            this.MeasureTitleTool.ClearMsr();
-            this.MeasureTitleTool.AddMsr(MeasureDataTool.MeasureViewItemsType.HA, Resources.Items_HA);
-            this.MeasureTitleTool.AddMsr(MeasureDataTool.MeasureViewItemsType.AZ, Resources.Items_AZ);
-            this.MeasureTitleTool.AddMsr(MeasureDataTool.MeasureViewItemsType.HAAve, Resources.Items_Ave);
-            this.MeasureTitleTool.AddMsr(MeasureDataTool.MeasureViewItemsType.VA, Resources.Items_VA);
-            this.MeasureTitleTool.AddMsr(MeasureDataTool.MeasureViewItemsType.HL, Resources.Items_HL);
-            this.MeasureTitleTool.AddMsr(MeasureDataTool.MeasureViewItemsType.HD, Resources.Items_HD);
-            this.MeasureTitleTool.AddMsr(MeasureDataTool.MeasureViewItemsType.SD, Resources.Items_SD);
-            this.MeasureTitleTool.AddMsr(MeasureDataTool.MeasureViewItemsType.VD, Resources.Items_VD);
-            this.MeasureTitleTool.AddMsr(MeasureDataTool.MeasureViewItemsType.VP, Resources.Items_VP);
-            this.MeasureTitleTool.AddMsr(MeasureDataTool.MeasureViewItemsType.None, string.Empty);
+            MeasureTitleTool.ClearMsr();
+            MeasureTitleTool.AddMsr(MeasureDataTool.MeasureViewItemsType.HA, Resources.Items_HA);
+            MeasureTitleTool.AddMsr(MeasureDataTool.MeasureViewItemsType.AZ, Resources.Items_AZ);
+            MeasureTitleTool.AddMsr(MeasureDataTool.MeasureViewItemsType.HAAve, Resources.Items_Ave);
+            MeasureTitleTool.AddMsr(MeasureDataTool.MeasureViewItemsType.VA, Resources.Items_VA);
+            MeasureTitleTool.AddMsr(MeasureDataTool.MeasureViewItemsType.HL, Resources.Items_HL);
+            MeasureTitleTool.AddMsr(MeasureDataTool.MeasureViewItemsType.HD, Resources.Items_HD);
+            MeasureTitleTool.AddMsr(MeasureDataTool.MeasureViewItemsType.SD, Resources.Items_SD);
+            MeasureTitleTool.AddMsr(MeasureDataTool.MeasureViewItemsType.VD, Resources.Items_VD);
+            MeasureTitleTool.AddMsr(MeasureDataTool.MeasureViewItemsType.VP, Resources.Items_VP);
+            MeasureTitleTool.AddMsr(MeasureDataTool.MeasureViewItemsType.None, string.Empty);
         }
 
         /// <summary>

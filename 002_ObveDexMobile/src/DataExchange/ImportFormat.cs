@@ -17,6 +17,7 @@ namespace ObveDex.Mobile.DataExchange
         CSV_CoordGNSSControl,
         LandXML,
         BgiDXF,
-        BgiBitmap
+        BgiBitmap,
+        Bellerio_Raw
     }
 }

@@ -183,8 +183,6 @@ namespace GARTEBEX.DataExchange
                     case SyncAction.Conflict:
                         if (resolution == ConflictResolution.IndividualPrompt)
                             jobLists.Add(file);
-                        else
-                            Log.Info(string.Format("Conflict left unresolved: {0}", file.RelativePath));
                         continue;
                     default:
                         continue;

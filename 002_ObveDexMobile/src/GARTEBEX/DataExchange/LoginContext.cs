@@ -126,7 +126,6 @@ namespace GARTEBEX.DataExchange
             var url = string.IsNullOrEmpty(serverUrl) ? this.TCCServerUrl : serverUrl;
             if (string.IsNullOrEmpty(url))
             {
-                Log.Error("TCC login: no server address is set");
                 this.Error = ErrorCode.Unavailable;
                 return false;
             }
