@@ -36,7 +36,7 @@ namespace ObveDex.Mobile.App
         /// <param name="targetCoordinate">杭打ち点の座標</param>
         /// <param name="stakeoutType">杭打ちの種類</param>
         public StakeoutInfo(Coordinate targetCoordinate, CoordinateControl.StakeoutType stakeoutType)
-            : this(targetCoordinate == null ? new SurveyCoordinate() : new SurveyCoordinate(targetCoordinate), stakeoutType)
+            : this(new SurveyCoordinate(targetCoordinate), stakeoutType)
         {
         }
 

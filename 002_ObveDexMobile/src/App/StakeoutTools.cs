@@ -32,7 +32,7 @@ namespace ObveDex.Mobile.App
             {
                 return false;
             }
-            if (station != null && station.SetupDone && station.InstrumentCoordinate != null
+            if (station != null && station.SetupDone
                 && station.InstrumentCoordinate.IsExist2D())
             {
                 if ((double)coord.Coordinate.CalcHorizontalDistance(station.InstrumentCoordinate) <= SamePositionRange)
