@@ -599,7 +599,7 @@ namespace ObveDex.Mobile.App
                         DrawResultPoint(cadDraw, stakeoutInfo.TargetCoordinate);
                         coords.Add(stakeoutInfo.TargetCoordinate);
                     }
-                    else if (data.DisisionType == CogoLogic.DisisionType.Segment)
+                    else if (data.DisisionType == BaseStakeoutDivisionLogic.DivisionStyle.Line)
                     {
                         // The comparison is made in 2D with rounding, so a height difference or
                         // float noise does not hide a match with an endpoint.

@@ -229,7 +229,7 @@ namespace ObveDex.Mobile.App
 				// Angle mode logs only the first point and a horizontal angle; the other mode also
 				// logs the second point and logs the same OffsetHA value under a different
 				// attribute.
-				if (((int)data.AngleWay) == ((int)CogoAngleDistanceLogic.AngleWayType.Angle)) {
+				if (((int)data.AngleWay) == ((int)AngleWay.HA)) {
 					log.LogOutValue(AtrNo.CogoCP_Angle1, data.OffsetHA);
 				}
 				else {
