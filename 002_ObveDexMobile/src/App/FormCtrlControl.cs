@@ -35,6 +35,17 @@ namespace ObveDex.Mobile.App
             }
 
             /// <summary>
+            /// 作業情報をまとめて設定する
+            /// </summary>
+            public void SetData(string worker, FormControlMeasurePoint.MeasureSectionType workerType, string workName, string workNote)
+            {
+                this.Worker = worker ?? string.Empty;
+                this.WorkerType = workerType;
+                this.WorkName = workName ?? string.Empty;
+                this.WorkNote = workNote ?? string.Empty;
+            }
+
+            /// <summary>
             /// 計測者
             /// </summary>
             public string Worker { get; set; }

@@ -8,7 +8,7 @@ namespace ObveDex.Mobile.App
     /// Holds the current measurement state for one item: section, placement and reference points,
     /// raw survey coordinates and result list.
     /// </summary>
-    public class FormCtrlData
+    public partial class FormCtrlData
     {
         /// <summary>
         /// The parameterless constructor is hidden so that every instance gets a DataCenter and

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using ObveDex.Mobile.App;
+using ObveDex.Mobile.Calculation;
 using ObveDex.Mobile.Common;
 using ObveDex.Mobile.DBManager;
 
@@ -12,7 +13,7 @@ namespace ObveDex.Mobile.DataExchange
     /// </summary>
     /// <remarks>
     /// Writes G00, Z00, A00, one A01 per measured pole of every road station (named
-    /// "station-n", coordinate from its observation) and A99, G99.
+    /// "station-n"; its observed coordinate moved by the pole offsets across the alignment) and A99, G99.
     /// </remarks>
     internal class SIMACrossRoadCoordContext : Context
     {
@@ -79,6 +80,7 @@ namespace ObveDex.Mobile.DataExchange
             {
                 CheckCancel();
                 int number = 0;
+                RoadPositionInfo roadPosition = GetRoadPositionInfo(dataCenter, station.CumulativeDist);
                 List<XRadialMeasurePnt> pnts = XRadialMeasureControl.GetXRadialMeasurePntListFromDB(dataCenter, station.XRadialMeasurePntsID);
                 if (pnts == null)
                 {
@@ -98,15 +100,33 @@ namespace ObveDex.Mobile.DataExchange
                         {
                             continue;
                         }
+                        // ポールのオフセットは測点の接線に直角な方向
+                        Coordinate coord = (roadPosition != null)
+                            ? XSecRoadCalc.CalcPoleCoord(sc.Coordinate, roadPosition.TangentLineAngle, pole.OffsetW, pole.OffsetH)
+                            : sc.Coordinate;
                         list.Add(new DbCoordinate()
                         {
-                            CoordValue = sc.Coordinate,
+                            CoordValue = coord,
                             PointCtrl = { PointName = string.Format("{0}-{1}", station.Name, ++number) },
                         });
                     }
                 }
             }
             return list;
+        }
+
+        /// <summary>
+        /// 測点の中心線上の位置(線形が無ければnull)
+        /// </summary>
+        private static RoadPositionInfo GetRoadPositionInfo(DataCenter dataCenter, Distance cumulativeDist)
+        {
+            if (dataCenter.CoordinateControlList != null && cumulativeDist.HasValue)
+            {
+                CoordinateControlList coordList = dataCenter.CoordinateControlList;
+                List<DbPVIPnt> pviList = (dataCenter.Vertical.VerticalID != 0) ? dataCenter.PVIPntList : null;
+                return RoadCalculator.CalcCoordinate(cumulativeDist, 0.0, coordList.ListEM, coordList.ListGM, pviList, dataCenter.AlignmentValid);
+            }
+            return null;
         }
     }
 }
