@@ -64,7 +64,7 @@ namespace ObveDex.Mobile.App
         {
             // Details are shown only when the connection state is NotDefined; any other state
             // shows the connect-device warning instead.
-            if (tsControl != null && tsControl.ConnectionState == TSControl.State.NotDefined)
+            if (tsControl != null && tsControl.ConnectionState == TSControl.TConnectionState.NotDefined)
             {
                 var arg = string.Format(CommonDetail_InstInformation
                     , tsControl.InstInformation.Name
@@ -182,7 +182,7 @@ namespace ObveDex.Mobile.App
                 // TSControl is read before the null test, so a null TSControl throws here rather
                 // than being skipped.
                 if (!TSControl.IsDataRecorderMode &&
-                    TSControl != null && TSControl.ConnectionState == TSControl.State.NotDefined)
+                    TSControl != null && TSControl.ConnectionState == TSControl.TConnectionState.NotDefined)
                 {
                     SelectItemData.AddMenuItem(Properties.Resources.CommonDetail_InstrumentInfo, OptionMenuItem.Information, ref datas);
                 }

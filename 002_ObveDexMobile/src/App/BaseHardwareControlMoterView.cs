@@ -595,7 +595,7 @@ namespace ObveDex.Mobile.App
 
                 if (tsControl.InstInformation.LaserPointerGreen)
                 {
-                    await tsControl.SetLaserPointerGreenStateAsync();
+                    await tsControl.SetLaserPointerGreenStateAsync(null);
                 }
 
                 // The setting is saved only when the instrument accepts the new mode, so the
@@ -829,7 +829,7 @@ namespace ObveDex.Mobile.App
                     case TSControl.HardwareSwitch.ON:
                         if (!value)
                         {
-                            await tsControl.SetLaserPointerGreenStateAsync();
+                            await tsControl.SetLaserPointerGreenStateAsync(null);
                         }
                         break;
                     default:
@@ -1039,9 +1039,9 @@ namespace ObveDex.Mobile.App
 
             // A normalized difference above PI is the short way round in the negative direction,
             // so PI2 is subtracted.
-            if (result > Angle.PI)
+            if (result > Math.PI)
             {
-                result -= Angle.PI2;
+                result -= 2 * Math.PI;
                 return result;
             }
 
@@ -1094,7 +1094,7 @@ namespace ObveDex.Mobile.App
 
                     if (tsControl.InstInformation.LaserPointerGreen)
                     {
-                        await tsControl.SetLaserPointerGreenStateAsync();
+                        await tsControl.SetLaserPointerGreenStateAsync(null);
                     }
                 }
             }

@@ -404,7 +404,7 @@ namespace ObveDex.Mobile.App
                     // state. It works because each toggle is saved at the end of this handler.
                     if (CheckDisplay() == false)
                     {
-                        _ = MesBox.ShowError(Properties.Resources.BaseMeasureItem_WarningEitherItemON);
+                        MesBox.ShowError(Properties.Resources.BaseMeasureItem_WarningEitherItemON);
                         // Setting the switch back to true raises this handler again. That pass
                         // skips the check and saves true, so the stored value ends up matching the
                         // screen.
@@ -467,7 +467,7 @@ namespace ObveDex.Mobile.App
         {
             if (item1 == item2)
             {
-                _ = MesBox.ShowError(Properties.Resources.BaseMeasureItem_WarningDuplicateItems);
+                MesBox.ShowError(Properties.Resources.BaseMeasureItem_WarningDuplicateItems);
                 return false;
             }
             return true;

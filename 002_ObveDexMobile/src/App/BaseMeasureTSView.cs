@@ -572,7 +572,7 @@ namespace ObveDex.Mobile.App
             try
             {
                 //測定器での平均回数が0回のときは測定終了時にTSRawDataをセットする
-                if (DebugPrmIO.CommWay == DebugWay.Communication)
+                if (DebugPrmIO.CommWay == CommWay.Same)
                 {
                     SetDataWhenAverage0();
                 }
@@ -726,7 +726,7 @@ namespace ObveDex.Mobile.App
                 return true;
             }
             if (TSControl.SensorData.LastTiltStat == TSControl.TiltCorrStatus.TILT_OVERRANGE &&
-                TSControl.CorrectionTilt != TSControl.OnOffType.OFF)
+                TSControl.CorrectionTilt != TSControl.CorrectionTiltValue.OFF)
             {
                 MesBox.ShowError(Resources.CommonMessage_NotStartMeasureByTiltOver);
                 return false;
@@ -792,13 +792,13 @@ namespace ObveDex.Mobile.App
                 this.TSControl.TargetType = msrTarget;
                 //追尾は測定精度を狭角で固定
                 msrMode = TSControl.MsrMode.MSR_NORMAL;
-                return TSControl.MeasureStartDist(msrMode, msrTarget);
+                return TSControl.MeasureStartDist(msrMode, msrTarget, true);
             }
             else
             {
                 this.TSControl.AverageCount = averageCount;
                 this.TSControl.TargetType = msrTarget;
-                return TSControl.MeasureStartDist(msrMode, msrTarget);
+                return TSControl.MeasureStartDist(msrMode, msrTarget, true);
             }
         }
 
@@ -912,7 +912,7 @@ namespace ObveDex.Mobile.App
                     if (this._LaserPointerBackup == true)
                     {
                         //ここをawaitしないと、測定に入ったときに、レーザーポインタを消す前に測定が始まる。
-                        await ts.SetLaserPointerGreenStateAsync();
+                        await ts.SetLaserPointerGreenStateAsync(null);
                     }
                 }
             }
@@ -961,7 +961,7 @@ namespace ObveDex.Mobile.App
             if (mode == false)
             {
                 // ロック解除と同時にイベント発火されるのでやめる為
-                ts.SetEnablePrismLockedEvent(false);
+                ts.SetEnablePrismLockedEvent(false, false, false);
 
                 // サーボOFF
                 _ServoMode = ts.ServoMode;
@@ -974,7 +974,7 @@ namespace ObveDex.Mobile.App
                 if (_ServoMode)
                 {
                     // ロックイベント発火をやめる。
-                    ts.SetEnablePrismLockedEvent(false);
+                    ts.SetEnablePrismLockedEvent(false, false, false);
                 }
 
                 // サーボOFFの前の設定に戻す
@@ -1408,7 +1408,7 @@ namespace ObveDex.Mobile.App
         /// <param name="isForce">角度変化がない場合と、AutoLockがONの場合に実施するかどうか</param>
         private void TurnTo(bool isForce)
         {
-            if (this.TSControl != null && this.TSControl.ConnectionState == TSControl.TSState.Connected)
+            if (this.TSControl != null && this.TSControl.ConnectionState == TSControl.TConnectionState.Connected)
             {
                 // A forced call turns the instrument even when no new target was set.
                 if (this.TurnToFlag | isForce)
@@ -1460,7 +1460,7 @@ namespace ObveDex.Mobile.App
         {
             if (
                     this.TSControl != null 
-                    && this.TSControl.ConnectionState == TSControl.TSState.Connected
+                    && this.TSControl.ConnectionState == TSControl.TConnectionState.Connected
                     && this.Station != null
                 )
             {
@@ -1617,7 +1617,7 @@ namespace ObveDex.Mobile.App
         }
         private void PreMsrSetupMain()
         {
-            if (this.TSControl != null && this.TSControl.ConnectionState == TSControl.TSState.Connected)
+            if (this.TSControl != null && this.TSControl.ConnectionState == TSControl.TConnectionState.Connected)
             {
                 this.ClearMsrData(true);
                 TSControl.MsrTarget tgt = TSControl.MsrTarget.TARGET_PR;
@@ -1647,7 +1647,7 @@ namespace ObveDex.Mobile.App
         /// </summary>
         public void AngleUpdate()
         {
-            if (this.TSControl != null && this.TSControl.ConnectionState == TSControl.TSState.Connected)
+            if (this.TSControl != null && this.TSControl.ConnectionState == TSControl.TConnectionState.Connected)
             {
                 this.TSControl.AngleUpdateEnabled = !this.TSControl.AngleUpdateEnabled;
             }
@@ -1683,7 +1683,7 @@ namespace ObveDex.Mobile.App
         /// <returns>true..OK, false..NG</returns>
         public bool CheckAngleDataWhenDebug()
         {
-            if(this.DebugPrmIO.CommWay == DebugWay.Debug)
+            if(this.DebugPrmIO.CommWay != CommWay.Same)
             {
                 if (TSRawData.HorizontalAngle == Angle.DataEmpty ||
                     TSRawData.VerticalAngle == Angle.DataEmpty)

@@ -71,7 +71,7 @@ namespace ObveDex.Mobile.App
             var path = JobPath;
 
             var prmio = new GNSSPrmIO();
-            _ = prmio.Read();
+            prmio.Read();
 
             var jobName = CreateJobName(path, DateTime.Now.Date.ToString("yyMMdd"));
             ViewJobName.Item = GetFileNameWithoutExtension(jobName);
@@ -521,16 +521,16 @@ namespace ObveDex.Mobile.App
 
             // 気象補正
             var correctionPrmIO = new CorrectionPrmIO();
-            _ = correctionPrmIO.Read();
+            correctionPrmIO.Read();
 
             // 方向値水平軸
             var anglePrmIO = new AnglePrmIO();
-            _ = anglePrmIO.Read();
+            anglePrmIO.Read();
             var hz = (int)anglePrmIO.V0Direction;
 
             // 方向値
             var coordinatePrmIO = new CoordinatePrmIO();
-            _ = coordinatePrmIO.Read();
+            coordinatePrmIO.Read();
             var azimuth = (int)coordinatePrmIO.Azimuth;
             var order = (int)coordinatePrmIO.Order;
             var direction = (int)anglePrmIO.H0Direction;
@@ -564,14 +564,14 @@ namespace ObveDex.Mobile.App
             ViewGeoidFullPath.WriteStack();
 
             // Stackを保存後に復元
-            _  = ViewJobName.ReadStack();
-            _ = ViewGeoidFullPath.ReadStack();
+            ViewJobName.ReadStack();
+            ViewGeoidFullPath.ReadStack();
 
             // ジオイド補正値をGNSSパラメータに保存する
             if (ConnectInstrumnetStylePrmIO.IsGNSS)
             {
                 var gpsPrm = new GNSSPrmIO();
-                _ = gpsPrm.Read();
+                gpsPrm.Read();
                 gpsPrm.Geoid = ViewGeoidFullPath.Item;
                 gpsPrm.Write();
             }
@@ -744,7 +744,7 @@ namespace ObveDex.Mobile.App
         /// </summary>
         public async Task<bool> DoSelectJob()
         {
-            var selectView = new JobSelectView(JobLogic, JobLogic.FullPathDB, JobLogic.DBConnection);
+            var selectView = new JobSelectView(JobLogic, JobLogic.FullPathDB, JobLogic.DBConnection, JobLogic.DataCenter.ControlJobDBConnection);
             // このDbConnectionと新しいDbConnectionは一緒に開けないのでいったん閉じる
 
             var dbConnection = JobLogic.DBConnection;
@@ -775,7 +775,7 @@ namespace ObveDex.Mobile.App
             get
             {
                 var corrPrm = new CorrectionPrmIO();
-                _ = corrPrm.Read();
+                corrPrm.Read();
                 return corrPrm.IsCalcCorrectionScale;
             }
         }

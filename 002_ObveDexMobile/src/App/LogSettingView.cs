@@ -32,9 +32,9 @@ namespace ObveDex.Mobile.App
 
             // Restores the previous choice; the category setter is expected to raise
             // SelectedChanged, which rebuilds the item list before the item is set.
-            ViewSpan.SetData(prm.Span);
-            ViewCategory.SetData(prm.Category);
-            ViewItem.SetData(prm.Item);
+            ViewSpan.SetData(prm.Span, string.Empty);
+            ViewCategory.SetData(prm.Category, string.Empty);
+            ViewItem.SetData(prm.Item, string.Empty);
 
             ViewTitle = IsExport ? Properties.Resources.MainMenu_Job_DataIO : Properties.Resources.MainMenu_Job_Log;
         }

@@ -103,6 +103,7 @@ namespace ObveDex.Mobile.App
             PageAdd3,           //追加
             PageStation,
             PageCheckDist,
+            Staff,              //杭打ち誘導
         };
 
         //Title 内部

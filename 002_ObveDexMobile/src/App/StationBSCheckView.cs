@@ -74,7 +74,7 @@ namespace ObveDex.Mobile.App
             debugPrmIO.Read();
             // The instrument is only written to when the debug parameter selects a Brimeto total
             // station; in every other mode this succeeds without doing anything.
-            if (debugPrmIO.CommWay == DebugPrmIO.TS_CommWay.BrimetoTotalStation)
+            if (debugPrmIO.CommWay == CommWay.ModuleRS232)
             {
                 try
                 {

@@ -169,7 +169,7 @@ namespace ObveDex.Mobile.App
 
 			// The setup setting chooses whether the first or the last checked point is the default
 			// backsight; with no checked point FindIndex returns -1.
-			if (param.ResectionBSDefaultPoint == StationSetupPrmIO.ResectionBSPointType.First)
+			if (param.ResectionBSDefaultPoint == StationSetupPrmIO.ResectionBSDefaultPointType.FirstPoint)
 			{
 				SelectedIndex = Data.ResectionArray.FindIndex(item => item.Checked); // 1番目のデータを表示。
 			}

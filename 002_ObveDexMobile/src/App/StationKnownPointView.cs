@@ -367,7 +367,7 @@ namespace ObveDex.Mobile.App
 					{
 						DebugPrmIO prm = new DebugPrmIO();
 						prm.Read();
-						if (prm.OverRangeStationMsrMaxLength == DebugPrmIO.NoYes.No)
+						if (prm.OverRangeStationMsrMaxLength == DebugWay.Release)
 						{
 							await MesBox.ShowWarningAsync(
 							   Properties.Resources.StationMessage_OverSlopeDistance);

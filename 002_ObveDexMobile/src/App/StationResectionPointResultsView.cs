@@ -142,7 +142,7 @@ public class StationResectionPointResultsView : BaseView
     {
         // The default backsight is either the first or the last checked point, as the setting
         // says. With no checked point, FindIndex gives -1.
-        if (Data.Prm.ResectionBSDefaultPoint == StationResectionPointPrm.ResectionBSDefaultPointMode.FirstReferencePoint)
+        if (Data.Prm.ResectionBSDefaultPoint == StationSetupPrmIO.ResectionBSDefaultPointType.FirstPoint)
         {
             Index = Data.ResectionArray.FindIndex(item => item.Checked);
         }

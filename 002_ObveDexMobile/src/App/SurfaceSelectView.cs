@@ -185,9 +185,9 @@ namespace ObveDex.Mobile.App
                 {
                     // Only the first manager that passes IsVisibleBgi triggers a load; the loop
                     // stops there, so later visible managers are never looked at.
-                    if (BgiManager.BgiManager.IsVisibleBgi(bgiManager, surfaces, surface))
+                    if (BgiManager.IsVisibleBgi(bgiManager, surfaces, surface))
                     {
-                        BgiManager.BgiManager.LoadBgiData(dataCenter, dataCenter.RoadCadControl);
+                        BgiManager.LoadBgiData(dataCenter, dataCenter.RoadCadControl);
                         return;
                     }
                 }

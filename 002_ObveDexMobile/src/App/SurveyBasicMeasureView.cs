@@ -557,7 +557,7 @@ namespace ObveDex.Mobile.App
                             baseUsbSerial.PortName = string.Format("COM{0}", prmIO.SerialPort);
                             baseUsbSerial.BaudRate = prmIO.BaudRate;
                             baseUsbSerial.DataBits = prmIO.DataBits;
-                            baseUsbSerial.Parity = prmIO.Parity;
+                            baseUsbSerial.Parity = (System.IO.Ports.Parity)prmIO.Parity;
                             baseUsbSerial.StopBits = (System.IO.Ports.StopBits)prmIO.StopBits;
                             baseUsbSerial.Open();
                             baseUsbSerial.WriteTimeout = 1;

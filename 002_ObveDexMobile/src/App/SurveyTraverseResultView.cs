@@ -190,7 +190,7 @@ namespace ObveDex.Mobile.App
                 ListTool.AddList(Properties.Resources.SurveyTraverseDetail_Kansokusa, str, ref viewList);
             }
             // 高度定数差
-            traversePointData.CalKoudoJosu();
+            traversePointData.CalKoudoJosu(null);
             // Passing true makes the formatter show the absolute value, so this row never shows a
             // minus sign.
             str = ToStringAddMinut(traversePointData.KoudoJosu, true);
@@ -199,7 +199,7 @@ namespace ObveDex.Mobile.App
                 ListTool.AddList(Properties.Resources.SurveyTraverseDetail_KoudoJosu, str, ref viewList);
             }
             // セット間較差
-            traversePointData.CalSetkanKakusa();
+            traversePointData.CalSetkanKakusa(null);
             str = ToStringAddmmUnit(traversePointData.SetkanKakusa);
             if (!string.IsNullOrEmpty(str))
             {

@@ -272,11 +272,11 @@ namespace ObveDex.Mobile.App
         }
 
         /// <summary>
-        /// 気象補正値（PPM）をセットする
+        /// 気象補正値（PPM）をセットする（値が無い場合は 0）
         /// </summary>
-        public void SetPPM(double ppm)
+        public void SetPPM(double? ppm)
         {
-            this.PPM = ppm;
+            this.PPM = ppm ?? 0.0;
         }
 
         /// <summary>

@@ -347,7 +347,7 @@ namespace ObveDex.Mobile.App
         /// </summary>
         private void stopLight()
         {
-            if (TSControl.ConnectionState == TSControl.TsComState.Connected)
+            if (TSControl.ConnectionState == TSControl.TConnectionState.Connected)
             {
                 TSControl.LaserPointer = TSControl.HardwareSwitch.OFF;
                 TSControl.Tracklight = TSControl.TracklightSwitch.OFF;

@@ -6,7 +6,7 @@ using ObveDex.Mobile.App;
 
 namespace ObveDex.Mobile.Common
 {
-    public class StackTool
+    public partial class StackTool
     {
         /// <summary>
         /// データタイプを指定してコンストラクタを起す、

@@ -4016,7 +4016,8 @@ namespace ObveDex.Mobile.Communications
 		{
 			Connected,
 			Lost,
-			Disconnected
+			Disconnected,
+			NotDefined
 		}
 
 		public enum TConnectionType

@@ -125,6 +125,12 @@ namespace ObveDex.Mobile.App.Properties {
             }
         }
         
+        internal static string AppAbout_SalesDeptCymera {
+            get {
+                return ResourceManager.GetString("AppAbout_SalesDeptCymera", resourceCulture);
+            }
+        }
+        
         internal static string AppAbout_SalesDeptNCD {
             get {
                 return ResourceManager.GetString("AppAbout_SalesDeptNCD", resourceCulture);

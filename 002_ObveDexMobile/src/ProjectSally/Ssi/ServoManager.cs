@@ -35,7 +35,7 @@ namespace ProjectSally.Ssi
         }
         public static bool ChangeFace()
         {
-            return CheckInstance(SensorData) && SensorData.Flip(false);
+            return CheckInstance(SensorData) && SensorData.Flip(false, null);
         }
 
         /// <summary>
