@@ -12,7 +12,8 @@ namespace ObveDex.Mobile.App
         /// <summary>
         /// オフセット距離.
         /// </summary>
-        XMeasureTapeOffset = 1
+        XMeasureTapeOffset = 1,
+        xSecData = 2,
           
 
     }

@@ -15,10 +15,12 @@ namespace ObveDex.Mobile.App
         /// 出力操作.
         /// </summary>
         FormControl = 1,
+        SurveyOptFormCtrl = FormControl,
         /// <summary>
         /// 墨打ち操作.
         /// </summary>
         Tsuikai = 2,
+        SurveyOptTsuikai = Tsuikai,
         /// <summary>
         /// GNSS操作.
         /// </summary>
@@ -43,6 +45,7 @@ namespace ObveDex.Mobile.App
         /// 出来形操作.
         /// </summary>
         Surface = 8,
+        MainMenuOptSurface = Surface,
         /// <summary>
         /// 出来形ロード操作.
         /// </summary>
@@ -115,6 +118,7 @@ namespace ObveDex.Mobile.App
         /// 開発部署用.
         /// </summary>
         AutoFocus = 26,
+        FocusAuto = AutoFocus,
         /// <summary>
         /// アクセス回数限定のための物.
         /// </summary>
@@ -122,6 +126,12 @@ namespace ObveDex.Mobile.App
         /// <summary>
         /// 開発用Ri搭載調査.
         /// </summary>
-        Dev_TS_Ri = 28
+        Dev_TS_Ri = 28,
+        JobRoadSelect = 29,
+        Master = 30,
+        TSOffset = 31,
+        USBOUT = 32,
+        UtilityIntersectionCalc = 33,
+        UtilityOptBellerioWorld = 34,
     }
 }

@@ -21,7 +21,9 @@ namespace ObveDex.Mobile.App
       /// items carry.
       /// </summary>
       Dislay = 0,
-      Serial
+      Serial,
+      BasicSetting,
+      EditMeasureItem,
     }
     #endregion
     /// <summary>

@@ -66,7 +66,8 @@ namespace ObveDex.Mobile.App
 
         public enum MenuItem : int
         {
-            Demo
+            Demo,
+            DemoLicense = Demo,
         }
     }
 }

@@ -844,10 +844,12 @@ namespace ObveDex.Mobile.App
 			/// 基本測量設定
 			/// </summary>
 			BasicMeasure,
+			Measbasic = BasicMeasure,
 			/// <summary>
 			/// スキャナー設定
 			/// </summary>
 			Scanner,
+			ScannerSettings = Scanner,
 			/// <summary>
 			/// 面積計算
 			/// </summary>
@@ -856,14 +858,18 @@ namespace ObveDex.Mobile.App
 			/// オートフォーカス設定
 			/// </summary>
 			AutoFocus,
+			AutoFocusSettings = AutoFocus,
 			/// <summary>
 			/// デモ設定
 			/// </summary>
 			DemoSettings,
+			DemoTagSettings = DemoSettings,
 			/// <summary>
 			/// [スクリーン方向設定]View
 			/// </summary>
-			ScreenOriationSettings
+			ScreenOriationSettings,
+			InitStation,
+			SurveySurveyCommonSettings,
 		};
 
 		/// <summary>

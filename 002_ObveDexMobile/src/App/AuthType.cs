@@ -13,5 +13,9 @@ namespace ObveDex.Mobile.App
         /// AWS認証
         /// </summary>
         Auth_AWS,
+        AuthNone,
+        Authorization,
+        Certification,
+        Feature,
     }
 }

@@ -22,7 +22,8 @@ namespace ObveDex.Mobile.App
         public enum PopupMenuItem
         {
             /// <summary> Menu item Detail.</summary>
-            Detail
+            Detail,
+            DetailCoordinate = Detail,
         }
         /// <summary>
         /// Initializes a new instance of the <see cref="BaseDeleteCoordView" /> class.

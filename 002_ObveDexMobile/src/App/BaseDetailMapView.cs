@@ -303,12 +303,25 @@ namespace ObveDex.Mobile.App
             /// </summary>
             Rotate,
             Scale,
+            VisibleScale = Scale,
             PointName,
+            VisiblePointName = PointName,
             XSection,
+            VisibleXSection = XSection,
             Coord,
+            Coordinate = Coord,
+            VisibleCoordinate = Coord,
             MaxCircle,
             Detail,
+            VisibleDetail = Detail,
             BackGround,
+            Background = BackGround,
+            VisibleBackGround = BackGround,
+            Deselect,
+            FindingDetails,
+            Kiritsuke,
+            RotateHojo,
+            ScaleDispName,
         }
 
         /// <summary>

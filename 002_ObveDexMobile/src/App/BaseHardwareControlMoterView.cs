@@ -28,6 +28,7 @@ namespace ObveDex.Mobile.App
             AutoFocus,
             StatusLight,
             StartupMode,
+            Startup = StartupMode,
             Vision,
         }
 
@@ -1131,6 +1132,7 @@ namespace ObveDex.Mobile.App
         public enum PopupMenuItem
         {
             Settings,
+            FocusPointDisplay,
         }
 
     }

@@ -237,6 +237,7 @@ namespace ObveDex.Mobile.App
             /// 設定
             /// </summary>
             Setting,
+            MesSetting = Setting,
             /// <summary>
             /// オフセット
             /// </summary>
@@ -261,6 +262,15 @@ namespace ObveDex.Mobile.App
             /// 方向指示
             /// </summary>
             TurnTo,
+            HeightSet,
+            LocalStationSetup,
+            None,
+            RecordStation,
+            Reset,
+            SetHermitAngle0,
+            SurveySurfaceCommonSetting,
+            SurveySurfaceInitialSetting,
+            Twist0,
         }
         #endregion
 

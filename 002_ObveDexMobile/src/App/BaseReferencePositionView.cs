@@ -26,7 +26,9 @@ namespace ObveDex.Mobile.App
             CoordNew,                   // 新規作成
             CoordSelect,                // 既知座標から選択
             AlonePositioning,           // 単独測位
+            GNSSAlonePositioning = AlonePositioning,
             MeasureWidthStationSetup,   // 後方交会測定
+            Measure_StationSetUP = MeasureWidthStationSetup,
         }
 
         /// <summary>

@@ -10,10 +10,20 @@ namespace ObveDex.Mobile.App
 			/// DB 
 			/// </summary>
 			SelectFromDB,
+			Select = SelectFromDB,
 			/// <summary>
 			/// 座標データ 
 			/// </summary>
-			Survey
+			Survey,
+			CenterReferencePoint,
+			Coordinate,
+			KeyIn,
+			Marker,
+			NEZ,
+			NO,
+			NoConvert,
+			Wgs84,
+			XY,
 		}
 
 		/// <summary>

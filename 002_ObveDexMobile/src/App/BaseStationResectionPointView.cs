@@ -16,7 +16,9 @@ namespace ObveDex.Mobile.App
 		public enum OptionMenuItem
 		{
 			Settings = 0,
+			Setting = Settings,
 			Detail = 1,
+			SaveImage = 2,
 		}
 
 		public enum PopupMenuItem

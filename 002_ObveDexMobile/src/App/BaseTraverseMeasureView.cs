@@ -401,7 +401,18 @@ namespace ObveDex.Mobile.App
             Flip,
             AutoModeOff,
             AutoModeON,
-            ToResults
+            ToResults,
+            MeasurementResults = ToResults,
+            Result = ToResults,
+            AutoSet,
+            AutoSetStop,
+            AutomaticChoice,
+            Distance,
+            Dual,
+            Dummy,
+            HAngle,
+            ListView,
+            Measurement,
         }
 
         public enum PopupMenuItem

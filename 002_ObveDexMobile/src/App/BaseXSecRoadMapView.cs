@@ -20,10 +20,12 @@ namespace ObveDex.Mobile.App
             /// 編集
             /// </summary>
             Edit,
+            PopupMenu_Edit = Edit,
             /// <summary>
             /// 削除
             /// </summary>
             Delete,
+            PopupMenu_Delete = Delete,
         }
 
         #endregion

@@ -368,6 +368,8 @@ namespace ObveDex.Mobile.App
         public enum OptionMenuItem
         {
             RoadSelect,     //道路選択
+            Read_File,
+            Unknown,
         }
         #endregion
     }

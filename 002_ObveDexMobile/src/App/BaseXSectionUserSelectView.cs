@@ -491,6 +491,8 @@ namespace ObveDex.Mobile.App
         public enum OptionMenuItem
         {
             RoadSelect,     //道路選択
+            Read_File,
+            Unknown,
         }
 
         /// <summary>
@@ -515,6 +517,9 @@ namespace ObveDex.Mobile.App
         {
             Select,         //要素座標選択
             Measure,        //横断測定
+            measure = Measure,
+            Unknown,
+            edit,
         }
         #endregion
     }

@@ -418,14 +418,23 @@ namespace ObveDex.Mobile.App
         public enum NextPage
         {
             None = 0,
+            Null = None,
             JobSelect = 1,
             SaveCoord = 2,
+            SaveCoordData = SaveCoord,
             RecordRaw = 3,
+            SaveRawData = RecordRaw,
             RawDataConfirmation = RecordRaw,
             SubMenu = 4,
             StationSetup = 5,
+            StaionSetup = StationSetup,
             CoordinateNo = 6, 
             CoordTransformation = 7,
+            Coord = 8,
+            Gnss = 9,
+            JobManager = 10,
+            RawData = 11,
+            SaveRawDataSelect = 12,
         };
 
         /// <param name="dataCenter">データセンタークラス</param>
@@ -1190,6 +1199,7 @@ namespace ObveDex.Mobile.App
         {
             RecordRawData,
             StationSetup,
+            Survey,
         }
 
         private DataCenter DataCenter { get; set; }

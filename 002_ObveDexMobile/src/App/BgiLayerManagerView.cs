@@ -233,9 +233,11 @@ namespace ObveDex.Mobile.App
         {
             /// <summary>Check to all ON.</summary>
             CheckAllON = 10,
+            CheckAll = CheckAllON,
 
             /// <summary>Check to all OFF</summary>
             CheckAllOFF,
+            UncheckedAll = CheckAllOFF,
         }
     }
 }

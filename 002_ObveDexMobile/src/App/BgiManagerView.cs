@@ -21,6 +21,7 @@ namespace ObveDex.Mobile.App
 
             /// <summary>Confirmation map.</summary>
             ConfirmationMap,
+            Map = ConfirmationMap,
 
             /// <summary>Delete</summary>
             Delete,

@@ -61,7 +61,9 @@ namespace ObveDex.Mobile.App
         public enum MenuItem
         {
             AngleDistance_Angle,
+            ANGLE_DISTANCE = AngleDistance_Angle,
             AngleDistance_Coord,
+            COORDINATE_OFFSET = AngleDistance_Coord,
         }
         #endregion
     }

@@ -21,8 +21,11 @@ namespace ObveDex.Mobile.App
         public enum MenuItem
         {
             Line,
+            DivisionLine = Line,
             Circle,
-            Curve
+            DivisionCircle = Circle,
+            Curve,
+            DivisionCurve = Curve,
         };
         #endregion
 

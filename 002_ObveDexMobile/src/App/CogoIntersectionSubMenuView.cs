@@ -24,9 +24,13 @@ namespace ObveDex.Mobile.App
             /// Items are added in this order: four-point, circle-line, two-circle, line-point.
             /// </summary>
             INT_4P,
+            Inx4p = INT_4P,
             INT_CL,
+            InxCL = INT_CL,
             INT_2C,
-            INT_LP
+            Inx2C = INT_2C,
+            INT_LP,
+            InxLP = INT_LP,
         };
         #endregion
 

@@ -14,18 +14,36 @@ namespace ObveDex.Mobile.App
 		public enum CogoType
 		{
 			AngleDistanceAngle,// 角度距離による交会
+			ANGLE_DISTANCE = AngleDistanceAngle,
+			CALCMODE_ANGLEDIST = AngleDistanceAngle,
 			AngleDistanceCoord,// 角度距離による座標計測
+			COORDINATE_OFFSET = AngleDistanceCoord,
 			Area,// 面積計算
 			Division,// 点等間隔分割
+			CALCMODE_DVISION_INPUT_POINTS = Division,
 			Intersection4Point,// 4点による交会
+			Inx4p = Intersection4Point,
 			IntersectionLineLine,// 直線と直線との交会
+			CALCMODE_INTERSECTION_2L = IntersectionLineLine,
 			IntersectionLineCircle,// 直線と円との交会
+			CALCMODE_INTERSECTION_CL = IntersectionLineCircle,
+			InxCL = IntersectionLineCircle,
 			IntersectionCircleCircle,// 円と円との交会
+			CALCMODE_INTERSECTION_2C = IntersectionCircleCircle,
 			IntersectionLinePerpendicurars,// 垂線の足の計算
+			InxLP = IntersectionLinePerpendicurars,
 			OffsetLine,// 直線のオフセット計算
+			CALCMODE_STAKEOUT_OFFSET_LINE = OffsetLine,
 			OffsetCurve,// 円弧のオフセット計算
+			CALCMODE_STAKEOUT_OFFSET__CURVE = OffsetCurve,
 			RoadWidthStake,// 道路幅杭
 			RoadRefWidthStake,// 参照点を用いた道路幅杭
+			CALCMODE_INTERSECTION_2CT,
+			CALCMODE_STAKEOUT_POINT_TORAIN,
+			CogoRoad,
+			RoadPoint,
+			StakeoutPrmCF,
+			StakeoutPrmRL,
 		}
 
 		public CogoLogic()

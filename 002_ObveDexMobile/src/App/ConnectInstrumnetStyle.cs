@@ -21,6 +21,7 @@ namespace ObveDex.Mobile.App
         /// スキャン
         /// </summary>
         Scan,
+        LaserScanner = Scan,
         /// <summary>
         /// TS-Moter（Bluetoothなし）
         /// </summary>
@@ -33,5 +34,9 @@ namespace ObveDex.Mobile.App
         L1,
         L2,
         L5,
+        Brimeto,
+        BrimetoLSR,
+        LS_WPF,
+        ObveDex,
     }
 }

@@ -34,8 +34,28 @@ namespace ObveDex.Mobile.App
             SS,
             /// <summary>中心線上の点</summary>
             CenterPoint,
+            Center = CenterPoint,
             /// <summary>全ての点（地図に座標を描かない）</summary>
             NoDrawCoordinate,
+            ByCAD,
+            ByCalculation,
+            ByLevel,
+            ByMagneticNail,
+            ByPoint,
+            ByRepresentative,
+            ByRoad,
+            Fixed,
+            Instrument,
+            InstrumentNoOffset,
+            Intersection,
+            LineButBve,
+            LineButMin,
+            Mark,
+            Offset,
+            SectionBreak,
+            StandardSection,
+            getukuImage,
+            ステークオツ,
         }
 
         /// <summary>

@@ -150,6 +150,8 @@ namespace ObveDex.Mobile.App
         {
             InstrumentCoord,
             CurrentPosition,
+            BasePosi,
+            WorkingCoordinate,
         }
 
         public static string TabName

@@ -18,9 +18,14 @@ namespace ObveDex.Mobile.App
         public enum OptionMenuItem
         {
             StationSetup,
+            StnSetup = StationSetup,
             Settings,
             New,
-            Delete
+            ManualInputCoord = New,
+            Delete,
+            CoordDelete = Delete,
+            SetSearch,
+            TypeChange,
         }
         #endregion
 

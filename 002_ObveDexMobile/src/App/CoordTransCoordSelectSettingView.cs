@@ -249,6 +249,7 @@ namespace ObveDex.Mobile.App
         public enum OptionMenuItem
         {
             ControlJob,
+            Control = ControlJob,
         }
     }
 }

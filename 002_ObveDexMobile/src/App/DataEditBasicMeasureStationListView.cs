@@ -20,20 +20,24 @@ namespace ObveDex.Mobile.App
             /// 测量data一览
             /// </summary>
             ListMeasure = 0,
+            List = ListMeasure,
 
             /// <summary>
             /// game点详细
             /// </summary>
             DetailStation,
+            Detail = DetailStation,
 
             /// <summary>
             /// game点删除
             /// </summary>
             DeleteStation,
+            Delete = DeleteStation,
             /// <summary>
             /// game点编集
             /// </summary>
-            EditStation
+            EditStation,
+            Edit = EditStation,
         }
 
         /// <summary>

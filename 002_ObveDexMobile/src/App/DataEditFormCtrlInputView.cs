@@ -363,7 +363,8 @@ namespace ObveDex.Mobile.App
             /// <summary>
             /// データの削除
             /// </summary>
-            Delete
+            Delete,
+            View,
         }
 
         /// <summary>

@@ -42,7 +42,10 @@ namespace ObveDex.Mobile.App
         {
             ControlData = 0,
             UserData,
+            USER_INPUT = UserData,
             RegionData,
+            REGIO_MAP = RegionData,
+            ROAD_XSECT,
         }
         public DataEditFormCtrlSubMenuView(DataCenter dataCenter)
         {
@@ -171,8 +174,11 @@ namespace ObveDex.Mobile.App
         public enum PopupMenuItem
         {
             Detail = 0,
+            DETAIL = Detail,
             Edit,
+            EDIT = Edit,
             Delete,
+            DELETE = Delete,
         }
 
         #endregion

@@ -95,10 +95,13 @@ namespace ObveDex.Mobile.App
         public enum PopupMenuItem
         {
             Results = 0, 	            //結果表示
+            DetailResults = Results,
             ListMeasure,                //観測点データ
             DetailStation,              //詳細（Stationのみ
             DeleteStation,              //削除（Stationのみ
+            Delete = DeleteStation,
             EditStation,                 //標定局入力（Stationのみ
+            Edit = EditStation,
         }
 
         public DataEditTraverseMeasureStationListView(DataCenter dataCenter, BaseLogicData data)

@@ -20,7 +20,9 @@ namespace ObveDex.Mobile.App
             FormControl,
             Traverse,
             Scanner,
+            Scan = Scanner,
             Surface,
+            Point,
         };
 
         #region Constructor

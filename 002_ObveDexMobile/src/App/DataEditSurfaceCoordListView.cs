@@ -243,6 +243,7 @@ namespace ObveDex.Mobile.App
         public enum OptionMenuItem
         {
             Settings,
+            SurveySetting = Settings,
         }
 
         // ポップアップメニューリスト

@@ -171,6 +171,7 @@ namespace ObveDex.Mobile.App
         public enum OptionMenuItem
         {
             Settings,
+            SurveySetting = Settings,
         }
 
 

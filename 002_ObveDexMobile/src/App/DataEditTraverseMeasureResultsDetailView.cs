@@ -178,6 +178,7 @@ namespace ObveDex.Mobile.App
 		public enum PopupMenuItem
 		{
 			Detail,
+			DetailResults = Detail,
 		}
 
 		#endregion

@@ -31,6 +31,7 @@ namespace ObveDex.Mobile.App
         public enum PopupMenuItem
         {
             Folder,
+            ExportFolder = Folder,
         }
 
         #endregion

@@ -629,6 +629,7 @@ namespace ObveDex.Mobile.App
 		public enum PopupMenuItem
 		{
 			Folder,
+			ExportFolder = Folder,
 		}
 		#endregion
 

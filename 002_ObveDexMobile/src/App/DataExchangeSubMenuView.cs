@@ -98,10 +98,12 @@ namespace ObveDex.Mobile.App
             /// Sync
             /// </summary>
             Sync,
+            Synchro = Sync,
             /// <summary>
             /// Sync Settings
             /// </summary>
             SyncSettings,
+            Settings = SyncSettings,
         };
         #endregion
     }

@@ -13,5 +13,7 @@ namespace ObveDex.Mobile.App
         /// 3次元
         /// </summary>
         Dimention_3D,
+        _3D = Dimention_3D,
+        Vertical,
     }
 }

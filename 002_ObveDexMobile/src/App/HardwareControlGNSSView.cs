@@ -42,6 +42,7 @@ namespace ObveDex.Mobile.App
             /// 機器情報.
             /// </summary>
             Infomation,
+            ReceiverInfo = Infomation,
             /// <summary>
             /// アンテナ.
             /// </summary>
@@ -61,7 +62,11 @@ namespace ObveDex.Mobile.App
             /// <summary>
             /// TMMライセンス
             /// </summary>
-            TMMLicense
+            TMMLicense,
+            MeasuringBasePrm,
+            RTKBaseReferencePosition,
+            RTKRoverRadioSetting,
+            SurveyParameter,
         }
 
         /// <summary>

@@ -406,6 +406,7 @@ namespace ObveDex.Mobile.App
         public enum PopupMenuItem
         {
             Search,
+            SelectBluetoothGNSS = Search,
 
         }
         public override List<SelectItemData> PopupMenu
@@ -726,6 +727,7 @@ namespace ObveDex.Mobile.App
         public enum OptionMenuItem
         {
             Serial,
+            GNSSSerialPrm = Serial,
         }
         #endregion
     }

@@ -348,6 +348,8 @@ namespace ObveDex.Mobile.App
         {
             /// <summary>設定（設定画面に遷移しなおす）</summary>
             Settings,
+            Read_File,
+            Unknown,
         }
 
         /// <summary>ポップアップメニュー</summary>
@@ -355,6 +357,8 @@ namespace ObveDex.Mobile.App
         {
             /// <summary>保存場所～カレントまでのフォルダを開く</summary>
             ReadFolder,
+            Unknown,
+            f_read_file,
         }
 
 

@@ -88,7 +88,8 @@ namespace ObveDex.Mobile.App
         public enum Type
         {
             CurrentJob,
-            ControlJob
+            ControlJob,
+            Select,
         }
 
         private enum CurrentobType
@@ -112,9 +113,12 @@ namespace ObveDex.Mobile.App
             New,
             Detail,
             JobRename,
+            Edit = JobRename,
             Delete,
             ReferenceJob,
-            Backup
+            ControlJob = ReferenceJob,
+            Backup,
+            FileNew = Backup,
         }
 
         /// <summary>

@@ -41,6 +41,7 @@ namespace ObveDex.Mobile.App
             /// バージョン情報
             /// </summary>
             Version,
+            MenuVersion = Version,
 
 			/// <summary>
 			/// 測量アプリについて

@@ -104,6 +104,9 @@ namespace ObveDex.Mobile.App
             PageStation,
             PageCheckDist,
             Staff,              //杭打ち誘導
+            EdmInformation,
+            Point,
+            Status,
         };
 
         //Title 内部

@@ -215,7 +215,8 @@ namespace ObveDex.Mobile.App
 
         public enum PopupMenuItem : int
         {
-            Focus
+            Focus,
+            FocusLength = Focus,
         }
 
         #endregion CommandMenu

@@ -13,6 +13,7 @@ namespace ObveDex.Mobile.App
         /// ノンプリズム
         /// </summary>
         DirectReflection,
+        NoPrism = DirectReflection,
         Reflectorless = DirectReflection,
         /// <summary>
         /// リフレクタシート貼り付け

@@ -13,5 +13,6 @@ namespace ObveDex.Mobile.App
         /// 高さ観測
         /// </summary>
         HeightSurvey,
+        SurveyRemoteActivity,
     }
 }

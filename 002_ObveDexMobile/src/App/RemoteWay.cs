@@ -13,5 +13,7 @@ namespace ObveDex.Mobile.App
         /// 放射＋光波
         /// </summary>
         Continuance,
+        MainControl,
+        Reset,
     }
 }

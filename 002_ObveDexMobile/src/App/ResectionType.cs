@@ -13,5 +13,6 @@ namespace ObveDex.Mobile.App
         /// 前後方交会法
         /// </summary>
         X,
+        NormalDistAndAngle,
     }
 }

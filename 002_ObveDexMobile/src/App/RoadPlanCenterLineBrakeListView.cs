@@ -58,6 +58,7 @@ namespace ObveDex.Mobile.App
             /// Only one option entry; its value is what the menu handler receives.
             /// </summary>
             Map,
+            MapAll = Map,
         }
         /// <summary>
         /// オプションメニューを返す.

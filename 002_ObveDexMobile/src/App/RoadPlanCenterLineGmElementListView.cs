@@ -27,6 +27,7 @@ namespace ObveDex.Mobile.App
         public enum OptionMenuItem
         {
             Map,
+            MapAll = Map,
         }
         /// <summary>
         /// オプションメニューを返す.
@@ -51,6 +52,7 @@ namespace ObveDex.Mobile.App
             /// Opens the element map view, which zooms to the chosen element.
             /// </summary>
             MapItem,
+            GmElemMap = MapItem,
         }
         /// <summary>
         /// ポップアップメニューを返す.

@@ -23,6 +23,9 @@ namespace ObveDex.Mobile.App
         public enum PopupMenuItem
         {
             Detail,
+            Delete,
+            Edit,
+            Insert,
         }
 
         /// <summary>

@@ -69,6 +69,7 @@ namespace ObveDex.Mobile.App
         {
             Detail, //!< 詳細。
             Map,    //!< 地図表示。
+            MapAll = Map,
         }
     }
 }

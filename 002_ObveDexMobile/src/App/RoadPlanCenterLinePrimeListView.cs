@@ -83,8 +83,11 @@ namespace ObveDex.Mobile.App
         public enum OptionMenuItem
         {
             Map,                    //!< 地図表示。
+            MapAll = Map,
             VisibleElementPnt,      //!< ElmPnt の表示非表示。
+            ElementPnt = VisibleElementPnt,
             VisibleIntermediatePnt, //!< IntermediatePnt の表示非表示。
+            IntermediatePnt = VisibleIntermediatePnt,
         }
 
         public enum PopupMenuItem

@@ -67,8 +67,11 @@ namespace ObveDex.Mobile.App
             /// Values identify the selected row; their order matches the order the rows are added.
             /// </summary>
             CenterLineData,	//!< 中線詳細。
+            CenterLine = CenterLineData,
             VerticalData,	//!< 縦断詳細。
+            VerticalAlignment = VerticalData,
             XSectionData,	//!< 横断詳細。
+            SectionComponent = XSectionData,
         }
     }
 }

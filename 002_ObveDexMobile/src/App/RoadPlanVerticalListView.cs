@@ -78,6 +78,7 @@ namespace ObveDex.Mobile.App
         public enum OptionMenuItem
         {
             Map, //!< 縦断図
+            MapNextBackView,
         }
 
         public enum PopupMenuItem

@@ -21,6 +21,9 @@ namespace ObveDex.Mobile.App
         {
             Detail,
             MapItem,
+            MapView = MapItem,
+            Delete,
+            Edit,
         }
 
         /// <summary>

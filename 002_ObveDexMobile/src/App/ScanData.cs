@@ -18,7 +18,8 @@ namespace ObveDex.Mobile.App
             Coarse,
             Standard,
             Fine,
-            Superfine
+            Superfine,
+            SuperFine = Superfine,
         }
         /// <summary>
         ///　Ring_Range型

@@ -15,6 +15,7 @@ namespace ObveDex.Mobile.App
         {
             /// <summary>HA0セット</summary>
             HA0Set,
+            _SetHA0 = HA0Set,
         }
 
         #region HA原点設定画面メインデータ

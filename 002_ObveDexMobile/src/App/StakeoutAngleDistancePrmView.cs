@@ -23,6 +23,7 @@ namespace ObveDex.Mobile.App
             /// HA0設定(＋設定)(-設定) 
             /// </summary>
             HA0Set,
+            NullPoint,
         }
         #endregion
         #endregion

@@ -33,8 +33,10 @@ namespace ObveDex.Mobile.App
 		{
 			///<summary>すべてをONにする</summary>
 			CheckAllON = 10,
+			SelectAll = CheckAllON,
 			///<summary>すべてをOFFにする</summary>
 			CheckAllOFF = 11,
+			UnSelectAll = CheckAllOFF,
 		}
 
 		#region 構築・破棄

@@ -430,8 +430,10 @@ namespace ObveDex.Mobile.App
         public enum OptionMenuItem : int
         {
             CheckAllON = 10,
+            SelectAll = CheckAllON,
 
             CheckAllOFF = 11,
+            UnSelectAll = CheckAllOFF,
         }
 
         /// <summary>

@@ -11,7 +11,7 @@ namespace ObveDex.Mobile.App
     /// </summary>
     public class StakeoutCoordPointSelectListView : CoordSelectListAllView
     {
-        public enum OptionMenuItem { StakeoutList = 10 }
+        public enum OptionMenuItem { StakeoutList = 10, StakeoutCoordList = StakeoutList }
         private StakeoutPrmIO StakeoutPrmIO { get; set; } = new StakeoutPrmIO();
 
         public StakeoutCoordPointSelectListView(DataCenter dataCenter) : base(dataCenter)

@@ -16,7 +16,7 @@ namespace ObveDex.Mobile.App
         /// them apart from other icons.
         /// </summary>
         private const string m_LayerName = "StakeoutCoordPointSelectMapView";
-        public enum OptionMenuItem { StakeoutList = 10 }
+        public enum OptionMenuItem { StakeoutList = 10, StakeoutCoordList = StakeoutList }
         public StakeoutCoordPointSelectMapView(DataCenter dataCenter) : base(dataCenter)
         {
         }

@@ -32,6 +32,7 @@ namespace ObveDex.Mobile.App
             /// 一覧
             /// </summary>
             CoordList = 1,
+            SelectReferenceCoordinate = 2,
         }
 
         #endregion

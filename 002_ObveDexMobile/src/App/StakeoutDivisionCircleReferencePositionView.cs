@@ -529,6 +529,7 @@ namespace ObveDex.Mobile.App
         public enum OptionMenuItem
         {
             Station = 0,
+            SetupOpenSelect = 1,
         }
 
         /// <summary>

@@ -880,6 +880,7 @@ namespace ObveDex.Mobile.App
         public enum OptionMenuItem
         {
             Station,
+            SetupOpenSelect,
         }
     }
 }

@@ -239,6 +239,8 @@ namespace ObveDex.Mobile.App
         public enum OptionMenuItem
         {
             Station = 0,
+            SelectReferenceStation = Station,
+            StationSetup = Station,
         }
         #endregion
     }

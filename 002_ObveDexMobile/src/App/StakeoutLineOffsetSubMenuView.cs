@@ -76,7 +76,9 @@ namespace ObveDex.Mobile.App
             /// <summary>
             /// Survey
             /// </summary>
-            Survey
+            Survey,
+            LineOffset,
+            XYOffset,
         }
     }
 }

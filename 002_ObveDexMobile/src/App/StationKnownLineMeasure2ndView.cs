@@ -179,6 +179,7 @@ namespace ObveDex.Mobile.App
         public enum OptionMenuItem
         {
             Settings, // 設定
+            SettingStationKnownLine = Settings,
         }
         public override List<SelectItemData> OptionMenuDatas
         {
@@ -351,6 +352,7 @@ namespace ObveDex.Mobile.App
         public enum OptionMenuItem
         {
             Settings, // 設定
+            SettingStationKnownLine2nd = Settings,
         }
         public override List<SelectItemData> OptionMenuDatas
         {

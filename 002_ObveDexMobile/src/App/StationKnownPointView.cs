@@ -17,6 +17,7 @@ namespace ObveDex.Mobile.App
 		public enum OptionMenuItem
 		{
 			Settings = 0,
+			Setting = Settings,
 		}
 
 		private Action CoordInstChanged;

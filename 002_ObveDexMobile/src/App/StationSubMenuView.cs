@@ -23,36 +23,43 @@ namespace ObveDex.Mobile.App
             /// 器械点後視点設定
             /// </summary>
             KnowPoint = 0,
+            StationKnownPoint = KnowPoint,
 
             /// <summary>
             /// 交会法による設置
             /// </summary>
             ResectionPoint,
+            StationResection = ResectionPoint,
 
             /// <summary>
             /// X点設置
             /// </summary>
             KnownLine,
+            StationKnownLine = KnownLine,
 
             /// <summary>
             /// ベンチマーク
             /// </summary>
             BenchMark,
+            StationBenchmark = BenchMark,
 
             /// <summary>
             /// ９後視
             /// </summary>
             BSCheck,
+            StationBacksightOrientationCheck = BSCheck,
 
             /// <summary>
             /// 器械点情報
             /// </summary>
             StationInfo,
+            StationInfomation = StationInfo,
 
             /// <summary>
             /// TSから器械点設定
             /// </summary>
-            GetStationInfoFromTS
+            GetStationInfoFromTS,
+            StationSettings,
         }
         #endregion//クラス変数
 

@@ -9,17 +9,24 @@ namespace ObveDex.Mobile.App
         /// 終了
         /// </summary>
         OK,
+        SurfaceNavOK = OK,
         /// <summary>
         /// 右
         /// </summary>
         KIRI,
+        Kiri = KIRI,
+        SurfaceNavKiri = KIRI,
         /// <summary>
         /// 左
         /// </summary>
         MORI,
+        Mori = MORI,
+        SurfaceNavMori = MORI,
         /// <summary>
         /// 不明
         /// </summary>
         UNKNOWN,
+        KiriAppeal,
+        MoriAppeal,
     }
 }

@@ -22,7 +22,9 @@ namespace ObveDex.Mobile.App
 			/// <summary>
 			/// 延長延長変更点サーベイ
 			/// </summary>
-			RoadRef = 1
+			RoadRef = 1,
+			Cross_section = 2,
+			Satakeout = 3,
 		}
 		#endregion NESTED ENUMERATION MEMBERS
 

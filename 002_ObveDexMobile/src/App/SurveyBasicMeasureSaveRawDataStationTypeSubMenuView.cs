@@ -15,8 +15,10 @@ namespace ObveDex.Mobile.App
 		{
 			/// <summary>Use last Station</summary>
 			UseLastStation,
+			Last = UseLastStation,
 			/// <summary>input Dumy Station</summary>
 			InputDumyStation,
+			Dumy = InputDumyStation,
 		}
 
 		/// <summary>

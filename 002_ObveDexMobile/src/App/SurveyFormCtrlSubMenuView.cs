@@ -31,6 +31,9 @@ namespace ObveDex.Mobile.App
             /// 利用者データ
             /// </summary>
             User,
+            SurveyFormCtrlUser = User,
+            SurveyFormCtrlIn,
+            SurveyFormCtrlManual,
 
         }
 

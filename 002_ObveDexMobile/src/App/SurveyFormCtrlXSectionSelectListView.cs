@@ -19,6 +19,7 @@ namespace ObveDex.Mobile.App
             /// 道路選択
             /// </summary>
             RoadSelect,
+            ROAD_SELECT = RoadSelect,
 
             /// <summary>
             /// 未計測
@@ -29,6 +30,12 @@ namespace ObveDex.Mobile.App
             /// 計測済
             /// </summary>
             Measured,
+            MEASURED_ALL,
+            MEASURED_OFF,
+            SelectXS,
+            ShowAll,
+            Sort,
+            Station,
         }
 
         /// <summary>
@@ -40,11 +47,13 @@ namespace ObveDex.Mobile.App
             /// 詳細表示
             /// </summary>
             Detail,
+            DETAIL = Detail,
 
             /// <summary>
             /// 地図表示
             /// </summary>
             Map,
+            MAP = Map,
         }
 
         #endregion

@@ -20,6 +20,8 @@ namespace ObveDex.Mobile.App
             /// 道路選択
             /// </summary>
             RoadSelect,
+            ChangeRoad = RoadSelect,
+            ROAD_SELECT = RoadSelect,
         }
 
         /// <summary>

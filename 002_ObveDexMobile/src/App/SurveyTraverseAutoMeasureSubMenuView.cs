@@ -18,8 +18,10 @@ namespace ObveDex.Mobile.App
         {
             /// <summary>全自動</summary>
             AutoAll,
+            All = AutoAll,
             /// <summary>半自動</summary>
-            AutoHalf
+            AutoHalf,
+            Half = AutoHalf,
         }
         #endregion <<< 定数/列挙子/構造体 >>>
 

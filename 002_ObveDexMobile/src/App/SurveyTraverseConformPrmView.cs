@@ -251,6 +251,7 @@ namespace ObveDex.Mobile.App
         public enum OptionMenuItem
         {
             Initialize,
+            InitTSSetting = Initialize,
         }
 
         /// <summary>

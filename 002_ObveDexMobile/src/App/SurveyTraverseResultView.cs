@@ -476,6 +476,7 @@ namespace ObveDex.Mobile.App
         public enum PopupMenuItem
         {
             Detail, // 詳細
+            DetailResults = Detail,
         }
         public override List<SelectItemData> PopupMenu
         {

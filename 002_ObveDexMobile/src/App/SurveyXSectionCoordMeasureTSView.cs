@@ -18,6 +18,7 @@ namespace ObveDex.Mobile.App
         public new enum OptionMenuItem
         {
             StationSetup,
+            StationSetupMenu = StationSetup,
         }
 
         public SurveyXSectionCoordMeasureTSView(DataCenter dataCenter, Communications.TSControl tsControl, TargetSetData targetSet)

@@ -16,6 +16,7 @@ namespace ObveDex.Mobile.App
         public enum OptionMenuItem
         {
             Station,
+            StationSettingsMenu = Station,
         }
 
         public SurveyXSectionCoordSettingsView()

@@ -21,11 +21,13 @@ namespace ObveDex.Mobile.App
 			/// 測定局設定
 			/// </summary>
 			Station,
+			StationSetup = Station,
 
 			/// <summary>
 			/// 前のX断
 			/// </summary>
 			Prev,
+			Previous = Prev,
 
 			/// <summary>
 			/// 次のX断
@@ -35,7 +37,8 @@ namespace ObveDex.Mobile.App
 			/// <summary>
 			/// ポール情報
 			/// </summary>
-			Pole
+			Pole,
+			PoleManager = Pole,
 		};
 
 		#endregion

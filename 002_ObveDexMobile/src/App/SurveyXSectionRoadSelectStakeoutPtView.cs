@@ -116,7 +116,8 @@ namespace ObveDex.Mobile.App
 			/// <summary>
 			/// 測定局設定
 			/// </summary>
-			Station
+			Station,
+			StationSetup = Station,
 		};
 
 		#endregion

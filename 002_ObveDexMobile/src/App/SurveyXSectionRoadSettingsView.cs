@@ -23,20 +23,24 @@ namespace ObveDex.Mobile.App
 			/// 測定局設定
 			/// </summary>
 			Station,
+			StationSettingsMenu = Station,
 
 			/// <summary>
 			/// 前のX断
 			/// </summary>
 			Prev,
+			PrevSectionMenu = Prev,
 
 			/// <summary>
 			/// 次のX断
 			/// </summary>
 			Next,
+			NextSectionMenu = Next,
 			/// <summary>
 			/// ポール管理
 			/// </summary>
-			Pole
+			Pole,
+			PoleManagerMenu = Pole,
 		};
 
 		#endregion

@@ -15,6 +15,8 @@ namespace ObveDex.Mobile.App
             Next,
             StationSetup,
             Pole,
+            PoleLine = Pole,
+            Return,
         }
         public SurveyXSectionWidthPoleManageView(DataCenter dataCenter, BaseLogicData data, bool flag, bool addOptionMenu)
             : base(dataCenter, data, flag)

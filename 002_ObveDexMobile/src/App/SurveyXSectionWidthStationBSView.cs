@@ -17,9 +17,14 @@ namespace ObveDex.Mobile.App
         public enum InstrumentPageResult
         {
             SelTP,
+            TP = SelTP,
             MeasureBS,
+            BS = MeasureBS,
             SelMsrType,
             Error,
+            ManualInput,
+            Settings,
+            StationMeasure,
         }
         #region コンストラクタ
         /// <summary>

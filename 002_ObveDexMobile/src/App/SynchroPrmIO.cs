@@ -53,7 +53,7 @@ namespace ObveDex.Mobile.App
 		/// Stored through RegistryMgr as an enum, so renaming or reordering members can change how
 		/// existing stored values map back.
 		/// </summary>
-		public enum ServiceType { TCC, Connect, Device }
+		public enum ServiceType { TCC, Connect, Device, BluetoothSyncFiles, FileServer, SynchroFAJob }
 		#endregion
 
 		#region reg path

@@ -288,6 +288,8 @@ namespace ObveDex.Mobile.App
         {
             Search,
             Detail,
+            BluetoothAddress,
+            BluetoothMainPassword,
         }
 
         #endregion

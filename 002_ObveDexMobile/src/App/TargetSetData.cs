@@ -443,6 +443,8 @@ namespace ObveDex.Mobile.App
             Manual,
             Check,
             Record,
+            Auto,
+            OneDetail,
         }
 
         /// <summary>

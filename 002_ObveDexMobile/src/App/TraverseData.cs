@@ -60,8 +60,10 @@ namespace ObveDex.Mobile.App
         public enum FaceDirectionType
         {
             Face1,
+            F1 = Face1,
             Face1R = Face1,
             Face2,
+            F2 = Face2,
             None,
         }
 
@@ -71,6 +73,8 @@ namespace ObveDex.Mobile.App
             ALL,
             ON = ALL,
             Half,
+            Auto,
+            NotSet,
         }
 
         public enum MeasureMode
@@ -88,6 +92,7 @@ namespace ObveDex.Mobile.App
             /// </summary>
             ReMsrTsuikai,
             WeatherMode,
+            ReMeasure,
         }
         #endregion
 

@@ -15,12 +15,24 @@ namespace ObveDex.Mobile.App
         None
         , Kakusa
         , Results
+        , Result = Results
         , Measure
         , Rotate
         , Flip
         , Kubun
         , AutoHalf
+        , Half = AutoHalf
         , Parameter
+        , AutoMeasure
+        , ErrorPrism
+        , ExtensionHori
+        , Inverse
+        , Kakutou
+        , List
+        , ReMeasure
+        , 自動測定2R結果画面
+        , 自動測定Tro2R計算結果画面
+        , 追随2R計算結果画面
     }
 
 }

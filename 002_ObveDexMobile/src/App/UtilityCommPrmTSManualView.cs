@@ -541,7 +541,8 @@ namespace ObveDex.Mobile.App
         }
         public enum OptionMenuItem
         {
-            Disconnect
+            Disconnect,
+            DisConnect = Disconnect,
         }
         #endregion
         #region 無線機

@@ -303,7 +303,9 @@ namespace ObveDex.Mobile.App
       /// <summary>詳細表示</summary>
       Detail,
       /// <summary>初期化</summary>
-      Initialize
+      Initialize,
+      Initalize = Initialize,
+      Display,
     }
     #endregion
 

@@ -135,7 +135,9 @@ namespace ObveDex.Mobile.App
         }
         public enum OptionMenuItem
         {
-            InitPosition,Sttings
+            InitPosition,Sttings,
+            UtilityRotateInitSetting = InitPosition,
+            UtilityRotateCenterSetting,
         }
         public override List<SelectItemData> OptionMenuDatas {
             get {

@@ -489,7 +489,8 @@ namespace ObveDex.Mobile.App
 
         public enum OptionMenuItem
         {
-            Joystick = 0
+            Joystick = 0,
+            JoystickSearch = Joystick,
         }
 
         private enum ErrorType

@@ -22,6 +22,7 @@ namespace ObveDex.Mobile.App
       /// 初期化
       /// </summary>   
       Initialize,
+      Intializeparameter = Initialize,
     };
 
     /// <summary>

@@ -36,7 +36,10 @@ namespace ObveDex.Mobile.App
         public enum PopupMenuItem
         {
             Detail,
+            detail = Detail,
             Map,
+            map = Map,
+            Unknown,
         }
 
         /// <summary>

@@ -3741,9 +3741,9 @@ namespace ObveDex.Mobile.Cad
 
         public enum LineWidth { Thin = 1, Normal = 2, BoldSemi = 4, Bold = 8 }
 
-        public enum Rotation { R0, R90, R180, R270 }
+        public enum Rotation { R0, CCW0度 = R0, N = R0, R90, CCW90度 = R90, Rot90 = R90, R180, CCW180度 = R180, Rot180 = R180, R270, CCW270度 = R270, Rot270 = R270 }
 
-        public enum Type { Road = 0, XSection, Vertical, Expand, Default, VIKING }
+        public enum Type { Road = 0, 平面図 = Road, XSection, 横断図 = XSection, Vertical, 縦断図 = Vertical, Expand, Default, 共通 = Default, VIKING, RoadOnly }
 
         #endregion
 

@@ -258,7 +258,16 @@ namespace ObveDex.Mobile.Common
             North,
             South,
             East,
-            West
+            West,
+            Bottom,
+            Default,
+            Left,
+            NonDisp,
+            Normarl,
+            NotVisible,
+            Reverse,
+            Right,
+            Top,
         }
     }
 }

@@ -36,6 +36,8 @@ namespace ObveDex.Mobile.Common
             StakeoutRoad_Point,
             /// <summary>路線杭打ち（一覧）</summary>
             StakeoutRoad_List,
+            FlexForm,
+            SurveyAsBuilding,
         }
 
         /// <summary>

@@ -29,6 +29,7 @@ namespace ObveDex.Mobile.Common
             /// [エラー] Fail と同じ音
             /// </summary>
             Err = Fail,
+            ERROR = Err,
             /// <summary>
             /// [測定]
             /// </summary>
@@ -113,7 +114,13 @@ namespace ObveDex.Mobile.Common
             /// 測量成果未配置警告[CoarseLocation/エラー]
             /// </summary>
             Coarse,
-            NonSound
+            NonSound,
+            Caution,
+            CommConnected,
+            CommConnecting,
+            SignalSound,
+            SignalSoundErr8,
+            TiltAngle,
         }
 
         /// <summary>

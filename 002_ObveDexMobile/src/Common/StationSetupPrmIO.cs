@@ -39,6 +39,7 @@ namespace ObveDex.Mobile.Common
             KNOWNPOINT = Coordinate,
             Angle,
             Distance,
+            StationBS,
         }
 
         private class DefaultValue

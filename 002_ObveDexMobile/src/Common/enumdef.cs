@@ -9,9 +9,9 @@ namespace ObveDex.Mobile.Common
     public enum DistanceUnit { Meter, IFeet, UFeet }
     public enum TemperatureUnit { Celsius, Fahrenheit }
     public enum PressureUnit { HechtPascal, MillimeterHg, InchHg }
-    public enum HeightMeasurementType { TrueHeight, BottomNotch }
+    public enum HeightMeasurementType { TrueHeight, BottomNotch, Bottom = BottomNotch }
     public enum RightLeft { Right, Left }
-    public enum RecordType { None, Recored }
+    public enum RecordType { None, Recored, Record = Recored, Use }
     public enum StackDataType { Nomal, PointName }
     /// <summary>
     /// レイアウトタイプ
@@ -34,11 +34,19 @@ namespace ObveDex.Mobile.Common
         /// サブメニュー
         /// </summary>
         , SubMenu
+        , Left
+        , Menu
+        , NextStep
+        , NormalSelect
+        , NormalSelectStack
+        , OnlyList
+        , OnlyMenu
+        , Right
     }
     /// <summary>
     /// Normal is zero, so a default value means normal size.
     /// </summary>
-    public enum ViewControlSize { Normal, Small, Large }
+    public enum ViewControlSize { Normal, Default = Normal, Small, Large }
     /// <summary>
     /// Viewで使用するコントロールタイプ
     /// </summary>
@@ -64,6 +72,7 @@ namespace ObveDex.Mobile.Common
 		/// <para>リストから選択する機能はない、入力は可能だが入力確定時に数値か名前で指定の条件を満たしているか判定が必要な値編集用、表示はTextブロック。</para>
 		/// </summary>
 		, Edit
+		, TextBox = Edit
 		/// <summary>
 		/// 選択値を指定のリストから表示
 		/// </summary>
@@ -72,6 +81,7 @@ namespace ObveDex.Mobile.Common
 		/// 選択値表示でリスト押下時点でリストビューの表示
 		/// </summary>
 		, ListView
+		, List = ListView
 		/// <summary>
 		/// コンテキストメニュー表示
 		/// </summary>
@@ -84,6 +94,7 @@ namespace ObveDex.Mobile.Common
 		/// メニューコンボボックス
 		/// </summary>
 		, Menu
+		, MenuItem = Menu
 		/// <summary>
 		/// (ON/OFF)風のメニューコンボボックス
 		/// </summary>
@@ -101,6 +112,7 @@ namespace ObveDex.Mobile.Common
 		/// 複合値用の座標編集画面、N,E,Z,HI,JOB,P-CODE,POINTNAME,の８項目を固定で持つ
 		/// </summary>
 		, Coordinate
+		, CoordinateData = Coordinate
 		/// <summary>
 		/// RC測定値編集専用画面
 		/// </summary>
@@ -133,5 +145,21 @@ namespace ObveDex.Mobile.Common
 		/// ユーザ名パスワード入力
 		/// </summary>
 		, EditPassword
+		, TextBoxPassword = EditPassword
+		, CircleSmallInfoItemOne
+		, ComboBox
+		, ComboDirectEdit
+		, DetailItem
+		, DetailItemText
+		, Favorite
+		, NumericSelector
+		, NumericSelectorBool
+		, OkList
+		, RawData
+		, SelectTextBox
+		, Sensor
+		, SettingSlopeHeightAngle
+		, TextBlock
+		, TextDirectEdit
 	}
 }

@@ -18,6 +18,7 @@ namespace ObveDex.Mobile.Communications
     {
         Connected
         , Disconected
+        , Disconnected = Disconected
         , ConnectionLost
         , ConnectionRecovered
         , RadioChannelBusy
@@ -26,6 +27,14 @@ namespace ObveDex.Mobile.Communications
         , SuspendLost
         , GNSSInitFailed
         , Unspecified
+        , ConnectFailed
+        , Connecting
+        , ConnectingServer
+        , DisconnectedByUser
+        , EnableBluetooth
+        , FailedGNSSRoving
+        , InvalidOperation
+        , OperationFailed
     }
 
     public delegate void HarButtonClickedEventHandler(object sender, HardButtonClickedEventArgs e);

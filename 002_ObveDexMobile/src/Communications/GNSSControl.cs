@@ -57,6 +57,7 @@ namespace ObveDex.Mobile.Communications
             Off,
             SurveyPole,
             OffRoadVehicle,
+            Extrapolate,
         }
 
         /// <summary>
@@ -555,7 +556,8 @@ namespace ObveDex.Mobile.Communications
             KeepRunning,
             Restart,
             ShutDown,
-            RestartCommunication
+            RestartCommunication,
+            Normal,
         }
 
         public async Task<bool> AutoConnect(TSControl.TInitializeOrionInfo orionInfo)

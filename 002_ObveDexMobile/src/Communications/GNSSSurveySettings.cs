@@ -119,6 +119,7 @@ namespace ObveDex.Mobile.Communications
             /// </summary>
             Unknown = -1,
             VRSRover,
+            VrsRover = VRSRover,
             VRS = VRSRover,
             RTKRover,
             RTKBase,

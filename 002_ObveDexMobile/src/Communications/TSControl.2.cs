@@ -101,6 +101,7 @@ namespace ObveDex.Mobile.Communications
 		TemperatureChanged = 0x0010
         ,
 		PressureChanged = 0x0020
+		, TiltIndex = 33
     }
 
     /// <summary>
@@ -133,10 +134,23 @@ namespace ObveDex.Mobile.Communications
         ResetMsr
         ,
         StartMsr
+        , MsrDistStart = StartMsr
+        , StartMeasuring = StartMsr
         ,
         KeepMsr
         ,
         TimeOutMsr
+        , AutoMsrDistStart
+        , EndOfRemoteMeasure
+        , EventResult
+        , MeasureStopped
+        , MsrDistComplete
+        , PreMsrDistStart
+        , Result
+        , StopMeasured
+        , Stopped
+        , Stopping
+        , Success
     }
 
     /// <summary>

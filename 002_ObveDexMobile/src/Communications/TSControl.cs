@@ -3726,7 +3726,9 @@ namespace ObveDex.Mobile.Communications
 			MSR_STABLE,
 			OK = MSR_STABLE,
 			MSR_MOVING,
-			ANGLE_NOTUSED
+			ANGLE_NOTUSED,
+			Pitching,
+			Vertical,
 		}
 
 		public enum CalibrationState
@@ -3740,30 +3742,46 @@ namespace ObveDex.Mobile.Communications
 			AngleSensorNeedsCheck,
 			AngleSensorNeedsCalibration,
 			AngleSensorCalibrationLimitsExceeded,
-			AngleSensorError
+			AngleSensorError,
+			CompensatorCalibrating,
+			CompensatorCalibrationFinished,
+			Completed,
+			FieldCalibrating,
+			FieldCalibrationFinished,
+			LengthVerificationFinished,
+			TiltAngleHorizontalAngleVerificationFinished,
 		}
 
 		public enum CorrectionTiltValue
 		{
 			OFF,
+			Off = OFF,
 			TCR_SINGLE,
 			TCR_DUAL,
-			ON
+			ON,
+			OnValue = ON,
+			Auto_Corect,
+			Auto_Corect_Mesured,
+			None,
 		}
 
 		public enum CorrectionValue
 		{
 			OFF,
-			ON
+			ON,
+			OnValue = ON,
 		}
 
 		public enum CurrentUsed
 		{
 			BATTERY_LEFT,
+			LeftBattery = BATTERY_LEFT,
 			IntBattery = BATTERY_LEFT,
 			BATTERY_RIGHT,
+			RightBattery = BATTERY_RIGHT,
 			EXBATTERY,
-			ExtBattery = EXBATTERY
+			ExtBattery = EXBATTERY,
+			ExternalBattery = ExtBattery,
 		}
 
 		public enum DistDataType
@@ -3798,6 +3816,7 @@ namespace ObveDex.Mobile.Communications
 		{
 			None,
 			Class1,
+			Grade1 = Class1,
 			Class2,
 			Class3
 		}
@@ -3805,7 +3824,8 @@ namespace ObveDex.Mobile.Communications
 		public enum HardwareSwitch
 		{
 			OFF,
-			ON
+			ON,
+			On = ON,
 		}
 
 		public enum LaserPlummetSwitch
@@ -3820,6 +3840,7 @@ namespace ObveDex.Mobile.Communications
 		public enum LumiguideSwitch
 		{
 			OFF,
+			Off = OFF,
 			ON_NORMAL,
 			ON_FAST,
 			ON_VERYFAST,
@@ -3896,13 +3917,20 @@ namespace ObveDex.Mobile.Communications
 			MSR_END = OFF,
 			ON,
 			MSRING = ON,
-			OnFocus
+			Measuring = MSRING,
+			OnFocus,
+			Dist,
+			Idle,
+			MeasuringDist,
+			Single,
+			TraceDistMeasuring,
 		}
 
 		public enum MsrMode
 		{
 			MSR_ACCURATE = 1,
 			MSR_NORMAL,
+			Normal = MSR_NORMAL,
 			MSR_TRACKING,
 			MSR_AUTOFOCUS
 		}
@@ -3912,7 +3940,10 @@ namespace ObveDex.Mobile.Communications
 			TARGET_PR,
 			MSR_PRISM = TARGET_PR,
 			TARGET_DR,
-			TARGET_RS
+			Reflectorless = TARGET_DR,
+			TARGET_RS,
+			Normal,
+			SINGLEPRISM,
 		}
 
 		[Flags]
@@ -4015,9 +4046,16 @@ namespace ObveDex.Mobile.Communications
 		public enum TConnectionState
 		{
 			Connected,
+			Online = Connected,
 			Lost,
 			Disconnected,
-			NotDefined
+			Offline = Disconnected,
+			NotDefined,
+			DONE,
+			Open,
+			Ready,
+			TS_CONNECTING,
+			Tracking,
 		}
 
 		public enum TConnectionType
@@ -4221,7 +4259,9 @@ namespace ObveDex.Mobile.Communications
 			BrimetoSSeries,
 			DalroRio,
 			BrimetoRiSeries,
-			BrimetoMock
+			BrimetoMock,
+			GTL_521,
+			SIMULATOR_GTL,
 		}
 
 		public enum TThreadState
@@ -4306,8 +4346,11 @@ namespace ObveDex.Mobile.Communications
 		public enum TracklightSwitch
 		{
 			OFF,
+			Off = OFF,
 			LOW,
-			HIGH
+			HIGH,
+			Auto,
+			On,
 		}
 
 		private class FieldAndCompensatorCalibrationModule

@@ -7,12 +7,15 @@ namespace ObveDex.Mobile.DBManager
         /// </summary>
         TSForm2006,
         Normal = TSForm2006,
+        JOBTP_NORMAL = Normal,
 
         Muramasa,
         Control,
         Coordinate,
         GNSSRTKStakeout,
         SiteMeasure,
-        MeasureSite = SiteMeasure
+        MeasureSite = SiteMeasure,
+        InputMode,
+        Survey,
     }
 }

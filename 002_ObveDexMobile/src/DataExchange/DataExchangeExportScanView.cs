@@ -281,7 +281,9 @@ namespace ObveDex.Mobile.DataExchange
         public enum OptionMenuItem
         {
             CheckAllON = 10,
+            CheckAll = CheckAllON,
             CheckAllOFF = 11,
+            CheckAllClear = CheckAllOFF,
             Sort = 12,
         }
         #endregion

@@ -32,6 +32,11 @@ namespace ObveDex.Mobile.DataExchange
         Log_HTML,
         RXL_Road,
         Scan,
-        GNSS_Ledger
+        GNSS_Ledger,
+        Adj,
+        Dat,
+        KOO,
+        Moss,
+        Raw,
     }
 }

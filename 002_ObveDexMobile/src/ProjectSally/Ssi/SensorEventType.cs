@@ -10,7 +10,9 @@ namespace ProjectSally.Ssi
         /// shifts the numbers of all later members.
         /// </summary>
         ConnectionState,
+        ConnectionStateChanged = ConnectionState,
         IdleAngles,
+        IdleAngle = IdleAngles,
         TrackingState,
         TrackingObservation,
         MeasurementState,
@@ -22,6 +24,7 @@ namespace ProjectSally.Ssi
         VideoCapture,
         Flip,
         PanoramaCapture,
+        PanoromaCapture = PanoramaCapture,
         PanoramaState,
         PanoramaProgress,
         ScanData,
@@ -34,6 +37,16 @@ namespace ProjectSally.Ssi
         SystemPowerSource,
         SearchState,
         FocusMode,
-        FocusDistance
+        FocusDistance,
+        ActiveTarget,
+        Connected,
+        Focus_Position,
+        PanoramaError,
+        ScanCancel,
+        ScanComplete,
+        ScanError,
+        SensorTargetType,
+        Status,
+        Vision_Status,
     }
 }

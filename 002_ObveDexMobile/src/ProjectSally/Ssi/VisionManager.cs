@@ -144,7 +144,9 @@ namespace ProjectSally.Ssi
             /// <summary>
             /// BrimetoRi
             /// </summary>
-            RiSeries = 2
+            RiSeries = 2,
+            Brimeto = 3,
+            ROBOTIC = 4,
         }
 
         /// <summary>ズーム段数をセットする</summary>
