@@ -2504,7 +2504,7 @@ namespace SiteMeasure
 
         private static bool IsConnected(TSControl tsControl)
         {
-            return tsControl != null && tsControl.ConnectionState == TSControl.TConnectionState.Connected && tsControl.IsDataRecorderMode == false;
+            return tsControl != null && tsControl.ConnectionState == TSControl.TConnectionState.Connected && TSControl.IsDataRecorderMode == false;
         }
 
         private static void PrismLockedIcon(TSControl tsControl, out DrawableType iconID, out bool isLocked)

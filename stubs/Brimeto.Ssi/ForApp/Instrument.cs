@@ -93,6 +93,7 @@ namespace Brimeto.Ssi.Interfaces.Display
 {
     public enum ButtonType
     {
+        Return,
     }
 
     /// <summary>An element shown on the instrument's face-2 display.</summary>
