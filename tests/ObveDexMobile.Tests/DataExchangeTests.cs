@@ -13,12 +13,6 @@ namespace ObveDexMobile.Tests
 {
     public class DataExchangeTests
     {
-        // SIMA files are Shift_JIS.
-        static DataExchangeTests()
-        {
-            Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
-        }
-
         private static DataCenter NewJob()
         {
             var path = Path.Combine(Path.GetTempPath(), $"dataexchange_{Guid.NewGuid():N}.db");
