@@ -119,7 +119,7 @@ namespace SiteMeasure
                     {
 
                         case DataType.Angle:
-                            InputDataEdit.SetData(val, Min, Max, typeof(Angle), isUnitStr, UnitString);
+                            InputDataEdit.SetData(val, Min, Max, typeof(Angle), isUnitStr, UnitString, false);
                             break;
 
                         case DataType.Distance:
@@ -127,20 +127,20 @@ namespace SiteMeasure
                             break;
 
                         case DataType.Pressure:
-                            InputDataEdit.SetData(val, Min, Max, typeof(Pressure), isUnitStr, UnitString);
+                            InputDataEdit.SetData(val, Min, Max, typeof(Pressure), isUnitStr, UnitString, false);
                             break;
 
                         case DataType.Temperature:
-                            InputDataEdit.SetData(val, Min, Max, typeof(Temperature), isUnitStr, UnitString);
+                            InputDataEdit.SetData(val, Min, Max, typeof(Temperature), isUnitStr, UnitString, false);
                             break;
 
                         case DataType.Int:
-                            InputDataEdit.SetData(val, Min, Max, typeof(int), isUnitStr, UnitString);
+                            InputDataEdit.SetData(val, Min, Max, typeof(int), isUnitStr, UnitString, false);
                             break;
 
                         case DataType.String:
                             InputDataEdit.Paggern = Pattern;
-                            InputDataEdit.SetData(val, Min, Max, typeof(string), UnitString);
+                            InputDataEdit.SetData(val, Min, Max, typeof(string), UnitString, false);
                             break;
                     }
 

@@ -127,6 +127,13 @@ namespace Brimeto.Ssi.Interfaces.Joystick
         Stop,
         Left,
         Right,
+        Up,
+        Down,
+        /// <summary>The hard-button pad names the same turns by compass point.</summary>
+        North = Up,
+        South = Down,
+        West = Left,
+        East = Right,
     }
 
     public partial class TurningStateChangedEventArgs : EventArgs
@@ -159,7 +166,7 @@ namespace Brimeto.Ssi.DriverCommon.Interfaces.Joystick
 {
     public partial class JoystickTurnPresetDirection
     {
-        /// <summary>The preset as the application names it: Stop, or a turn to the left or right.</summary>
+        /// <summary>The preset as the application names it: Stop, or a turn to the left, right, up or down.</summary>
         public DirectionPreset Preset
         {
             get => _preset;
@@ -173,6 +180,14 @@ namespace Brimeto.Ssi.DriverCommon.Interfaces.Joystick
                 else if (value == DirectionPreset.Right)
                 {
                     Direction = PresetDirection.Right;
+                }
+                else if (value == DirectionPreset.Up)
+                {
+                    Direction = PresetDirection.Up;
+                }
+                else if (value == DirectionPreset.Down)
+                {
+                    Direction = PresetDirection.Down;
                 }
             }
         }

@@ -15,7 +15,7 @@ namespace MelteRex.Droid
         /// </summary>
         public override string ApplicationTitle
         {
-            get { return Resources.MainMenu_Utility_HardSett; }
+            get { return AppResources.MainMenu_Utility_HardSett; }
         }
 
         // Activity

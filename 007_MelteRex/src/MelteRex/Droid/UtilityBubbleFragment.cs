@@ -109,7 +109,7 @@ namespace MelteRex.Droid
                     DoWorkJobReturn(tsControl);
                 }
                 this.Progress = new CustomProgressDialog(this.Activity);
-                this.Progress.Message = Resources.CommonMessage_ProgressDoing;
+                this.Progress.Message = AppResources.CommonMessage_ProgressDoing;
                 this.Progress.Show(() => this.DoOnStart());
             }
             catch (Exception exp)
@@ -201,7 +201,7 @@ namespace MelteRex.Droid
                 }
 
                 this.Progress = new CustomProgressDialog(this.Activity);
-                this.Progress.Message = Resources.CommonMessage_ProgressDoing;
+                this.Progress.Message = AppResources.CommonMessage_ProgressDoing;
                 this.Progress.Show(() => this.DoWork());
             }
             catch (Exception exp)
@@ -283,7 +283,7 @@ namespace MelteRex.Droid
                 this.Dispatcher.Invoke(() =>
                 {
                     this.Progress = new CustomProgressDialog(this.Activity);
-                    this.Progress.Message = Resources.CommonMessage_ProgressDoing;
+                    this.Progress.Message = AppResources.CommonMessage_ProgressDoing;
                     this.Progress.Show(() => this.DoWorkEnd());
                 });
             });
@@ -352,7 +352,7 @@ namespace MelteRex.Droid
         private void CancelCommon(Action action)
         {
             this.Progress = new CustomProgressDialog(this.Activity);
-            this.Progress.Message = Resources.CommonMessage_ProgressDoing;
+            this.Progress.Message = AppResources.CommonMessage_ProgressDoing;
             // Back and app close share this path. Streaming is stopped and the target restored
             // before the given action runs on the UI thread, so the instrument is settled before
             // the screen goes away.
@@ -395,7 +395,7 @@ namespace MelteRex.Droid
             try
             {
                 string appn = this.Activity.ApplicationTitle;
-                if (await MesBox.ShowQuestionAsync(string.Format(Resources.CommonMenu_ExitAsk, appn)))
+                if (await MesBox.ShowQuestionAsync(string.Format(AppResources.CommonMenu_ExitAsk, appn)))
                 {
 //まずSTOPかけて止まるまで待つ
                     this.CancelCommon(() =>
@@ -490,7 +490,7 @@ namespace MelteRex.Droid
                     (Brimeto.Ssi.Interfaces.Vision.Camera.CameraInformation)4,
                     1,
                     percent,
-                    Brimeto.Ssi.Interfaces.Vision.Video.FrameRate.IPS1, (value) =>
+                    Brimeto.Ssi.Interfaces.Vision.Video.FrameRate.fps1, (value) =>
                     {
                         this.Activity.Dispatcher.Invoke(async () =>
                         {
