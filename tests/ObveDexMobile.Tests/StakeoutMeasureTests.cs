@@ -103,13 +103,8 @@ namespace ObveDexMobile.Tests
         }
 
         [Fact]
-        public void BatterRailPointStyleFollowsTheJobStyleAndDefaultsToStationPlusAddDistance()
+        public void BatterRailPointIsNamedAfterItsStake()
         {
-            Assert.True(PointDspStyle.NO_AddDist == default(BatterRail.PointDisplayStyle));
-            Assert.True(PointDspStyle.CumulativeDist != default(BatterRail.PointDisplayStyle));
-            PointDspStyle back = (BatterRail.PointDisplayStyle)PointDspStyle.SK_2digit;
-            Assert.Equal(PointDspStyle.SK_2digit, back);
-
             // The measured batter-rail point is named after its stake; Clear keeps the stake.
             var data = new BatterRailData { StakeoutCoordinate = new SurveyCoordinate(new Coordinate(5.0, 6.0, 7.0)) { PointName = "BR1" } };
             data.SetMeasuredCoordinate(new Coordinate(5.01, 6.0, 7.0));

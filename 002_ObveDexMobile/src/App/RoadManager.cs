@@ -51,7 +51,7 @@ namespace ObveDex.Mobile.App
                     var newHorizontal = new DbHorizontal();
                     // Any point display style other than the default forces the main interval to
                     // 1; the given interval is still kept as the sub interval.
-                    newHorizontal.IntervalMain = dataCenter.PointDspStyle != default(BatterRail.PointDisplayStyle) ?
+                    newHorizontal.IntervalMain = dataCenter.PointDspStyle != default(PointDspStyle) ?
                         1 : intervalMain;     // 出来型管理(命名間隔)か指定間隔測定の場合、"1"を設定
                     newHorizontal.IntervalSub = intervalMain;
                     newHorizontal.Name = newAlignment.Name;
