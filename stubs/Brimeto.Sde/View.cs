@@ -23,7 +23,7 @@ namespace Brimeto.Sde
     }
 
     /// <summary>A cloud prepared for rendering; its points are read once, on first use.</summary>
-    public class Model
+    public partial class Model
     {
         private List<(ScanPoint Point, ScanId Scan)> _points;
 
@@ -322,11 +322,20 @@ namespace Brimeto.Sde
                     int index = py * width + px;
                     int depth = (int)(z * (int.MaxValue - 1));
                     drawn++;
-                    if (depth < depthBuffer[index])
+                    int color = ToArgb(model.PointColor(item.Point) ?? PointColor(item.Point));
+                    // A point covers PixelSize x PixelSize pixels from its own pixel.
+                    for (int dy = 0; dy < model.PixelSize && py + dy < height; dy++)
                     {
-                        depthBuffer[index] = depth;
-                        colorBuffer[index] = ToArgb(PointColor(item.Point));
-                        pixelPoints[index] = item;
+                        for (int dx = 0; dx < model.PixelSize && px + dx < width; dx++)
+                        {
+                            int cell = index + dy * width + dx;
+                            if (depth < depthBuffer[cell])
+                            {
+                                depthBuffer[cell] = depth;
+                                colorBuffer[cell] = color;
+                                pixelPoints[cell] = item;
+                            }
+                        }
                     }
                 }
             }

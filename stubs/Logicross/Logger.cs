@@ -13,7 +13,7 @@ namespace Logicross
 
         private static void Write(string level, string message)
         {
-            Trace.WriteLine($"{DateTime.Now:yyyy-MM-dd HH:mm:ss.fff} {level} {message}");
+            System.Diagnostics.Trace.WriteLine($"{DateTime.Now:yyyy-MM-dd HH:mm:ss.fff} {level} {message}");
         }
     }
 }

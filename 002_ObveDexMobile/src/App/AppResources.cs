@@ -2781,6 +2781,17 @@ namespace ObveDex.Mobile.App
 
 
         #endregion
+
+        #region 画面間の戻り値 ID
+
+        // ParcelableData.ID of the results the cross-section screens wait for; distinct from
+        // ManualMeasureID (128) and MeasureSettingID (129) and from a view's own ID (0).
+        public const int ID_XSectionNameCalc = 130;
+        public const int ID_MeasurementTS = 131;
+        public const int ID_MeasurementGNSS = 132;
+        public const int ID_XSectionCopy = 133;
+
+        #endregion
     }
 
 }

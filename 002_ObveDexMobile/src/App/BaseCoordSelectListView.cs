@@ -12,7 +12,7 @@ namespace ObveDex.Mobile.App
     /// 行の文字列（ToStringCoordinate）、並び替え（OnSortDBCoordinateAllList）、
     /// 行の作成（CoordinateListAllToViewObject）は派生クラスが変えられる。
     /// </summary>
-    public abstract partial class BaseCoordSelectListView : BaseView
+    public abstract partial class BaseCoordSelectListView : BaseReferencePositionView
     {
         #region メニュー定義
         /// <summary>
@@ -150,6 +150,13 @@ namespace ObveDex.Mobile.App
         public override void OnInitialzeView()
         {
             ReinitializeListView();
+        }
+
+        /// <summary>
+        /// 一覧は選択時に読むので、画面から書き戻すデータはありません。
+        /// </summary>
+        public override void OnGetViewData()
+        {
         }
 
         /// <summary>

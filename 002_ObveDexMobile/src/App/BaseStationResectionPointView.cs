@@ -21,6 +21,15 @@ namespace ObveDex.Mobile.App
 			SaveImage = 2,
 		}
 
+		/// <summary>
+		/// 座標の画面で視準点を選ぶ方法
+		/// </summary>
+		public enum TargetSelectType
+		{
+			ManualInput = 0,
+			FormDrugDrop = 1,
+		}
+
 		public enum PopupMenuItem
 		{
 			Delete = 0,

@@ -7,7 +7,7 @@ namespace ObveDex.Mobile.App
     /// 幅杭横断測量の点種・測定方向を選ぶ画面のベースクラス
     /// 測定方向の選択ビュー（View_Direction）を、観測点の編集画面と共有する。
     /// </summary>
-    public abstract class BaseSurveyXSectionWidthPointTypeView : BaseView
+    public abstract class BaseSurveyXSectionWidthPointTypeView : BaseReferencePositionView
     {
         /// <summary>
         /// 測定方向
@@ -120,5 +120,107 @@ namespace ObveDex.Mobile.App
             #endregion
         }
         #endregion
+
+        /// <summary>
+        /// 点種（前視点の種類）
+        /// </summary>
+        public class View_PointType : ViewObject
+        {
+            /// <summary>
+            /// コンストラクタ。選択肢は変化点・中心・幅杭・TP の順。
+            /// </summary>
+            public View_PointType()
+            {
+                ViewControlType = ViewControlType.Select;
+                TextMain = Resources.SurveyXSectionWidth_PointType;
+                foreach (XSectionPointType type in new[] { XSectionPointType.Regular, XSectionPointType.Center, XSectionPointType.Width, XSectionPointType.TurningPoint })
+                {
+                    StackList.Add(new SelectItemData(type, ToString(type)));
+                }
+                Item = XSectionPointType.Regular;
+            }
+
+            /// <summary>
+            /// 点種
+            /// </summary>
+            public XSectionPointType Item
+            {
+                get
+                {
+                    if (SelectItemData.Data != null && SelectItemData.Data.GetType() == typeof(XSectionPointType))
+                    {
+                        return (XSectionPointType)SelectItemData.Data;
+                    }
+                    return XSectionPointType.Regular;
+                }
+                set
+                {
+                    SetData(value, ToString(value));
+                }
+            }
+
+            public override string ToString()
+            {
+                return SelectItemData.Text;
+            }
+
+            private static string ToString(XSectionPointType type)
+            {
+                switch (type)
+                {
+                    case XSectionPointType.Center:
+                        return Resources.SurveyXSectionWidth_PointTypeCenter;
+                    case XSectionPointType.Width:
+                        return Resources.SurveyXSectionWidth_PointTypeWidth;
+                    case XSectionPointType.TurningPoint:
+                        return Resources.SurveyXSectionWidth_PointTypeTurningPoint;
+                    default:
+                        return Resources.SurveyXSectionWidth_PointTypeRegular;
+                }
+            }
+        }
+
+        /// <summary>
+        /// 次に測る前視点の点種・測定方向・杭高を計測データに設定する。
+        /// TP は測点の中の TP の数に 1 を足した番号を付けます。
+        /// </summary>
+        /// <param name="data">横断幅杭測量の計測データ</param>
+        /// <param name="type">点種</param>
+        /// <param name="direction">測定方向</param>
+        /// <param name="heightStake">杭高</param>
+        /// <param name="first">据付の最初の点か</param>
+        internal static void SetForeSight(XSecWidthData data, XSectionPointType type, Direction direction, Distance heightStake, bool first)
+        {
+            if (data == null)
+            {
+                return;
+            }
+            XMeasurePnt pnt = new XMeasurePnt();
+            pnt.TPNumber = -1;
+            switch (type)
+            {
+                case XSectionPointType.Center:
+                    pnt.PointType = DBManager.XMsrPointTypeT.CenterPoint;
+                    break;
+                case XSectionPointType.Width:
+                    pnt.PointType = DBManager.XMsrPointTypeT.WidthPoint;
+                    break;
+                case XSectionPointType.TurningPoint:
+                    pnt.PointType = DBManager.XMsrPointTypeT.TPPoint;
+                    var list = data.XMeasureControl.GetXMeasurePntListFromDB(data.XMeasurePnts.XMeasurePntsID);
+                    pnt.TPNumber = ((list != null) ? list.FindAll(p => !p.BackSight && (p.PointType & DBManager.XMsrPointTypeT.TPPoint) != 0).Count : 0) + 1;
+                    break;
+                default:
+                    pnt.PointType = DBManager.XMsrPointTypeT.ChangePoint;
+                    break;
+            }
+            bool left = (direction == Direction.LtoR || direction == Direction.InstrumentLeft);
+            XSecWidthCalc.RightLeft side = first
+                ? (left ? XSecWidthCalc.RightLeft.First_Left : XSecWidthCalc.RightLeft.First_Right)
+                : (left ? XSecWidthCalc.RightLeft.Normal_Left : XSecWidthCalc.RightLeft.Normal_Right);
+            pnt.LeftSide = (int)side;
+            pnt.StakeLen = heightStake.HasValue ? (double)heightStake : 0.0;
+            data.XMeasurePntFS = pnt;
+        }
     }
 }

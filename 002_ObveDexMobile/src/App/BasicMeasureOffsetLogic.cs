@@ -37,11 +37,11 @@ namespace ObveDex.Mobile.App
             /// </summary>
             Target,
             /// <summary>
-            /// 円柱（左右の縁の 2 観測）
+            /// 円柱（中心を視準した面と片側の縁の 2 観測）
             /// </summary>
             CylinderNormal,
             /// <summary>
-            /// 円柱（左右の縁と距離の 3 観測）
+            /// 円柱（面と左右の縁の 3 観測）
             /// </summary>
             CylinderDetail,
             /// <summary>

@@ -160,6 +160,25 @@ namespace ObveDex.Mobile.App
             return true;
         }
 
+        /// <summary>
+        /// ブレーキを確認のうえ削除し、ブレーキの一覧を読み直します。
+        /// </summary>
+        /// <returns>true:削除した</returns>
+        public static async System.Threading.Tasks.Task<bool> DeleteData(DataCenter dataCenter, DbBrake brake)
+        {
+            if (dataCenter == null || brake == null ||
+                !await MesBox.ShowQuestionAsync(Properties.Resources.CommonMessage_DeleteConfirm))
+            {
+                return false;
+            }
+            if (!DbBrake.DeleteFromDB(dataCenter.DBConnection, brake.BrakeID))
+            {
+                return false;
+            }
+            dataCenter.BrakeList = DbBrake.GetBrakeListFromDB(dataCenter.DBConnection, dataCenter.Horizontal.HorizontalID) ?? new List<DbBrake>();
+            return true;
+        }
+
         #endregion
 
         #region 内部処理

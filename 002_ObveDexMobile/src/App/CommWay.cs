@@ -7,7 +7,16 @@ namespace ObveDex.Mobile.App
     {
         /// <summary>接続した器械と同じ通信方法</summary>
         Same,
+        Normal = Same,
+        Null = Same,
+        Off = Same,
         /// <summary>モジュール（RS-232C）で通信</summary>
         ModuleRS232,
+        Bluetooth,
+        BluetoothAppToTS,
+        File,
+        NotConnect,
+        Simulation,
+        TargetSetClass,
     }
 }

@@ -66,5 +66,14 @@ namespace ObveDex.Mobile.App
             /// <summary>座標を選択する</summary>
             Select,
         }
+
+        /// <summary>
+        /// 座標一覧から出力するファイルの種類
+        /// </summary>
+        public enum FileWriteType
+        {
+            /// <summary>標高データ</summary>
+            Height,
+        }
     }
 }

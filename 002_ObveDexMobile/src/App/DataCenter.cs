@@ -20,6 +20,7 @@ namespace ObveDex.Mobile.App
         {
             this.CoordinateControlList = new CoordinateControlList();
             this.CadControlPrmIO = new CadControlPrmIO();
+            this.CadControlSvySurfacePrmIO = new CadControlPrmIO(CadControlPrmIO._keyNameSvySurface);
             Clear();
         }
 
@@ -77,6 +78,11 @@ namespace ObveDex.Mobile.App
         /// 地図の表示設定
         /// </summary>
         public CadControlPrmIO CadControlPrmIO { get; set; }
+
+        /// <summary>
+        /// 面観測の地図の表示設定（通常の地図とは別のキーに保存）
+        /// </summary>
+        public CadControlPrmIO CadControlSvySurfacePrmIO { get; set; }
         #endregion
 
         #region 区間

@@ -13,14 +13,5 @@ namespace ObveDex.Mobile.App
         /// 開発用
         /// </summary>
         Debug,
-        Bluetooth,
-        BluetoothAppToTS,
-        File,
-        Normal,
-        NotConnect,
-        Null,
-        Off,
-        Simulation,
-        TargetSetClass,
     }
 }

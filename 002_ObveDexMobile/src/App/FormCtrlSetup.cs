@@ -1916,6 +1916,9 @@ namespace ObveDex.Mobile.App
             User,
             Inspect,
             Regio,
+            RoadPlan = Control,
+            CrossSection = Inspect,
+            None = User,
         }
         #endregion
 

@@ -193,7 +193,7 @@ namespace ObveDex.Mobile.App
         /// <summary>
         /// IPを線形の順に並べます（要素が参照している順、残りは登録順）。
         /// </summary>
-        private static List<DbPI> GetOrderedPIList(CenterLineTool tool)
+        internal static List<DbPI> GetOrderedPIList(CenterLineTool tool)
         {
             List<DbPI> all = DbPI.GetPIListFromDB(tool.DBConnection, tool.Horizontal.HorizontalID) ?? new List<DbPI>();
             List<DbPI> list = new List<DbPI>();

@@ -37,6 +37,15 @@ namespace ObveDex.Mobile.App
             RecordGuide = RegistryMgr.GetValue<bool>(m_Key, m_RegRecordGuide, DefaultValue.RecordGuide);
         }
 
+        /// <summary>
+        /// Write Method
+        /// </summary>
+        public void Write()
+        {
+            RegistryMgr.SetValue(m_Key, m_RegDspCode, DspCode, DefaultValue.DspCode);
+            RegistryMgr.SetValue(m_Key, m_RegRecordGuide, RecordGuide, DefaultValue.RecordGuide);
+        }
+
         #region Class DefaultValue
         private static class DefaultValue
         {

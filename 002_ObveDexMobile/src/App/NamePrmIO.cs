@@ -29,6 +29,14 @@ namespace ObveDex.Mobile.App
             Increment = RegistryMgr.GetValue<int>(keyName, RegIncrement, DefaultValue.Increment);
         }
 
+        /// <summary>
+        /// 設定を書き込みます。
+        /// </summary>
+        public void Write()
+        {
+            RegistryMgr.SetValue(keyName, RegIncrement, Increment, DefaultValue.Increment);
+        }
+
         private static class DefaultValue
         {
             public static readonly int Increment = 1;

@@ -220,6 +220,10 @@ namespace ObveDex.Mobile.App
         /// </summary>
         public bool VisibleXSectionAll
         {
+            get
+            {
+                return LayerXSectionAll != null && LayerXSectionAll.Visible;
+            }
             set
             {
                 SetVisible(LayerXSectionAll, value);

@@ -25,6 +25,11 @@ namespace ObveDex.Mobile.App
         public List<XSectionData> XSectionList { get; private set; }
 
         /// <summary>
+        /// 詳細のタブで表示中の横断面の番号（無いときは -1）
+        /// </summary>
+        public int Index { get; set; } = -1;
+
+        /// <summary>
         /// 一覧に出した管理断面。SetViewXSectionListFromControl で作ります。
         /// </summary>
         public List<XSectionData> XSectionFromControlList { get; private set; }
@@ -128,7 +133,7 @@ namespace ObveDex.Mobile.App
         /// <summary>
         /// Returns null both for null input and for a logic object of another type.
         /// </summary>
-        internal static RoadPlanXSectionData GetInstance(BaseLogicData input)
+        public static RoadPlanXSectionData GetInstance(BaseLogicData input)
         {
             if (input == null)
             {
@@ -141,6 +146,7 @@ namespace ObveDex.Mobile.App
         {
             string sub = string.Format("{0}:{1}", Properties.Resources.CommonRoad_Cumulative, AppResources.ToString(data.XSection.CumulativDist));
             ViewDetail view = new ViewDetail(data.XSection.Name, sub);
+            view.SetData(data, data.XSection.Name);
             view.ImageItemMenu = AppResources.GetImage(DrawableType.Icon_More);
             return view;
         }

@@ -24,9 +24,27 @@ namespace ObveDex.Mobile.App
         /// </summary>
         public XSection UserXSection { get; set; }
 
+        /// <summary>
+        /// 次の表示で横断面の一覧を DB から読み直すか（編集から戻ったとき）
+        /// </summary>
+        public bool IsDBRead { get; set; }
+
+        /// <summary>
+        /// タブの名前
+        /// </summary>
+        public static string TabName
+        {
+            get { return Properties.Resources.CommonItem_Detail; }
+        }
+
         /// <returns>true:成功、false:失敗</returns>
         protected override bool GetData(BaseLogicData data, int index, ref List<BaseViewObject> viewList)
         {
+            if (IsDBRead)
+            {
+                RoadPlanXSectionData.GetInstance(data)?.SetXSectionListAll();
+                IsDBRead = false;
+            }
             XSection xSection = RoadPlanXSectionData.GetViewXSection(DataCenter, data, index, IsUserXSection, UserXSection);
             if (xSection == null)
             {

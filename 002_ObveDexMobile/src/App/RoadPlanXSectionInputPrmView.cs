@@ -9,7 +9,7 @@ namespace ObveDex.Mobile.App
     /// 道路管理／計画／横断：構成点の入力方式と値（幅・比高・こう配・勾配）
     /// 入力方式ごとに中心からの幅と比高を求める計算は、杭打ちのオフセット入力でも使います。
     /// </summary>
-    public class RoadPlanXSectionInputPrmView : BaseView
+    public class RoadPlanXSectionInputPrmView : BaseRoadCenterLineInputView
     {
         /// <summary>
         /// 入力方式
@@ -86,7 +86,8 @@ namespace ObveDex.Mobile.App
             }
         }
 
-        public RoadPlanXSectionInputPrmView()
+        public RoadPlanXSectionInputPrmView(DataCenter dataCenter)
+            : base(dataCenter)
         {
             ViewList = new List<BaseViewObject>();
             LayoutType = LayoutType.Setting;
@@ -112,9 +113,46 @@ namespace ObveDex.Mobile.App
         public ViewDistance ViewSlope { get; private set; }
         public ViewDistance ViewSlopeRatio { get; private set; }
 
+        /// <summary>
+        /// 入力する横断面
+        /// </summary>
+        public XSection XSection { get; set; }
+
         public override void OnInitialzeView()
         {
             ViewInputType.Item = InputTypeT.W_GD;
+            // 編集（ID 0、Index が点の番号）はその点の幅と比高から始めます。
+            ComposedPoint point = (ID == 0 && XSection != null) ? Util.Find(XSection.ComposedPoints, Index) : null;
+            if (point != null)
+            {
+                ViewInputType.Item = InputTypeT.W_H;
+                ViewWidth.Item = point.CLLength;
+                ViewDiffHeight.Item = (Distance)((double)point.Height - XSectionInputTool.GetCenterHeight(XSection));
+            }
+        }
+
+        public override void OnGetViewData()
+        {
+        }
+
+        /// <summary>
+        /// 入力から構成点を作り、横断面の点を編集（ID 0）・挿入（Index の前）・追加します。
+        /// </summary>
+        public override System.Threading.Tasks.Task<bool> OnDoWork()
+        {
+            Distance offset;
+            Distance height;
+            if (XSection == null ||
+                !CalcComposedPntPrmMain(ViewInputType.Item, ViewWidth.Item, ViewSlope.Item, ViewSlopeRatio.Item, ViewDiffHeight.Item, out offset, out height))
+            {
+                MesBox.ShowWarning(Properties.Resources.CommonMessage_CheckInputData);
+                return System.Threading.Tasks.Task.FromResult(false);
+            }
+            bool isEdit = (ID == 0);
+            ComposedPoint old = isEdit ? Util.Find(XSection.ComposedPoints, Index) : null;
+            ComposedPoint point = XSectionInputTool.CreatePoint(XSection, offset, height, (old != null) ? old.Code : string.Empty);
+            XSectionInputTool.SetPoint(XSection, point, Index, isEdit);
+            return System.Threading.Tasks.Task.FromResult(true);
         }
 
         /// <summary>

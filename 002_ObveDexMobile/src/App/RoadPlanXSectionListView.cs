@@ -1,5 +1,7 @@
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using ObveDex.Mobile.Common;
+using ObveDex.Mobile.DBManager;
 
 namespace ObveDex.Mobile.App
 {
@@ -36,8 +38,85 @@ namespace ObveDex.Mobile.App
                 List<SelectItemData> menu = new List<SelectItemData>();
                 SelectItemData.AddMenuItem<PopupMenuItem>(Properties.Resources.CommonMenuItem_Detail, PopupMenuItem.Detail, ref menu);
                 SelectItemData.AddMenuItem<PopupMenuItem>(Properties.Resources.RoadManagerMap_XSection, PopupMenuItem.MapItem, ref menu);
+                if (IsRowEditable)
+                {
+                    SelectItemData.AddMenuItem<PopupMenuItem>(Properties.Resources.CommonMenuItem_Edit, PopupMenuItem.Edit, ref menu);
+                    SelectItemData.AddMenuItem<PopupMenuItem>(Properties.Resources.CommonMenuItem_Delete, PopupMenuItem.Delete, ref menu);
+                }
                 return menu;
             }
+        }
+
+        /// <summary>
+        /// オプションメニュー
+        /// </summary>
+        public enum OptionMenuItem
+        {
+            ExportXSection,
+        }
+
+        public override List<SelectItemData> OptionMenuDatas
+        {
+            get
+            {
+                List<SelectItemData> menu = new List<SelectItemData>();
+                SelectItemData.AddMenuItem<OptionMenuItem>(Properties.Resources.MainMenu_Job_RoadSelect, OptionMenuItem.ExportXSection, ref menu);
+                return menu;
+            }
+        }
+
+        /// <summary>メニューを開いた行の横断に形状がある（編集・削除できる）か</summary>
+        private bool IsRowEditable { get; set; }
+
+        /// <summary>
+        /// メニューを開いた行に合わせてポップアップメニューを決める
+        /// </summary>
+        public void SetPopupMenu(ViewDetail item)
+        {
+            XSectionData data = (item != null && item.SelectItemData != null) ? item.SelectItemData.Data as XSectionData : null;
+            IsRowEditable = data != null && data.XSection.BuildFormID != 0;
+        }
+
+        /// <summary>
+        /// 横断面を削除してよいか確かめる
+        /// </summary>
+        public Task<bool> IsDelete(XSection xSection)
+        {
+            if (xSection == null)
+            {
+                return Task.FromResult(false);
+            }
+            return MesBox.ShowQuestionAsync(Properties.Resources.CommonMessage_DeleteConfirm);
+        }
+
+        /// <summary>
+        /// 横断面（構成点・形状・横断）を削除する
+        /// </summary>
+        public bool Delete(XSection xSection)
+        {
+            if (xSection == null || xSection.XSectionID == 0)
+            {
+                return false;
+            }
+            DBConnection db = this.DataCenter.DBConnection;
+            try
+            {
+                db.BeginTransaction();
+                foreach (DbBuildForm buildForm in DbBuildForm.GetBuildFormListFromDB(db, xSection.XSectionID) ?? new List<DbBuildForm>())
+                {
+                    DBManager.Tables.TblComposedPnt.DeleteFromDB(db, SqlHelper.MakeID("BuildFormID", buildForm.BuildFormID));
+                    DBManager.Tables.TblBuildForm.DeleteFromDB(db, buildForm.BuildFormID);
+                }
+                DBManager.Tables.TblXSection.DeleteFromDB(db, xSection.XSectionID);
+                db.CommitTransaction();
+            }
+            catch
+            {
+                db.RollBackTransaction();
+                throw;
+            }
+            RoadPlanXSectionData.GetInstance(this.LogicData)?.SetXSectionListAll();
+            return true;
         }
 
         /// <summary>

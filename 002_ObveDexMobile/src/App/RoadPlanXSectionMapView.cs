@@ -50,6 +50,20 @@ namespace ObveDex.Mobile.App
         }
 
         /// <summary>
+        /// 一覧の index 番目の横断面を横断図に描く
+        /// </summary>
+        public bool DrawElement(DataCenter dataCenter, int index, ref XSectionCadControl cadControl)
+        {
+            List<BaseViewObject> list = ViewList;
+            if (cadControl == null || !GetData(LogicData, index, ref list))
+            {
+                return false;
+            }
+            cadControl.SetupData(XSection);
+            return true;
+        }
+
+        /// <summary>
         /// CAD描画(基本)：横断図を描く
         /// </summary>
         public override void OnCadControlDrawBase(CadControl cadcontrol)

@@ -104,6 +104,16 @@ namespace ObveDex.Mobile.App
         #region 読み書き
 
         /// <summary>
+        /// 保存した並び順（項目と昇順・降順）を消して既定に戻す（ジョブを開いたとき）。
+        /// どの一覧も同じ並び順を使うため static です。
+        /// </summary>
+        public static void Clear()
+        {
+            RegistryMgr.DeleteValue(KeySortOrder, "SortType");
+            RegistryMgr.DeleteValue(KeySortOrder, "SortOrder");
+        }
+
+        /// <summary>
         /// 並び順を読み込む
         /// </summary>
         public void ReadSortOrder()

@@ -102,6 +102,8 @@ namespace ObveDex.Mobile.App
      return new System.Media.SoundPlayer(Resources.Decision);
     case Sound.CommonSound.TiltError:
      return new System.Media.SoundPlayer(Resources.tilterr);
+    case Sound.CommonSound.Success:
+     return new System.Media.SoundPlayer(Resources.Success);
     default:
      return null;
    }

@@ -20,11 +20,20 @@ namespace ObveDex.Mobile.App
         List<DbSoCoordItemInfo> SoCoordItemInfoList { get; set; }
         Use_StakeoutType UseStakeoutType { get; set; }
 
+        /// <summary>
+        /// オプションメニューに器械点設定を出すか（TS のとき）
+        /// </summary>
+        public bool UseStationSetupOptionMenu { get; set; }
+
         public override List<SelectItemData> OptionMenuDatas
         {
             get
             {
                 var datas = base.OptionMenuDatas;
+                if (UseStationSetupOptionMenu)
+                {
+                    SelectItemData.AddMenuItem(Properties.Resources.MainMenu_StationSetup, BaseCoordSelectListView.OptionMenuItem.StnSetup, ref datas);
+                }
                 SelectItemData.AddMenuItem(Properties.Resources.StakeoutCoordListMenuItem_StakeoutList, OptionMenuItem.StakeoutList, ref datas);
                 return datas;
             }

@@ -32,8 +32,8 @@ namespace ObveDex.Mobile.App
             /// </summary>
             User,
             SurveyFormCtrlUser = User,
-            SurveyFormCtrlIn,
-            SurveyFormCtrlManual,
+            SurveyFormCtrlIn = Control,
+            SurveyFormCtrlManual = Inspect,
 
         }
 

@@ -236,7 +236,7 @@ namespace ObveDex.Mobile.App
         /// <param name="pointName">点名</param>
         /// <param name="sectionIndex">記録した横断の測点 ID</param>
         /// <returns>記録した場合 true</returns>
-        internal static bool RecordXSection(DataCenter dataCenter, XSection xSection, FromXSectionResult fromXSectionResult, Station station, TSRawData rawData, string pointName, ref int sectionIndex)
+        internal static bool RecordXSection(DataCenter dataCenter, XSection xSection, FromXSectionResult fromXSectionResult, Station station, BaseRawData rawData, string pointName, ref int sectionIndex)
         {
             if (dataCenter == null || dataCenter.DBConnection == null || xSection == null || rawData == null || !fromXSectionResult.FromCenterLine.HasValue)
             {
@@ -274,13 +274,22 @@ namespace ObveDex.Mobile.App
                 {
                     rawData.StationID = station.StationID;
                 }
-                RawDataControl.AddToDB_TSRawData(dataCenter, rawData);
-
                 // 計測点
                 XRadialMeasurePnt pnt = new XRadialMeasurePnt();
                 pnt.XRadialMeasurePntsID = pnts.XRadialMeasurePntsID;
-                pnt.TSRawID = rawData.RawID;
-                pnt.GPSRawID = null;
+                GNSSRawData gnssRawData = rawData as GNSSRawData;
+                if (gnssRawData != null)
+                {
+                    RawDataControl.AddToDB_GNSSRawData(dataCenter, ref gnssRawData);
+                    pnt.TSRawID = null;
+                    pnt.GPSRawID = gnssRawData.RawID;
+                }
+                else
+                {
+                    RawDataControl.AddToDB_TSRawData(dataCenter, (TSRawData)rawData);
+                    pnt.TSRawID = rawData.RawID;
+                    pnt.GPSRawID = null;
+                }
                 pnt.PoleExist = false;
                 pnt.TblXRadialMeasurePnt.AddToDB(dataCenter.DBConnection);
 

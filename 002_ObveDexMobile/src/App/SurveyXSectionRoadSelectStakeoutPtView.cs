@@ -435,7 +435,7 @@ namespace ObveDex.Mobile.App
 		/// </summary>
 		/// <param name="xSection">X断情報</param>
 		/// <returns>中心点</returns>
-		private static ComposedPoint FindCenter(XSection xSection)
+		internal static ComposedPoint FindCenter(XSection xSection)
 		{
 			if (xSection != null && xSection.ComposedPoints != null)
 			{
@@ -455,7 +455,7 @@ namespace ObveDex.Mobile.App
 		/// <param name="xSection">X断情報</param>
 		/// <param name="centerCmp">中心点</param>
 		/// <param name="stakeoutCmp">杭打点</param>
-		private static void DrawLineAndIconMain(CadControl cadControl, XSection xSection, ComposedPoint centerCmp, ComposedPoint stakeoutCmp)
+		internal static void DrawLineAndIconMain(CadControl cadControl, XSection xSection, ComposedPoint centerCmp, ComposedPoint stakeoutCmp)
 		{
 			if (cadControl != null && xSection != null && centerCmp != null && stakeoutCmp != null)
 			{
@@ -523,7 +523,7 @@ namespace ObveDex.Mobile.App
 		/// <param name="xSection">X断面</param>
 		/// <param name="pt">座標</param>
 		/// <returns>複合点</returns>
-		private static ComposedPoint FindItemFormCoord(XSection xSection, CadPointEntity pt)
+		internal static ComposedPoint FindItemFormCoord(XSection xSection, CadPointEntity pt)
 		{
 			if (xSection != null && xSection.ComposedPoints != null)
 			{
@@ -621,7 +621,7 @@ namespace ObveDex.Mobile.App
 		/// <param name="xSection">X断面情報</param>
 		/// <param name="clLengthReal">実座標の中心線起点からの距離</param>
 		/// <returns>杭打点</returns>
-		private static SurveyCoordinate CalcStakeoutPoint(DataCenter dataCenter, XSection xSection, Distance clLengthReal)
+		internal static SurveyCoordinate CalcStakeoutPoint(DataCenter dataCenter, XSection xSection, Distance clLengthReal)
 		{
 			if (dataCenter != null && xSection != null)
 			{
@@ -657,7 +657,7 @@ namespace ObveDex.Mobile.App
 		/// </summary>
 		/// <param name="composedPoint">複合点</param>
 		/// <returns>杭打点</returns>
-		private static SurveyCoordinate CalcStakeoutPoint(ComposedPoint composedPoint)
+		internal static SurveyCoordinate CalcStakeoutPoint(ComposedPoint composedPoint)
 		{
 			if (composedPoint != null)
 			{
@@ -716,7 +716,7 @@ namespace ObveDex.Mobile.App
 		/// </summary>
 		/// <param name="xSection">X断情報</param>
 		/// <param name="viewStakeoutPoint">杭打点ビュー</param>
-		private static bool InitViewStakeoutPointMain(XSection xSection, ref ViewComposedPoint viewStakeoutPoint)
+		internal static bool InitViewStakeoutPointMain(XSection xSection, ref ViewComposedPoint viewStakeoutPoint)
 		{
 			if (xSection != null)
 			{

@@ -75,6 +75,19 @@ namespace ObveDex.Mobile.App
 
         public int PrevPointID { get { return XSecCadDrawTool.XSecWidthCadDraw.PrevPointID; } }
 
+        /// <summary>
+        /// 新しいポールを付ける点（最後に計測した点）の名称
+        /// </summary>
+        public string GetPointName()
+        {
+            XSecWidthCadDraw draw = XSecCadDrawTool.XSecWidthCadDraw;
+            if (draw == null) { return string.Empty; }
+
+            var editData = new XSecWidthEditData(DataCenter);
+            editData.Initialize(draw.ListAllData);
+            return editData.ToStringFW(draw.PrevPointID);
+        }
+
 
         public override List<SelectItemData> OptionMenuDatas
         {

@@ -22,6 +22,10 @@ namespace ObveDex.Mobile.App
 			public static string TCCOrganization = string.Empty;
 			public static string TCCPassword = string.Empty;
 			public static string TCCWorkGroup = string.Empty;
+			/// <summary>
+			/// The TCC service has no built-in address: empty until the user sets one.
+			/// </summary>
+			public static string TCCServerUrl = string.Empty;
 			public static string ConnectUserName = string.Empty;
 			public static string ConnectPassword = string.Empty;
 			public static ConflictResolution ConflictResolution = ConflictResolution.None;
@@ -64,6 +68,7 @@ namespace ObveDex.Mobile.App
 		private readonly string TCCOrganizationEnt = "Organization";
 		private readonly string TCCPasswordEnt = "Password";
 		private readonly string TCCWorkGroupEnt = "WorkGroup";
+		private readonly string TCCServerUrlEnt = "ServerUrl";
 		private readonly string ServiceConnectReg = @"Settings\Service\Connect";
 		private readonly string ConnectUserNameEnt = "UserName";
 		/// <summary>
@@ -101,6 +106,10 @@ namespace ObveDex.Mobile.App
 		public string TCCOrganization { get; set; }
 		public string TCCPassword { get; set; }
 		public string TCCWorkGroup { get; set; }
+		/// <summary>
+		/// Address of the TCC service, e.g. "http://127.0.0.1:38400/".
+		/// </summary>
+		public string TCCServerUrl { get; set; }
 		public string ConnectUserName { get; set; }
 		public string ConnectPassword { get; set; }
 		public int PortNo { get; set; }
@@ -140,6 +149,7 @@ namespace ObveDex.Mobile.App
 			TCCOrganization = RegistryMgr.GetValue<string>(ServiceTCCReg, TCCOrganizationEnt, DefaultValue.TCCOrganization);
 			TCCPassword = RegistryMgr.GetValue<string>(ServiceTCCReg, TCCPasswordEnt, DefaultValue.TCCPassword);
 			TCCWorkGroup = RegistryMgr.GetValue<string>(ServiceTCCReg, TCCWorkGroupEnt, DefaultValue.TCCWorkGroup);
+			TCCServerUrl = RegistryMgr.GetValue<string>(ServiceTCCReg, TCCServerUrlEnt, DefaultValue.TCCServerUrl);
 			ConnectUserName = RegistryMgr.GetValue<string>(ServiceConnectReg, ConnectUserNameEnt, DefaultValue.ConnectUserName);
 			ConnectPassword = RegistryMgr.GetValue<string>(ServiceConnectReg, ConnectPasswordEnt, DefaultValue.ConnectPassword);
 			PortNo = RegistryMgr.GetValue<int>(ServiceBluetoothReg, PortNoEnt, DefaultValue.PortNo);
@@ -166,6 +176,7 @@ namespace ObveDex.Mobile.App
 			RegistryMgr.SetValue<string>(ServiceTCCReg, TCCOrganizationEnt, TCCOrganization);
 			RegistryMgr.SetValue<string>(ServiceTCCReg, TCCPasswordEnt, TCCPassword);
 			RegistryMgr.SetValue<string>(ServiceTCCReg, TCCWorkGroupEnt, TCCWorkGroup);
+			RegistryMgr.SetValue<string>(ServiceTCCReg, TCCServerUrlEnt, TCCServerUrl);
 			RegistryMgr.SetValue<string>(ServiceConnectReg, ConnectUserNameEnt, ConnectUserName);
 			RegistryMgr.SetValue<string>(ServiceConnectReg, ConnectPasswordEnt, ConnectPassword);
 			RegistryMgr.SetValue<int>(ServiceBluetoothReg, PortNoEnt, PortNo);
@@ -183,6 +194,7 @@ namespace ObveDex.Mobile.App
 			TCCOrganization = DefaultValue.TCCOrganization;
 			TCCPassword = DefaultValue.TCCPassword;
 			TCCWorkGroup = DefaultValue.TCCWorkGroup;
+			TCCServerUrl = DefaultValue.TCCServerUrl;
 			ConnectUserName = DefaultValue.ConnectUserName;
 			ConnectPassword = DefaultValue.ConnectPassword;
 			Conflict = GARTEBEX.DataExchange.FileManager.ConflictResolution.None;

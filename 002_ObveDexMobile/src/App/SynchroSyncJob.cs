@@ -107,6 +107,8 @@ namespace ObveDex.Mobile.App
                 return false;
             }
 
+            // The service address is the user's setting; it has no built-in default.
+            LoginContext.Instance.TCCServerUrl = prm.TCCServerUrl;
             return LoginContext.Instance.DoTCCLogin(
                 prm.TCCDeviceID, prm.TCCPassword, prm.TCCOrganization, null);
         }

@@ -152,6 +152,58 @@ namespace ObveDex.Mobile.App
             return true;
         }
 
+        /// <summary>
+        /// 縦断線形を確かめて（変化点が2点以上、各変化点の曲線が前後の変化点と重ならない）整えて格納します。
+        /// 誤りがあればメッセージを出して false です。
+        /// </summary>
+        public static bool CheckEditData(DataCenter dataCenter)
+        {
+            List<DbPVIPnt> list = GetPVIList(dataCenter);
+            if (list.Count < 2)
+            {
+                MesBox.ShowWarning(Properties.Resources.RoadPlanVerticalMessage_NotPermitVerticalStartEndCurve);
+                return false;
+            }
+            foreach (DbPVIPnt pvi in list)
+            {
+                InputElementType type = IsVerticalTypeLine(pvi) ? InputElementType.Line : InputElementType.Curve;
+                string message = CheckInputDataMain(list, pvi, type, pvi.VCL, pvi.PH, pvi.CumulativeDist);
+                if (message != null)
+                {
+                    MesBox.ShowWarning(message);
+                    return false;
+                }
+            }
+            return CheckAndUpdate(dataCenter);
+        }
+
+        /// <summary>
+        /// 中心線の要素点の標高を縦断線形から求めて格納します（縦断の範囲外の点はそのままです）。
+        /// </summary>
+        public static bool CalcCenterLineElevation(DataCenter dataCenter)
+        {
+            List<DbPVIPnt> list = GetPVIList(dataCenter);
+            if (list.Count < 2 || dataCenter.Horizontal == null)
+            {
+                return false;
+            }
+            List<DbElementPnt> pnts = DbElementPnt.GetElementPntListFromDB(dataCenter.DBConnection, dataCenter.Horizontal.HorizontalID);
+            if (pnts == null)
+            {
+                return false;
+            }
+            foreach (DbElementPnt pnt in pnts)
+            {
+                Distance z = pnt.CumulativeDist.HasValue ? Calculation.RoadCalculator.CalcElevation(pnt.CumulativeDist, list, false) : Distance.DataEmpty;
+                if (z.HasValue)
+                {
+                    pnt.CoordValue = new Coordinate(pnt.CoordValue.N, pnt.CoordValue.E, z);
+                    pnt.UpdateToDB(dataCenter.DBConnection);
+                }
+            }
+            return true;
+        }
+
         #endregion
 
         #region 内部処理

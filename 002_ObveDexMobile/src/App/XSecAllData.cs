@@ -30,6 +30,14 @@ namespace ObveDex.Mobile.App
         public XMeasureTapeOffset XMeasureTapeOffset { get; private set; }
 
         /// <summary>
+        /// 観測点（xSecData）か、テープ偏心の杭（XMeasureTapeOffset）か
+        /// </summary>
+        public AllDataType AllDataType
+        {
+            get { return (this.XMeasurePnt != null) ? AllDataType.xSecData : AllDataType.XMeasureTapeOffset; }
+        }
+
+        /// <summary>
         /// 行のID (計測点ID、またはテープオフセットID)
         /// </summary>
         public int PntID

@@ -17,7 +17,13 @@ namespace ObveDex.Mobile.App
             : base(dataCenter)
         {
             this.XSectionIndex = -1;
+            this.RoadPlanXSectionData = new RoadPlanXSectionData(dataCenter);
         }
+
+        /// <summary>
+        /// 道路の計画横断データ (横断の選択・表示に使う)
+        /// </summary>
+        public RoadPlanXSectionData RoadPlanXSectionData { get; private set; }
 
         /// <summary>
         /// ユーザー横断
@@ -38,6 +44,15 @@ namespace ObveDex.Mobile.App
         /// 設計横断の番号 (負は未選択)
         /// </summary>
         public int XSectionIndex { get; private set; }
+
+        /// <summary>
+        /// ユーザー定義の横断から始める
+        /// </summary>
+        public void SetupUserXSection(XSection xSection)
+        {
+            this.UserXSection = xSection;
+            this.IsUserXSection = true;
+        }
 
         public void SetXSectionIndex(int index)
         {

@@ -33,6 +33,14 @@ namespace ObveDex.Mobile.App
         /// </summary>
         /*****************************************************************/
         private List<XSecMapData> ListPntMap { get; set; }
+
+        /// <summary>
+        /// 描画した点の図形から、その計測点の情報を探す（見つからないときnull）
+        /// </summary>
+        public XSecMapData FindPoint(CadPointEntity pointEntity)
+        {
+            return (ListPntMap != null) ? ListPntMap.Find(item => item.CadPointEntity == pointEntity) : null;
+        }
         
         /*****************************************************************/
         /// <summary>

@@ -1,3 +1,4 @@
+using System.Threading.Tasks;
 using ObveDex.Mobile.Common;
 
 namespace ObveDex.Mobile.App
@@ -136,6 +137,25 @@ namespace ObveDex.Mobile.App
             this.XMeasurePntBS.TSRawID = null;
             this.XMeasurePntBS.MsrState = MsrStateOnXSection;
             return this.XMeasureControl.AddToDB(this.XMeasurePntBS);
+        }
+
+        /// <summary>
+        /// 次に測る前視点の点種・測定方向・杭高 (点種の画面で設定する)
+        /// </summary>
+        public XMeasurePnt XMeasurePntFS { get; set; } = new XMeasurePnt();
+
+        /// <summary>
+        /// 測点の観測を終える (観測済みにして保存する)
+        /// </summary>
+        /// <returns>true:終えた</returns>
+        public Task<bool> EndXSection()
+        {
+            if (this.XMeasurePnts.XMeasurePntsID == 0)
+            {
+                return Task.FromResult(true);
+            }
+            this.XMeasurePnts.SurveyDone = true;
+            return Task.FromResult(UpdateToDB_Pnts());
         }
 
         /// <summary>

@@ -34,6 +34,19 @@ namespace ObveDex.Mobile.App
         /// </summary>
         public XSectionManageType XSectionManageType { get; set; }
 
+        /// <summary>
+        /// 観測の流れで測点管理データを一時保持しているか（false はデータ編集から開いたとき）
+        /// </summary>
+        public bool Flag { get; set; }
+
+        /// <summary>
+        /// 追加する測点を新しく用意する
+        /// </summary>
+        public void InitXMeasurePntsData()
+        {
+            this.XMeasurePnts = new XMeasurePnts();
+        }
+
         public static XSecWidthManageData GetInstance(BaseLogicData data)
         {
             return data as XSecWidthManageData;

@@ -71,6 +71,18 @@ namespace ObveDex.Mobile.App
         public List<DbBuildForm> BuildForm { get; set; }
 
         /// <summary>
+        /// 形状の ID（形状が無い横断は 0）
+        /// </summary>
+        public int BuildFormID
+        {
+            get
+            {
+                DbBuildForm buildForm = Common.Util.Find(this.BuildForm, 0);
+                return (buildForm != null) ? buildForm.BuildFormID : 0;
+            }
+        }
+
+        /// <summary>
         /// 構成点リスト
         /// </summary>
         public List<ComposedPoint> ComposedPoints { get; set; }

@@ -1311,6 +1311,17 @@ namespace ObveDex.Mobile.Common
 
             return false;
         }
+
+        /// <summary>
+        /// The same as GetMenuItem(sender, ref menuItem), with the found flag and the item returned
+        /// together; menu is default(T) when ok is false.
+        /// </summary>
+        public static (bool ok, T menu) GetMenuItem<T>(object sender) where T : struct
+        {
+            var menu = default(T);
+            var ok = GetMenuItem(sender, ref menu);
+            return (ok, menu);
+        }
     }
 
     #region Entity

@@ -38,6 +38,14 @@ namespace ObveDex.Mobile.Common
             StakeoutRoad_List,
             FlexForm,
             SurveyAsBuilding,
+            /// <summary>路線杭打ち（StakeoutRoad_Point の別名）</summary>
+            Road = StakeoutRoad_Point,
+            /// <summary>出来形観測（SurveyAsBuilding の別名）</summary>
+            SurveyBuiv = SurveyAsBuilding,
+            /// <summary>出来形の補正観測</summary>
+            SurveyBuivCorrection,
+            /// <summary>計算メニューの道路計算</summary>
+            CogoBuiv,
         }
 
         /// <summary>

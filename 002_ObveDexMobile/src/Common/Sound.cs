@@ -106,6 +106,7 @@ namespace ObveDex.Mobile.Common
             /// 
             /// </summary>            
             Decision,
+            OK = Decision,
             /// <summary>
             /// エラー
             /// </summary>
@@ -121,6 +122,9 @@ namespace ObveDex.Mobile.Common
             SignalSound,
             SignalSoundErr8,
             TiltAngle,
+            Success,
+            /// <summary>完了（Success と同じ音）</summary>
+            Comp = Success,
         }
 
         /// <summary>

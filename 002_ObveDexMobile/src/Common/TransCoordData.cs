@@ -134,6 +134,30 @@ namespace ObveDex.Mobile.Common
 		}
 		#endregion
 
+		#region 入力
+		/// <summary>
+		/// 既知点に使える座標か検査します（座標があり、3次元の変換では高さもあり、まだ一覧に無いこと）。
+		/// </summary>
+		public bool CheckInput(SurveyCoordinate coord)
+		{
+			if (!ReferencePotionTool.CheckSelectCoord(coord))
+			{
+				return false;
+			}
+			if (Is3DCalc && !coord.IsExist3D())
+			{
+				MesBox.ShowWarning(App.Properties.Resources.AlertTransCoordNoExistZ);
+				return false;
+			}
+			if (CoordList.Exists(item => item.Kwn != null && item.Kwn.CoordID == coord.CoordID))
+			{
+				MesBox.ShowWarning(App.Properties.Resources.CommonMessage_AlreadySamePoint);
+				return false;
+			}
+			return true;
+		}
+		#endregion
+
 		#region 計算
 
 		/// <summary>

@@ -3818,7 +3818,8 @@ namespace ObveDex.Mobile.Communications
 			Class1,
 			Grade1 = Class1,
 			Class2,
-			Class3
+			Class3,
+			NSDJPGradeTypeBase = Class1
 		}
 
 		public enum HardwareSwitch

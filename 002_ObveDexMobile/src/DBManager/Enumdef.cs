@@ -111,7 +111,7 @@ namespace ObveDex.Mobile.DBManager
 
     public enum FormCtrlWorkType { RE_CutWork, RE_FillWork }
 
-    public enum HorizontalMethod { IPCoord, IPCoordinates = IPCoord, IPAngDist, BearingDist, Element, InputElements = Element, IPAngles, InputElementsCoordinates }
+    public enum HorizontalMethod { IPCoord, IPCoordinates = IPCoord, IPAngDist, IPAngles = IPAngDist, BearingDist, InputElements = BearingDist, Element, InputElementsCoordinates = Element }
 
     public enum IPType { Normal, Hairpin, Unknown }
 

@@ -3,7 +3,7 @@ using ObveDex.Mobile.Common;
 namespace ObveDex.Mobile.DataExchange
 {
     /// <summary>
-    /// 出力フィルタ設定の入出力クラスです。日付と器械点それぞれで絞り込むかを保持します。
+    /// 出力フィルタ設定の入出力クラスです。日付・器械点・属性それぞれで絞り込むかを保持します。
     /// </summary>
     public class DataExchangeExportFilterPrmIO
     {
@@ -11,6 +11,7 @@ namespace ObveDex.Mobile.DataExchange
         private const string keyName = @"Settings\DataExchange\ExportFilter";
         private const string RegIsFilterDateTime = "IsFilterDateTime";
         private const string RegIsFilterStation = "IsFilterStation";
+        private const string RegIsFilterAttribute = "IsFilterAttribute";
 
         /// <summary>
         /// フィルタの種類
@@ -21,12 +22,15 @@ namespace ObveDex.Mobile.DataExchange
             DateTime,
             /// <summary>器械点</summary>
             Station,
+            /// <summary>属性</summary>
+            Attribute,
         }
 
         public DataExchangeExportFilterPrmIO()
         {
             IsFilterDateTime = DefaultValue.IsFilterDateTime;
             IsFilterStation = DefaultValue.IsFilterStation;
+            IsFilterAttribute = DefaultValue.IsFilterAttribute;
         }
 
         /// <summary>
@@ -39,10 +43,16 @@ namespace ObveDex.Mobile.DataExchange
         /// </summary>
         public bool IsFilterStation { get; set; }
 
+        /// <summary>
+        /// 属性で絞り込むか
+        /// </summary>
+        public bool IsFilterAttribute { get; set; }
+
         public void Read()
         {
             IsFilterDateTime = RegistryMgr.GetValue<bool>(keyName, RegIsFilterDateTime, DefaultValue.IsFilterDateTime);
             IsFilterStation = RegistryMgr.GetValue<bool>(keyName, RegIsFilterStation, DefaultValue.IsFilterStation);
+            IsFilterAttribute = RegistryMgr.GetValue<bool>(keyName, RegIsFilterAttribute, DefaultValue.IsFilterAttribute);
         }
 
         /// <summary>
@@ -58,6 +68,9 @@ namespace ObveDex.Mobile.DataExchange
                 case Type.Station:
                     RegistryMgr.SetValue(keyName, RegIsFilterStation, IsFilterStation, DefaultValue.IsFilterStation);
                     break;
+                case Type.Attribute:
+                    RegistryMgr.SetValue(keyName, RegIsFilterAttribute, IsFilterAttribute, DefaultValue.IsFilterAttribute);
+                    break;
             }
         }
 
@@ -65,6 +78,7 @@ namespace ObveDex.Mobile.DataExchange
         {
             public static readonly bool IsFilterDateTime = false;
             public static readonly bool IsFilterStation = false;
+            public static readonly bool IsFilterAttribute = false;
         }
     }
 }

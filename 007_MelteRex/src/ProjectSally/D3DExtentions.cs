@@ -48,6 +48,14 @@ namespace ProjectSally
 		}
 
 		/// <summary>
+		/// A survey point as a WPF 3D point.
+		/// </summary>
+		internal static System.Windows.Media.Media3D.Point3D ToPoint3D(this Logicross.Calc.Xyz xyz)
+		{
+			return new System.Windows.Media.Media3D.Point3D(xyz.X, xyz.Y, xyz.Z);
+		}
+
+		/// <summary>
 		/// Removes every Light3D in the viewport, including ones not added by AddDefaultLights, and
 		/// releases their bindings.
 		/// </summary>

@@ -1,4 +1,5 @@
 using Logicross.Database;
+using Database = Logicross.Database.Database;
 using ProjectSally.DatabaseExtensions;
 using System;
 using System.Collections.Generic;
@@ -89,7 +90,7 @@ namespace ProjectSally
 
         public string FileName { get; set; }
 
-        public Model Model { get; set; }
+        public Brimeto.Sde.Model Model { get; set; }
 
         public StationItem StationItem { get; set; }
 

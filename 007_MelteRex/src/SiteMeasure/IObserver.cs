@@ -1,4 +1,3 @@
-using Logicross.NET.Framework.NetE;
 
 namespace SiteMeasure
 {

@@ -98,22 +98,22 @@ namespace SiteMeasure
                         switch (Type)
                         {
                             case DataType.Angle:
-                                InputDataEdit.SetData(d, Min, Max, typeof(Angle), setUnitStringFlag, UnitString);
+                                InputDataEdit.SetData(d, Min, Max, typeof(Angle), setUnitStringFlag, UnitString, false);
                                 break;
                             case DataType.Distance:
                                 InputDataEdit.SetDataDistance(d, Min, Max, typeof(Distance), setUnitStringFlag, UnitString, Round);
                                 break;
                             case DataType.Pressure:
-                                InputDataEdit.SetData(d, Min, Max, typeof(Pressure), setUnitStringFlag, UnitString);
+                                InputDataEdit.SetData(d, Min, Max, typeof(Pressure), setUnitStringFlag, UnitString, false);
                                 break;
                             case DataType.Temperature:
-                                InputDataEdit.SetData(d, Min, Max, typeof(Temperature), setUnitStringFlag, UnitString);
+                                InputDataEdit.SetData(d, Min, Max, typeof(Temperature), setUnitStringFlag, UnitString, false);
                                 break;
                             case DataType.Int:
-                                InputDataEdit.SetData(d, Min, Max, typeof(int), setUnitStringFlag, UnitString);
+                                InputDataEdit.SetData(d, Min, Max, typeof(int), setUnitStringFlag, UnitString, false);
                                 break;
                             case DataType.String:
-                                InputDataEdit.SetData(d, Min, Max, typeof(string), UnitString);
+                                InputDataEdit.SetData(d, Min, Max, typeof(string), UnitString, false);
                                 break;
                         }
 

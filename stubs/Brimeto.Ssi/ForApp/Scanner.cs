@@ -174,5 +174,10 @@ namespace Brimeto.Ssi.Interfaces.Utilities.Types
         FrameTypeImage,
         FrameTypeScan,
         FrameTypeAll,
+        Box,
+        FullSphere,
+        LeftHandSphere,
+        RightHandSphere,
+        DoubleSphere,
     }
 }

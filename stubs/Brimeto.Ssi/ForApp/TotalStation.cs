@@ -184,6 +184,9 @@ namespace Brimeto.Ssi.Interfaces.TotalStation.Targets
         TS,
         Tracking,
         Two_Way,
+        Lock,
+        MaintainLock,
+        AutoLockOn,
     }
 
     public enum TargetState
@@ -192,6 +195,7 @@ namespace Brimeto.Ssi.Interfaces.TotalStation.Targets
         Lost,
         NotSupported,
         Ok = OK,
+        Found,
     }
 
     public enum LaserPointerOperationMode

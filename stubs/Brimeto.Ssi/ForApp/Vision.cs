@@ -227,6 +227,10 @@ namespace Brimeto.Ssi.Interfaces.Vision.Panorama
     {
         DataEmpty,
         Busy,
+        None,
+        Started,
+        Normal,
+        Inactive,
     }
 
     public enum PanoramaExposureMode
@@ -293,6 +297,7 @@ namespace Brimeto.Ssi.Interfaces.Vision.Focus
         Manual,
         OneShotAF,
         TargetTracking,
+        OneShotPushMF,
     }
 
     public partial class FocusChangedEventArgs : EventArgs

@@ -6,7 +6,6 @@ using ObveDex.Mobile.App;
 using Android.Widget;
 using Android.Views;
 using System.Windows.Markup;
-using Logicross.Framework;
 
 namespace MelteRex.Droid {
     /// <summary>
@@ -27,7 +26,7 @@ namespace MelteRex.Droid {
                 TabContentList.Add(a);
                 TabContentList.Add(b);
             } catch (Exception ex) {
-                ex.ShowUnexpected();
+                MesBox.ShowUnexpected(ex);
             }
         }
         /// <summary>
@@ -45,7 +44,7 @@ namespace MelteRex.Droid {
                     CurrentTab = 1;
                 }
             } catch (Exception ex) {
-                ex.ShowUnexpected();
+                MesBox.ShowUnexpected(ex);
             }
         }
     }
@@ -60,7 +59,7 @@ namespace MelteRex.Droid {
             try {
                 (Instance as SurveyScanRangeSettingsView)?.DoWork();
             } catch (Exception ex) {
-                ex.ShowUnexpected();
+                MesBox.ShowUnexpected(ex);
             }
         }
     }

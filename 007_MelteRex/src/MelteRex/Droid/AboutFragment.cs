@@ -13,7 +13,6 @@ using AndroidForms = Android.Widget;
 using System.IO.Compression;
 using Android.Content;
 using SiteMeasure;
-using ObveDex.Mobile.Driver;
 
 namespace MelteRex.Droid
 {
@@ -398,17 +397,17 @@ namespace MelteRex.Droid
 
         #region static private member variables
 
-        private static readonly string _BASEURL = "logs.example";
-        private static readonly int _PORT = 10021;
+        private static readonly string _BASEURL = RegistryMgr.GetValue<string>(@"Settings\Support", "LogServer", "logs.example");
+        private static readonly int _PORT = RegistryMgr.GetValue<int>(@"Settings\Support", "LogFTPPort", 10021);
         private static readonly string _USER = "<FTP_USER>";
         private static readonly string _PASS = "<FTP_PASSWORD>";
 
         private static readonly string _AUTHUSER = "<AUTH_USER>";
         private static readonly string _AUTHPASS = "<AUTH_PASSWORD>";
 
-        private static readonly string _BASECGIURL = "http://logs.example/cgi-bin3/sendmailx.cgi?TYPE={0}&SN={1}&NAME={2}";
+        private static readonly string _BASECGIURL = RegistryMgr.GetValue<string>(@"Settings\Support", "LogCGIURL", "http://logs.example/cgi-bin3/sendmailx.cgi?TYPE={0}&SN={1}&NAME={2}");
 
-        private static readonly string _MANAGEURL = "http://logs.example/support/logfiles/manage.xml";
+        private static readonly string _MANAGEURL = RegistryMgr.GetValue<string>(@"Settings\Support", "LogManageURI", "http://logs.example/support/logfiles/manage.xml");
         private static readonly string _MANAGEFILE = Path.Combine(ConstantData.AppDownloadPath, "manage.xml");
 
 

@@ -1,6 +1,5 @@
 using Android.App;
 using Android.Content;
-using Android.Media;
 using Android.OS;
 using Android.Runtime;
 using Android.Views;
@@ -189,7 +188,7 @@ namespace MelteRex.Droid
                 // The initial value is only a placeholder. GetMenuItem overwrites it, and the
                 // switch runs only when that call succeeds.
                 var id = BaseCoordSelectListView.PopupMenuItem.New;
-                if (SelectItemData.GetMenuItem(sender, out id))
+                if (SelectItemData.GetMenuItem(sender, ref id))
                 {
                     switch (id)
                     {
@@ -257,7 +256,7 @@ namespace MelteRex.Droid
                 // One parcel is shared by all cases. Its Int means a coordinate type in TypeChange
                 // and a file write type in HeightOutput.
                 var parcel = new ParcelableData();
-                if (SelectItemData.GetMenuItem(sender, out id))
+                if (SelectItemData.GetMenuItem(sender, ref id))
                 {
                     switch (id)
                     {

@@ -26,7 +26,7 @@ namespace MelteRex.Droid
                 base.OnOptionsItemSelected(sender, e);
                 var view = Instance as BaseCoordSelectMapView;
                 var id = BaseCoordSelectMapView.OptionMenuItem.TypeChange;
-                if (SelectItemData.GetMenuItem(sender, out id))
+                if (SelectItemData.GetMenuItem(sender, ref id))
                 {
                     switch (id)
                     {

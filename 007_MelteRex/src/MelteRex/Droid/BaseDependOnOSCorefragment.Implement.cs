@@ -85,6 +85,7 @@ namespace MelteRex.Droid
         }
         protected ListView ListView { get; set; }
         protected ListView ListViewTop { get; set; }
+        protected CustomFragmentAdapter CustomFragmentAdapter { get; } = new CustomFragmentAdapter();
         protected List<SelectItemData> OptionMenuDatas { get; set; }
         public WpfFragment ParentFragment { get; set; }
         public ParcelableData ParcelableData { get; set; }
@@ -96,7 +97,8 @@ namespace MelteRex.Droid
         {
             Back = 0,
             Finish = 1,
-            None
+            None,
+            Option
         }
         #endregion
 

@@ -3,11 +3,9 @@ using System;
 using Android.Views;
 using Android.OS;
 using Android.Runtime;
-using Android.Graphics;
 using ObveDex.Mobile.Common;
 using ObveDex.Mobile.App;
-using ObveDex.Mobile.Droid;
-using static SiteMeasure.BaseDependOnOSCoreFragment;
+using static MelteRex.Droid.BaseDependOnOSCoreFragment;
 
 namespace MelteRex.Droid
 {
@@ -195,7 +193,7 @@ namespace MelteRex.Droid
 				base.OnOptionsItemSelected(sender, e);
 
 				BaseXSectionUserSelectView.OptionMenuItem optionmenu = BaseXSectionUserSelectView.OptionMenuItem.Unknown;
-				if (SelectItemData.GetMenuItem(sender, out optionmenu))
+				if (SelectItemData.GetMenuItem(sender, ref optionmenu))
 				{
 					if (optionmenu == BaseXSectionUserSelectView.OptionMenuItem.Read_File)
 					{
@@ -220,7 +218,7 @@ namespace MelteRex.Droid
 				base.OnPopupMenu_ItemClick(sender, e);
 
 				BaseXSectionUserSelectView.PopupMenuItem popupMenuItem = BaseXSectionUserSelectView.PopupMenuItem.Unknown;
-				if (SelectItemData.GetMenuItem(sender, out popupMenuItem))
+				if (SelectItemData.GetMenuItem(sender, ref popupMenuItem))
 				{
 					switch (popupMenuItem)
 					{
@@ -365,7 +363,7 @@ namespace MelteRex.Droid
 				// The starting value is only a placeholder, since GetMenuItem writes the out
 				// parameter.
 				SurveyRoadRefMeasureTSView.OptionMenuItem optionmenu = SurveyRoadRefMeasureTSView.OptionMenuItem.TargetReset;								
-				if (SelectItemData.GetMenuItem(sender, out optionmenu))
+				if (SelectItemData.GetMenuItem(sender, ref optionmenu))
 				{
 					// スパン切替え
 					if (optionmenu == SurveyRoadRefMeasureTSView.OptionMenuItem.ChangeSpan)
@@ -432,7 +430,7 @@ namespace MelteRex.Droid
 				base.OnOptionsItemSelected(sender, e);
 
 				SurveyRoadRefMeasureGNSSView.OptionMenuItem optionmenu = SurveyRoadRefMeasureGNSSView.OptionMenuItem.TargetReset;
-				if (SelectItemData.GetMenuItem(sender, out optionmenu))
+				if (SelectItemData.GetMenuItem(sender, ref optionmenu))
 				{
 					// スパン切替え
 					if (optionmenu == SurveyRoadRefMeasureGNSSView.OptionMenuItem.ChangeSpan)

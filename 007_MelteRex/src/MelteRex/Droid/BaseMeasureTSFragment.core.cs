@@ -12,7 +12,8 @@ namespace MelteRex.Droid {
     using ProjectSally.View;
     using ProjectSally.ViewModel;
     using SiteMeasure;
-    using Logicross.NET.Framework;
+    using BaseView = ObveDex.Mobile.Common.BaseView;
+    using CadControlImageView = ObveDex.Mobile.Cad.CadControlImageView;
 
     public abstract partial class BaseMeasureTSFragment : _BaseMeasureTSFragment
     {
@@ -788,7 +789,7 @@ namespace MelteRex.Droid {
         /// 測位完了のイベントです。
         /// </summary>
         /// <param name="gnssRawData">測位完了したGNSSRawDataの取得。</param>
-        protected virtual void OnPositionChanged(ObveDex.Mobile.App.GNSSRawData gnssRawData)
+        protected virtual void OnPositionChanged(ObveDex.Mobile.Common.GNSSRawData gnssRawData)
         {
         }
 
@@ -824,13 +825,13 @@ namespace MelteRex.Droid {
         /// <param name="listView">リストビュー。</param>
         /// <param name="sender">リスト。</param>
         /// <returns></returns>
-        public static BaseViewObject GetItem(ListView listView, object sender)
+        public BaseViewObject GetItem(ListView listView, object sender)
         {
             var view = sender as System.Windows.Forms.Control;
             return GetItem(listView, view);
         }
 
-        public static BaseViewObject GetItem(ListView listView, System.Windows.Forms.Control view)
+        public BaseViewObject GetItem(ListView listView, System.Windows.Forms.Control view)
         {
             if (listView != null) {
                 // The view argument is not used; the item is always taken from the SelectedIndex
@@ -847,7 +848,7 @@ namespace MelteRex.Droid {
         /// <param name="sender">リスト。</param>
         /// <param name="e">イベント。</param>
         /// <returns></returns>
-        public static BaseViewObject GetItem(
+        public BaseViewObject GetItem(
             object sender,
             Android.Widget.AdapterView.ItemClickEventArgs e)
         {
@@ -868,7 +869,7 @@ namespace MelteRex.Droid {
         /// <param name="listView">リストビュー。</param>
         /// <param name="sender">リスト。</param>
         /// <returns></returns>
-        public static int GetItemIndex(ListView listView, object sender)
+        public int GetItemIndex(ListView listView, object sender)
         {
             if (listView != null) {
                 if (sender != null) {

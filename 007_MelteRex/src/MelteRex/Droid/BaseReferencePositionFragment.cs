@@ -118,7 +118,7 @@ namespace MelteRex.Droid
                     }
                     ViewIndex = CustomFragmentAdapter.GetItemIndex(ListView, sender);
                     bool IsShow3DMenu = false;
-                    List<SelectItemData> popupMenu = view.GetPopupMenu(itemData, out IsShow3DMenu);
+                    List<SelectItemData> popupMenu = view.GetPopupMenu(itemData, ref IsShow3DMenu);
                     Is3DChecked = IsShow3DMenu;
                     // With a single choice the popup is skipped and that choice runs at once.
                     if (popupMenu.Count == 1)
@@ -142,7 +142,7 @@ namespace MelteRex.Droid
                 // Measure is only the initial value; it is used only when GetMenuItem returns
                 // true, and other menu items go to the shared handler.
                 BaseReferencePositionView.PopupMenuItem menu = BaseReferencePositionView.PopupMenuItem.Measure;
-                if (SelectItemData.GetMenuItem(sender, out menu))
+                if (SelectItemData.GetMenuItem(sender, ref menu))
                 {
                     SelectItemEvent(menu);
                 }

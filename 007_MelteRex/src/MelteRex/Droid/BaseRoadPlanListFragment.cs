@@ -1,5 +1,6 @@
 using System;
 using ObveDex.Mobile.App;
+using ObveDex.Mobile.Common;
 using ObveDex.Mobile.DBManager;
 using AndroidViews = Android.Views;
 using AndroidWidgets = Android.Widget;

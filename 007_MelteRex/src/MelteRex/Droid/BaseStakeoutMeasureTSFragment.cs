@@ -208,7 +208,7 @@ namespace MelteRex.Droid
 
                 var _objid = BaseMeasureTSView.OptionMenuItem.None;
 
-                if (SelectItemData.GetMenuItem<BaseMeasureTSView.OptionMenuItem>(sender, out _objid))
+                if (SelectItemData.GetMenuItem<BaseMeasureTSView.OptionMenuItem>(sender, ref _objid))
                 {
                     switch (_objid)
                     {

@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.Threading.Tasks;
 using Android.Content;
-using Android.Media;
 using Android.OS;
 using Android.Views;
 using Android.Widget;
@@ -16,13 +15,13 @@ using ProjectSally.ViewModel;
 using System.Runtime;
 using ProjectSally.Model;
 using System.Windows;
-using Sde.NET.Renderers.SoftEffects;
 using Brimeto.Ssi.Interfaces.Utilities.Types;
 using ObveDex.Mobile.App;
 using ObveDex.Mobile.Communications;
 
 using ObveDex.Mobile.Common;
 using MelteRex.Droid.ViewModel;
+using BaseView = ObveDex.Mobile.Common.BaseView;
 
 namespace MelteRex.Droid
 {
@@ -769,7 +768,7 @@ namespace MelteRex.Droid
                 {
                     // Over a Bluetooth link to the instrument the distance is measured directly
                     // once the connection is checked. Otherwise the manual entry screen is opened.
-                    if (instance.DebugPrmIO.CommWay == DebugWay.BluetoothAppToTS)
+                    if (instance.DebugPrmIO.CommWay == CommWay.BluetoothAppToTS)
                     {
                         bool mret = await GlobalData.CheckConnectedTS();
                         if (!mret)

@@ -174,7 +174,7 @@ namespace MelteRex.Droid
             var vm = this.VisionView.DataContext as VisionViewModel;
             var vtVm = this.VisionToolsView.DataContext as VisionToolsViewModel;
             var Conrtol = this.VideoControl;
-            this.InitializeVisionView(vm, vtVm, Conrtol);
+            this.InitializeVisionView(vm, vtVm, Conrtol, null);
         }
 
         protected override void OnVisionVisibleChanged(bool visible)
@@ -183,7 +183,7 @@ namespace MelteRex.Droid
             IsShowVision = visible;
         }
 
-        protected override void OnInitializeButtonControls(ListView contentListButton)
+        protected override void OnInitializeButtonControls(System.Windows.Controls.ListView contentListButton)
         {
             var buttonModel = new MeasureButtonModel(
                     new EventHandler(OnButtonOKClick),

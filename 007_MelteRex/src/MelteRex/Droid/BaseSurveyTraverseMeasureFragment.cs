@@ -46,7 +46,7 @@ namespace MelteRex.Droid
                 var instance = Instance as BaseTraverseMeasureView;
                 if (instance != null)
                 {
-                    if (instance.DebugPrmIO.CommWay == DebugWay.TargetSetClass)
+                    if (instance.DebugPrmIO.CommWay == CommWay.TargetSetClass)
                     {
                         if (!await GlobalData.CheckConnectedTS()) return;
 
@@ -108,7 +108,7 @@ namespace MelteRex.Droid
                 var instance = Instance as BaseTraverseMeasureView;
                 if (instance != null)
                 {
-                    if (instance.DebugPrmIO.CommWay == DebugWay.TargetSetClass)
+                    if (instance.DebugPrmIO.CommWay == CommWay.TargetSetClass)
                     {
                         if (!await GlobalData.CheckConnectedTS()) return;
                         if (!instance.CheckFaceDirection()) return;
@@ -228,7 +228,7 @@ namespace MelteRex.Droid
             {
                 base.OnPopupMenu_ItemClick(sender, e);
 
-                var menu = Common.SelectItemData.GetMenuItem<BaseTraverseMeasureView.PopupMenuItem>(sender);
+                var menu = SelectItemData.GetMenuItem<BaseTraverseMeasureView.PopupMenuItem>(sender);
                 if (menu.ok)
                 {
                     if (menu.menu == BaseTraverseMeasureView.PopupMenuItem.Flip)
@@ -303,7 +303,7 @@ namespace MelteRex.Droid
                     // are the readings kept, and only when not driving an instrument.
                     if (ParcelableData.Bool)
                     {
-                        if (instance != null && instance.DebugPrmIO.CommWay != DebugWay.TargetSetClass)
+                        if (instance != null && instance.DebugPrmIO.CommWay != CommWay.TargetSetClass)
                         {
                             if (!GlobalData.SelectData.TraverseTSRawData.IsEmpty)
                             {
@@ -468,7 +468,7 @@ namespace MelteRex.Droid
         /// </summary>
         protected void SetDebugEnabledButtonOK(BaseMeasureTSView instance)
         {
-            if ((instance != null) && (instance.DebugPrmIO.CommWay == DebugWay.File))
+            if ((instance != null) && (instance.DebugPrmIO.CommWay == CommWay.File))
             {
                 this.Dispatcher.Invoke(() =>
                 {

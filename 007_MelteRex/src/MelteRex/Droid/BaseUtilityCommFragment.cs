@@ -242,7 +242,7 @@ public abstract class BaseUtilityCommFragment : BaseFragment
 			if (TSControl.IsDataRecorderMode)
 			{
 				tSControl.BluetoothConnectionChanged += globalData.OnConnectionChanged;
-				ObveDex.Mobile.App.Sound.Play(ObveDex.Mobile.App.Sound.CommonSound.OK);
+				ObveDex.Mobile.Common.Sound.Play(ObveDex.Mobile.Common.Sound.CommonSound.OK);
 				// When the instrument's sync data matches, the sync detail step is skipped.
 				if (ObveDex.Mobile.App.Utility.IsSameSyncData(tSControl.SyncData))
 				{
@@ -289,8 +289,8 @@ public abstract class BaseUtilityCommFragment : BaseFragment
 			{
 				SiteMeasure.Device.StatusBarIcon(true);
 				Progress.Dismiss();
-				ObveDex.Mobile.App.Sound.Play(ObveDex.Mobile.App.Sound.CommonSound.OK);
-				ParcelableData context2 = new ParcelableData(isStarted: true);
+				ObveDex.Mobile.Common.Sound.Play(ObveDex.Mobile.Common.Sound.CommonSound.OK);
+				ParcelableData context2 = new ParcelableData(true);
 				StartFragmentEx(typeof(UtilityBubbleFragment), context2);
 			});
 		});
@@ -414,7 +414,7 @@ public abstract class BaseUtilityCommFragment : BaseFragment
 				TSControl.CorrectionTilt = TSControl.CorrectionTiltValue.OnValue;
 				TSControl.CorrectionAxis = TSControl.CorrectionValue.OnValue;
 				TSControl.TargetType = TSControl.MsrTarget.Normal;
-				ObveDex.Mobile.App.Sound.Play(ObveDex.Mobile.App.Sound.CommonSound.OK);
+				ObveDex.Mobile.Common.Sound.Play(ObveDex.Mobile.Common.Sound.CommonSound.OK);
 				if (await MesBox.ShowQuestionAsync(AppResources.CommuicationsMsg_CheckMeasure))
 				{
 					TestStatus = MsrTestStatus.MeasureStart;
@@ -501,7 +501,7 @@ public abstract class BaseUtilityCommFragment : BaseFragment
 						{
 							TestStatus = MsrTestStatus.None;
 							SetButtonStatus(TestStatus);
-							ObveDex.Mobile.App.Sound.Play(ObveDex.Mobile.App.Sound.CommonSound.Success);
+							ObveDex.Mobile.Common.Sound.Play(ObveDex.Mobile.Common.Sound.CommonSound.Success);
 							MesBox.ShowToast(AppResources.CommunicationsMsg_MeasureSuccess);
 							if (tSControl.MeasureDistStatus.Measuring == TSControl.MeasuringType.Dist)
 							{

@@ -2,13 +2,12 @@ using Android.Widget;
 using System;
 using Android.Views;
 using Android.OS;
-using Android.Graphics;
 using ObveDex.Mobile.Common;
 using ObveDex.Mobile.App;
 using ObveDex.Mobile.DBManager;
 using System.Threading.Tasks;
 using ProjectSally.Model;
-using static SiteMeasure.BaseDependOnOSCoreFragment;
+using static MelteRex.Droid.BaseDependOnOSCoreFragment;
 
 namespace MelteRex.Droid
 {
@@ -98,7 +97,7 @@ namespace MelteRex.Droid
 				base.OnOptionsItemSelected(sender, e);
 
 				BaseXSectionSelectView.OptionMenuItem optionmenu = BaseXSectionSelectView.OptionMenuItem.Unknown;
-				if (SelectItemData.GetMenuItem(sender, out optionmenu))
+				if (SelectItemData.GetMenuItem(sender, ref optionmenu))
 				{
 					if (optionmenu == BaseXSectionSelectView.OptionMenuItem.Read_File)
 					{
@@ -241,7 +240,7 @@ namespace MelteRex.Droid
 				base.OnPopupMenu_ItemClick(sender, e);
 
 				CommonXSectionSelectListView.PopupMenuItem popupMenuItem = CommonXSectionSelectListView.PopupMenuItem.Unknown;
-				if (SelectItemData.GetMenuItem(sender, out popupMenuItem))
+				if (SelectItemData.GetMenuItem(sender, ref popupMenuItem))
 				{
 					switch (popupMenuItem)
 					{
@@ -590,7 +589,7 @@ namespace MelteRex.Droid
 				base.OnOptionsItemSelected(sender, e);
 
 				JobCreateView.OptionMenuItem optionmenu = JobCreateView.OptionMenuItem.Unknown;
-				if (SelectItemData.GetMenuItem(sender, out optionmenu))
+				if (SelectItemData.GetMenuItem(sender, ref optionmenu))
 				{
 					if (optionmenu == JobCreateView.OptionMenuItem.Read_File)
 					{
@@ -628,7 +627,7 @@ namespace MelteRex.Droid
 				base.OnPopupMenu_ItemClick(sender, e);
 
 				JobCreateView.PopupMenuItem popupMenuItem = JobCreateView.PopupMenuItem.Unknown;
-				if (SelectItemData.GetMenuItem(sender, out popupMenuItem))
+				if (SelectItemData.GetMenuItem(sender, ref popupMenuItem))
 				{
 					if (popupMenuItem == JobCreateView.PopupMenuItem.f_read_file)
 					{

@@ -3,7 +3,6 @@ using Android.Widget;
 using ObveDex.Mobile.App;
 using ObveDex.Mobile.Common;
 using SiteMeasure;
-using ObveDex.Mobile.Adapter;
 
 namespace MelteRex.Droid
 {

@@ -1,5 +1,4 @@
 using System;
-using Android.Appwidget;
 using Android.Content;
 using Android.Widget;
 using ObveDex.Mobile.App;

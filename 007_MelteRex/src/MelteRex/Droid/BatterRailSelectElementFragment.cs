@@ -3,7 +3,6 @@ using Android.Widget;
 using ObveDex.Mobile.App;
 using ObveDex.Mobile.Cad;
 using ObveDex.Mobile.Common;
-using SiteMeasureCore;
 using System;
 
 namespace MelteRex.Droid
@@ -157,7 +156,7 @@ namespace MelteRex.Droid
                 // Starts at 0 so the out value is set even if GetMenuItem fails; the switch only
                 // runs on success.
                 BatterRailSelectElementView.OptionMenuItem menu = (BatterRailSelectElementView.OptionMenuItem)0;
-                if (SelectItemData.GetMenuItem<BatterRailSelectElementView.OptionMenuItem>(sender, out menu))
+                if (SelectItemData.GetMenuItem<BatterRailSelectElementView.OptionMenuItem>(sender, ref menu))
                 {
                     switch (menu)
                     {
@@ -217,7 +216,7 @@ namespace MelteRex.Droid
                 if (CadControlImageView != null && view != null) {
                     var prmIO = GlobalData.DataCenter.CadControlPrmIO;
                     BaseDetailMapView.PopupMenuMapItem menu = (BaseDetailMapView.PopupMenuMapItem)0;
-                    if (SelectItemData.GetMenuItem<BaseDetailMapView.PopupMenuMapItem>(sender, out menu)) {
+                    if (SelectItemData.GetMenuItem<BaseDetailMapView.PopupMenuMapItem>(sender, ref menu)) {
                         switch (menu)
                         {
                             case BaseDetailMapView.PopupMenuMapItem.Deselect:

@@ -51,7 +51,7 @@ namespace MelteRex.Droid
                 // Starts at 0 so the out value is defined; the switch runs only if the menu item
                 // was read.
                 BatterRailSelectStakeoutPtView.OptionMenuItem menu = (BatterRailSelectStakeoutPtView.OptionMenuItem)0;
-                if (SelectItemData.GetMenuItem<BatterRailSelectStakeoutPtView.OptionMenuItem>(sender, out menu)) {
+                if (SelectItemData.GetMenuItem<BatterRailSelectStakeoutPtView.OptionMenuItem>(sender, ref menu)) {
                     switch (menu)
                     {
                         case BatterRailSelectStakeoutPtView.OptionMenuItem.Station:

@@ -1,5 +1,6 @@
 using System;
 using ObveDex.Mobile.App;
+using ObveDex.Mobile.Common;
 
 namespace MelteRex.Droid
 {

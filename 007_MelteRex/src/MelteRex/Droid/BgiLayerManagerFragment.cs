@@ -2,23 +2,15 @@ using System;
 using System.Threading.Tasks;
 using Android.App;
 using Android.OS;
-using Android.Graphics;
-using Android.Content.Res;
 using Android.Views;
 using Android.Widget;
 using Android.Content;
 
-using ObveDex.Android.Common;
 using ObveDex.Mobile;
 using ObveDex.Mobile.App;
 using ObveDex.Mobile.Cad;
 using ObveDex.Mobile.Common;
 using ObveDex.Mobile.DataExchange;
-using ObveDex.Mobile.Samplot;
-using ObveDex.Mobile.MapGuide;
-using ObveDex.Mobile.Measure;
-using ObveDex.Mobile.PointList;
-using Logicross.Utility;
 
 using MelteRex.Droid;
 

@@ -22,7 +22,7 @@ namespace MelteRex.Droid
                 var item = CustomFragmentAdapter.GetItem(sender, e) as ViewDetail;
                 CogoAngleDistanceSubMenuView.MenuItem menu = (CogoAngleDistanceSubMenuView.MenuItem)0;
                 // Items that are not menu items are ignored.
-                if (SelectItemData.GetMenuItem<CogoAngleDistanceSubMenuView.MenuItem>(item, out menu)) {
+                if (SelectItemData.GetMenuItem<CogoAngleDistanceSubMenuView.MenuItem>(item, ref menu)) {
                     switch (menu)
                     {
                         case CogoAngleDistanceSubMenuView.MenuItem.ANGLE_DISTANCE:

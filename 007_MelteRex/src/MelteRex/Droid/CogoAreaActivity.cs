@@ -2,6 +2,7 @@ using Android.App;
 using Android.Content.PM;
 using ObveDex.Mobile.App;
 using System;
+using Common = ObveDex.Mobile.Common;
 
 namespace MelteRex.Droid
 {
@@ -9,7 +10,7 @@ namespace MelteRex.Droid
     /// 座標計算（校正面積）アクティビティ
     /// </summary>
     [Activity(Name = "MelteRex.Droid.CogoAreaActivity",
-        Label = ObveDex.Mobile.App.AppResources.MainMenu_Cogo_Area,
+        Label = "@string/MainMenu_Cogo_Area",
         Theme = "@style/android_height",
         ConfigurationChanges = ConfigChanges.KeyboardHidden | ConfigChanges.Orientation | ConfigChanges.ScreenSize,
         ScreenOrientation = ScreenOrientation.Portrait, LaunchMode = LaunchMode.SingleInstance)]

@@ -7,7 +7,7 @@ using System;
 namespace MelteRex.Droid
 {    public class CogoCurveOffsetReferencePositionFragment : BaseReferencePositionFragment
     {        protected override BaseReferencePositionView OnCreateInstance(DataCenter dataCenter)
-        {            return new CogoCurveOffsetReferencePositionView(GlobalData.StakeoutOffsetLogic as StakeoutCurveOffsetLogic);
+        {            return new StakeoutCurveOffsetReferencePositionView(GlobalData.StakeoutOffsetLogic as StakeoutCurveOffsetLogic);
         }
 
 
@@ -36,7 +36,7 @@ namespace MelteRex.Droid
         {            try
             {                base.OnButtonOKClick(sender, e);
 
-                if (Instance is CogoCurveOffsetReferencePositionView view &&
+                if (Instance is StakeoutCurveOffsetReferencePositionView view &&
                     await view.DoWork())
                 {                    StartFragmentEx(typeof(CogoOffsetPrmFragment));
                 }
@@ -52,7 +52,7 @@ namespace MelteRex.Droid
         {            try
             {                base.OnButtonLeftClick(sender, e);
 
-                if (Instance is CogoCurveOffsetReferencePositionView view)
+                if (Instance is StakeoutCurveOffsetReferencePositionView view)
                 {
                     if (await view.CheckInputData())
                         StartFragmentEx(typeof(StakeoutCurveOffsetDetailTabFragment));

@@ -1,6 +1,7 @@
 using ObveDex.Mobile.App;
 using ObveDex.Mobile.Common;
 using System;
+using Common = ObveDex.Mobile.Common;
 
 namespace MelteRex.Droid
 {

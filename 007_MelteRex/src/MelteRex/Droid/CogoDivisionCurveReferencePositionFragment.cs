@@ -2,6 +2,7 @@ using Android.App;
 using Android.Content.PM;
 using ObveDex.Mobile.App;
 using System;
+using Common = ObveDex.Mobile.Common;
 
 namespace MelteRex.Droid
 {

@@ -5,6 +5,7 @@ using ObveDex.Mobile.Cad;
 using System;
 using Android.Widget;
 using System.Collections.Generic;
+using Common = ObveDex.Mobile.Common;
 
 namespace MelteRex.Droid
 {
@@ -100,7 +101,7 @@ namespace MelteRex.Droid
         /// <summary>
         /// リストビューアイテムがクリック
         /// </summary>
-        protected override void OnListView_ItemClick(object sender, ListView.ItemClickEventArgs e)
+        protected override void OnListView_ItemClick(object sender, Android.Widget.AdapterView.ItemClickEventArgs e)
         {
             try
             {

@@ -17,8 +17,9 @@ namespace MelteRex.Droid
 		/// </summary>
 		protected override void OnListView_ItemClick(object sender, Android.Widget.AdapterView.ItemClickEventArgs e)
         {            try
-            {                if (CustomFragmentAdapter.GetItem(sender, e) is ViewDetail viewDetail &&
-                    viewDetail.GetMenuItem(out CogoIntersectionSubMenuView.MenuItem menu))
+            {                CogoIntersectionSubMenuView.MenuItem menu = default;
+                if (CustomFragmentAdapter.GetItem(sender, e) is ViewDetail viewDetail &&
+                    SelectItemData.GetMenuItem(viewDetail, ref menu))
                 {                    switch (menu)
                     {                        case CogoIntersectionSubMenuView.MenuItem.Inx4p:
                             GlobalData.CogoIntersectionLogic = new CogoIntersectionLogic(GlobalData.DataCenter);

@@ -7,7 +7,7 @@ using System;
 namespace MelteRex.Droid
 {    public class CogoLineOffsetReferencePositionFragment : BaseReferencePositionFragment
     {        protected override BaseReferencePositionView OnCreateInstance(DataCenter dataCenter)
-        {            return new CogoLineOffsetReferencePositionView(GlobalData.StakeoutOffsetLogic as StakeoutLineOffsetLogic);
+        {            return new StakeoutLineOffsetReferencePositionView(GlobalData.StakeoutOffsetLogic as StakeoutLineOffsetLogic);
         }
 
 
@@ -32,7 +32,7 @@ namespace MelteRex.Droid
             {                base.OnButtonOKClick(sender, e);
 
                 // On success, moves on to the shared offset parameter screen.
-                if (Instance is CogoLineOffsetReferencePositionView view &&
+                if (Instance is StakeoutLineOffsetReferencePositionView view &&
                     view.DoWork())
                 {                    StartFragmentEx(typeof(CogoOffsetPrmFragment));
                 }

@@ -17,8 +17,9 @@ namespace MelteRex.Droid
 		/// </summary>
 		protected override void OnListView_ItemClick(object sender, Android.Widget.AdapterView.ItemClickEventArgs e)
         {            try
-            {                if (CustomFragmentAdapter.GetItem(sender, e) is ViewDetail viewDetail &&
-                    viewDetail.GetMenuItem(out CogoOffsetSubMenuView.MenuItem menu))
+            {                CogoOffsetSubMenuView.MenuItem menu = default;
+                if (CustomFragmentAdapter.GetItem(sender, e) is ViewDetail viewDetail &&
+                    SelectItemData.GetMenuItem(viewDetail, ref menu))
                 {                    var parcelable = new ParcelableData();
 
                     switch (menu)

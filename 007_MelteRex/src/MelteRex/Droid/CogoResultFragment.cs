@@ -3,6 +3,7 @@ using ObveDex.Mobile.App;
 using ObveDex.Mobile.Cad;
 using ObveDex.Mobile.Common;
 using System;
+using Common = ObveDex.Mobile.Common;
 
 namespace MelteRex.Droid
 {
@@ -131,7 +132,7 @@ namespace MelteRex.Droid
         /// </summary>
         protected override BaseReferencePositionView OnCreateInstance(DataCenter dataCenter)
         {
-            return new CogoResultMapView(dataCenter);
+            return new CogoResultMapView(dataCenter, null);
         }
 
         /// <summary>

@@ -2,6 +2,7 @@ using Android.OS;
 using ObveDex.Mobile.App;
 using ObveDex.Mobile.Common;
 using System;
+using Common = ObveDex.Mobile.Common;
 
 namespace MelteRex.Droid
 {

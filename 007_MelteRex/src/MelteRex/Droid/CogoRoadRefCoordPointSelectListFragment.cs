@@ -36,7 +36,7 @@ namespace MelteRex.Droid
                 if (CustomFragmentAdapter.GetItem(sender, e) is ViewObject o &&
                     GetSurveyCoordinate(o) is SurveyCoordinate coord &&
                     view != null &&
-                    view.IsCalcOK(e: coord))
+                    view.IsCalcOK(coord))
                 {                    GlobalData.CogoLogic.SetCoordCalc(coord, type: CogoLogic.CogoType.CogoRoad);
                     StartFragmentEx(typeof(CogoRoadRefResultTabFragment));
                 }
@@ -54,7 +54,8 @@ namespace MelteRex.Droid
             {                if (Instance is CogoRoadRefCoordPointSelectListView view)
                 {                    base.OnOptionsItemSelected(sender, e);
 
-                    if (sender.GetMenuItem(out CogoRoadRefCoordPointSelectListView.OptionMenuItem menu) &&
+                    CogoRoadRefCoordPointSelectListView.OptionMenuItem menu = default;
+                    if (SelectItemData.GetMenuItem(sender, ref menu) &&
                         menu == CogoRoadRefCoordPointSelectListView.OptionMenuItem.XSectionSpan)
                     {                        StartFragmentEx(typeof(XSectionSpanSelectFragment));
                     }

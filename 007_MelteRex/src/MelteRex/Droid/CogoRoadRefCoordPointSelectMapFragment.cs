@@ -33,7 +33,7 @@ namespace MelteRex.Droid
         protected override void OnCacControlEntityClickedCallback()
         {            try
             {                if (Instance is CogoRoadRefCoordPointSelectMapView view &&
-                    view.IsCalcOK(e: view.Coordinate))
+                    view.IsCalcOK(view.Coordinate))
                 {                    GlobalData.CogoLogic.SetCoordCalc(view.Coordinate, type: CogoLogic.CogoType.CogoRoad);
                     StartFragmentEx(typeof(CogoRoadRefResultTabFragment));
                 }
@@ -51,7 +51,8 @@ namespace MelteRex.Droid
             {                if (Instance is CogoRoadRefCoordPointSelectMapView view)
                 {                    base.OnOptionsItemSelected(sender, e);
 
-                    if (sender.GetMenuItem(out CogoRoadRefCoordPointSelectMapView.OptionMenuItem menu) &&
+                    CogoRoadRefCoordPointSelectMapView.OptionMenuItem menu = default;
+                    if (SelectItemData.GetMenuItem(sender, ref menu) &&
                         menu == CogoRoadRefCoordPointSelectMapView.OptionMenuItem.XSectionSpan)
                     {                        StartFragmentEx(typeof(XSectionSpanSelectFragment));
                     }

@@ -25,7 +25,7 @@ namespace MelteRex.Droid
         /// </summary>
         public override void OnDestroy()
         {            try
-            {                CogoRoadRefLogRecordTool.LogEnd(GlobalData.StakeoutRoadPointLogic);
+            {                SurveyRoadRoadRefLogRecordTool.LogEnd(GlobalData.StakeoutRoadPointLogic);
                 base.OnDestroy();
             }            catch (Exception ex)
             {                MesBox.ShowUnexpected(ex);

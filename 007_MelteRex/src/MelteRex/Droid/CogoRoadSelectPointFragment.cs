@@ -7,7 +7,7 @@ using System;
 namespace MelteRex.Droid
 {    public class CogoRoadSelectPointFragment : BaseStakeoutRoadSelectPointFragment
     {        protected override BaseReferencePositionView OnCreateInstance(DataCenter dataCenter)
-        {            return new CogoRoadSelectPointView(GlobalData.DataCenter, GlobalData.StakeoutRoadPointLogic);
+        {            return new StakeoutRoadSelectPointView(GlobalData.DataCenter, GlobalData.StakeoutRoadPointLogic);
         }
 
 
@@ -29,7 +29,7 @@ namespace MelteRex.Droid
 		#region [[ event method ]]
 		protected override void OnButtonOKClick(object sender, EventArgs e)
         {            try
-            {                if (Instance is CogoRoadSelectPointView view &&
+            {                if (Instance is StakeoutRoadSelectPointView view &&
                     view.DoWork())
                 {                    GlobalData.CogoLogic.SetCoordCalc(view.StakeoutRoadData.StakeoutInfo.TargetCoordinate, CogoLogic.CogoType.RoadPoint);
                     GlobalData.CogoLogic.BackPageType = typeof(CogoRoadSelectPointFragment);

@@ -1,5 +1,6 @@
 using ObveDex.Mobile.App;
 using System;
+using ObveDex.Mobile.Common;
 
 namespace MelteRex.Droid
 {

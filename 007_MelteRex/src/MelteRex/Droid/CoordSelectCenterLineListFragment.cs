@@ -1,4 +1,3 @@
-using MelteRex.Droid.Pops;
 using ObveDex.Mobile.App;
 using ObveDex.Mobile.Common;
 

@@ -1,13 +1,10 @@
 using System;
 using System.Collections.Generic;
-using Android.Util;
 using Android.Views;
 using Android.Widget;
 using ObveDex.Mobile.App;
 using ObveDex.Mobile.Common;
-using ObveDex.Mobile.Common.SaveFile.RwCsv;
 using A = ObveDex.Mobile.App.AppResources;
-using K = ObveDex.Mobile.Rover.Keyword;
 
 namespace MelteRex.Droid
 {

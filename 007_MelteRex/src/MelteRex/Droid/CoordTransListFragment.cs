@@ -3,10 +3,8 @@ using Android.OS;
 using Android.Views;
 using Android.Widget;
 using ObveDex.Mobile.App;
-using ObveDex.Mobile.App.Sound;
 using ObveDex.Mobile.Common;
 using AppResources = ObveDex.Mobile.App.AppResources;
-using K = ObveDex.Mobile.Rover.Keyword;
 
 namespace MelteRex.Droid
 {
@@ -82,7 +80,7 @@ namespace MelteRex.Droid
 
                     if (ret == true)
                     {
-                        MesBox.ShowToast("変換パラメータを設定しました。", CommonSound.Comp);
+                        MesBox.ShowToast("変換パラメータを設定しました。", Sound.CommonSound.Comp);
                         FinishModule();
                     }
                 }

@@ -1,6 +1,5 @@
 using System;
 using ObveDex.Mobile.App;
-using ObveDex.Mobile.App.Sound;
 using ObveDex.Mobile.Cad;
 using ObveDex.Mobile.Common;
 
@@ -86,7 +85,7 @@ namespace MelteRex.Droid
 
                     if (ret == true)
                     {
-                        MesBox.ShowToast("変換パラメータを設定しました。", CommonSound.Comp);
+                        MesBox.ShowToast("変換パラメータを設定しました。", Sound.CommonSound.Comp);
                         FinishModule();
                     }
                 }

@@ -45,7 +45,7 @@ namespace MelteRex.Droid {
                 // button.
                 IsRecapture = false;
             } catch (System.Exception ex) {
-                ex.ShowUnexpected();
+                MesBox.ShowUnexpected(ex);
             }
         }
         public override void OnResume() {
@@ -54,14 +54,14 @@ namespace MelteRex.Droid {
                 // OnShown also runs again after a recapture, which refreshes the thumbnails.
                 VM?.OnShown();
             } catch (System.Exception ex) {
-                ex.ShowUnexpected();
+                MesBox.ShowUnexpected(ex);
             }
         }
         private void OnImageClicked() {
             try {
                 IsRecapture = true;
             } catch (System.Exception ex) {
-                ex.ShowUnexpected();
+                MesBox.ShowUnexpected(ex);
             }
         }
         protected override void OnButtonOKClick(object sender, System.EventArgs e)
@@ -86,7 +86,7 @@ namespace MelteRex.Droid {
                         OnButtonBackClick(this, System.EventArgs.Empty);
                         OnResume();
                     } catch (System.Exception ex) {
-                        ex.ShowUnexpected();    
+                        MesBox.ShowUnexpected(ex);    
                     }
                 });
             } else {
@@ -108,7 +108,7 @@ namespace MelteRex.Droid {
                     VM.CloseOverlay();
                 }
             } catch (System.Exception ex) {
-                ex.ShowUnexpected();
+                MesBox.ShowUnexpected(ex);
             }
         }
     }

@@ -21,7 +21,8 @@ namespace MelteRex.Droid
             {
                 ViewDetail detail = CustomFragmentAdapter.GetItem(sender, e) as ViewDetail;
                 // Items that do not map to a menu entry are ignored.
-                if (SelectItemData.GetMenuItem(detail, out DataEditFormCtrlSubMenuView.MenuItem item))
+                DataEditFormCtrlSubMenuView.MenuItem item = default(DataEditFormCtrlSubMenuView.MenuItem);
+                if (SelectItemData.GetMenuItem(detail, ref item))
                 {
                     // Each entry opens its own screen; an unknown value does nothing.
                     switch (item)

@@ -38,7 +38,8 @@ namespace MelteRex.Droid
 
                 SurveyFormCtrlXSectionSelectListView view = Instance as SurveyFormCtrlXSectionSelectListView;
                 // Menu handling needs a list view; without one, the options are ignored.
-                if (SelectItemData.GetMenuItem(sender, out SurveyFormCtrlXSectionSelectListView.OptionMenuItem item) && view != null)
+                SurveyFormCtrlXSectionSelectListView.OptionMenuItem item = default(SurveyFormCtrlXSectionSelectListView.OptionMenuItem);
+                if (SelectItemData.GetMenuItem(sender, ref item) && view != null)
                 {
                     switch (item)
                     {
@@ -73,7 +74,8 @@ namespace MelteRex.Droid
             try
             {
                 base.OnPopupMenu_ItemClick(sender, e);
-                if (SelectItemData.GetMenuItem(sender, out SurveyFormCtrlXSectionSelectListView.PopupMenuItem item))
+                SurveyFormCtrlXSectionSelectListView.PopupMenuItem item = default(SurveyFormCtrlXSectionSelectListView.PopupMenuItem);
+                if (SelectItemData.GetMenuItem(sender, ref item))
                 {
                     switch (item)
                     {

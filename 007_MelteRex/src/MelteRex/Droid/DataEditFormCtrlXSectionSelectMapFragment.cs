@@ -52,7 +52,8 @@ namespace MelteRex.Droid
             {
                 base.OnOptionsItemSelected(sender, e);
 
-                if (SelectItemData.GetMenuItem(sender, out SurveyFormCtrlXSectionSelectMapView.OptionMenuItem item))
+                SurveyFormCtrlXSectionSelectMapView.OptionMenuItem item = default(SurveyFormCtrlXSectionSelectMapView.OptionMenuItem);
+                if (SelectItemData.GetMenuItem(sender, ref item))
                 {
                     switch (item)
                     {

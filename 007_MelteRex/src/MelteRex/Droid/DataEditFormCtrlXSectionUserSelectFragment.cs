@@ -47,7 +47,8 @@ namespace MelteRex.Droid
             try
             {
                 base.OnPopupMenu_ItemClick(sender, e);
-                if (SelectItemData.GetMenuItem(sender, out DataEditFormCtrlXSectionUserSelectView.PopupMenuItem item))
+                DataEditFormCtrlXSectionUserSelectView.PopupMenuItem item = default(DataEditFormCtrlXSectionUserSelectView.PopupMenuItem);
+                if (SelectItemData.GetMenuItem(sender, ref item))
                 {
                     switch (item)
                     {

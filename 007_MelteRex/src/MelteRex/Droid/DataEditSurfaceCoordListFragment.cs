@@ -5,7 +5,6 @@ using ObveDex.Mobile.App;
 using ObveDex.Mobile.Common;
 using ObveDex.Mobile.DBManager;
 using System;
-using static SiteMeasure.Droid.CustomPopupMenu;
 using MesBox = ObveDex.Mobile.Common.MesBox;
 
 namespace MelteRex.Droid
@@ -71,7 +70,7 @@ namespace MelteRex.Droid
             {
                 base.OnPopupMenu_ItemClick(sender, e);
                 DataEditSurfaceCoordListView.PopupMenuItem menuItem = default(DataEditSurfaceCoordListView.PopupMenuItem);
-                if (SelectItemData.GetMenuItem(sender, out menuItem))
+                if (SelectItemData.GetMenuItem(sender, ref menuItem))
                 {
                     switch (menuItem)
                     {
@@ -149,7 +148,7 @@ namespace MelteRex.Droid
             {
                 base.OnOptionsItemSelected(sender, e);
                 DataEditSurfaceCoordListView.OptionMenuItem menuItem = default(DataEditSurfaceCoordListView.OptionMenuItem);
-                if (SelectItemData.GetMenuItem(sender, out menuItem))
+                if (SelectItemData.GetMenuItem(sender, ref menuItem))
                 {
                     // 測量・計算設定
                     if (menuItem == DataEditSurfaceCoordListView.OptionMenuItem.SurveySetting)

@@ -4,7 +4,6 @@ using System;
 using ObveDex.Mobile.App;
 using ObveDex.Mobile.Cad;
 
-using static SiteMeasure.Droid.CustomPopupMenu;
 using MesBox = ObveDex.Mobile.Common.MesBox;
 
 namespace MelteRex.Droid
@@ -44,7 +43,7 @@ namespace MelteRex.Droid
             {
                 base.OnOptionsItemSelected(sender, e);
                 DataEditSurfaceCoordMapView.OptionMenuItem menuItem = default(DataEditSurfaceCoordMapView.OptionMenuItem);
-                if (SelectItemData.GetMenuItem(sender, out menuItem))
+                if (ObveDex.Mobile.Common.SelectItemData.GetMenuItem(sender, ref menuItem))
                 {
                     // 測量・計算設定
                     if (menuItem == DataEditSurfaceCoordMapView.OptionMenuItem.SurveySetting)

@@ -69,7 +69,7 @@ namespace MelteRex.Droid
             {
                 base.OnPopupMenu_ItemClick(sender, e);
                 DataEditTraverseMeasureListView.PopupMenuItem menuItem = default(DataEditTraverseMeasureListView.PopupMenuItem);
-                if (SelectItemData.GetMenuItem(sender, out menuItem))
+                if (SelectItemData.GetMenuItem(sender, ref menuItem))
                 {
                     if (menuItem == DataEditTraverseMeasureListView.PopupMenuItem.Detail)
                     {

@@ -1,4 +1,3 @@
-using MelteRex.SiteMeasure;
 using ObveDex.Mobile.App;
 using ObveDex.Mobile.Common;
 using System;

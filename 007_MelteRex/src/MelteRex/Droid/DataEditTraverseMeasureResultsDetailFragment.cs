@@ -72,7 +72,7 @@ namespace MelteRex.Droid
             {
                 base.OnPopupMenu_ItemClick(sender, e);
                 DataEditTraverseMeasureResultsDetailView.PopupMenuItem menuItem = default(DataEditTraverseMeasureResultsDetailView.PopupMenuItem);
-                if (SelectItemData.GetMenuItem(sender, out menuItem))
+                if (SelectItemData.GetMenuItem(sender, ref menuItem))
                 {
                     if (menuItem == DataEditTraverseMeasureResultsDetailView.PopupMenuItem.DetailResults)
                     {

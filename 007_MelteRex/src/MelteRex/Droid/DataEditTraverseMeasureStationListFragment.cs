@@ -3,7 +3,7 @@ using Android.Views;
 using Android.Widget;
 using ObveDex.Mobile.App;
 using ObveDex.Mobile.Common;
-using ObveDex.Mobile.Communications.TSControl;
+using static ObveDex.Mobile.Communications.TSControl;
 using System;
 
 namespace MelteRex.Droid
@@ -52,7 +52,7 @@ namespace MelteRex.Droid
                 // switch is skipped altogether.
                 DataEditTraverseMeasureStationListView.PopupMenuItem item = DataEditTraverseMeasureStationListView.PopupMenuItem.DetailStation;
 
-                if (SelectItemData.GetMenuItem(sender, out item))
+                if (SelectItemData.GetMenuItem(sender, ref item))
                 {
                     switch (item)
                     {

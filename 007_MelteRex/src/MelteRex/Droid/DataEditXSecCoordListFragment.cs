@@ -64,7 +64,7 @@ namespace MelteRex.Droid
 
                 BaseDataEditXSecListView.PopupMenuItem item = BaseDataEditXSecListView.PopupMenuItem.Detail;
 
-                if (SelectItemData.GetMenuItem(sender, out item))
+                if (SelectItemData.GetMenuItem(sender, ref item))
                 {
                     switch (item)
                     {

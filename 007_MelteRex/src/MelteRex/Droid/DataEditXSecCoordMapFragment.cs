@@ -1,5 +1,3 @@
-using Android.Support.V4.Content;
-using Android.Support.V4.View;
 using ObveDex.Mobile.App;
 using ObveDex.Mobile.Cad;
 using ObveDex.Mobile.Common;

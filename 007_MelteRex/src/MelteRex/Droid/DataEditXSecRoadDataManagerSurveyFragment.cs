@@ -65,7 +65,7 @@ namespace MelteRex.Droid
                 // Only a placeholder, since GetMenuItem sets the real value.
                 DataEditXSecRoadDataManagerSurveyView.PopupMenuItem item = DataEditXSecRoadDataManagerSurveyView.PopupMenuItem.Detail;
 
-                if (SelectItemData.GetMenuItem(sender, out item))
+                if (SelectItemData.GetMenuItem(sender, ref item))
                 {
                     switch (item)
                     {

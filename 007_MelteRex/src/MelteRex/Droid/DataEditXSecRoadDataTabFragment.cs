@@ -1,6 +1,4 @@
 using Android.OS;
-using Android.Support.V4.Content;
-using Android.Support.V4.View;
 using Android.Views;
 using ObveDex.Mobile.App;
 using ObveDex.Mobile.Cad;
@@ -93,7 +91,7 @@ namespace MelteRex.Droid
 
         protected void ZoomWindow()
         {
-            CadControl cad = GetCadControl(CadControlImageView);
+            CadControl cad = GetCadControl(CadControlImageView, CadControl.Type.XSection);
 
             // ZoomWindow expects two corners; when nothing has been saved yet the current view is
             // left as it is.
@@ -107,7 +105,7 @@ namespace MelteRex.Droid
 
         protected void GetCurrentViewport()
         {
-            CadControl cad = GetCadControl(CadControlImageView);
+            CadControl cad = GetCadControl(CadControlImageView, CadControl.Type.XSection);
 
             if (cad != null)
             {

@@ -1,4 +1,3 @@
-using Android.Graphics;
 
 using ObveDex.Mobile.Cad;
 

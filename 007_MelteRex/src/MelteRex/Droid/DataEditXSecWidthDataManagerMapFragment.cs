@@ -2,15 +2,11 @@ namespace MelteRex.Droid {
   using System;
   using System.Windows.Forms;
   using Android.Content;
-  using Android.Database;
-  using Android.Graphics;
-  using Android.Net;
   using Android.OS;
   using Android.Runtime;
   using Android.Views;
   using Android.Widget;
   using SiteMeasure;
-  using MelteRex.Service;
   using ObveDex.Mobile.App;
   using ObveDex.Mobile.Cad;
   using ObveDex.Mobile.Common;
@@ -38,9 +34,9 @@ namespace MelteRex.Droid {
     */
     protected override void OnPopupMenu_ItemClick(object sender, System.EventArgs e) {
       try {
-        BaseXSecWidthMapView.PopupMenuItem m;
+        BaseXSecWidthMapView.PopupMenuItem m = default(BaseXSecWidthMapView.PopupMenuItem);
         // Only Edit and Delete are handled here; any other menu item is ignored.
-        if (SelectItemData.GetMenuItem<BaseXSecWidthMapView.PopupMenuItem>(sender, out m)) {
+        if (SelectItemData.GetMenuItem<BaseXSecWidthMapView.PopupMenuItem>(sender, ref m)) {
           switch (m) {
           case BaseXSecWidthMapView.PopupMenuItem.Edit:
             this.ItemMenuClick_Edit(this, System.EventArgs.Empty);

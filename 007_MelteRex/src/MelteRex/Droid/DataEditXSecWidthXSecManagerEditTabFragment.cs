@@ -1,15 +1,11 @@
 namespace MelteRex.Droid {
   using System;
   using Android.Content;
-  using Android.Database;
-  using Android.Graphics;
-  using Android.Net;
   using Android.OS;
   using Android.Runtime;
   using Android.Views;
   using Android.Widget;
   using SiteMeasure;
-  using MelteRex.Service;
   using ObveDex.Mobile.App;
   using ObveDex.Mobile.Common;
   using ObveDex.Mobile.DataExchange;

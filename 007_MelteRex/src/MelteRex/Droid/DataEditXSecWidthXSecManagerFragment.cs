@@ -1,15 +1,11 @@
 namespace MelteRex.Droid {
   using System;
   using Android.Content;
-  using Android.Database;
-  using Android.Graphics;
-  using Android.Net;
   using Android.OS;
   using Android.Runtime;
   using Android.Views;
   using Android.Widget;
   using SiteMeasure;
-  using MelteRex.Service;
   using ObveDex.Mobile.App;
   using ObveDex.Mobile.Common;
   using ObveDex.Mobile.DataExchange;
@@ -106,8 +102,8 @@ namespace MelteRex.Droid {
       try {
         // The base handler runs first; this override then dispatches the cross-section menu items.
         base.OnPopupMenu_ItemClick(sender, e);
-        DataEditXSecWidthXSecManagerView.PopupMenuItem m;
-        if (SelectItemData.GetMenuItem<DataEditXSecWidthXSecManagerView.PopupMenuItem>(sender, out m)) {
+        DataEditXSecWidthXSecManagerView.PopupMenuItem m = default(DataEditXSecWidthXSecManagerView.PopupMenuItem);
+        if (SelectItemData.GetMenuItem<DataEditXSecWidthXSecManagerView.PopupMenuItem>(sender, ref m)) {
           switch (m) {
             case DataEditXSecWidthXSecManagerView.PopupMenuItem.EditXSec:
               this.ItemMenuClick_EditXSec(this, System.EventArgs.Empty);

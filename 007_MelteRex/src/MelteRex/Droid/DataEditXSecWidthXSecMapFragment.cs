@@ -2,15 +2,11 @@ namespace MelteRex.Droid {
   using System;
   using System.Windows.Forms;
   using Android.Content;
-  using Android.Database;
-  using Android.Graphics;
-  using Android.Net;
   using Android.OS;
   using Android.Runtime;
   using Android.Views;
   using Android.Widget;
   using SiteMeasure;
-  using MelteRex.Service;
   using ObveDex.Mobile.App;
   using ObveDex.Mobile.Cad;
   using ObveDex.Mobile.Common;

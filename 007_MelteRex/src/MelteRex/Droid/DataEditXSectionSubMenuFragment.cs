@@ -25,7 +25,7 @@ namespace MelteRex.Droid
                 DataEditXSectionSubMenuView.MenuItem item = DataEditXSectionSubMenuView.MenuItem.XSectionData;
 
                 // An item that is not a recognised menu entry leaves the tap with no effect.
-                if (SelectItemData.GetMenuItem(detail, out item))
+                if (SelectItemData.GetMenuItem(detail, ref item))
                 {
                     switch (item)
                     {

@@ -1,13 +1,10 @@
 using Android.OS;
-using MelteRex.SiteMeasure;
-using SiteMeasure.Droid;
 using ObveDex.Mobile.App;
 using ObveDex.Mobile.Common;
 using ObveDex.Mobile.DataExchange;
-using ObveDex.Mobile.DataExchange.DataExchangeParam;
+using static ObveDex.Mobile.DataExchange.DataExchangeParam;
 using System;
 
-using static SiteMeasure.Droid.CustomPopupMenu;
 
 namespace MelteRex.Droid
 {

@@ -6,7 +6,6 @@ using Android.Widget;
 using MelteRex.Droid;
 using ObveDex.Mobile.App;
 using ObveDex.Mobile.Common;
-using ObveDex.Mobile.Common.AdapterItemBase;
 using ObveDex.Mobile.DataExchange;
 using System;
 using System.Threading.Tasks;
@@ -117,7 +116,7 @@ namespace MelteRex.Droid
                 var key = DataExchangeExportScanView.OptionMenuItem.CheckAll;
                 // key is only meaningful when GetMenuItem returns true. The CheckAll value it
                 // starts with is just a placeholder for the out parameter.
-                if (SelectItemData.GetMenuItem(sender, out key))
+                if (SelectItemData.GetMenuItem(sender, ref key))
                 {
                     switch (key)
                     {

@@ -10,7 +10,7 @@ namespace MelteRex.Droid
     /// 分割計算アクティビティ
     /// </summary>
     [Activity(Name = "MelteRex.Droid.DivisionActivity",
-        Label = ObveDex.Mobile.App.AppResources.MainMenu_Cogo_Division,
+        Label = "@string/MainMenu_Cogo_Division",
         Theme = "@style/android_height",
         ConfigurationChanges = ConfigChanges.KeyboardHidden | ConfigChanges.Orientation | ConfigChanges.ScreenSize,
         ScreenOrientation = ScreenOrientation.Portrait, LaunchMode = LaunchMode.SingleInstance)]
@@ -34,7 +34,7 @@ namespace MelteRex.Droid
             }
             catch (Exception e)
             {
-                Common.MesBox.ShowUnexpected(e);
+                MesBox.ShowUnexpected(e);
             }
         }
     }

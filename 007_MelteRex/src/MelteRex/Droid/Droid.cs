@@ -77,7 +77,7 @@ namespace MelteRex.Droid
             prm.Read();
             // While a debug communication way is set, the live connection check is skipped and the
             // connection is treated as present.
-            return prm.CommWay != global::ObveDex.Mobile.App.DebugWay.Off ? true : await GlobalData.CheckConnectedTS();
+            return prm.CommWay != global::ObveDex.Mobile.App.CommWay.Off ? true : await GlobalData.CheckConnectedTS();
         }
 
         private void DoWork_SetHA0()
@@ -552,7 +552,7 @@ namespace MelteRex.Droid
             prm.Read();
             // With Bluetooth communication, a manual offset measurement screen opens and the raw
             // data is not copied.
-            if (prm.CommWay == global::ObveDex.Mobile.App.DebugWay.Bluetooth)
+            if (prm.CommWay == global::ObveDex.Mobile.App.CommWay.Bluetooth)
             {
                 this.StartFragment(typeof(MelteRex.Droid.BasicMeasureOffsetManualMeasureFragment));
                 return;

@@ -6,7 +6,6 @@ using ObveDex.Mobile.Common;
 using ObveDex.Mobile.Communications;
 using ObveDex.Mobile.App;
 using Android.Views;
-using Android.Database.Sqlite;
 namespace MelteRex.Droid
 {
     /// <summary>

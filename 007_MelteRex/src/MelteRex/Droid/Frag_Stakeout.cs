@@ -4,7 +4,6 @@ using Android.Widget;
 using ObveDex.Mobile.App;
 using ObveDex.Mobile.Cad;
 using ObveDex.Mobile.Common;
-using ObveDex.Utility.Common;
 
 namespace MelteRex.Droid
 {
@@ -203,7 +202,7 @@ namespace MelteRex.Droid
                 // The default value is only an initial value for the out parameter; the switch
                 // runs only when GetMenuItem returns true.
                 StakeoutCurveOffsetReferencePositionView.OptionMenuItem result = StakeoutCurveOffsetReferencePositionView.OptionMenuItem.StationSetup;
-                if (SelectItemData.GetMenuItem(sender, out result))
+                if (SelectItemData.GetMenuItem(sender, ref result))
                 {
                     switch (result)
                     {
@@ -346,7 +345,7 @@ namespace MelteRex.Droid
             {
                 ViewDetail viewdetail = CustomFragmentAdapter.GetItem(sender, e) as ViewDetail;
                 StakeoutLineOffsetSubMenuView.MenuItem key = StakeoutLineOffsetSubMenuView.MenuItem.LineOffset;
-                if (SelectItemData.GetMenuItem(viewdetail, out key))
+                if (SelectItemData.GetMenuItem(viewdetail, ref key))
                 {
                     switch (key)
                     {
@@ -593,7 +592,7 @@ namespace MelteRex.Droid
                 base.OnOptionsItemSelected(sender, e);
 
                 StakeoutCurveOffsetReferencePositionView.OptionMenuItem result = StakeoutCurveOffsetReferencePositionView.OptionMenuItem.StationSetup;
-                if (SelectItemData.GetMenuItem(sender, out result))
+                if (SelectItemData.GetMenuItem(sender, ref result))
                 {
                     switch (result)
                     {
@@ -658,7 +657,7 @@ namespace MelteRex.Droid
             {
                 ViewDetail viewdetail = CustomFragmentAdapter.GetItem(sender, e) as ViewDetail;
                 var key = StakeoutOffsetSubMenuView.MenuItem.LineOffset;
-                if (SelectItemData.GetMenuItem(viewdetail, out key))
+                if (SelectItemData.GetMenuItem(viewdetail, ref key))
                 {
                     switch (key)
                     {
@@ -711,7 +710,7 @@ namespace MelteRex.Droid
             {
                 ViewDetail viewdetail = CustomFragmentAdapter.GetItem(sender, e) as ViewDetail;
                 StakeoutLineOffsetSubMenuView.MenuItem key = StakeoutLineOffsetSubMenuView.MenuItem.LineOffset;
-                if (SelectItemData.GetMenuItem(viewdetail, out key))
+                if (SelectItemData.GetMenuItem(viewdetail, ref key))
                 {
                     switch (key)
                     {
@@ -823,7 +822,7 @@ namespace MelteRex.Droid
                 base.OnOptionsItemSelected(sender, e);
 
                 StakeoutLineOffsetReferencePositionView.OptionMenuItem result = StakeoutLineOffsetReferencePositionView.OptionMenuItem.StationSetup;
-                if (SelectItemData.GetMenuItem(sender, out result))
+                if (SelectItemData.GetMenuItem(sender, ref result))
                 {
                     switch (result)
                     {
@@ -1060,7 +1059,7 @@ namespace MelteRex.Droid
                 base.OnOptionsItemSelected(sender, e);
 
                 StakeoutRoadSelectPointView.OptionMenuItem result = StakeoutRoadSelectPointView.OptionMenuItem.StationSetup;
-                if (SelectItemData.GetMenuItem(sender, out result))
+                if (SelectItemData.GetMenuItem(sender, ref result))
                 {
                     switch (result)
                     {

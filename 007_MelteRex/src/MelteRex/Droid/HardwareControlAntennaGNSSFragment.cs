@@ -3,8 +3,6 @@ using Android.OS;
 using ObveDex.Mobile.App;
 using ObveDex.Mobile.Common;
 using ObveDex.Mobile.Communications;
-using ObveDex.Mobile.Communications.ApiCommonData;
-using ObveDex.Mobile.Communications.ApiCommonData.GNSS;
 using System;
 
 namespace MelteRex.Droid {

@@ -1,5 +1,4 @@
 using Android.Content;
-using Android.Media;
 using Android.OS;
 using Android.Widget;
 using ObveDex.Mobile.App;
@@ -47,7 +46,7 @@ namespace MelteRex.Droid {
                 // The initial value only satisfies the ref argument; it is used only when
                 // GetMenuItem returns true.
                 HardwareControlGNSSView.MenuItem result = HardwareControlGNSSView.MenuItem.RTKRoverRadioSetting;
-                if (data != null && data.GetMenuItem(ref result)) {
+                if (data != null && SelectItemData.GetMenuItem(data, ref result)) {
                     switch (result) {
                     case HardwareControlGNSSView.MenuItem.RTKBaseReferencePosition: //RTK基準局 参照点情報
                         StartFragmentEx(typeof(HardwareControlAntennaGNSSFragment));

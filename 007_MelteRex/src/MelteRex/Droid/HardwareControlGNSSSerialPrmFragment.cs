@@ -1,7 +1,6 @@
 using System;
 using ObveDex.Mobile.App;
 using ObveDex.Mobile.Common;
-using K = ObveDex.Mobile.Rover.Keyword;
 
 namespace MelteRex.Droid
 {

@@ -1,5 +1,4 @@
 using ProjectSally.Model;
-using ProjectSally.Model.TopoData;
 
 namespace MelteRex.Droid
 {

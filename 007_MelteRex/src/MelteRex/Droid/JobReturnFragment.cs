@@ -1,5 +1,4 @@
 using ProjectSally.Model;
-using ProjectSally.Model.TopoData;
 using System;
 
 namespace MelteRex.Droid
@@ -123,7 +122,7 @@ namespace MelteRex.Droid
         /// </summary>
         private async System.Threading.Tasks.Task ScanDBInitialize()
         {
-            await ProjectSally.Model.ProjectSallyJobTools.ScanDBInitialize(GlobalData.DataCenter);
+            await ProjectSallyJobTools.ScanDBInitialize(GlobalData.DataCenter);
         }
 
         /// <summary>
@@ -132,7 +131,7 @@ namespace MelteRex.Droid
         /// <param name="station"></param>
         private void CreateStation(ObveDex.Mobile.App.Station station)
         {
-            ProjectSallyStationTools.CreateStation(station);
+            ProjectSallyStationTools.CreateStation(station, false);
         }
 
         /// <summary>

@@ -1,5 +1,4 @@
 using ProjectSally.Model;
-using ProjectSally.Model.TopoData;
 using System;
 using System.Linq;
 
@@ -159,7 +158,7 @@ namespace MelteRex.Droid
 					// 復帰するとき破棄したステーション座標情報を復帰
 					ProjectSally.Model.OverlayDataModel.Instance().SetStation(null, 0);
                     // データベースから管理点情報を取得して、管理点情報を画面に描画する。
-                    ProjectSally.Model.OverlayDataModel.Instance().DrawCoordinateOverlay();
+                    ProjectSally.Model.OverlayDataModel.Instance().DrawCoordinateOverlay(null);
 
                     // The dialog is dismissed here on the normal path and again in the catch block
                     // if anything throws.
@@ -183,8 +182,8 @@ namespace MelteRex.Droid
 						// Coordinate transform data is rebuilt for the newly opened job: first
 						// loaded from the DB, then its parameters computed. That order is
 						// required.
-						dataCenter.TransCoordData = new ObveDex.Mobile.DBManager.TransCoordData();
-						dataCenter.TransCoordData.GetDataFromDB(dataCenter, false);
+						dataCenter.TransCoordData = new ObveDex.Mobile.Common.TransCoordData();
+						dataCenter.TransCoordData.GetDataFromDB(dataCenter, false, false);
 						dataCenter.TransCoordData.SetCalcParameter();
 
 						// Control transform data and the copy flag are reset so nothing from the
@@ -285,7 +284,7 @@ namespace MelteRex.Droid
                 // New is only a placeholder value. The switch runs only when the menu item id can
                 // be read.
                 ObveDex.Mobile.App.JobSelectView.PopupMenuItem id = ObveDex.Mobile.App.JobSelectView.PopupMenuItem.New;
-                if(ObveDex.Mobile.Common.SelectItemData.GetMenuItem<ObveDex.Mobile.App.JobSelectView.PopupMenuItem>(sender, out id))
+                if(ObveDex.Mobile.Common.SelectItemData.GetMenuItem<ObveDex.Mobile.App.JobSelectView.PopupMenuItem>(sender, ref id))
                 {
 					switch (id)
 					{

@@ -1,5 +1,4 @@
 using ProjectSally.Model;
-using ProjectSally.Model.TopoData;
 using System;
 
 namespace MelteRex.Droid

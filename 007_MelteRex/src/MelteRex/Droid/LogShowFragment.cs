@@ -1,5 +1,4 @@
 using ProjectSally.Model;
-using ProjectSally.Model.TopoData;
 using System;
 using System.Windows;
 using System.Windows.Controls;

@@ -6,15 +6,9 @@ using System.Threading.Tasks;
 using Brimeto.Ssi.Interfaces.Scanner;
 using Brimeto.Ssi.Interfaces.TotalStation;
 using System.Windows.Media.Imaging;
-using ObveDex.Mobile.Common.Instruments;
 using Brimeto.Ssi.Interfaces.Vision;
 using System.IO;
-using Sde.Geom;
-using ObveDex.Mobile.CodeRuleEdit;
-using ObveDex.Mobile.LongCrossSection;
 using Brimeto.Ssi.Interfaces;
-using Logicross.NET.Lightweight.CAD;
-using ObveDex.Mobile.App.ProgramInfo;
 
 namespace MelteRex.Droid
 {

@@ -6,7 +6,6 @@ using ObveDex.Mobile.Common;
 using ObveDex.Mobile.DBManager;
 using ObveDex.Mobile.App;
 using ObveDex.Mobile.Communications;
-using ObveDex.Mobile.Activities;
 
 namespace MelteRex.Droid
 {
@@ -72,7 +71,7 @@ namespace MelteRex.Droid
             {
                 if (await Instance.ShowQuestion_SelectJob())
                 {
-                    ActivityParents.StartActivityModule(typeof(Activities.JobManagerActivity));
+                    ActivityParents.StartActivityModule(typeof(JobManagerActivity));
                 }
             }
             else
@@ -85,7 +84,7 @@ namespace MelteRex.Droid
                         {
                             if (await Instance.ShowQuestion_SelectRoad())
                             {
-                                ActivityParents.StartActivityModule(typeof(Activities.RoadSelectActivity));
+                                ActivityParents.StartActivityModule(typeof(RoadSelectActivity));
                             }
                         }
                         else
@@ -100,7 +99,7 @@ namespace MelteRex.Droid
                         {
                             if (await Instance.ShowQuestion_SelectSurface())
                             {
-                                ActivityParents.StartActivityModule(typeof(Activities.SurfaceSelectActivity));
+                                ActivityParents.StartActivityModule(typeof(SurfaceSelectActivity));
                             }
                         }
                         else
@@ -111,7 +110,7 @@ namespace MelteRex.Droid
                             {
                                 if (await Instance.ShowQuestion_SelectStationSetup(true))
                                 {
-                                    ActivityParents.StartActivityModule(typeof(Activities.StationSetupActivity));
+                                    ActivityParents.StartActivityModule(typeof(StationSetupActivity));
                                 }
                             }
                             else
@@ -191,7 +190,7 @@ namespace MelteRex.Droid
                     // Unlike the non-GNSS path, the job manager is started with a parameter whose
                     // Bool is true.
                     param.Bool = true;
-                    ActivityParents.StartActivityModule(typeof(Activities.JobManagerActivity), param);
+                    ActivityParents.StartActivityModule(typeof(JobManagerActivity), param);
                 }
             }
             else if (mode)
@@ -202,7 +201,7 @@ namespace MelteRex.Droid
                 {
                     if (await Instance.ShowQuestion_SelectRoad())
                     {
-                        ActivityParents.StartActivityModule(typeof(Activities.RoadSelectActivity));
+                        ActivityParents.StartActivityModule(typeof(RoadSelectActivity));
                     }
                 }
                 else
@@ -330,7 +329,7 @@ namespace MelteRex.Droid
                 {
                     ///メッセージ
                     await Instance.ShowWarning_SetCoordTrans();
-                    ActivityParents.StartActivityModule(typeof(Activities.JobEditGNSSActivity));
+                    ActivityParents.StartActivityModule(typeof(JobEditGNSSActivity));
                 }
                 else if (!await CheckGNSSTransCoord(type))
                 {
@@ -350,7 +349,7 @@ namespace MelteRex.Droid
             {
                 // The coordinate transform screen is let through before the transform check, so
                 // the user can always reach the screen that completes that setting.
-                if (type == typeof(Activities.CoordTransActivity))
+                if (type == typeof(CoordTransActivity))
                 {
                     return true;
                 }
@@ -364,7 +363,7 @@ namespace MelteRex.Droid
                     {
                         /// メッセージ
                         await Instance.ShowWarning_SetCoordTrans();
-                        ActivityParents.StartActivityModule(typeof(Activities.CoordTransActivity));
+                        ActivityParents.StartActivityModule(typeof(CoordTransActivity));
                         return false;
                     }
                 }
@@ -381,7 +380,7 @@ namespace MelteRex.Droid
             IO.Read();
 
             // In simulation mode the action runs with no connection, scanner or model check.
-            if (IO.CommWay == DebugWay.Simulation)
+            if (IO.CommWay == CommWay.Simulation)
             {
                 action();
             }

@@ -12,7 +12,6 @@ using ObveDex.Mobile.Common;
 using ObveDex.Mobile.App;
 using ObveDex.Mobile.Cad;
 using ObveDex.Mobile.Communications;
-using ObveDex.Mobile.Communications.Algorithm;
 
 namespace MelteRex.Droid
 {

@@ -14,6 +14,7 @@ using Android.Views;
 using Android.Widget;
 
 using AdapterView = Android.Widget.AdapterView;
+using BaseView = ObveDex.Mobile.Common.BaseView;
 
 namespace MelteRex.Droid
 {
@@ -361,7 +362,7 @@ namespace MelteRex.Droid
                     {
                         // フォーカスからの距離
                         case MeasureSettingVideoFocusView.PopupMenuItem.FocusLength:
-                            await (Instance as MeasureSettingVideoFocusView).SetFocusLength();
+                            (Instance as MeasureSettingVideoFocusView).SetFocusLength();
                             break;
                         // 上記以外
                         default:

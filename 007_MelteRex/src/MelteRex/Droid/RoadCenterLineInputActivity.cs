@@ -2,17 +2,12 @@ using System;
 
 using Android.App;
 using Android.Content;
-using Android.Content.Res;
 using Android.OS;
 using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 using ObveDex.Mobile.Common;
 using ObveDex.Mobile.App;
-using Android.Webkit;
-using Android.Media;
-using Android.Graphics;
-using Android.Util;
 using System.Linq;
 using System.Collections.Generic;
 using SiteMeasure;

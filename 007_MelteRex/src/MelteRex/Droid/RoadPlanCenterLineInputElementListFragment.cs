@@ -4,7 +4,6 @@ namespace MelteRex.Droid
     using ObveDex.Mobile.App;
     using ObveDex.Mobile.Common;
     using ObveDex.Mobile.DBManager;
-    using ObveDex.Mobile.UIControl;
     using System;
 
     /// <summary>

@@ -185,7 +185,7 @@ namespace MelteRex.Droid
 
                 RoadSelectView.PopupMenuItem index = RoadSelectView.PopupMenuItem.Detail;
                 // Menu items that do not map to PopupMenuItem are ignored.
-                if (SelectItemData.GetMenuItem<RoadSelectView.PopupMenuItem>(sender, out index))
+                if (SelectItemData.GetMenuItem<RoadSelectView.PopupMenuItem>(sender, ref index))
                 {
                     switch (index)
                     {

@@ -2,7 +2,6 @@ using System;
 using ObveDex.Mobile.Cad;
 using ObveDex.Mobile.Common;
 using ObveDex.Mobile.App;
-using ObveDex.Mobile.Common.DataModel;
 using System.Collections.Generic;
 using System.Linq;
 using Android.OS;

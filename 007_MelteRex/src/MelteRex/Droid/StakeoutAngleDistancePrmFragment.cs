@@ -64,7 +64,7 @@ namespace MelteRex.Droid
 				StakeoutAngleDistancePrmView.OptionMenuItem index = StakeoutAngleDistancePrmView.OptionMenuItem.NullPoint;
 				// Only the NullPoint item is handled here. It zeroes the horizontal angle once an
 				// instrument is reachable.
-				if (SelectItemData.GetMenuItem<StakeoutAngleDistancePrmView.OptionMenuItem>(sender, out index) && index == StakeoutAngleDistancePrmView.OptionMenuItem.NullPoint) {
+				if (SelectItemData.GetMenuItem<StakeoutAngleDistancePrmView.OptionMenuItem>(sender, ref index) && index == StakeoutAngleDistancePrmView.OptionMenuItem.NullPoint) {
 					if (await CheckConnected()) {
 						this.Progress = new CustomProgressDialog(Activity);
 						this.Progress.Message = AppResources.CommonMessage_ProgressDoing;
@@ -82,7 +82,7 @@ namespace MelteRex.Droid
         private async Task<bool> CheckConnected() {
             DebugPrmIO io = new DebugPrmIO();
             io.Read();
-            if (io.CommWay == DebugWay.NotConnect) {
+            if (io.CommWay == CommWay.NotConnect) {
                 return true;
             } else {
                 return await GlobalData.CheckConnectedTS();

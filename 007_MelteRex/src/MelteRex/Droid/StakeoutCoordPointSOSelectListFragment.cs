@@ -116,7 +116,7 @@ namespace MelteRex.Droid
 				// This starting value is only a default for the out parameter. It is used only
 				// when GetMenuItem returns true.
 				StakeoutCoordPointSOSelectListView.PopupMenuItem itemId = StakeoutCoordPointSOSelectListView.PopupMenuItem.Detail;
-				if (SelectItemData.GetMenuItem(sender, out itemId))
+				if (SelectItemData.GetMenuItem(sender, ref itemId))
 				{
 					switch (itemId)
 					{
@@ -180,7 +180,7 @@ namespace MelteRex.Droid
 				StakeoutCoordPointSOSelectListView checkList = Instance as StakeoutCoordPointSOSelectListView;
 
 				StakeoutCoordPointSOSelectListView.OptionMenuItem itemId = StakeoutCoordPointSOSelectListView.OptionMenuItem.SelectAll;
-				if (SelectItemData.GetMenuItem(sender, out itemId))
+				if (SelectItemData.GetMenuItem(sender, ref itemId))
 				{
 					switch (itemId)
 					{

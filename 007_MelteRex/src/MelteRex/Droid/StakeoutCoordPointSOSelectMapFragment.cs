@@ -117,7 +117,7 @@ namespace MelteRex.Droid
 				StakeoutCoordPointSOSelectMapView checkList = Instance as StakeoutCoordPointSOSelectMapView;
 
 				StakeoutCoordPointSOSelectMapView.OptionMenuItem itemId = StakeoutCoordPointSOSelectMapView.OptionMenuItem.SelectAll;
-				if (this.SelectItemData.GetMenuItem(sender, out itemId))
+				if (SelectItemData.GetMenuItem(sender, ref itemId))
 				{
 					switch (itemId)
 					{

@@ -81,14 +81,14 @@ namespace MelteRex.Droid
                 // The stakeout-list item opens the stakeout point selector. SetSearch opens the
                 // sort and search screen with the current point type. Any other item goes to the
                 // base class.
-                if (SelectItemData.GetMenuItem<StakeoutCoordPointSelectListView.OptionMenuItem>(sender, out stakeoutMenuIndex) && stakeoutMenuIndex == StakeoutCoordPointSelectListView.OptionMenuItem.StakeoutCoordList)
+                if (SelectItemData.GetMenuItem<StakeoutCoordPointSelectListView.OptionMenuItem>(sender, ref stakeoutMenuIndex) && stakeoutMenuIndex == StakeoutCoordPointSelectListView.OptionMenuItem.StakeoutCoordList)
                 {
                     base.StartFragmentEx(typeof(StakeoutCoordPointSOSelectTabFragment));
                 }
                 else
                 {
                     BaseCoordSelectListView.OptionMenuItem index = BaseCoordSelectListView.OptionMenuItem.SetSearch;
-                    if (SelectItemData.GetMenuItem<BaseCoordSelectListView.OptionMenuItem>(sender, out index) && index == BaseCoordSelectListView.OptionMenuItem.SetSearch)
+                    if (SelectItemData.GetMenuItem<BaseCoordSelectListView.OptionMenuItem>(sender, ref index) && index == BaseCoordSelectListView.OptionMenuItem.SetSearch)
                     {
                         var data = new ParcelableData();
                         data.Int = (int)view.SearchPointType;

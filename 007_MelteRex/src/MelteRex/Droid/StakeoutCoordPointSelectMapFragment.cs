@@ -83,14 +83,14 @@ namespace MelteRex.Droid
                 StakeoutCoordPointSelectMapView.OptionMenuItem stakeoutMenuIndex = StakeoutCoordPointSelectMapView.OptionMenuItem.StakeoutCoordList;
                 // The menu is handled as on the list tab: the stakeout list, then SetSearch, then
                 // the base class.
-                if (SelectItemData.GetMenuItem<StakeoutCoordPointSelectMapView.OptionMenuItem>(sender, out stakeoutMenuIndex) && stakeoutMenuIndex == StakeoutCoordPointSelectMapView.OptionMenuItem.StakeoutCoordList)
+                if (SelectItemData.GetMenuItem<StakeoutCoordPointSelectMapView.OptionMenuItem>(sender, ref stakeoutMenuIndex) && stakeoutMenuIndex == StakeoutCoordPointSelectMapView.OptionMenuItem.StakeoutCoordList)
                 {
                     base.StartFragmentEx(typeof(StakeoutCoordPointSOSelectTabFragment));
                 }
                 else
                 {
                     BaseCoordSelectMapView.OptionMenuItem index = BaseCoordSelectMapView.OptionMenuItem.SetSearch;
-                    if (SelectItemData.GetMenuItem<BaseCoordSelectMapView.OptionMenuItem>(sender, out index) && index == BaseCoordSelectMapView.OptionMenuItem.SetSearch)
+                    if (SelectItemData.GetMenuItem<BaseCoordSelectMapView.OptionMenuItem>(sender, ref index) && index == BaseCoordSelectMapView.OptionMenuItem.SetSearch)
                     {
                         var data = new ParcelableData();
                         data.Int = (int)view.SearchPointType;

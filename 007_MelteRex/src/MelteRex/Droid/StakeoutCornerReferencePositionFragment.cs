@@ -146,7 +146,7 @@ namespace MelteRex.Droid
 				base.OnOptionsItemSelected(sender, e);
 
 				StakeoutCornerReferencePositionView.OptionMenuItem menuItem = StakeoutCornerReferencePositionView.OptionMenuItem.StationSetup;
-				if (SelectItemData.GetMenuItem(sender, out menuItem))
+				if (SelectItemData.GetMenuItem(sender, ref menuItem))
 				{
 					if (menuItem == StakeoutCornerReferencePositionView.OptionMenuItem.StationSetup)
 					{

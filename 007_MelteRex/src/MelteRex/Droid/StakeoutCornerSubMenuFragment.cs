@@ -32,7 +32,7 @@ namespace MelteRex.Droid
 				StakeoutCornerSubMenuView.MenuItem menuItem = StakeoutCornerSubMenuView.MenuItem.WGS84;
 				// Both menu items open the same parameter screen and differ only in the coordinate
 				// mode set first. Wgs84 later selects the GNSS measuring screen.
-				if (SelectItemData.GetMenuItem(sel, out menuItem))
+				if (SelectItemData.GetMenuItem(sel, ref menuItem))
 				{
 					switch (menuItem)
 					{

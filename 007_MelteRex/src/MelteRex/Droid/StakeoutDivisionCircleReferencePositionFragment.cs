@@ -2,7 +2,6 @@ using System;
 using Android.Runtime;
 using ObveDex.Mobile.App;
 using ObveDex.Mobile.Common;
-using ObveDex.Mobile.Common.Droid;
 using static ObveDex.Mobile.App.StakeoutDivisionCircleReferencePositionView;
 using static ObveDex.Mobile.Common.SelectItemData;
 
@@ -169,7 +168,7 @@ namespace MelteRex.Droid
                 base.OnOptionsItemSelected(sender, e);
 
                 OptionMenuItem menuItem = OptionMenuItem.SetupOpenSelect;
-                if (SelectItemData.GetMenuItem<OptionMenuItem>(sender, out menuItem))
+                if (SelectItemData.GetMenuItem<OptionMenuItem>(sender, ref menuItem))
                 {
                     // Station setup opens as its own activity; on return OnResume runs again and
                     // the controls are reinitialized.

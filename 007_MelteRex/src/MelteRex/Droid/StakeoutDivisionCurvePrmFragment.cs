@@ -8,12 +8,7 @@ using Android.Widget;
 using ObveDex.Mobile.App;
 using ObveDex.Mobile.Cad;
 using ObveDex.Mobile.Common;
-using ObveDex.Mobile.Common.Droid;
-using ObveDex.Mobile.Graphics;
-using AReLease = Android.Runtime.Release;
 using AApp = global::MelteRex.Droid;
-using ALPFunc = ObveDex.Mobile.Common.LPFunc;
-using ALPFuncExp = ObveDex.Mobile.Common.LPFuncExp;
 
 namespace MelteRex.Droid
 {

@@ -4,13 +4,9 @@ using Android.OS;
 using Android.Runtime;
 using ObveDex.Mobile.App;
 using ObveDex.Mobile.Common;
-using ObveDex.Mobile.Common.Droid;
 using static ObveDex.Mobile.App.StakeoutDivisionLineReferencePositionView;
 using static ObveDex.Mobile.Common.SelectItemData;
-using AReLease = Android.Runtime.Release;
 using AApp = global::MelteRex.Droid;
-using ALPFunc = ObveDex.Mobile.Common.LPFunc;
-using ALPFuncExp = ObveDex.Mobile.Common.LPFuncExp;
 
 namespace MelteRex.Droid
 {
@@ -134,7 +130,7 @@ namespace MelteRex.Droid
                 base.OnOptionsItemSelected(sender, e);
 
                 OptionMenuItem menuItem = OptionMenuItem.SetupOpenSelect;
-                if (SelectItemData.GetMenuItem<OptionMenuItem>(sender, out menuItem))
+                if (SelectItemData.GetMenuItem<OptionMenuItem>(sender, ref menuItem))
                 {
                     // Station setup opens as a separate activity, so this screen stays below it
                     // and resumes on return, when ReinitializeControls runs again.

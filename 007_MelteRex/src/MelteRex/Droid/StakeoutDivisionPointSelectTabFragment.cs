@@ -5,7 +5,6 @@ using Android.Runtime;
 using Java.Lang;
 using ObveDex.Mobile.App;
 using ObveDex.Mobile.Common;
-using ObveDex.Mobile.Common.Droid;
 
 namespace MelteRex.Droid
 {

@@ -6,7 +6,6 @@ using Android.Widget;
 using ObveDex.Mobile.App;
 using ObveDex.Mobile.Cad;
 using ObveDex.Mobile.Common;
-using ObveDex.Mobile.Common.Droid;
 using static ObveDex.Mobile.App.BaseReferncePositionData;
 using static ObveDex.Mobile.App.StakeoutDivisionSubMenuLineView;
 using static ObveDex.Mobile.Common.SelectItemData;
@@ -39,7 +38,7 @@ namespace MelteRex.Droid
                 ViewDetail data = CustomFragmentAdapter.GetItem(sender, e) as ViewDetail;
                 MenuItem menuItem = MenuItem.Normal;
                 // If no menu item is resolved, the logic is not cleared and no screen is opened.
-                if (GetMenuItem<MenuItem>(data, out menuItem))
+                if (GetMenuItem<MenuItem>(data, ref menuItem))
                 {
                     switch (menuItem)
                     {

@@ -6,7 +6,6 @@ using Android.Widget;
 using ObveDex.Mobile.App;
 using ObveDex.Mobile.Cad;
 using ObveDex.Mobile.Common;
-using ObveDex.Mobile.Common.Droid;
 using static ObveDex.Mobile.App.BaseReferncePositionData;
 using static ObveDex.Mobile.App.StakeoutDivisionSubMenuLineView;
 using static ObveDex.Mobile.Common.SelectItemData;
@@ -42,7 +41,7 @@ namespace MelteRex.Droid
                 // ends in the unexpected error message.
                 StakeoutDivisionCurveLogic StakeoutDivisionLogic = GlobalData.StakeoutDivisionLogic as StakeoutDivisionCurveLogic;
                 MenuItem menuItem = MenuItem.Normal;
-                if (GetMenuItem<MenuItem>(data, out menuItem))
+                if (GetMenuItem<MenuItem>(data, ref menuItem))
                 {
                     switch (menuItem)
                     {

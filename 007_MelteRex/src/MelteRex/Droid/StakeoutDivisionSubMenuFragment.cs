@@ -2,19 +2,14 @@ using System;
 using Android.Content;
 using Android.OS;
 using Android.Runtime;
-using Android.SE.Omapi;
 using Android.Widget;
 using ObveDex.Mobile.App;
 using ObveDex.Mobile.Cad;
 using ObveDex.Mobile.Common;
-using ObveDex.Mobile.Common.Droid;
 using static ObveDex.Mobile.App.StakeoutDivisionSubMenuView;
 using static ObveDex.Mobile.Common.SelectItemData;
 
-using AReLease = Android.Runtime.Release;
 using AApp = global::MelteRex.Droid;
-using ALPFunc = ObveDex.Mobile.Common.LPFunc;
-using ALPFuncExp = ObveDex.Mobile.Common.LPFuncExp;
 
 namespace MelteRex.Droid
 {
@@ -43,7 +38,7 @@ namespace MelteRex.Droid
                 // resolved, nothing happens.
                 ViewDetail data = CustomFragmentAdapter.GetItem(sender, e) as ViewDetail;
                 MenuItem menuItem = MenuItem.Line;
-                if (GetMenuItem<MenuItem>(data, out menuItem))
+                if (GetMenuItem<MenuItem>(data, ref menuItem))
                 {
                     // Each choice replaces both the division logic and the stakeout logic with new
                     // instances, so nothing from a previous division carries over. The logic type

@@ -6,7 +6,6 @@ using Android.Widget;
 using ObveDex.Mobile.App;
 using ObveDex.Mobile.Cad;
 using ObveDex.Mobile.Common;
-using ObveDex.Mobile.Common.Droid;
 using static ObveDex.Mobile.App.BaseReferncePositionData;
 using static ObveDex.Mobile.App.StakeoutDivisionSubMenuLineView;
 using static ObveDex.Mobile.Common.SelectItemData;
@@ -38,7 +37,7 @@ namespace MelteRex.Droid
                 // later decides whether measurement is opened in target mode.
                 ViewDetail data = CustomFragmentAdapter.GetItem(sender, e) as ViewDetail;
                 MenuItem menuItem = MenuItem.Normal;
-                if (GetMenuItem<MenuItem>(data, out menuItem))
+                if (GetMenuItem<MenuItem>(data, ref menuItem))
                 {
                     switch (menuItem)
                     {

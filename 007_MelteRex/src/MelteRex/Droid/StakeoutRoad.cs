@@ -4,7 +4,7 @@ using Android.OS;
 using Android.Views;
 using ObveDex.Mobile.App;
 using ObveDex.Mobile.Common;
-using StakeoutType = ObveDex.Mobile.App.CoordinateControl.StakeoutType;
+using StakeoutType = ObveDex.Mobile.Common.CoordinateControl.StakeoutType;
 
 namespace MelteRex.Droid
 {
@@ -85,7 +85,7 @@ namespace MelteRex.Droid
 				// Placeholder value only; GetMenuItem overwrites it, and on false the click is
 				// ignored.
 				StakeoutRoadSubMenuView.MenuItem menuItem = StakeoutRoadSubMenuView.MenuItem.RoadCenter;
-				if ( !SelectItemData.GetMenuItem( item, out menuItem ) )
+				if ( !SelectItemData.GetMenuItem( item, ref menuItem ) )
 				{
 					return;
 				}

@@ -1,7 +1,6 @@
 using System;
 using ObveDex.Mobile.App;
 using ObveDex.Mobile.Common;
-using ObveDex.Mobile.Common.StructureMotion;
 
 namespace MelteRex.Droid
 {

@@ -407,7 +407,7 @@ namespace MelteRex.Droid
 				base.OnOptionsItemSelected( sender, e );
 
 				StationKnownPointView.OptionMenuItem item = StationKnownPointView.OptionMenuItem.Setting;
-				if ( !SelectItemData.GetMenuItem( sender, out item ) )
+				if ( !SelectItemData.GetMenuItem( sender, ref item ) )
 				{
 					return;
 				}

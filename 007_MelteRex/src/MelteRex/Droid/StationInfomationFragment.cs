@@ -1,5 +1,4 @@
 using Android.Content;
-using ObveDex.Mobile.Adapter;
 using ObveDex.Mobile.App;
 using ObveDex.Mobile.Common;
 using SiteMeasure;

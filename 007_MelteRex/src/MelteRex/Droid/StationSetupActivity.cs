@@ -4,7 +4,6 @@ using Android.Content;
 using SiteMeasure;
 using Android.OS;
 using ObveDex.Mobile.Common;
-using ObveDex.Mobile.Adapter;
 
 namespace MelteRex.Droid
 {

@@ -1,7 +1,6 @@
 using System;
 using Android.Content;
 using Android.Widget;
-using ObveDex.Mobile.Adapter;
 using ObveDex.Mobile.App;
 using ObveDex.Mobile.Common;
 using SiteMeasure;
@@ -46,7 +45,7 @@ namespace MelteRex.Droid
                         case MenuItem.StationKnownPoint:
                             // Each setup needs the job and station check to pass, or the click
                             // does nothing.
-                            if (!instance.CheckJobAndStationSetup())
+                            if (!instance.CheckJobAndStationSetup(false))
                                 break;
 
                             GlobalData.StationKnownPointLogicData =
@@ -56,7 +55,7 @@ namespace MelteRex.Droid
                             break;
 
                         case MenuItem.StationResection:
-                            if (!instance.CheckJobAndStationSetup())
+                            if (!instance.CheckJobAndStationSetup(false))
                                 break;
 
                             // Logic data is recreated on every pick, so a new setup never reuses
@@ -89,7 +88,7 @@ namespace MelteRex.Droid
                             break;
 
                         case MenuItem.StationInfomation:
-                            if (!instance.CheckJobAndStationSetup())
+                            if (!instance.CheckJobAndStationSetup(false))
                                 break;
 
                             this.StartFragment(typeof(MelteRex.Droid.StationInfomationFragment), null);
@@ -97,7 +96,7 @@ namespace MelteRex.Droid
                             break;
 
                         case MenuItem.StationKnownLine:
-                            if (!instance.CheckJobAndStationSetup())
+                            if (!instance.CheckJobAndStationSetup(false))
                                 break;
 
                             GlobalData.StationknownLineLogicData =

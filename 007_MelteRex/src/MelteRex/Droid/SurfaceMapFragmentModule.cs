@@ -8,8 +8,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Media;
 using SiteMeasure;
-using MenuButton = ObveDex.Mobile.App.BaseDetailMapView.DetailMenuButton;
-using MenuButtonImage = ObveDex.Mobile.App.BaseDetailMapView.DetailMenuButtonImage;
 using DrawingPen = System.Drawing.Pen;
 
 namespace MelteRex.Droid

@@ -9,9 +9,7 @@ using Android.Widget;
 
 using MelteRex.Droid;
 using ObveDex.Mobile.App;
-using ObveDex.Mobile.App.CoordinateSystemView;
 using ObveDex.Mobile.Common;
-using ObveDex.Mobile.Modules;
 
 namespace MelteRex.Droid
 {

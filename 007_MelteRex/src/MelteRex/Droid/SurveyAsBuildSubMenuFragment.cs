@@ -24,10 +24,10 @@ namespace MelteRex.Droid
                 ViewDetail viewDetail = CustomFragmentAdapter.GetItem(sender, e) as ViewDetail;
                 if (viewDetail != null)
                 {
-                    SurveyAsBuiltSubMenuView.MenuItem menu;
+                    SurveyAsBuiltSubMenuView.MenuItem menu = default;
 
                     // Items that do not map to a menu value are ignored.
-                    if (SelectItemData.GetMenuItem(viewDetail, out menu) )
+                    if (SelectItemData.GetMenuItem(viewDetail, ref menu) )
                     {
                         switch (menu)
                         {
@@ -41,7 +41,7 @@ namespace MelteRex.Droid
                             case SurveyAsBuiltSubMenuView.MenuItem.Satakeout:
                                 // Opens the total station or satellite screen, whichever the
                                 // connected instrument needs; the receiver is always enabled here.
-                                await this.StartFragmentMeaasureEx(typeof(SurveyRoadRefMeasureTSFragment), typeof(SurveyRoadRefMeasureGNSSFragment), isEnableReciever: true);
+                                await this.StartFragmentMeaasureEx(typeof(SurveyRoadRefMeasureTSFragment), typeof(SurveyRoadRefMeasureGNSSFragment), true);
                                 break;
                         }
                     }

@@ -8,7 +8,6 @@ using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 
-using Bellerio.TopLib;
 using ObveDex.Mobile.App;
 using ObveDex.Mobile.Common;
 

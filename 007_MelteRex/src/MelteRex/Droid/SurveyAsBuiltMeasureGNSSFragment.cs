@@ -69,7 +69,7 @@ namespace MelteRex.Droid
 
                 // Only InputOptionMenu1 opens cross-section span selection. Other items are left
                 // to the base handler, which has already run.
-                if (SelectItemData.GetMenuItem<SurveyAsBuiltMeasureGNSSView.OptionMenuItem>(sender, out menuItem))
+                if (SelectItemData.GetMenuItem<SurveyAsBuiltMeasureGNSSView.OptionMenuItem>(sender, ref menuItem))
                 {
 
                     switch (menuItem)

@@ -62,7 +62,7 @@ namespace MelteRex.Droid
 
                 // Only InputOptionMenu1 is handled here. It opens cross-section span selection,
                 // and other items are left to the base handler.
-                if (SelectItemData.GetMenuItem<SurveyAsBuiltMeasureTSView.OptionMenuItem>(sender, out menuItem))
+                if (SelectItemData.GetMenuItem<SurveyAsBuiltMeasureTSView.OptionMenuItem>(sender, ref menuItem))
                 {
 
                     switch (menuItem)

@@ -45,7 +45,7 @@ namespace MelteRex.Droid
                     // Stores this screen as the return target so the record step comes back here
                     // after saving.
                     GlobalData.StakeoutLogic.BackPageType = typeof(SurveyAsBuiltSelectPointFragment);
-                    await base.StartFragmentMeaasureEx(typeof(StakeoutMeasureFragment), typeof(StakeoutMeasureGNSSFragment), isEnableReciever: true);
+                    await base.StartFragmentMeaasureEx(typeof(StakeoutMeasureFragment), typeof(StakeoutMeasureGNSSFragment), true);
                 }
             }
             catch (Exception ex)
@@ -65,7 +65,7 @@ namespace MelteRex.Droid
                     // below differ.
                     GlobalData.StakeoutLogic.StakeoutInfo = view.StakeoutRoadData.StakeoutInfo;
                     GlobalData.StakeoutLogic.BackPageType = typeof(SurveyAsBuiltSelectPointFragment);
-                    await base.StartFragmentMeaasureEx(typeof(SurveyAsBuiltMeasureTSFragment), typeof(SurveyAsBuiltMeasureGNSSFragment), isEnableReciever: true);
+                    await base.StartFragmentMeaasureEx(typeof(SurveyAsBuiltMeasureTSFragment), typeof(SurveyAsBuiltMeasureGNSSFragment), true);
                 }
             }
             catch (Exception ex)

@@ -34,7 +34,7 @@ namespace MelteRex.Droid
 
                 SurveyBasicMeasureSaveRawDataSaveTypeSubMenuView.MenuItem menuItem = default(SurveyBasicMeasureSaveRawDataSaveTypeSubMenuView.MenuItem);
 
-                if (SelectItemData.GetMenuItem<SurveyBasicMeasureSaveRawDataSaveTypeSubMenuView.MenuItem>(item, out menuItem))
+                if (SelectItemData.GetMenuItem<SurveyBasicMeasureSaveRawDataSaveTypeSubMenuView.MenuItem>(item, ref menuItem))
                 {
                     switch (menuItem)
                     {

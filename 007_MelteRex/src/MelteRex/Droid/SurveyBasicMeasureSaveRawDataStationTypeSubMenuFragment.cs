@@ -33,7 +33,7 @@ namespace MelteRex.Droid
                 // Starts as Dumy, but GetMenuItem overwrites it through the out parameter.
                 SurveyBasicMeasureSaveRawDataStationTypeSubMenuView.MenuItem menuItem = SurveyBasicMeasureSaveRawDataStationTypeSubMenuView.MenuItem.Dumy;
 
-                if (SelectItemData.GetMenuItem<SurveyBasicMeasureSaveRawDataStationTypeSubMenuView.MenuItem>(item, out menuItem))
+                if (SelectItemData.GetMenuItem<SurveyBasicMeasureSaveRawDataStationTypeSubMenuView.MenuItem>(item, ref menuItem))
                 {
                     switch (menuItem)
                     {

@@ -7,12 +7,10 @@ namespace MelteRex.Droid
 	using Android.Views;
 	using Android.Widget;
 	using Android.Content;
-	using Brimeto.Ssi.Core;
 	using ObveDex.Mobile.App;
 	using ObveDex.Mobile.Common;
 	using ObveDex.Mobile.Cad;
-	using ObveDex.Mobile.App.Lang;
-	using ObveDex.Mobile.App.FormCtrlSetup;
+	using static ObveDex.Mobile.App.FormCtrlSetup;
 
 
 	/// <summary>

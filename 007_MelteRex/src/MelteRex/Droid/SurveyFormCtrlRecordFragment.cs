@@ -5,9 +5,8 @@ namespace MelteRex.Droid
 	using Android.Views;
 	using Android.Widget;
 	using ObveDex.Mobile.App;
-	using ObveDex.Mobile.App.Lang;
 	using ObveDex.Mobile.Common;
-	using ObveDex.Mobile.App.FormCtrlRecord;
+	using static ObveDex.Mobile.App.FormCtrlRecord;
 
 	/// <summary>
 	/// Record screen for the cross-section check.

@@ -4,7 +4,6 @@ namespace MelteRex.Droid
 	using Android.OS;
 	using Android.Widget;
 	using ObveDex.Mobile.App;
-	using ObveDex.Mobile.App.Lang;
 	using ObveDex.Mobile.Common;
 
 	/// <summary>

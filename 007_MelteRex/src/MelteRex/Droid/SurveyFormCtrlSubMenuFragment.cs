@@ -5,7 +5,7 @@ namespace MelteRex.Droid
 	using Android.Views;
 	using Android.Widget;
 	using ObveDex.Mobile.App;
-	using ObveDex.Mobile.App.FormCtrlSetup;
+	using static ObveDex.Mobile.App.FormCtrlSetup;
 	using ObveDex.Mobile.Common;
 
 	/// <summary>
@@ -13,7 +13,7 @@ namespace MelteRex.Droid
 	/// </summary>
 	public class SurveyFormCtrlSubMenuFragment : BaseFragment
 	{
-		protected override Common.BaseView OnCreateInstance(DataCenter dataCenter)
+		protected override ObveDex.Mobile.Common.BaseView OnCreateInstance(DataCenter dataCenter)
 		{
 			// A new logic object is created each time this menu view is created, so state from an
 			// earlier run is not kept.

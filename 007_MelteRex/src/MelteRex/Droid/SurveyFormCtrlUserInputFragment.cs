@@ -7,7 +7,6 @@ namespace MelteRex.Droid
 	using Android.Widget;
 	using Android.Content;
 	using ObveDex.Mobile.App;
-	using ObveDex.Mobile.App.Lang;
 	using ObveDex.Mobile.Common;
 
 	/// <summary>

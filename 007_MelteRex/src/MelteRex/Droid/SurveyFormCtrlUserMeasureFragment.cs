@@ -4,7 +4,6 @@ namespace MelteRex.Droid
 	using Android.OS;
 	using ObveDex.Mobile.App;
 	using ObveDex.Mobile.Common;
-	using Common;
 
 	/// <summary>
 	/// Total station measurement for free input.

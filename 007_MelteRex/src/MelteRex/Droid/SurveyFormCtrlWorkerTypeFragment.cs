@@ -5,7 +5,7 @@ namespace MelteRex.Droid
 	using Android.Views;
 	using Android.Widget;
 	using ObveDex.Mobile.App;
-	using ObveDex.Mobile.App.FormCtrlSetup;
+	using static ObveDex.Mobile.App.FormCtrlSetup;
 	using ObveDex.Mobile.Common;
 
 	/// <summary>
@@ -13,7 +13,7 @@ namespace MelteRex.Droid
 	/// </summary>
 	public class SurveyFormCtrlWorkerTypeFragment : BaseFragment
 	{
-		protected override Common.BaseView OnCreateInstance(DataCenter dataCenter)
+		protected override ObveDex.Mobile.Common.BaseView OnCreateInstance(DataCenter dataCenter)
 		{
 			return new SurveyFormCtrlWorkerTypeView(GlobalData.DataCenter, GlobalData.SurveyFormCtrlLogic.XSectionType);
 		}

@@ -4,7 +4,6 @@ using Android.Views;
 using Android.Widget;
 using Android.Content;
 using ObveDex.Mobile.App;
-using ObveDex.Mobile.App.Lang;
 using ObveDex.Mobile.Common;
 
 

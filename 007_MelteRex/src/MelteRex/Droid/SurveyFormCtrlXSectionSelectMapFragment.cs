@@ -53,7 +53,7 @@ namespace MelteRex.Droid
             {
                 base.OnOptionsItemSelected(sender, e);
 
-                var menu = Common.SelectItemData.GetMenuItem<ObveDex.Mobile.App.SurveyFormCtrlXSectionSelectMapView.OptionMenuItem>(sender);
+                var menu = ObveDex.Mobile.Common.SelectItemData.GetMenuItem<ObveDex.Mobile.App.SurveyFormCtrlXSectionSelectMapView.OptionMenuItem>(sender);
                 if (menu.ok)
                 {
                     if (menu.menu == ObveDex.Mobile.App.SurveyFormCtrlXSectionSelectMapView.OptionMenuItem.ChangeRoad)

@@ -5,7 +5,6 @@ namespace MelteRex.Droid
 	using Android.Views;
 	using Android.Widget;
 	using ObveDex.Mobile.App;
-	using ObveDex.Mobile.App.Lang;
 	using ObveDex.Mobile.Common;
 
 	/// <summary>

@@ -8,7 +8,6 @@ using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 
-using Bellerio.TopLib;
 using ObveDex.Mobile.App;
 using ObveDex.Mobile.Common;
 
@@ -54,7 +53,7 @@ namespace MelteRex.Droid
                     SurveyOffsetSubMenuView.MenuItem menu = SurveyOffsetSubMenuView.MenuItem.LineOffset;
 
                     // 決定したメニューの項目の呼び出し
-                    if (SelectItemData.GetMenuItem(viewDetail, out menu) == true)
+                    if (SelectItemData.GetMenuItem(viewDetail, ref menu) == true)
                     {
                         switch (menu)
                         {
@@ -101,7 +100,7 @@ namespace MelteRex.Droid
                     SurveyOffsetReferencePositionSubMenuView.MenuItem menu = SurveyOffsetReferencePositionSubMenuView.MenuItem.Input;
 
                     // 決定したメニューの項目の呼び出し
-                    if (SelectItemData.GetMenuItem(viewDetail, out menu) == true)
+                    if (SelectItemData.GetMenuItem(viewDetail, ref menu) == true)
                     {
                         ParcelableData intentData = new ParcelableData();
 
@@ -183,7 +182,7 @@ namespace MelteRex.Droid
                 base.OnOptionsItemSelected(sender, e);
 
                 StakeoutLineOffsetReferencePositionView.OptionMenuItem menu = StakeoutLineOffsetReferencePositionView.OptionMenuItem.SelectReferenceStation;
-                if (SelectItemData.GetMenuItem(sender, out menu) &&
+                if (SelectItemData.GetMenuItem(sender, ref menu) &&
                     menu == StakeoutLineOffsetReferencePositionView.OptionMenuItem.SelectReferenceStation)
                 {
                     ActivityParents.StartActivityModule(typeof(StationSetupActivity));

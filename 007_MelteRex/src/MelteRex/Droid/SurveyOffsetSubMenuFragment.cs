@@ -22,12 +22,12 @@ namespace MelteRex.Droid
                 ViewDetail viewDetail = CustomFragmentAdapter.GetItem(sender, e) as ViewDetail;
                 if (viewDetail != null)
                 {
-                    // The initial value is only a placeholder, since the out parameter always
+                    // The initial value is only a placeholder, since a found menu item
                     // overwrites it.
                     SurveyOffsetReferencePositionSubMenuView.MenuItem menu = SurveyOffsetReferencePositionSubMenuView.MenuItem.Input;
 
                     // 決定したメニューの項目の呼び出し
-                    if (SelectItemData.GetMenuItem(viewDetail, out menu) == true)
+                    if (SelectItemData.GetMenuItem(viewDetail, ref menu) == true)
                     {
                         if (menu == SurveyOffsetReferencePositionSubMenuView.MenuItem.Input)
                         {
@@ -215,7 +215,7 @@ namespace MelteRex.Droid
                 base.OnOptionsItemSelected(sender, e);
 
                 StakeoutCurveOffsetReferencePositionView.OptionMenuItem menu = StakeoutCurveOffsetReferencePositionView.OptionMenuItem.SelectReferenceStation;
-                if (SelectItemData.GetMenuItem(sender, out menu) &&
+                if (SelectItemData.GetMenuItem(sender, ref menu) &&
                     menu == StakeoutCurveOffsetReferencePositionView.OptionMenuItem.SelectReferenceStation)
                 {
                     // Opens station setup as a separate activity so the reference station can be

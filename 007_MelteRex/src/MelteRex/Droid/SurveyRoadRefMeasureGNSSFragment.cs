@@ -71,7 +71,7 @@ namespace MelteRex.Droid
 
                 // Only InputOptionMenu1 is handled here, and it opens cross-section span
                 // selection.
-                if (SelectItemData.GetMenuItem<SurveyRoadRefMeasureGNSSView.OptionMenuItem>(sender, out menuItem))
+                if (SelectItemData.GetMenuItem<SurveyRoadRefMeasureGNSSView.OptionMenuItem>(sender, ref menuItem))
                 {
 
                     switch (menuItem)

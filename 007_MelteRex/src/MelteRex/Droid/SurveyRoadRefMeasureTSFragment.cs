@@ -73,7 +73,7 @@ namespace MelteRex.Droid
 
                 // Only InputOptionMenu1 is handled here, and it opens cross-section span
                 // selection.
-                if (SelectItemData.GetMenuItem<SurveyRoadRefMeasureTSView.OptionMenuItem>(sender, out menuItem))
+                if (SelectItemData.GetMenuItem<SurveyRoadRefMeasureTSView.OptionMenuItem>(sender, ref menuItem))
                 {
 
                     switch (menuItem)

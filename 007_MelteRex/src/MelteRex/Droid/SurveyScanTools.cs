@@ -1,6 +1,5 @@
 using Android.Content;
 using Logicross.Database;
-using Logicross.Sqlite.Narusu;
 using ObveDex.Mobile.App;
 using ObveDex.Mobile.Common;
 using ObveDex.Mobile.Communications;
@@ -10,7 +9,6 @@ using ProjectSally.DatabaseExtensions;
 using ProjectSally.Model;
 using ProjectSally.Sde;
 using ProjectSally.Ssi;
-using ProjectSally.Ssi.Models;
 using ProjectSally.ViewModel;
 using SiteMeasure;
 using System;
@@ -274,7 +272,7 @@ namespace MelteRex.Droid
         {
             if (TSControl.InstInformation.LaserPointerGreen)
             {
-                await TSControl.SetLaserPointerGreenStateAsync();
+                await TSControl.SetLaserPointerGreenStateAsync(null);
             }
 
             _startTime = DateTime.Now;

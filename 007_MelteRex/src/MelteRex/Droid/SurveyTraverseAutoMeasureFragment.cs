@@ -5,7 +5,6 @@ using Android.Content;
 using ObveDex.Mobile.App;
 using ObveDex.Mobile.Common;
 using ObveDex.Mobile.Communications;
-using MelteRex.Droid.Dialog;
 
 namespace MelteRex.Droid
 {
@@ -281,7 +280,7 @@ namespace MelteRex.Droid
         private async Task DoCalibration()
         {
             FieldAndCompensatorCalibrationTool tool = new FieldAndCompensatorCalibrationTool(this);
-            await tool.DoCalibration();
+            await tool.DoCalibration(null);
         }
 
         /// <summary>

@@ -1,5 +1,4 @@
 using Android.Widget;
-using MelteRex.Common;
 using ObveDex.Mobile.App;
 using ObveDex.Mobile.Common;
 using System;

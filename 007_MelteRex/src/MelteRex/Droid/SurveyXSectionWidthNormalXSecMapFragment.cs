@@ -1,7 +1,6 @@
 using ObveDex.Mobile.App;
 using ObveDex.Mobile.Common;
 using System;
-using MelteRex.Common;
 
 namespace MelteRex.Droid
 {

@@ -107,7 +107,7 @@ namespace MelteRex.Droid
         /// </summary>
         protected override BaseView OnCreateInstance(DataCenter dataCenter)
         {
-            return new BaseMeasureItemSetView(0, GlobalData.IsMeasureEditable);
+            return new BaseMeasureItemSetView(0, GlobalData.IsMeasureEditable, BaseMeasureItemPrmIO.ModeType.Normal);
         }
     }
 
@@ -119,7 +119,7 @@ namespace MelteRex.Droid
     {
         protected override BaseView OnCreateInstance(DataCenter dataCenter)
         {
-            return new BaseMeasureItemSetView(1, GlobalData.IsMeasureEditable);
+            return new BaseMeasureItemSetView(1, GlobalData.IsMeasureEditable, BaseMeasureItemPrmIO.ModeType.Normal);
         }
     }
 
@@ -131,7 +131,7 @@ namespace MelteRex.Droid
     {
         protected override BaseView OnCreateInstance(DataCenter dataCenter)
         {
-            return new BaseMeasureItemSetView(2, GlobalData.IsMeasureEditable);
+            return new BaseMeasureItemSetView(2, GlobalData.IsMeasureEditable, BaseMeasureItemPrmIO.ModeType.Normal);
         }
     }
 
@@ -143,7 +143,7 @@ namespace MelteRex.Droid
     {
         protected override BaseView OnCreateInstance(DataCenter dataCenter)
         {
-            return new BaseMeasureItemSetView(3, GlobalData.IsMeasureEditable);
+            return new BaseMeasureItemSetView(3, GlobalData.IsMeasureEditable, BaseMeasureItemPrmIO.ModeType.Normal);
         }
     }
 
@@ -174,12 +174,12 @@ namespace MelteRex.Droid
             {
                 base.OnOptionsItemSelected(sender, e);
 
-                // Preset to SaveSetting, but the out call overwrites it, so the equality test
+                // Preset to SaveSetting, but a found menu item overwrites it, so the equality test
                 // still decides.
                 var _objid = BaseMeasureItemSetView.OptionMenuItem.SaveSetting;
 
                 if (
-                    SelectItemData.GetMenuItem<BaseMeasureItemSetView.OptionMenuItem>(sender, out _objid)
+                    SelectItemData.GetMenuItem<BaseMeasureItemSetView.OptionMenuItem>(sender, ref _objid)
                     && _objid == BaseMeasureItemSetView.OptionMenuItem.SaveSetting)
                 {
                     var _instance = Instance as BaseMeasureItemSetView;

@@ -1,5 +1,4 @@
 using Android.OS;
-using static SiteMeasure.Droid.CustomPopupMenu;
 using System;
 using ObveDex.Mobile.App;
 using ObveDex.Mobile.Common;
@@ -75,7 +74,7 @@ namespace MelteRex.Droid
 
                 base.OnPopupMenu_ItemClick(sender, e);
                 UtilityCommPrmWiFiPasswordView.PopupMenuItem menuItem = default(UtilityCommPrmWiFiPasswordView.PopupMenuItem);
-                if (SelectItemData.GetMenuItem(sender, out menuItem))
+                if (SelectItemData.GetMenuItem(sender, ref menuItem))
                 {
                     switch (menuItem)
                     {

@@ -1,10 +1,8 @@
 using Android.OS;
-using MelteRex.SiteMeasure;
 using ObveDex.Mobile.App;
 using ObveDex.Mobile.Common;
 using System;
 
-using static SiteMeasure.Droid.CustomPopupMenu;
 using MesBox = ObveDex.Mobile.Common.MesBox;
 
 namespace MelteRex.Droid

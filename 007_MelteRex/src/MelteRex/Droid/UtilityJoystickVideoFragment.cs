@@ -10,6 +10,7 @@ using Android.Views;
 using ObveDex.Mobile.App;
 using ObveDex.Mobile.Common;
 using ObveDex.Mobile.Communications;
+using BaseView = ObveDex.Mobile.Common.BaseView;
 
 namespace MelteRex.Droid
 {

@@ -31,7 +31,7 @@ namespace MelteRex.Droid
             try
             {
                     this.Progress = new CustomProgressDialog(this.Activity);
-                    this.Progress.Message = Resources.CommonMessage_ProgressDoing;
+                    this.Progress.Message = AppResources.CommonMessage_ProgressDoing;
                     // The work runs from the progress dialog callback. The dialog is dismissed
                     // only after the view's DoWork finishes.
                     this.Progress.Show(DoWork);

@@ -118,7 +118,7 @@ namespace MelteRex.Droid
                     await target.SetHA0();
 
                     // 方位角評定結果クリア
-                    JobReturnPrmIO.WriteStation(-1);
+                    JobReturnPrmIO.WriteStation(-1, false);
 
                     // 水平回転補正値クリア
                     JobReturnPrmIO.WriteHAOffset(Angle.DataEmpty);

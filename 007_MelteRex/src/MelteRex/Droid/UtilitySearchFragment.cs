@@ -219,8 +219,8 @@ namespace MelteRex.Droid
                 base.OnOptionsItemSelected(sender, e);
 
                 // メニューが押下された場合
-                UtilitySearchView.OptionMenuItem optionMenuItem;
-                if (SelectItemData.GetMenuItem(sender, out optionMenuItem))
+                UtilitySearchView.OptionMenuItem optionMenuItem = default(UtilitySearchView.OptionMenuItem);
+                if (SelectItemData.GetMenuItem(sender, ref optionMenuItem))
                 {
                     switch (optionMenuItem)
                     {

@@ -51,8 +51,8 @@ namespace MelteRex.Droid
                 base.OnOptionsItemSelected(sender, e);
 
                 // メニューが押下された場合
-                UtilityStartupModeSettingView.OptionMenuItem optionMenuItem;
-                if (SelectItemData.GetMenuItem(sender, out optionMenuItem))
+                UtilityStartupModeSettingView.OptionMenuItem optionMenuItem = default(UtilityStartupModeSettingView.OptionMenuItem);
+                if (SelectItemData.GetMenuItem(sender, ref optionMenuItem))
                 {
                     switch (optionMenuItem)
                     {

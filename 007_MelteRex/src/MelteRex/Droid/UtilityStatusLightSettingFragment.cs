@@ -56,8 +56,8 @@ namespace MelteRex.Droid
                 base.OnOptionsItemSelected(sender, e);
 
                 // メニューが押下された場合
-                UtilityStatusLightSettingView.OptionMenuItem optionMenuItem;
-                if (SelectItemData.GetMenuItem(sender, out optionMenuItem))
+                UtilityStatusLightSettingView.OptionMenuItem optionMenuItem = default(UtilityStatusLightSettingView.OptionMenuItem);
+                if (SelectItemData.GetMenuItem(sender, ref optionMenuItem))
                 {
                     switch (optionMenuItem)
                     {

@@ -28,7 +28,7 @@ namespace MelteRex.Droid
             var instance = Instance as BaseMeasureTSView;
 
             if (instance != null)
-                if (instance.DebugPrmIO.CommWay != DebugWay.Null || (await GlobalData.CheckConnectedTS()))
+                if (instance.DebugPrmIO.CommWay != CommWay.Null || (await GlobalData.CheckConnectedTS()))
                     return true;
 
             return false;
@@ -259,7 +259,7 @@ namespace MelteRex.Droid
                     // In debug mode, simulated raw data is written into the shared selection with
                     // the current target height, prism constant and point name. The manual screen
                     // then opens in place of a real measurement.
-                    if (instance.DebugPrmIO.CommWay != DebugWay.Null)
+                    if (instance.DebugPrmIO.CommWay != CommWay.Null)
                     {
                         instance.PreMeasureEnd(true);
 
@@ -742,7 +742,7 @@ namespace MelteRex.Droid
             #region デバッグの場合に表示されるミスを防ぐ
             // Only without debug communication are earlier measurement data cleared and the
             // buttons reset, so simulated results are not shown as real ones.
-            if (instance.DebugPrmIO.CommWay == DebugWay.Null)
+            if (instance.DebugPrmIO.CommWay == CommWay.Null)
             {
                 instance.ClearMsrData(true);
                 EnabledButtonLeft = true;

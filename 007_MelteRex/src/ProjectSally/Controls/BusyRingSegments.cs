@@ -1,5 +1,6 @@
 using System;
 using System.Windows;
+using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using System.Windows.Shapes;
 
@@ -90,6 +91,32 @@ namespace ProjectSally.Controls
             {
                 _animStoryboard.Begin();
             }
+        }
+    }
+
+    /// <summary>
+    /// A ring of round dots, brightest dot running around while busy.
+    /// </summary>
+    public class BusyRing : BusyRingSegments
+    {
+        protected override void Init(double width, double height)
+        {
+            _canvas.Children.Clear();
+            _canvas.Width = width;
+            _canvas.Height = height;
+
+            var side = Math.Min(width, height);
+            var dot = side / 8;
+            var radius = (side - dot) / 2;
+            for (int i = 0; i < Count; i++)
+            {
+                var angle = 2 * Math.PI * i / Count;
+                var ellipse = new Ellipse { Width = dot, Height = dot, Fill = Foreground };
+                Canvas.SetLeft(ellipse, width / 2 + radius * Math.Sin(angle) - dot / 2);
+                Canvas.SetTop(ellipse, height / 2 - radius * Math.Cos(angle) - dot / 2);
+                _canvas.Children.Add(ellipse);
+            }
+            UpdateAnimation();
         }
     }
 }

@@ -7,12 +7,4 @@ namespace ProjectSally.Controls
 		DmsAngle,
 		HyphenDmsAngle
 	}
-
-	public enum JoystickDrawMode
-	{
-		Up,
-		Right,
-		Down,
-		Left
-	}
 }

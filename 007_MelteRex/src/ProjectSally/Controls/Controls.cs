@@ -1,4 +1,4 @@
-using Melvovex.Calc;
+using Logicross.Calc;
 using System;
 using System.Windows;
 using System.Windows.Controls;

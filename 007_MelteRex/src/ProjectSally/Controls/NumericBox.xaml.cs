@@ -672,30 +672,4 @@ namespace ProjectSally.Controls
             return this.textBox.GetFocusState();
         }
     }
-
-    /// <summary>
-    /// 表示モード。
-    /// </summary>
-    public enum DispMode
-    {
-        /// <summary>
-        /// 数値。
-        /// </summary>
-        Numeric,
-
-        /// <summary>
-        /// DMS角度。
-        /// </summary>
-        DmsAngle,
-
-        /// <summary>
-        /// 角度-付き。
-        /// </summary>
-        HyphenAngle,
-
-        /// <summary>
-        /// DMS角度-付き。
-        /// </summary>
-        HyphenDmsAngle,
-    }
 }

@@ -1,12 +1,14 @@
 #region --- NameSpace ---
 using HelixToolkit.Wpf.SharpDX;
-using Melvovex.Calc;
-using Melvovex.Database;
-using Melvovex.TotalStation.Calc;
+using Logicross.Calc;
+using Logicross.Database;
+using Database = Logicross.Database.Database;
+using Logicross.TotalStation.Calc;
 using ProjectSally.DatabaseExtensions;
 using ProjectSally.HelixCustomObjects;
 using ProjectSally.Sde;
 using ProjectSally.Sde.ModelObject;
+using ProjectSally.Shader;
 using ProjectSally.Ssi;
 using SharpDX;
 using SharpDX.Direct3D11;
@@ -20,10 +22,8 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Media.Media3D;
 using System.Windows.Threading;
-using Brimeto.Ssi.Interfaces.Camera;
 using Brimeto.Sde;
-using Brimeto.Sde.ScanId;
-using Brimeto.Ssi.Interfaces.Hardware;
+using static Brimeto.Sde.ScanId;
 using Color = System.Windows.Media.Color;
 using PerspectiveCamera = HelixToolkit.Wpf.SharpDX.PerspectiveCamera;
 
@@ -575,7 +575,7 @@ namespace ProjectSally.Controls
 
                             cloud.SetOrientation(coordSys);
 
-                            var model = new Model(cloud);
+                            var model = new Brimeto.Sde.Model(cloud);
 
                             var regCommon = ProjectManager.GetContainer<RegCommon>();
                             var colorMode = (SdeColorMode)(long)regCommon.ScanColorMode;

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Media;
 using HelixToolkit.Wpf.SharpDX;
-using HelixToolkit.Wpf.SharpDX.Core;
 using Logicross.Calc;
 using SharpDX;
 using Color = System.Windows.Media.Color;
@@ -292,6 +291,14 @@ namespace ProjectSally.Controls
 
         protected override void InternalUpdateImageContainer()
         {
+        }
+
+        /// <summary>
+        /// The 3D plots draw every reading of PlotList in UpdatePlot, so all of them are chosen.
+        /// </summary>
+        protected override List<Avd> SelectDrawPlots(Avd[] plotList)
+        {
+            return plotList.ToList();
         }
 
         /// <summary>

@@ -16,7 +16,7 @@ using System.Windows.Media.Media3D;
 using System.Windows.Threading;
 using WinMedia = System.Windows.Media;
 using Brimeto.Sde;
-using Brimeto.Sde.Camera;
+using static Brimeto.Sde.Camera;
 using Point = System.Windows.Point;
 using Vector3 = SharpDX.Vector3;
 using Vector4 = SharpDX.Vector4;
@@ -319,7 +319,7 @@ namespace ProjectSally.HelixCustomObjects
         {
             var boundingBox = new System.Windows.Media.Media3D.Rect3D();
 
-            foreach (Model model in ClientDisplayList)
+            foreach (Brimeto.Sde.Model model in ClientDisplayList)
             {
                 boundingBox.Union(model.BoundingBox);
             }

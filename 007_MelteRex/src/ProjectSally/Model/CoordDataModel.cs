@@ -1,4 +1,3 @@
-using Logicross.NET.Common;
 using ProjectSally.DatabaseExtensions;
 using System.Collections.Generic;
 using System.Linq;

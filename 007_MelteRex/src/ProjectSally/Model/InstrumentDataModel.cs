@@ -1,4 +1,3 @@
-using Logicross.NET.Common;
 using ProjectSally.DatabaseExtensions;
 
 namespace ProjectSally.Model

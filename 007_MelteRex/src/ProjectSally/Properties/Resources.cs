@@ -62,7 +62,10 @@ namespace ProjectSally.Properties
         public static readonly string ButtonNumericFilter = "ButtonNumericFilter";
         public static readonly string ButtonNumericSet = "ButtonNumericSet";
         public static readonly string ChangeDefaultView = "ChangeDefaultView";
-        public static readonly string ColorPanelOverWhite = "ColorPanelOverWhite";
+        /// <summary>
+        /// A brush, since XAML fills a panel with it; its colour is not known, so plain white.
+        /// </summary>
+        public static readonly System.Windows.Media.Brush ColorPanelOverWhite = System.Windows.Media.Brushes.White;
         public static readonly string ColorScheme = "ColorScheme";
         public static readonly string ColorSchemeByBrightness = "ColorSchemeByBrightness";
         public static readonly string ColorSchemeByColor = "ColorSchemeByColor";

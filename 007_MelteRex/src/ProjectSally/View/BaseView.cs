@@ -1,6 +1,5 @@
-using ProjectSally.Dialog;
+using System.Windows;
 using System.Windows.Controls;
-using static ProjectSally.Dialog.ControlDialog;
 
 namespace ProjectSally.View
 {
@@ -14,6 +13,18 @@ namespace ProjectSally.View
         /// </summary>
         public BaseView()
         {
+        }
+
+        /// <summary>
+        /// The view's display mode, set from XAML (for example "Plan").
+        /// </summary>
+        public static readonly DependencyProperty ViewModeProperty =
+            DependencyProperty.Register("ViewMode", typeof(string), typeof(BaseView));
+
+        public string ViewMode
+        {
+            get { return (string)GetValue(ViewModeProperty); }
+            set { SetValue(ViewModeProperty, value); }
         }
     }
 }

@@ -8,7 +8,6 @@ using System.Linq;
 using System.IO;
 using System.Windows.Media.Imaging;
 using Microsoft.Win32;
-using static Logicross.LoggerService;
 using System.Windows.Media;
 using System.Collections;
 

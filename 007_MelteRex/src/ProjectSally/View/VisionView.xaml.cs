@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using ProjectSally.ViewModel.Vision;
 using ProjectSally.Controls;
 using SharpDX;
 using SharpDX.Direct3D11;

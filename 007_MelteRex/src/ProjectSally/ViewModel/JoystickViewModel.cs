@@ -7,7 +7,6 @@ using System.Windows;
 using Brimeto.Ssi.Interfaces.Joystick;
 using Brimeto.Ssi.Interfaces.Servo;
 using Brimeto.Ssi.Interfaces.TotalStation.Targets;
-using TargetTypes = Brimeto.Ssi.Interfaces.TotalStation.Targets.TargetTypes;
 
 namespace ProjectSally.ViewModel
 {

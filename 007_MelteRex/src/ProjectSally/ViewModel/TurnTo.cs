@@ -1,5 +1,4 @@
 using Logicross.Container;
-using Logicross.NET.Framework.NetE;
 
 namespace ProjectSally.ViewModel
 {

@@ -1,5 +1,4 @@
 using Logicross.Calc;
-using Logicross.Measurement;
 using ObveDex.Mobile.Common;
 using ObveDex.Mobile.Common.Wrap;
 using ProjectSally.Model;

@@ -104,6 +104,15 @@ namespace Brimeto.Ssi.Interfaces.Vision.Camera
         SpatialImage,
         Standard,
         Telescope,
+        // The camera positions SiteMeasure (007) selects.
+        Wide,
+        Primary,
+        Tele,
+        OverviewWide,
+        Fixed,
+        ExternalCamera,
+        CameraInformation2,
+        CameraInformation3,
     }
 
     public enum CameraFeatureType { Basic, Focus, Image, Panoramic, Video }

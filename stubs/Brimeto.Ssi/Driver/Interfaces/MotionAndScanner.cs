@@ -11,7 +11,7 @@ namespace Brimeto.Ssi.Interfaces.Joystick
 {
     public enum JoystickTurnType { VariableDirection, PresetDirection }
 
-    public enum TurningState { StoppedByUser, Starting, Moving, Stopping, Finished, Inactive, Stop, UnknownTurningState }
+    public enum TurningState { StoppedByUser, Starting, Moving, Stopping, Finished, Inactive, Stop, UnknownTurningState, Stopped, Disabled }
 
     public enum PresetDirection { Left, Right, Up, Down }
 
@@ -154,6 +154,8 @@ namespace Brimeto.Ssi.Interfaces.Scanner
         PresetType,
         Spatial,
         IResolutionPreset = PresetType,
+        /// <summary>The angle between neighbouring points (IResolutionAngular).</summary>
+        Angular = 2,
     }
 
     public enum PresetType
@@ -174,7 +176,7 @@ namespace Brimeto.Ssi.Interfaces.Scanner
         Internal = InternalStorage,
     }
 
-    public enum ScanState { None, Initialize, Scanning, Stopping, EstimatedTimeUpdate, Resuming, Panorama, Suspended, Cancelled }
+    public enum ScanState { None, Initialize, Scanning, Stopping, EstimatedTimeUpdate, Resuming, Panorama, Suspended, Cancelled, Started, Normal, Inactive }
 
     public partial interface IScanResolution : IEquatable<IScanResolution>
     {

@@ -5,7 +5,7 @@ using Brimeto.Ssi.Interfaces.Tilt;
 
 namespace Brimeto.Ssi.Interfaces.Tilt
 {
-    public enum TiltState { Okay, Centering, Tilted, OutOfRange, Error, InCoarseRange, InFineRange, InQuickRange, NoCompensation, NotLeveled, Invalid, NeedsCheck, OK, OffsetCalibration, OnRange, OnTilt, OverRange, OverTilt, RequiresCheck, RequiresSetup, Undefined, Unknown, VibrationDetected }
+    public enum TiltState { Okay, Centering, Tilted, OutOfRange, Error, InCoarseRange, InFineRange, InQuickRange, NoCompensation, NotLeveled, Invalid, NeedsCheck, OK, OffsetCalibration, OnRange, OnTilt, OverRange, OverTilt, RequiresCheck, RequiresSetup, Undefined, Unknown, VibrationDetected, InRange }
 
     /// <summary>A tilt reading: its state and the longitudinal and cross components (radians).</summary>
     public partial class LevelTilt

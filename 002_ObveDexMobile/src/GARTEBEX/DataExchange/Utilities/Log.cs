@@ -65,10 +65,17 @@ namespace GARTEBEX.DataExchange.Utilities
         /// <param name="message">The incoming message.</param>
         public static void AddMessage(string message)
         {
-            MainThreadInvoker.Instance.BeginInvokeOnMainThread(() =>
+            try
+            {
+                MainThreadInvoker.Instance.BeginInvokeOnMainThread(() =>
+                {
+                    AddStringLimitSize(message);
+                });
+            }
+            catch (SingletonNotInitializedException)
             {
                 AddStringLimitSize(message);
-            });
+            }
         }
 
         private static void AddStringLimitSize(string message)

@@ -1,4 +1,3 @@
-using Android.Graphics;
 using ObveDex.Mobile.App;
 using ProjectSally.ViewModel;
 using System.Windows.Media.Imaging;

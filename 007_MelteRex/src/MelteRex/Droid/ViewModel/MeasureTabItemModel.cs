@@ -1,4 +1,3 @@
-using Android.Graphics;
 using Logicross.Container;
 using ProjectSally.ViewModel;
 

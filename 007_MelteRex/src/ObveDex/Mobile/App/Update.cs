@@ -32,7 +32,9 @@ namespace ObveDex.Mobile.App
         }
 
         //バージョン管理する実行ファイル名
-        private const string ServProgURI = "https://www.surveytech.example/support/download/ProgramInformation.xml";
+        private const string DefaultServProgURI = "https://www.surveytech.example/support/download/ProgramInformation.xml";
+        //情報ファイルのアドレス(設定 Settings\Support の ProgramInformationURI、無ければ既定のアドレス)
+        private static string ServProgURI { get { return RegistryMgr.GetValue<string>(@"Settings\Support", "ProgramInformationURI", DefaultServProgURI); } }
         private const string ServProgFile = "SurvProgramInformation.xml";
         private static string CliProgPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "SURVEYTECH\\SiteMeasure\\ProgramInformation.xml");
 

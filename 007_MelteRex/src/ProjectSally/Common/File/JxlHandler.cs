@@ -1,6 +1,5 @@
 using Logicross;
 using Logicross.Database;
-using Logicross.TotalStation.File;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,0 +1,157 @@
+using System;
+using System.Threading;
+using System.Threading.Tasks;
+using Brimeto.Ssi.Connection;
+using ObveDex.Mobile.App;
+using ObveDex.Mobile.Common;
+using ObveDex.Mobile.Common.Calculation;
+using ObveDex.Mobile.Communications;
+using Xunit;
+
+namespace ObveDexMobile.Drivers.Tests
+{
+    /// <summary>The program's simulated instrument (model TR_MOCK) from the driver assemblies beside the program.</summary>
+    [Collection("Sensor")]
+    public class MockDriverTests
+    {
+        // The mock's site: its station (instrument axis), the circle's zero azimuth and its prisms (N, E, Z).
+        internal static readonly Coordinate MockStation = new Coordinate(1000.0, 500.0, 101.5);
+        internal const double MockOrientation = 0.4;
+        internal static readonly Coordinate[] MockPrisms =
+        {
+            new Coordinate(1030.0, 520.0, 101.2), new Coordinate(990.0, 540.0, 102.0),
+            new Coordinate(975.0, 480.0, 100.8), new Coordinate(1012.0, 468.0, 103.5),
+        };
+
+        /// <summary>Connects the mock as the program does: InitDriver, the TR_MOCK control, AutoConnect over the internal link.</summary>
+        internal static async Task<TSControl> ConnectMock()
+        {
+            Assert.True(SensorManagerTS.InitDriver(null));
+            TSControl ts = Utility.SetMockInstance();
+            Assert.NotNull(ts.SensorData);
+            Assert.True(await ts.AutoConnect(new TSControl.TInitializeOrionInfo { bEnableInternal = true }));
+            return ts;
+        }
+
+        /// <summary>The face-1 readings the mock gives for a point of its site.</summary>
+        internal static void Direction(Coordinate p, out double ha, out double va, out double sd)
+        {
+            double dn = p.N - MockStation.N, de = p.E - MockStation.E, dz = p.Z - MockStation.Z;
+            double hd = Math.Sqrt(dn * dn + de * de);
+            ha = Angle.Normalization(Math.Atan2(de, dn) - MockOrientation);
+            va = Math.Atan2(hd, dz);
+            sd = Math.Sqrt(hd * hd + dz * dz);
+        }
+
+        /// <summary>Turns to a prism and takes one accurate measurement through SensorDataTS.</summary>
+        internal static TSControl.TMeasureDistData MeasurePrism(SensorDataTS data, Coordinate prism)
+        {
+            Direction(prism, out double ha, out double va, out _);
+            // Aimed a little off: the instrument finds the prism itself.
+            Assert.True(data.TurnTo((Angle)(ha + 0.002), (Angle)(va - 0.001), true, false, null));
+            using var done = new ManualResetEventSlim();
+            // The shot is complete once measuring has stopped after the averaged distance.
+            MsrDistEventHandler handler = (sender, e) => { if (e.EventType == MsrDistEventType.StopMsr) done.Set(); };
+            data.MsrDistChanged += handler;
+            try
+            {
+                Assert.True(data.MeasureStartDist(TSControl.MsrMode.MSR_ACCURATE, TSControl.MsrTarget.TARGET_PR, 1));
+                Assert.True(done.Wait(10000));
+                Assert.Equal(TSControl.DistDataType.DIST_EXIST, data.CurrentMsrStatus.DistData);
+                return data.CurrentMsrData;
+            }
+            finally
+            {
+                data.MsrDistChanged -= handler;
+            }
+        }
+
+        [Fact]
+        public void InitDriverRegistersTheDriversBesideTheProgram()
+        {
+            Exception reported = null;
+            Assert.True(SensorManagerTS.InitDriver((sender, ex) => reported = ex));
+            Assert.Null(reported);
+            // Every model's driver is found by its display name.
+            foreach (var type in new[] { SensorManagerTS.DriverType.FOCUS30, SensorManagerTS.DriverType.SSeries, SensorManagerTS.DriverType.XSeries, SensorManagerTS.DriverType.RiSeries, SensorManagerTS.DriverType.Mock })
+            {
+                Assert.True(SensorManagerTS.SetSesor(type), type.ToString());
+            }
+        }
+
+        [Fact]
+        public async Task ModelTrMockConnects()
+        {
+            TSControl ts = await ConnectMock();
+            try
+            {
+                Assert.Equal(ConnectionState.Connected, ts.SensorData.Sensor.ConnectionState);
+            }
+            finally
+            {
+                ts.Disconnect();
+            }
+        }
+
+        [Fact]
+        public async Task AnInstrumentThatDoesNotAnswerTimesOut()
+        {
+            // The S-Series driver finds no instrument on the serial port: the connect fails as a timeout.
+            Assert.True(SensorManagerTS.InitDriver(null));
+            var ts = new TSControl(TSControl.TotalStationID.TRSSERIES_ETC);
+            Assert.False(await ts.AutoConnect(new TSControl.TInitializeOrionInfo { bEnableSerial = true, iRadioSerialPort = 3 }));
+            Assert.Equal((int)BaseConstApi.ConnectError.Timeout, ts.ConnectError);
+        }
+
+        [Fact]
+        public async Task MeasuringAPrismGivesItsAnglesAndDistance()
+        {
+            TSControl ts = await ConnectMock();
+            try
+            {
+                SensorDataTS data = ts.SensorData;
+                data.PrismConst = (Distance)0.0;
+                Direction(MockPrisms[1], out double ha, out double va, out double sd);
+                TSControl.TMeasureDistData shot = MeasurePrism(data, MockPrisms[1]);
+                Assert.Equal(ha, (double)shot.HA, 9);
+                Assert.Equal(va, (double)shot.VA, 9);
+                Assert.Equal(sd, (double)shot.SD, 6);
+            }
+            finally
+            {
+                ts.Disconnect();
+            }
+        }
+    
+
+        [Fact]
+        public async Task ResectionOnTheMockPrismsGivesTheMockStation()
+        {
+            TSControl ts = await ConnectMock();
+            try
+            {
+                SensorDataTS data = ts.SensorData;
+                data.PrismConst = (Distance)0.0;
+                var points = new PointInfo[3];
+                for (int i = 0; i < points.Length; i++)
+                {
+                    TSControl.TMeasureDistData shot = MeasurePrism(data, MockPrisms[i]);
+                    points[i] = new PointInfo { coordinate = MockPrisms[i] };
+                    points[i].rawDataInfo.ha = shot.HA;
+                    points[i].rawDataInfo.va = shot.VA;
+                    points[i].rawDataInfo.sd = shot.SD;
+                    points[i].rawDataInfo.th = 0;
+                }
+                ResectionResult r = StationPosition.CalcResection(points, 0);
+                Assert.Equal((double)MockStation.N, (double)r.tsPos.N, 6);
+                Assert.Equal((double)MockStation.E, (double)r.tsPos.E, 6);
+                Assert.Equal((double)MockStation.Z, (double)r.tsPos.Z, 6);
+                Assert.Equal(MockOrientation, (double)r.deltaHA, 9);
+            }
+            finally
+            {
+                ts.Disconnect();
+            }
+        }
+    }
+}

@@ -1,0 +1,192 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using ObveDex.Mobile.App;
+using ObveDex.Mobile.Common;
+using ObveDex.Mobile.Communications;
+using ObveDex.Mobile.DataExchange;
+using ObveDex.Mobile.DBManager;
+using Xunit;
+
+namespace ObveDexMobile.Tests
+{
+    // The settings live in one registration database shared by the whole run, so these tests
+    // run on their own, after the parallel ones.
+    [CollectionDefinition(nameof(DataScreensTests), DisableParallelization = true)]
+    public class DataScreensCollection
+    {
+    }
+
+    // The views' controls need WPF, so the screens are driven through what their DoWork stores.
+    [Collection(nameof(DataScreensTests))]
+    public class DataScreensTests
+    {
+        // The settings live in the registration database: a new temporary file for this run.
+        static DataScreensTests()
+        {
+            var path = Path.Combine(Path.GetTempPath(), $"datascreens_{Guid.NewGuid():N}.db");
+            var db = new DBConnection();
+            Assert.True(db.Create(path, DBConnection.DataBaseType.SQLight));
+            RegistryMgr.Initialize(db, path);
+        }
+
+        private static DataCenter NewJob()
+        {
+            var path = Path.Combine(Path.GetTempPath(), $"datascreens_job_{Guid.NewGuid():N}.db");
+            var db = new DBConnection();
+            Assert.True(db.Create(path, DBConnection.DataBaseType.SQLight));
+            return new DataCenter { DBConnection = db };
+        }
+
+        [Fact]
+        public void InitialSettingViewsStoreWhatTheProgramReadsBack()
+        {
+            MeasureAccuracy accuracy = TargetSetReg.ReadCurrent().Accuracy;
+            try
+            {
+                InitSettAngleTSView.Store(AngleH0Direction.BackSight, AngleV0Direction.Horizontal);
+                var angle = new AnglePrmIO();
+                angle.Read();
+                Assert.Equal((AngleH0Direction.BackSight, AngleV0Direction.Horizontal), (angle.H0Direction, angle.V0Direction));
+
+                // The display digits are kept per unit; a unit whose steps differ resets the angle digits.
+                InitSettDisplayView.Store(0.0001, 5.0);
+                InitSettUnitView.Store(AngleUnit.DMS, DistanceUnit.Meter, TemperatureUnit.Celsius, PressureUnit.HechtPascal);
+                var unit = new UnitPrmIO();
+                unit.Read();
+                Assert.Equal((0.0001, 5.0), (unit.DistanceRound, unit.AngleRound));
+                InitSettUnitView.Store(AngleUnit.Gon, DistanceUnit.UFeet, TemperatureUnit.Fahrenheit, PressureUnit.InchHg);
+                unit.Read();
+                Assert.Equal((AngleUnit.Gon, 0.0002, 0.0001), (unit.AngleUnit, unit.AngleRound, unit.DistanceRound));
+                Assert.Equal((DistanceUnit.UFeet, TemperatureUnit.Fahrenheit, PressureUnit.InchHg), (unit.DistanceUnit, unit.TemperatureUnit, unit.PressureUnit));
+                // A display tab left open under the old unit does not write its stale angle digits.
+                InitSettDisplayView.Store(0.001, 5.0);
+                unit.Read();
+                Assert.Equal((0.001, 0.0002), (unit.DistanceRound, unit.AngleRound));
+
+                // Record: the GNSS screen has no guide row, so it keeps the stored guide setting.
+                InitSettRecordView.Store(true, 5, false, true);
+                InitSettRecordView.Store(false, 2, true, false);
+                var name = new NamePrmIO();
+                name.Read();
+                var io = new InportExportPrmIO();
+                io.Read();
+                Assert.Equal((2, true, true), (name.Increment, io.DspCode, io.RecordGuide));
+
+                // Model: likewise the GNSS screen keeps the instrument grade.
+                InitSettModelView.Store(true, TSControl.JPGradeType.Class3, "X30", "123456", "Sato");
+                InitSettModelView.Store(false, TSControl.JPGradeType.None, "X30", "654321", "Ito");
+                var instrument = new InstrumentPrmIO();
+                instrument.Read();
+                Assert.Equal((TSControl.JPGradeType.Class3, "654321", "Ito"), (instrument.TypeJPGrade, instrument.SerialNo, instrument.Observer));
+
+                // Ranging changes only the accuracy of the current target set.
+                int averageCount = TargetSetReg.ReadCurrent().AverageCount;
+                InitSettRangingView.Store(MeasureAccuracy.coarse);
+                TargetSetData target = TargetSetReg.ReadCurrent();
+                Assert.Equal((MeasureAccuracy.coarse, averageCount), (target.Accuracy, target.AverageCount));
+
+                // GNSS correction is the open job's own setting.
+                DataCenter dc = NewJob();
+                dc.SetJobInfo(new JobInfo { MapScale = 0.9999 });
+                Assert.True(dc.JobInfo.AddToDB(dc.DBConnection));
+                InitSettCorrectionGNSSView.Store(dc, true, true);
+                var stored = new JobInfo(dc.DBConnection);
+                Assert.True(stored.ReadFromDB(dc.DBConnection));
+                Assert.Equal((true, true, 0.9999), (stored.UseProjectionCorrection, stored.UseCRCorrection, stored.MapScale));
+                dc.DBConnection.Close();
+            }
+            finally
+            {
+                // Back to the defaults for whatever runs next.
+                InitSettAngleTSView.Store(AngleH0Direction.North, AngleV0Direction.Zenith);
+                InitSettUnitView.Store(AngleUnit.DMS, DistanceUnit.Meter, TemperatureUnit.Celsius, PressureUnit.HechtPascal);
+                InitSettDisplayView.Store(0.001, 1.0);
+                InitSettRecordView.Store(true, 1, true, false);
+                InitSettModelView.Store(true, TSControl.JPGradeType.None, string.Empty, string.Empty, string.Empty);
+                InitSettRangingView.Store(accuracy);
+            }
+        }
+
+        [Fact]
+        public void DataEditOfABasicMeasurementRewritesItsStoredRecord()
+        {
+            DataCenter dc = NewJob();
+            BasicMeasureControl.AddToDB_LocalStation(dc, "TS", (Distance)1.5);
+            var raw = new TSRawData();
+            raw.SetData((Angle)1.0, (Angle)(Math.PI / 2), (Distance)12.0, (Distance)1.5, new DateTime(2024, 5, 1));
+            raw.PointName = "B1";
+            raw.StationID = dc.CurrentStation.StationID;
+            var coord = new SurveyCoordinate { PointName = "B1", PointCode = "OLD", Coordinate = new Coordinate(100.0, 200.0, 10.0) };
+            BasicMeasureControl.AddToDB_NewCoordData(dc, coord, raw, "first", false);
+            DbBasicMeasurePnt pnt = Assert.Single(DbBasicMeasurePnt.GetMeasurePntListFromDB(dc.DBConnection));
+
+            // What the edit screen saves for a TS observation: name, target height, code and note.
+            Assert.True(BasicMeasureControl.UpdateToDB_BasicMeasurePntTS(dc, pnt.BasicMsrPntID, "B2", (Distance)1.8, "NEW", "second"));
+
+            string name = null, code = null, note = null;
+            DbTSRawData tsRaw = null;
+            DbGPSRawData gnssRaw = null;
+            BasicMeasureControl.GetRawData(dc, pnt.BasicMsrPntID, ref name, ref code, ref note, ref tsRaw, ref gnssRaw);
+            Assert.Equal(("B2", "NEW", "second"), (name, code, note));
+            Assert.Equal(1.8, (double)tsRaw.Ht, 6);
+            Assert.Equal("B2", DbCoordinate.SearchDB(dc.DBConnection, tsRaw.CoordID.Value).PointCtrl.PointName);
+            dc.DBConnection.Close();
+        }
+
+        private static void AddPoint(DataCenter dc, string name, int pointType)
+        {
+            var coord = new DbCoordinate();
+            coord.PointCtrl = new DbPointNameControl { PointName = name };
+            coord.PointType = pointType;
+            coord.DataSource = DataSource.ManuallyInput;
+            coord.CoordValue = new Coordinate(10.0 * pointType, 5.0, 1.0);
+            coord.AddToDB(dc.DBConnection);
+        }
+
+        private static string[] Exported(DataCenter dc, DataExchangeParam.Export_Filter filter)
+        {
+            return APACoordState.GetCoordinateList(dc, filter).Select(c => c.PointCtrl.PointName).OrderBy(n => n).ToArray();
+        }
+
+        [Fact]
+        public void ExportFilterByAttributePicksThePointsOfTheTickedKinds()
+        {
+            DataCenter dc = NewJob();
+            AddPoint(dc, "K1", PointTypeT.ControlPoint);
+            AddPoint(dc, "B1", PointTypeT.BenchMarkPoint);
+            AddPoint(dc, "C1", PointTypeT.CalculatedPoint);
+            AddPoint(dc, "U1", PointTypeT.Undefined);
+            AddPoint(dc, "R1", PointTypeT.BenchMarkPoint | PointTypeT.XSectionRefPoint);
+
+            // The filter tab starts with every attribute ticked: all points but the reference one.
+            var filter = new DataExchangeParam.Export_Filter();
+            DataExchangeExportFilterAttributeView.InitializeFilter(ref filter);
+            Assert.Equal(new[] { "B1", "C1", "K1", "U1" }, Exported(dc, filter));
+
+            filter.Attribs = new DataExchangeParam.Export_Filter.Attrib { IsBM = true };
+            Assert.Equal(new[] { "B1" }, Exported(dc, filter));
+            filter.Attribs = new DataExchangeParam.Export_Filter.Attrib { IsCP = true, IsUDF = true };
+            Assert.Equal(new[] { "K1", "U1" }, Exported(dc, filter));
+            // Nothing ticked exports nothing.
+            filter.Attribs = new DataExchangeParam.Export_Filter.Attrib();
+            Assert.Empty(Exported(dc, filter));
+            dc.DBConnection.Close();
+        }
+        [Fact]
+        public void CommunicationScreenOffersOnlyTheRiConnectionsWithoutALicence()
+        {
+            // The screen's model list is built from these packages: unlicensed, only the Ri
+            // (Wi-Fi and Bluetooth) is offered, so the stored default (SPS) falls back to it.
+            Assert.True(AppPackageTool.CheckPackage(AppPackage.Dev_TS_Ri));
+            foreach (AppPackage package in new[] { AppPackage.Dev_TS_Focus, AppPackage.Dev_TS_SPS, AppPackage.Dev_TS_S, AppPackage.Dev_TS_SX, AppPackage.Dev_TS_RTS, AppPackage.Dev_TS_Bellerio })
+            {
+                Assert.False(AppPackageTool.CheckPackage(package));
+            }
+            var prm = new UtilityCommSubMenuTSView.InstrumentPrmIO();
+            prm.Read();
+            Assert.Equal(UtilityCommSubMenuTSView.ConnectionInstrumnetType.BrimetoSPS, prm.ConnectInstrumnetStyle);
+        }
+    }
+}
