@@ -11,15 +11,7 @@ using Xunit;
 
 namespace ObveDexMobile.Tests
 {
-    // The settings live in one registration database shared by the whole run, so these tests
-    // run on their own, after the parallel ones.
-    [CollectionDefinition(nameof(DataScreensTests), DisableParallelization = true)]
-    public class DataScreensCollection
-    {
-    }
-
     // The views' controls need WPF, so the screens are driven through what their DoWork stores.
-    [Collection(nameof(DataScreensTests))]
     public class DataScreensTests
     {
         // The settings live in the registration database: a new temporary file for this run.

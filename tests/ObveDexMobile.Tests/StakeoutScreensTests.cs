@@ -191,6 +191,19 @@ namespace ObveDexMobile.Tests
         }
 
         [Fact]
+        public void BearingElementEndIsNamedAfterItsStation()
+        {
+            // Pitch 20: cumulative 45 is station 2 plus 5, an exact station has no offset.
+            DataCenter dc = NewRoadJob(HorizontalMethod.BearingDist);
+            dc.PointDspStyle = PointDspStyle.NO_AddDist;
+            string prefix = dc.PointPrefixInfo.PrefixNO;
+            Assert.Equal(prefix + "2+5.000", RoadCenterLineInputBearingCoordView.ToStationName(dc, (Distance)45.0));
+            Assert.Equal(prefix + "3", RoadCenterLineInputBearingCoordView.ToStationName(dc, (Distance)60.0));
+            Assert.Equal(string.Empty, RoadCenterLineInputBearingCoordView.ToStationName(dc, Distance.DataEmpty));
+            dc.DBConnection.Close();
+        }
+
+        [Fact]
         public void CrossSectionPointsGoInByWidthAndAreStored()
         {
             // Centre at height 10; the section faces north, so the right side is east.

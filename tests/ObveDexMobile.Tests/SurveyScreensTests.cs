@@ -7,13 +7,6 @@ using Xunit;
 
 namespace ObveDexMobile.Tests
 {
-    // The cross-section test writes a job database; it runs apart from the other test classes.
-    [CollectionDefinition(nameof(SurveyScreensTests), DisableParallelization = true)]
-    public class SurveyScreensCollection
-    {
-    }
-
-    [Collection(nameof(SurveyScreensTests))]
     public class SurveyScreensTests
     {
         private const double Right = Math.PI / 2;

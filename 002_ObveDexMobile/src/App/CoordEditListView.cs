@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Threading.Tasks;
 using ObveDex.Mobile.Common;
 
@@ -14,6 +15,34 @@ namespace ObveDex.Mobile.App
         public CoordEditListView(DataCenter dataCenter)
             : base(dataCenter)
         {
+        }
+
+        /// <summary>
+        /// ポップアップメニュー（行の座標の追加・編集・削除）
+        /// </summary>
+        public override List<SelectItemData> PopupMenu
+        {
+            get
+            {
+                var list = new List<SelectItemData>();
+                SelectItemData.AddMenuItem(Properties.Resources.CommonMenuItem_Add, PopupMenuItem.Add, ref list);
+                SelectItemData.AddMenuItem(Properties.Resources.CommonMenuItem_Edit, PopupMenuItem.Edit, ref list);
+                SelectItemData.AddMenuItem(Properties.Resources.CommonMenuItem_Delete, PopupMenuItem.Delete, ref list);
+                return list;
+            }
+        }
+
+        /// <summary>
+        /// オプションメニュー（座標の一括削除を加える）
+        /// </summary>
+        public override List<SelectItemData> OptionMenuDatas
+        {
+            get
+            {
+                List<SelectItemData> list = base.OptionMenuDatas;
+                SelectItemData.AddMenuItem(Properties.Resources.CommonMenuItem_Deletes, OptionMenuItem.Delete, ref list);
+                return list;
+            }
         }
 
         /// <summary>

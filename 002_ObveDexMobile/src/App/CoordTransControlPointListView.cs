@@ -68,6 +68,43 @@ namespace ObveDex.Mobile.App
             return Task.FromResult(exist);
         }
 
+        /// <summary>
+        /// 基準点現場の座標変換の設定をこの現場に写す。既知点はこの現場の座標として記録し直し
+        /// （点名は重複を避けて変えたもの）、観測座標・使い方はそのまま写して、変換パラメータを計算します。
+        /// </summary>
+        /// <returns>true:写した</returns>
+        public bool CopyTransCoord()
+        {
+            TransCoordData source = TransCoordControlData;
+            if (source == null || !source.IsSettingDone)
+            {
+                return false;
+            }
+            var copy = new TransCoordData { Enable = source.Enable, Is3DCalc = source.Is3DCalc, IsSettingDone = source.IsSettingDone };
+            foreach (TransCoord.KnownCoord point in source.CoordList)
+            {
+                var known = new SurveyCoordinate(point.Kwn);
+                known.CoordID = 0;
+                CoordinateControl.RecordToDB_Coordinate(DataCenter, known);
+                copy.CoordList.Add(new TransCoord.KnownCoord
+                {
+                    Kwn = known,
+                    Obs = new SurveyCoordinate(point.Obs),
+                    Checked = point.Checked,
+                    Use = point.Use,
+                    GNSSRawData = point.GNSSRawData,
+                });
+            }
+            if (!copy.InsetToDB(DataCenter, false))
+            {
+                return false;
+            }
+            DataCenter.TransCoordData = copy;
+            copy.SetCalcParameter();
+            DataCenter.IsZoomExtendReqest = true;
+            return true;
+        }
+
         public override void OnInitialzeView()
         {
             ViewList.Clear();

@@ -43,6 +43,7 @@ namespace MelteRex.Droid
             this.ButtonOKCaption = AboutView.CaptureUpdate;
             this.ButtonCenterCaption = AboutView.CaptureLicense;
             this.ButtonLeftCaption = AboutView.CaptureLogUpload;
+            Init();
         }
         #endregion
 
@@ -226,6 +227,7 @@ namespace MelteRex.Droid
                     return;
                 }
 
+                await Task.Run(() => DoCGI(path));
                 await MesBox.ShowOKAsync("ログファイルのアップロードが完了しました。");
                 return;
             }

@@ -60,8 +60,36 @@ namespace MelteRex.Droid
 
                 if (Instance is CoordTransControlPointListView instance)
                 {
-
-
+                    // A known point whose name this job already uses is renamed first; cancelling
+                    // a rename stops the copy.
+                    var list = GlobalData.DataCenter.TransCoordControlData.CoordList;
+                    for (Index = 0; Index < list.Count; Index++)
+                    {
+                        if (await instance.FindSameNameCoord(list[Index].Kwn, Index))
+                        {
+                            IsEnd = false;
+                            IsCancel = false;
+                            var dialog = new CustomInputDialog(Activity);
+                            dialog.Title = AppResources.CommonItem_PointName;
+                            dialog.SetData(list[Index].Kwn.PointName, null, null, typeof(string));
+                            dialog.ButtonOKClick += dialog_ButtonOKClick;
+                            dialog.ButtonCancelClick += dialog_ButtonCacelClick;
+                            dialog.Show();
+                            while (!IsEnd)
+                            {
+                                await System.Threading.Tasks.Task.Delay(100);
+                            }
+                            if (IsCancel)
+                            {
+                                return;
+                            }
+                        }
+                    }
+                    if (instance.CopyTransCoord())
+                    {
+                        GlobalData.DataCenter.IsTransCoordCopy = true;
+                        FinishModule();
+                    }
                 }
             }
             catch (Exception ex)
