@@ -42,15 +42,10 @@ namespace Brimeto.Jxl.Job
 {
     public class JXLUnitsRecord : JXLRecord
     {
-        public string DistanceUnits { get; set; } = "Metres";
-        public string AngleUnits { get; set; } = "DMSDegrees";
-        public string PressureUnits { get; set; } = "MilliBar";
-        public string TemperatureUnits { get; set; } = "Celsius";
     }
 
     public class JXLFeatureCodingRecord : JXLRecord
     {
-        public string FeatureCodeLibrary { get; set; } = "";
     }
 
     public class JXLCorrectionsRecord : JXLRecord
@@ -61,8 +56,6 @@ namespace Brimeto.Jxl.Job
 
     public class JXLJobPropertiesRecord : JXLRecord
     {
-        public string Reference { get; set; } = "";
-        public string Description { get; set; } = "";
     }
 
     public class JXLLinkedFilesRecord : JXLRecord
@@ -86,9 +79,6 @@ namespace Brimeto.Jxl.CoordinateSystem
 {
     public class JXLEllipsoidRecord : JXLRecord
     {
-        public string Name { get; set; } = "WGS 1984";
-        public double SemiMajorAxis { get; set; } = 6378137.0;
-        public double Flattening { get; set; } = 1 / 298.257223563;
     }
 
     public class JXLScaleOnlyProjectionRecord : JXLRecord
@@ -155,7 +145,6 @@ namespace Brimeto.Jxl.TotalStation
         public bool ApplyRefraction { get; set; }
         public double RefractionCoefficient { get; set; }
         public bool PressureReadFromInstrument { get; set; }
-        public bool TemperatureReadFromInstrument { get; set; }
         public bool ApplyPPMToRawDistances { get; set; }
     }
 

@@ -17,7 +17,6 @@ namespace Brimeto.Jxl.Types
     public enum ImageType
     {
         CameraFull,
-        CameraCropped,
     }
 
     /// <summary>The scan frame kinds, numbered as the instrument's frame types.</summary>
@@ -46,8 +45,6 @@ namespace Brimeto.Jxl.Types
     public enum DistanceDisplayType
     {
         Grid,
-        Ground,
-        Ellipsoid,
         Horizontal,
     }
 }

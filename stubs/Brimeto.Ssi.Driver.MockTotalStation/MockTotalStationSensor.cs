@@ -7,6 +7,7 @@ using System.Linq;
 using Brimeto.Ssi.Connection;
 using Brimeto.Ssi.DriverCommon;
 using Brimeto.Ssi.DriverCommon.Connection;
+using Brimeto.Ssi.Driver.Links;
 using Brimeto.Ssi.Interfaces.TotalStation;
 using Brimeto.Ssi.Interfaces.TotalStation.Targets;
 
@@ -115,42 +116,12 @@ namespace Brimeto.Ssi.Driver.MockTotalStation
         public override IEnumerable<ConnectionType> ListSupportedConnectionTypes() => Links;
 
         public override IEnumerable<ConnectionParameterType> ListSupportedConnectionParameterTypes(ConnectionType connectionType)
-        {
-            switch (connectionType)
-            {
-                case ConnectionType.TCP:
-                    return new[] { ConnectionParameterType.IPSettings };
-                case ConnectionType.Serial:
-                    return new[] { ConnectionParameterType.SerialSettings };
-                case ConnectionType.Bluetooth:
-                    return new[] { ConnectionParameterType.BluetoothAutoFind };
-                case ConnectionType.Radio:
-                    return new[] { ConnectionParameterType.RadioCommonSettings, ConnectionParameterType.SerialSettings };
-                case ConnectionType.RadioBT:
-                    return new[] { ConnectionParameterType.RadioCommonSettings, ConnectionParameterType.BluetoothAutoFind };
-                default:
-                    return Enumerable.Empty<ConnectionParameterType>();
-            }
-        }
+            => SensorLinks.ParameterTypes(connectionType);
 
         public override IEnumerable<DisconnectMode> ListSupportedDisconnectModes() => new[] { DisconnectMode.Normal };
 
         public override IConnectionParameter CreateConnectionParameter(ConnectionParameterType parameterType)
-        {
-            switch (parameterType)
-            {
-                case ConnectionParameterType.IPSettings:
-                    return new ConnectionParameterIPSettings();
-                case ConnectionParameterType.SerialSettings:
-                    return new ConnectionParameterSerialSettings();
-                case ConnectionParameterType.RadioCommonSettings:
-                    return new ConnectionParameterRadioCommonSettings();
-                case ConnectionParameterType.BluetoothAutoFind:
-                    return new ConnectionParameterBluetoothSocketSettings();
-                default:
-                    throw new OperationNotSupportedException($"The mock total station has no {parameterType} parameter.");
-            }
-        }
+            => SensorLinks.CreateParameter(parameterType, "mock total station");
 
         /// <summary>Connects without hardware: any offered link will do, as there is nothing at its end to reach.</summary>
         public override void Connect(ConnectionSettings settings)

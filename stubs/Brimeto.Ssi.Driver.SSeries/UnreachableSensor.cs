@@ -8,6 +8,7 @@ using System.Linq;
 using Brimeto.Ssi.Connection;
 using Brimeto.Ssi.DriverCommon;
 using Brimeto.Ssi.DriverCommon.Connection;
+using Brimeto.Ssi.Driver.Links;
 
 namespace Brimeto.Ssi.Driver.Unreachable
 {
@@ -38,42 +39,12 @@ namespace Brimeto.Ssi.Driver.Unreachable
         public override IEnumerable<ConnectionType> ListSupportedConnectionTypes() => Links;
 
         public override IEnumerable<ConnectionParameterType> ListSupportedConnectionParameterTypes(ConnectionType connectionType)
-        {
-            switch (connectionType)
-            {
-                case ConnectionType.TCP:
-                    return new[] { ConnectionParameterType.IPSettings };
-                case ConnectionType.Serial:
-                    return new[] { ConnectionParameterType.SerialSettings };
-                case ConnectionType.Bluetooth:
-                    return new[] { ConnectionParameterType.BluetoothAutoFind };
-                case ConnectionType.Radio:
-                    return new[] { ConnectionParameterType.RadioCommonSettings, ConnectionParameterType.SerialSettings };
-                case ConnectionType.RadioBT:
-                    return new[] { ConnectionParameterType.RadioCommonSettings, ConnectionParameterType.BluetoothAutoFind };
-                default:
-                    return Enumerable.Empty<ConnectionParameterType>();
-            }
-        }
+            => SensorLinks.ParameterTypes(connectionType);
 
         public override IEnumerable<DisconnectMode> ListSupportedDisconnectModes() => new[] { DisconnectMode.Normal };
 
         public override IConnectionParameter CreateConnectionParameter(ConnectionParameterType parameterType)
-        {
-            switch (parameterType)
-            {
-                case ConnectionParameterType.IPSettings:
-                    return new ConnectionParameterIPSettings();
-                case ConnectionParameterType.SerialSettings:
-                    return new ConnectionParameterSerialSettings();
-                case ConnectionParameterType.RadioCommonSettings:
-                    return new ConnectionParameterRadioCommonSettings();
-                case ConnectionParameterType.BluetoothAutoFind:
-                    return new ConnectionParameterBluetoothSocketSettings();
-                default:
-                    throw new OperationNotSupportedException($"The {_instrument} driver has no {parameterType} parameter.");
-            }
-        }
+            => SensorLinks.CreateParameter(parameterType, _instrument + " driver");
 
         /// <summary>Takes the settings, waits for an answer on the link they name, and reports that none came.</summary>
         public override void Connect(ConnectionSettings settings)

@@ -11,17 +11,11 @@ namespace HelixToolkit.Wpf.SharpDX
     public enum BoxFaces
     {
         PositiveZ = 0x1,
-        Top = PositiveZ,
         NegativeZ = 0x2,
-        Bottom = NegativeZ,
         NegativeY = 0x4,
-        Front = NegativeY,
         PositiveY = 0x8,
-        Back = PositiveY,
         NegativeX = 0x10,
-        Left = NegativeX,
         PositiveX = 0x20,
-        Right = PositiveX,
         All = PositiveZ | NegativeZ | NegativeY | PositiveY | NegativeX | PositiveX,
     }
 

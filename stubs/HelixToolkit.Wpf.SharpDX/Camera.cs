@@ -115,7 +115,6 @@ namespace HelixToolkit.Wpf.SharpDX
     {
         public static readonly RoutedCommand RotateCommand = new RoutedCommand(nameof(RotateCommand), typeof(CameraController));
         public static readonly RoutedCommand PanCommand = new RoutedCommand(nameof(PanCommand), typeof(CameraController));
-        public static readonly RoutedCommand ZoomCommand = new RoutedCommand(nameof(ZoomCommand), typeof(CameraController));
 
         private readonly Viewport3DX _viewport;
 

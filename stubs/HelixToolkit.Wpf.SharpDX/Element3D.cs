@@ -17,8 +17,6 @@ namespace HelixToolkit.Wpf.SharpDX
 
         public bool IsAttached { get; private set; }
 
-        public IRenderHost RenderHost => renderHost;
-
         public void Attach(IRenderHost host)
         {
             if (IsAttached || host == null)
@@ -99,7 +97,7 @@ namespace HelixToolkit.Wpf.SharpDX
         }
     }
 
-    public abstract class GeometryModel3D : Model3D, IHitable
+    public abstract class GeometryModel3D : Model3D
     {
         public static readonly DependencyProperty GeometryProperty = DependencyProperty.Register(
             nameof(Geometry), typeof(Geometry3D), typeof(GeometryModel3D), new PropertyMetadata(null, (d, e) => ((GeometryModel3D)d).OnGeometryChanged()));
@@ -158,11 +156,6 @@ namespace HelixToolkit.Wpf.SharpDX
         protected Device Device => renderHost?.Device;
 
         protected EffectTransformVariables EffectTransforms { get; private set; }
-
-        public bool HitTest(IRenderMatrices context, Ray rayWS, ref List<HitTestResult> hits)
-        {
-            return Visibility == Visibility.Visible && IsHitTestVisible && OnHitTest(context, rayWS, ref hits);
-        }
 
         protected virtual bool OnHitTest(IRenderMatrices context, Ray rayWS, ref List<HitTestResult> hits)
         {
@@ -278,10 +271,5 @@ namespace HelixToolkit.Wpf.SharpDX
         public double Distance { get; set; }
         public object Tag { get; set; }
         public bool IsValid { get; set; }
-    }
-
-    public interface IHitable
-    {
-        bool HitTest(IRenderMatrices context, Ray rayWS, ref List<HitTestResult> hits);
     }
 }

@@ -66,7 +66,6 @@ namespace HelixToolkit.Wpf.SharpDX
     public enum BillboardType
     {
         SingleText,
-        MultipleText,
         SingleImage,
     }
 

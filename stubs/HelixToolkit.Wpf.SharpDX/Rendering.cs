@@ -96,7 +96,6 @@ namespace HelixToolkit.Wpf.SharpDX
     public class EffectsManager : IEffectsManager, IDisposable
     {
         private readonly Dictionary<string, Effect> _effects = new Dictionary<string, Effect>();
-        private readonly Dictionary<string, InputLayout> _layouts = new Dictionary<string, InputLayout>();
 
         public EffectsManager(IRenderTechniquesManager renderTechniquesManager)
         {
@@ -118,21 +117,10 @@ namespace HelixToolkit.Wpf.SharpDX
             }
         }
 
+        /// <summary>No device makes input layouts here, so a technique has none.</summary>
         public InputLayout GetLayout(RenderTechnique technique)
         {
-            lock (_layouts)
-            {
-                _layouts.TryGetValue(technique.Name, out var layout);
-                return layout;
-            }
-        }
-
-        protected void RegisterLayout(RenderTechnique technique, InputLayout layout)
-        {
-            lock (_layouts)
-            {
-                _layouts[technique.Name] = layout;
-            }
+            return null;
         }
 
         public void Dispose()

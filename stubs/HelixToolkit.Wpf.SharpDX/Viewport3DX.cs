@@ -23,15 +23,11 @@ namespace HelixToolkit.Wpf.SharpDX
     public enum ModelDecompositionLevel
     {
         AlwaysAsModel,
-        AlwaysAsPrimitives,
     }
 
     public enum FXAALevel
     {
         None,
-        Low,
-        Medium,
-        High,
         Ultra,
     }
 

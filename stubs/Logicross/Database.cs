@@ -41,12 +41,7 @@ namespace Logicross.Database
         Equal,
         EQ = Equal,
         Equals = Equal,
-        NotEqual,
-        Less,
-        LessEqual,
         Greater,
-        GreaterEqual,
-        Like,
     }
 
     /// <summary>A WHERE clause: conditions joined by AND, each value a parameter.</summary>
@@ -82,12 +77,7 @@ namespace Logicross.Database
         {
             switch (comparison)
             {
-                case Comparison.NotEqual: return " <> ";
-                case Comparison.Less: return " < ";
-                case Comparison.LessEqual: return " <= ";
                 case Comparison.Greater: return " > ";
-                case Comparison.GreaterEqual: return " >= ";
-                case Comparison.Like: return " LIKE ";
                 default: return " = ";
             }
         }
@@ -105,8 +95,6 @@ namespace Logicross.Database
         {
         }
 
-        public static string FileName { get; private set; }
-
         /// <summary>Opens the file <paramref name="fileName"/> in the folder <paramref name="name"/> under the support's root folder.</summary>
         public static void Initialize(Logicross.Support.Database.DatabaseSupport support, string name, string fileName)
         {
@@ -122,7 +110,6 @@ namespace Logicross.Database
                 Close();
                 _connection = new SQLiteConnection($"Data Source={fileName}");
                 _connection.Open();
-                FileName = fileName;
             }
         }
 
@@ -133,7 +120,6 @@ namespace Logicross.Database
                 _connection?.Dispose();
                 _connection = null;
                 _created.Clear();
-                FileName = null;
             }
         }
 

@@ -37,7 +37,10 @@ namespace NetworkServices.Tests
 
             Tcc = new TccService(FreePort(), Path.Combine(Root, "tcc"), TccUser, TccPassword, TccOrganization);
             Tcc.Start();
-            Support = new SupportService(FreePort(), FreePort(), Path.Combine(Root, "support"), AuthUser, AuthPassword,
+            // A port is free again once probed, so the second probe may give the first port back.
+            int httpPort = FreePort(), ftpPort;
+            do ftpPort = FreePort(); while (ftpPort == httpPort);
+            Support = new SupportService(httpPort, ftpPort, Path.Combine(Root, "support"), AuthUser, AuthPassword,
                 new[] { "/support/download/" }, FtpUser, FtpPassword);
             Support.Start();
         }

@@ -87,6 +87,9 @@ namespace ObveDexMobile.Tests
                 var stored = new JobInfo(dc.DBConnection);
                 Assert.True(stored.ReadFromDB(dc.DBConnection));
                 Assert.Equal((true, true, 0.9999), (stored.UseProjectionCorrection, stored.UseCRCorrection, stored.MapScale));
+                var correction = new CorrectionPrmIO();
+                correction.Read();
+                Assert.Equal((true, true), (correction.CorrectionProjection, correction.CorrectionCurvatureRefraction));
                 dc.DBConnection.Close();
             }
             finally

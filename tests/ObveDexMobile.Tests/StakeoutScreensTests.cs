@@ -186,20 +186,53 @@ namespace ObveDexMobile.Tests
 
             // From that IP: the leg came in eastward; turning 90° left heads north.
             pis.Add(new DbPI { CoordValue = first });
-            AssertNE(30.0, 50.0, IPInputTool.PointFromAngle(tool, pis, 1, (Angle)(-Math.PI / 2.0), (Distance)30.0));
+            Coordinate second = IPInputTool.PointFromAngle(tool, pis, 1, (Angle)(-Math.PI / 2.0), (Distance)30.0);
+            AssertNE(30.0, 50.0, second);
+
+            // Stored, then the first IP deleted: the start point now heads for the second, which stays put.
+            Assert.True(IPInputTool.SaveIP(new CenterLineTool(dc), 0, 0, first, "IP1", (Distance)0.0, (Distance)0.0, (Distance)0.0).Result);
+            Assert.True(IPInputTool.SaveIP(new CenterLineTool(dc), 0, 0, second, "IP2", (Distance)0.0, (Distance)0.0, (Distance)0.0).Result);
+            tool = new CenterLineTool(dc);
+            Assert.True(IPInputTool.DeleteIP(tool, IPCalc.GetOrderedPIList(tool)[0]).Result);
+            tool = new CenterLineTool(dc);
+            AssertNE(30.0, 50.0, Assert.Single(IPCalc.GetOrderedPIList(tool)).CoordValue);
+            Assert.Equal(Math.Atan2(50.0, 30.0), (double)tool.Horizontal.TangentAngle, 9);
             dc.DBConnection.Close();
         }
 
         [Fact]
-        public void BearingElementEndIsNamedAfterItsStation()
+        public void CentreLineFromBearingsTakesEachElementFromItsNamedEnd()
         {
-            // Pitch 20: cumulative 45 is station 2 plus 5, an exact station has no offset.
+            // The bearing screen's views need WPF, so this runs what they call: the end from the
+            // bearing and length, its name from its station (pitch 20), then the element stored by it.
             DataCenter dc = NewRoadJob(HorizontalMethod.BearingDist);
             dc.PointDspStyle = PointDspStyle.NO_AddDist;
             string prefix = dc.PointPrefixInfo.PrefixNO;
-            Assert.Equal(prefix + "2+5.000", RoadCenterLineInputBearingCoordView.ToStationName(dc, (Distance)45.0));
-            Assert.Equal(prefix + "3", RoadCenterLineInputBearingCoordView.ToStationName(dc, (Distance)60.0));
+            WithStartPoint(dc, (Angle)(Math.PI / 2.0), Distance.DataEmpty);
             Assert.Equal(string.Empty, RoadCenterLineInputBearingCoordView.ToStationName(dc, Distance.DataEmpty));
+
+            // From the origin 45 east, then a right curve of radius 50 turning 90° to the south.
+            var elements = new[]
+            {
+                (CenterLineTool.InputElementType.Line, 45.0, 0.0, prefix + "2+5.000"),
+                (CenterLineTool.InputElementType.CurveRight, 25.0 * Math.PI, 50.0, prefix + "6+3.540"),
+            };
+            foreach (var (type, length, r, name) in elements)
+            {
+                var tool = new CenterLineTool(dc);
+                Assert.True(tool.CheckBearingAddData(type, (Distance)length, (Distance)r, (Distance)0.0, (Distance)0.0));
+                var end = tool.CalcBearingData(null, -1, type, (Angle)(Math.PI / 2.0), (Distance)length, (Distance)r, (Distance)0.0, (Distance)0.0);
+                var coord = new SurveyCoordinate(end.CenterCoord) { PointName = RoadCenterLineInputBearingCoordView.ToStationName(dc, end.CumulativeDist) };
+                Assert.Equal(name, coord.PointName);
+                Assert.True(tool.CheckElementAddData(null, type, coord, (Distance)r, (Distance)0.0, (Distance)0.0));
+                Assert.True(tool.AddBearingData(null, type, coord, Angle.DataEmpty, Distance.DataEmpty, (Distance)r, (Distance)0.0, (Distance)0.0));
+            }
+
+            var line = new CenterLineTool(dc);
+            Assert.Equal(new[] { LineElementType.StraightLine, LineElementType.CurveLine }, line.GmElementList.Select(g => g.LineType));
+            AssertNE(0.0, 45.0, line.ElementPntList[1].CoordValue);
+            AssertNE(-50.0, 95.0, line.ElementPntList[2].CoordValue);
+            Assert.Equal(prefix + "6+3.540", line.ElementPntList[2].PointCtrl.PointName);
             dc.DBConnection.Close();
         }
 

@@ -26,8 +26,8 @@ namespace ObveDex.Mobile.App
 		/// </summary>
 		public enum TargetSelectType
 		{
-			ManualInput = 0,
-			FormDrugDrop = 1,
+			ManualInput = 1,
+			FormDrugDrop = 4,
 		}
 
 		public enum PopupMenuItem

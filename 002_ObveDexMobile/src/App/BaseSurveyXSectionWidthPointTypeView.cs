@@ -207,8 +207,7 @@ namespace ObveDex.Mobile.App
                     break;
                 case XSectionPointType.TurningPoint:
                     pnt.PointType = DBManager.XMsrPointTypeT.TPPoint;
-                    var list = data.XMeasureControl.GetXMeasurePntListFromDB(data.XMeasurePnts.XMeasurePntsID);
-                    pnt.TPNumber = ((list != null) ? list.FindAll(p => !p.BackSight && (p.PointType & DBManager.XMsrPointTypeT.TPPoint) != 0).Count : 0) + 1;
+                    pnt.TPNumber = SurveyXSectionWidthTPSelectListView.GetTPList(data).Count + 1;
                     break;
                 default:
                     pnt.PointType = DBManager.XMsrPointTypeT.ChangePoint;

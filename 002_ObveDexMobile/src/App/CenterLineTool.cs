@@ -271,13 +271,13 @@ namespace ObveDex.Mobile.App
             SetElementType(gm, type, r1, a, r2);
             gm.TangentAngle = angle;
             gm.Length = IsClothoid(type) ? CalcClothoidLength(r1, a, r2) : length;
-            gm.CumulativeDist = (Distance)0.0;
+            gm.CumulativeDist = start.CumulativeDist.HasValue ? start.CumulativeDist : (Distance)0.0;
             gm.StartPntID = start.ElementPntID;
             if (!(gm.Length.HasValue && gm.Length > 0.0))
             {
                 return null;
             }
-            return RoadCalculator.CalcCoordinate(gm.Length, (Distance)0.0, new List<DbElementPnt> { start },
+            return RoadCalculator.CalcCoordinate(gm.CumulativeDist + gm.Length, (Distance)0.0, new List<DbElementPnt> { start },
                                                  new List<DbGmElement> { gm }, null, true, false);
         }
 

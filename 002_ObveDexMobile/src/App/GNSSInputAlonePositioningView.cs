@@ -90,7 +90,7 @@ namespace ObveDex.Mobile.App
             {
                 return new Coordinate();
             }
-            return dataCenter.CurrentStation.GetTargetCoordinate(dataCenter.JobInfo.CoordinateSystemNo, gnssRawData, dataCenter.JobInfo.GeoidFilePath);
+            return dataCenter.GetTargetCoordinate(gnssRawData, false);
         }
     }
 }

@@ -137,6 +137,7 @@ namespace ObveDex.Mobile.App
         {
             Dictionary<int, IPCalc.IPCurve> curves;
             List<DbPI> list = GetPIList(tool, out curves);
+            bool isFirst = list.Count > 0 && list[0].PI_ID == target.PI_ID;
             list.RemoveAll(p => p.PI_ID == target.PI_ID);
             // 要素からの参照を先に外します。
             foreach (DbGmElement gm in tool.GmElementList)
@@ -144,6 +145,13 @@ namespace ObveDex.Mobile.App
                 DbGmElement.DeleteFromDB(tool.DataCenter.DBConnection, gm.GmElementID);
             }
             tool.SetAlignment(new List<DbGmElement>(), tool.ElementPntList);
+            if (isFirst && list.Count > 0 && tool.Horizontal.Method == HorizontalMethod.IPAngDist)
+            {
+                // IP法（交角）の最初の IP は始点の方向角と距離で決まるので、次の IP へ向け直します。
+                DbElementPnt bp = tool.ElementPntList[0];
+                tool.AddStartPoint(bp, CoordinateControl.ConvertToSurveyCoordinate(bp), tool.Horizontal.CumulativeDist,
+                                   bp.CoordValue.CalcDirectionAngle(list[0].CoordValue), (Distance)bp.CoordValue.CalcHorizontalDistance(list[0].CoordValue));
+            }
             DbPI.DeleteFromDB(tool.DataCenter.DBConnection, target.PI_ID, true);
             return await Rebuild(tool, list, curves);
         }

@@ -107,6 +107,14 @@ namespace ObveDex.Mobile.App
                 ji.UseProjectionCorrection = useProjectionCorrection;
                 ji.UseCRCorrection = useCRCorrection;
                 ji.UpdateDB(dataCenter.DBConnection);
+
+                // ジョブを開いたときと同じく、測定が読む補正設定と器械点にも反映する
+                var correctionPrmIO = new CorrectionPrmIO();
+                correctionPrmIO.Read();
+                correctionPrmIO.CorrectionProjection = useProjectionCorrection;
+                correctionPrmIO.CorrectionCurvatureRefraction = useCRCorrection;
+                correctionPrmIO.Write();
+                dataCenter.CurrentStation.ReadCorrection(ji);
             }
         }
 

@@ -101,7 +101,7 @@ namespace ObveDex.Mobile.App
         /// </summary>
         public void NextPoint()
         {
-            if (this.RemoteWay == RemoteWay.Reset || this.RemoteWay == RemoteWay.Continuance)
+            if (this.RemoteWay == RemoteWay.Reset)
             {
                 if (this.CoordP2.IsExist2D())
                 {

@@ -13,7 +13,7 @@ namespace ObveDex.Mobile.App
         /// 放射＋光波
         /// </summary>
         Continuance,
-        MainControl,
-        Reset,
+        MainControl = Radiation,
+        Reset = Continuance,
     }
 }

@@ -101,6 +101,18 @@ namespace ObveDex.Mobile.App
         }
 
         /// <summary>
+        /// IP の詳細（点名、座標、曲線の半径・パラメータ A1・A2）
+        /// </summary>
+        internal void SetViewIPDetail(DbPI pi, IPCalc.IPCurve curve, ref List<BaseViewObject> listViewDetail)
+        {
+            ListTool.AddList(Properties.Resources.CommonDetail_PointName, pi.PointCtrl.PointName, ref listViewDetail);
+            ListTool.AddListVertical2D(pi.CoordValue, new CoordinateResources(), ref listViewDetail);
+            ListTool.AddList(Properties.Resources.CommonRoad_Radius, (Distance)curve.R, ref listViewDetail);
+            ListTool.AddList(Properties.Resources.RoadManagerRoad_A1, (Distance)curve.A1, ref listViewDetail);
+            ListTool.AddList(Properties.Resources.RoadManagerRoad_A2, (Distance)curve.A2, ref listViewDetail);
+        }
+
+        /// <summary>
         /// Returns null both for null input and for a logic object of another type.
         /// </summary>
         internal static RoadPlanCenterLineElementData GetInstance(BaseLogicData input)

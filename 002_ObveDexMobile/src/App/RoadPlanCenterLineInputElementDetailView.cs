@@ -19,12 +19,30 @@ namespace ObveDex.Mobile.App
         }
 
         /// <summary>
-        /// 詳細情報を抽出する（index は一覧が最後に読んだ ElementPntList の位置）
+        /// 詳細情報を抽出する（index は一覧の行：IP法は始点と IP の行、それ以外は一覧が最後に読んだ ElementPntList の位置）
         /// </summary>
         /// <returns>true:成功、false:失敗</returns>
         protected override bool GetData(BaseLogicData data, int index, ref List<BaseViewObject> viewList)
         {
             RoadPlanCenterLineElementData logic = RoadPlanCenterLineElementData.GetInstance(data);
+            DbHorizontal horizontal = (this.DataCenter != null) ? this.DataCenter.Horizontal : null;
+            if (logic != null && index > 0 && horizontal != null &&
+                (horizontal.Method == HorizontalMethod.IPCoord || horizontal.Method == HorizontalMethod.IPAngDist))
+            {
+                // IP法の行 index（1 から）は線形の順の index - 1 番目の IP です。
+                CenterLineTool tool = new CenterLineTool(this.DataCenter);
+                DbPI pi = Util.Find(IPCalc.GetOrderedPIList(tool), index - 1);
+                if (pi == null)
+                {
+                    return false;
+                }
+                if (viewList != null)
+                {
+                    viewList.Clear();
+                    logic.SetViewIPDetail(pi, IPCalc.GetIPCurve(tool.GmElementList, pi.PI_ID), ref viewList);
+                }
+                return true;
+            }
             if (logic != null)
             {
                 DbElementPnt pnt = Util.Find(logic.ElementPntList, index);

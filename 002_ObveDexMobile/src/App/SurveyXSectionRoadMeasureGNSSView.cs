@@ -82,6 +82,7 @@ namespace ObveDex.Mobile.App
                 base.OnButtonOKClick(sender, e);
                 if (Record(this.DataCenter, this.Data, this.Station, this.GNSSRawDataMeasured, this.PointName))
                 {
+                    ClearMsrData(true);
                     PointName.Item = SurveyXSectionRoadMeasureView.GetPointName(this.Data);
                     TitleMessage.TextMain = BaseMeasure.MeasureMessage(PointName.Item);
                 }
@@ -93,7 +94,7 @@ namespace ObveDex.Mobile.App
         }
 
         /// <summary>
-        /// 観測点を横断面に対して記録してログを書く（TS の横断観測と同じ記録）。記録したら観測をクリアします。
+        /// 観測点を点名 pointName で横断面に対して記録してログを書く（TS の横断観測と同じ記録）。
         /// </summary>
         internal static bool Record(DataCenter dataCenter, XSecRoadData data, Station station, BaseRawData rawData, ViewString pointName)
         {
@@ -115,7 +116,6 @@ namespace ObveDex.Mobile.App
                 MesBox.ShowWarning(Resources.CommonMessage_CannotCalcXSection);
                 return false;
             }
-            pointName.Item = SurveyXSectionRoadMeasureView.GetPointName(data);
             int sectionIndex = 0;
             BaseRawData record = RawDataTool.GetNewInstance(rawData);
             SurveyXSectionRoadMeasureView.RecordXSection(dataCenter, xSection, viewData.CalcResult, station, record, pointName.Item, ref sectionIndex);

@@ -35,7 +35,13 @@ namespace ObveDex.Mobile.App
         /// <returns>true:記録した</returns>
         public bool DoWork()
         {
-            return SurveyXSectionRoadMeasureGNSSView.Record(this.DataCenter, this.Data, this.Station, this.GNSSRawDataMeasured, this.PointName);
+            this.PointName.Item = SurveyXSectionRoadMeasureView.GetPointName(this.Data);
+            if (!SurveyXSectionRoadMeasureGNSSView.Record(this.DataCenter, this.Data, this.Station, this.GNSSRawDataMeasured, this.PointName))
+            {
+                return false;
+            }
+            this.ClearMsrData(true);
+            return true;
         }
     }
 }

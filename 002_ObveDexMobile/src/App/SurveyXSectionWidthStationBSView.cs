@@ -18,13 +18,13 @@ namespace ObveDex.Mobile.App
         {
             SelTP,
             TP = SelTP,
+            Settings = SelTP,
             MeasureBS,
             BS = MeasureBS,
+            StationMeasure = MeasureBS,
             SelMsrType,
+            ManualInput = SelMsrType,
             Error,
-            ManualInput,
-            Settings,
-            StationMeasure,
         }
         #region コンストラクタ
         /// <summary>

@@ -51,6 +51,11 @@ namespace MelteRex.Droid
             // Registry DB 初期化
             RegistryMgr.Initialize(DBConnectionForRegistry, registryDBPath);
 
+            // 保存した単位・表示桁を反映
+            var unitPrmIO = new UnitPrmIO();
+            unitPrmIO.Read();
+            unitPrmIO.Apply();
+
             // Package Tool 初期化
             AppPackageTool.Initialize(System.Reflection.Assembly.GetExecutingAssembly().GetName().Name);
 

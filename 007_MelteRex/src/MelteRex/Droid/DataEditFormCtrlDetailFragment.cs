@@ -13,8 +13,7 @@ namespace MelteRex.Droid
             // Reads the slope data that the input screen stored in global logic just before
             // opening this screen.
             var datalogic = GlobalData.DataEditLogic;
-            var instance = new DataEditFormCtrlDetailView();
-            instance.Initialize(datalogic.FormCtrlData);
+            var instance = new SurveyFormCtrlRecordDetailView(datalogic.FormCtrlData);
             return instance;
         }
     }

@@ -27,6 +27,9 @@ namespace MelteRex.Droid
 				GlobalData.StakeoutLogic = new StakeoutLogic( GlobalData.DataCenter );
 				GlobalData.StakeoutRoadPointLogic = new StakeoutRoadPointLogic( GlobalData.DataCenter, StakeoutType.CogoBuiv );
 
+				// 座標計算のクリア
+				GlobalData.CogoLogic = new CogoLogic();
+
 				//断面選択へ遷移
 				StartFragment( bundle, typeof ( StakeoutRoadXSectionSelectTabFragment ) );
 			}
