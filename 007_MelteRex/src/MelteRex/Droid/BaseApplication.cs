@@ -831,7 +831,7 @@ namespace MelteRex.Droid
 
         /// <summary>
         /// The debug setting is read from storage on every call; any communication mode other than
-        /// Same counts as connected even when gnssControl is null.
+        /// Normal counts as connected even when gnssControl is null.
         /// </summary>
         private static bool CheckConnectedGNSSMain(GNSSControl gnssControl)
         {
@@ -839,7 +839,7 @@ namespace MelteRex.Droid
             debugPrm.Read();
 
             //通信方式チェック 
-            return ((debugPrm.CommWay != CommWay.Same) || (gnssControl != null && gnssControl.ConnectionState == TSControl.TConnectionState.Open));
+            return ((debugPrm.CommWay != CommWay.Normal) || (gnssControl != null && gnssControl.ConnectionState == TSControl.TConnectionState.Open));
         }
         #endregion GNSS　接続チェック　非同期
 

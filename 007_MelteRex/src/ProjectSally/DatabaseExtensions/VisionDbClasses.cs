@@ -373,7 +373,7 @@ namespace ProjectSally.DatabaseExtensions
         [DbColumn(Column = DbColumn.Int, IsNotNull = true)]
         public int CameraId { get; set; }
 
-        [DbColumn(Column = DbColumn.Text, IsNotNull = true)] // "Rectilinear" or "FTheta"
+        [DbColumn(Column = DbColumn.Text, IsNotNull = true)] // Lens type name of the camera
         public string LensModel { get; set; } = "";
 
         [DbColumn(Column = DbColumn.Real, IsNotNull = true)] // Angles of the image centre
