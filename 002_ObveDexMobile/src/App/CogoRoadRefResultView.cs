@@ -34,14 +34,8 @@ namespace ObveDex.Mobile.App
             {
                 return false;
             }
-            RoadPosition measure = RoadCalc.CalcAsBuilt(data.DataCenter, coordinate.Coordinate);
-            if (measure == null)
-            {
-                return false;
-            }
-            measure.OffsetCoord = coordinate.Coordinate;
-            RoadPosition plan = RoadCalc.CalcCoordinate(data.DataCenter, measure.CumulativeDist, measure.OffsetDist);
-            if (plan == null)
+            RoadPosition measure, plan;
+            if (!SurveyRoadRefMeasureGNSSView.CalcRoadPosition(data.DataCenter, coordinate.Coordinate, out measure, out plan))
             {
                 return false;
             }

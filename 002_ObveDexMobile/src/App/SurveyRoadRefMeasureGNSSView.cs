@@ -96,18 +96,10 @@ namespace ObveDex.Mobile.App
                 MesBox.ShowWarning(Resources.CommonMessage_NotCalc);
                 return false;
             }
-            RoadPosition measure = RoadCalc.CalcAsBuilt(dataCenter, coord);
-            if (measure == null)
+            RoadPosition measure, plan;
+            if (!CalcRoadPosition(dataCenter, coord, out measure, out plan))
             {
                 // 線形の範囲外
-                MesBox.ShowWarning(Resources.CommonMessage_CumulativeOverRange);
-                return false;
-            }
-            // 実測位置の離れた点は測定点そのもの（高さも測定値）
-            measure.OffsetCoord = coord;
-            RoadPosition plan = RoadCalc.CalcCoordinate(dataCenter, measure.CumulativeDist, measure.OffsetDist);
-            if (plan == null)
-            {
                 MesBox.ShowWarning(Resources.CommonMessage_CumulativeOverRange);
                 return false;
             }
@@ -128,6 +120,23 @@ namespace ObveDex.Mobile.App
 
             SurveyRoadRoadRefLogRecordTool.LogWrite(data);
             return true;
+        }
+
+        /// <summary>
+        /// 座標から平面線形へ垂線を下ろした実測位置（離れた点は座標そのもの、高さも）と、同じ累加距離・離れの計画位置を求める
+        /// </summary>
+        /// <returns>true:線形の範囲内で求まった</returns>
+        internal static bool CalcRoadPosition(DataCenter dataCenter, Coordinate coord, out RoadPosition measure, out RoadPosition plan)
+        {
+            plan = null;
+            measure = RoadCalc.CalcAsBuilt(dataCenter, coord);
+            if (measure == null)
+            {
+                return false;
+            }
+            measure.OffsetCoord = coord;
+            plan = RoadCalc.CalcCoordinate(dataCenter, measure.CumulativeDist, measure.OffsetDist);
+            return plan != null;
         }
     }
 }
