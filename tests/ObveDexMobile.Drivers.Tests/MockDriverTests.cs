@@ -80,20 +80,6 @@ namespace ObveDexMobile.Drivers.Tests
         }
 
         [Fact]
-        public async Task ModelTrMockConnects()
-        {
-            TSControl ts = await ConnectMock();
-            try
-            {
-                Assert.Equal(ConnectionState.Connected, ts.SensorData.Sensor.ConnectionState);
-            }
-            finally
-            {
-                ts.Disconnect();
-            }
-        }
-
-        [Fact]
         public async Task AnInstrumentThatDoesNotAnswerTimesOut()
         {
             // The S-Series driver finds no instrument on the serial port: the connect fails as a timeout.

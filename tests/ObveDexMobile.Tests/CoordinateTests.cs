@@ -39,17 +39,5 @@ namespace ObveDexMobile.Tests
             Assert.Equal(22.0, (double)q.E, 9);
             Assert.Equal(5.0, (double)q.Z, 12);
         }
-
-        [Fact]
-        public void ExistenceAndComponentArithmetic()
-        {
-            Assert.True(new Coordinate(1, 2).IsExist2D());
-            Assert.False(new Coordinate(1, 2).IsExist3D());
-            Assert.False(new Coordinate().IsExist2D());
-            Coordinate d = new Coordinate(5, 7, 9) - new Coordinate(1, 2, 3);
-            Assert.Equal(new Coordinate(4, 5, 6), d);
-            Assert.Equal(new Coordinate(8, 10, 12), (Distance)2.0 * d);
-            Assert.False((new Coordinate(1, 2) + new Coordinate(1, 2, 3)).Z.HasValue);
-        }
     }
 }

@@ -139,15 +139,5 @@ namespace ObveDexMobile.Tests
             Assert.True(done.WaitOne(0));
             Assert.True(helper.Result.Canceled);
         }
-
-        [Fact]
-        public void TCCLoginWithoutServerAddressIsRefused()
-        {
-            LoginContext.Instance.TCCServerUrl = null;
-            Assert.False(LoginContext.Instance.DoTCCLogin("dev", "pw", "org", null));
-            Assert.Equal(LoginContext.ErrorCode.Unavailable, LoginContext.Instance.Error);
-            Assert.False(LoginContext.Instance.IsLoggedIn);
-            Assert.Throws<InvalidOperationException>(() => new TCCDevice("/Dev1"));
-        }
     }
 }

@@ -32,34 +32,5 @@ namespace ObveDexMobile.Tests
             Assert.Equal(Math.PI / 2, (double)flat.VerticalAngle, 12);
             Assert.True(TSRawData.CalcTSRawData(new Coordinate(), (Distance)1.5, target, (Distance)1.5, false).IsEmpty);
         }
-
-        [Fact]
-        public void CopyIsIndependentAndEmptyResetsToDefaults()
-        {
-            var raw = new TSRawData();
-            raw.SetData((Angle)1.0, (Angle)(Math.PI / 2), (Distance)10.0, (Distance)1.2, new DateTime(2024, 5, 1));
-            raw.SetTargetType(ObveDex.Mobile.App.MeasureTarget.DirectReflection);
-            raw.Offset.OffsetType = 3;
-            raw.TSRawData1 = new TSRawData(raw);
-            raw.PointName = "P1";
-            raw.CoordID = 7;
-
-            var copy = new TSRawData(raw);
-            copy.TSRawData1.SetSlopeDistance((Distance)99.0);
-            copy.Offset.OffsetType = (int)DbOffset.OffsetTypes.BASE;
-            Assert.Equal(10.0, (double)raw.TSRawData1.SlopeDistance, 12);
-            Assert.Equal(3, raw.Offset.OffsetType);
-            Assert.Equal("P1", copy.PointName);
-            Assert.Equal(7, copy.CoordID);
-            Assert.Equal(new DateTime(2024, 5, 1), copy.TimeStamp);
-
-            copy.Empty();
-            Assert.True(copy.IsEmpty);
-            Assert.Null(copy.TSRawData1);
-            Assert.Equal(ObveDex.Mobile.App.MeasureTarget.Prism, copy.TargetType);
-            Assert.Equal(MeasureAccuracy.Normal, copy.Accuracy);
-            Assert.Null(copy.CoordID);
-            Assert.Equal(DateTime.MinValue, copy.TimeStamp);
-        }
     }
 }

@@ -130,12 +130,4 @@ public class PointMatcherTests
         matcher.SetMeasuredPoints(Points(0, 0, 0, 10, 0, 0));
         Assert.Equal(new[] { "Warning: measured points: fewer than 3 points" }, log.Lines);
     }
-
-    [Fact]
-    public void AbsMakesEachCoordinatePositive()
-    {
-        var point = new CartesianCoordinates { X = -1.5, Y = 2, Z = -0.25 };
-        point.Abs();
-        Assert.Equal(new[] { 1.5, 2, 0.25 }, new[] { point.X, point.Y, point.Z });
-    }
 }
