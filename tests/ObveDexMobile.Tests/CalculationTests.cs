@@ -131,9 +131,10 @@ namespace ObveDexMobile.Tests
             Near(new Coordinate(-30, 0), r.DivisionPtArray[0]);
             Near(new Coordinate(0, 0), r.DivisionPtArray[3]);
             Near(new Coordinate(30, 0), r.DivisionPtArray[6]);
-            // A 10 m pitch on 25 m: 0, 10, 20 and the end 25, with 2 extension points each side.
+            // A 10 m pitch on 25 m: 2 parts as the equal division lays them out, 0, 10 and the end 25 (the last
+            // part takes the remainder), with 2 extension points each side.
             Assert.Equal(CalcResult.OK, BasicCalc2D.CalcDivision(new Coordinate(0, 0), new Coordinate(25, 0), (Distance)10, out r));
-            Assert.Equal(new[] { -20.0, -10, 0, 10, 20, 25, 35, 45 }, Array.ConvertAll(r.DivisionPtArray, p => Math.Round((double)p.N, 9)));
+            Assert.Equal(new[] { -20.0, -10, 0, 10, 25, 35, 45 }, Array.ConvertAll(r.DivisionPtArray, p => Math.Round((double)p.N, 9)));
             Assert.Equal(CalcResult.NG, BasicCalc2D.CalcDivision(new Coordinate(0, 0), new Coordinate(0, 0), 3, out r));
 
             // Circle division starts north of the centre and runs clockwise.

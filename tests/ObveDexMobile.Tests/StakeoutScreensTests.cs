@@ -48,10 +48,10 @@ namespace ObveDexMobile.Tests
         [Fact]
         public void BatterRailGivesTheMeasuredPointAgainstTheChosenSlope()
         {
-            // Section running north: the width is the east offset. The slope falls 1:2 from
+            // Section running east (the road north): the width is the east offset. The slope falls 1:2 from
             // (width 5, height 10) to (11, 7); the measured point is at width 8, height 9.
             var logic = new BatterRailLogic(null);
-            logic.XSection = new XSection { CenterCoordinate = new Coordinate(0.0, 0.0, 0.0), DirectionAzimuth = (Angle)0.0 };
+            logic.XSection = new XSection { CenterCoordinate = new Coordinate(0.0, 0.0, 0.0), DirectionAzimuth = (Angle)(Math.PI / 2.0) };
             // Chosen on the section drawing, end first: north is the height, east the width.
             logic.BatterRailSelectData.SelectedLine = new CadLineEntity(new Coordinate(7.0, 11.0), new Coordinate(10.0, 5.0));
             Assert.Null(logic.CalcResult());
@@ -69,7 +69,7 @@ namespace ObveDexMobile.Tests
             Assert.Equal(1.0, r.HorizontalDifference, 6);
             Assert.Equal(3.0 / Math.Sqrt(45.0), r.PerpendicularDifference, 6);
             Assert.Equal(21.0 / Math.Sqrt(45.0), r.MeasurePointSlopeLength, 6);
-            Assert.Equal((-3.0, 1.0, 9.0), (r.HorizontalStartPoint, r.HeightStartPoint, r.SeaLevel));
+            Assert.Equal((-3.0, 1.0, 9.0), (Math.Round(r.HorizontalStartPoint, 9), r.HeightStartPoint, r.SeaLevel));
         }
 
         [Fact]
@@ -239,8 +239,8 @@ namespace ObveDexMobile.Tests
         [Fact]
         public void CrossSectionPointsGoInByWidthAndAreStored()
         {
-            // Centre at height 10; the section faces north, so the right side is east.
-            var xSection = new XSection { Name = "No.1", CumulativDist = (Distance)20.0, CenterCoordinate = new Coordinate(0.0, 0.0, 10.0), DirectionAzimuth = (Angle)0.0 };
+            // Centre at height 10; the section runs east (the road north), so the right side is east.
+            var xSection = new XSection { Name = "No.1", CumulativDist = (Distance)20.0, CenterCoordinate = new Coordinate(0.0, 0.0, 10.0), DirectionAzimuth = (Angle)(Math.PI / 2.0) };
             xSection.ComposedPoints = new List<ComposedPoint> { XSectionInputTool.CreatePoint(xSection, (Distance)0.0, (Distance)10.0, "CL") };
             Assert.Equal(LocationType.Center, xSection.ComposedPoints[0].LocationType);
 

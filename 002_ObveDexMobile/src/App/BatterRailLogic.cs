@@ -125,9 +125,9 @@ namespace ObveDex.Mobile.App
             }
             if (XSection.CenterCoordinate.IsExist2D() && XSection.DirectionAzimuth.HasValue)
             {
-                // 進行方向の右が正の幅
+                // 横断方向（進行方向の右向き）が正の幅
                 double az = XSection.DirectionAzimuth;
-                width = -(coord.N - XSection.CenterCoordinate.N) * Math.Sin(az) + (coord.E - XSection.CenterCoordinate.E) * Math.Cos(az);
+                width = (coord.N - XSection.CenterCoordinate.N) * Math.Cos(az) + (coord.E - XSection.CenterCoordinate.E) * Math.Sin(az);
             }
             else
             {

@@ -23,7 +23,7 @@ namespace ObveDex.Mobile.App
         /// <summary>選択中の横断の種類</summary>
         public XSectType XSectType { get; set; }
 
-        /// <summary>横断のまとまり（横断が無い場合は null）</summary>
+        /// <summary>横断のまとまり（道路を選択していない場合は null）</summary>
         public XSections XSections { get; set; }
 
         /// <summary>横断が平面線形に合っているかどうか</summary>

@@ -11,7 +11,7 @@ namespace ObveDex.Mobile.App
     public static class RoadSelect
     {
         /// <summary>
-        /// 路線を選択中の道路にします（縦断線形・横断は路線の最初のもの。無ければ空）。
+        /// 路線を選択中の道路にします（縦断線形・横断は路線の最初のもの。縦断線形が無ければ空、横断が無ければ作ります）。
         /// </summary>
         /// <returns>成功の場合：true / 失敗の場合：false</returns>
         public static bool SetSelectRoad(ref DataCenter dataCenter, DbAlignment alignment, DbHorizontal horizontal, XSectType xsectType)
@@ -43,8 +43,16 @@ namespace ObveDex.Mobile.App
                 dbXSections = ofAlignment.Find(x => x.VerticalID.HasValue && x.VerticalID.Value == verticalID)
                               ?? Util.Find(ofAlignment, 0);
             }
-            dataCenter.XSections = (dbXSections != null) ? new XSections(dbXSections) : null;
-            dataCenter.AlignmentValid = (dbXSections == null) || (dbXSections.AlignmentValid ?? true);
+            if (dbXSections == null)
+            {
+                // 横断の無い路線（プログラムで作った路線など）には、取り込みと同じく路線（と縦断線形）の横断のまとまりを作る
+                dbXSections = new DbXSections();
+                dbXSections.AlignmentID = alignment.AlignmentID;
+                dbXSections.VerticalID = (dataCenter.Vertical.VerticalID != 0) ? dataCenter.Vertical.VerticalID : (int?)null;
+                dbXSections.AddToDB(db);
+            }
+            dataCenter.XSections = new XSections(dbXSections);
+            dataCenter.AlignmentValid = dbXSections.AlignmentValid ?? true;
             dataCenter.XSectType = xsectType ?? new XSectType();
 
             if (dataCenter.CoordinateControlList != null)

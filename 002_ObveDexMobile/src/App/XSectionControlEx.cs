@@ -36,20 +36,14 @@ namespace ObveDex.Mobile.App
         /// <param name="xSectType">[in]横断面タイプ</param>
         /// <returns>Success; Bend when the distance is at a bend of the centre line (the section
         /// direction is not defined there, xSection is left as it was); Fail when there is no road
-        /// or the distance is outside the design sections.</returns>
+        /// or the distance is outside the design sections (on the road, xSection still gets the name,
+        /// distance, centre and direction of the position, as for a section yet to be entered).</returns>
         public static CalcResultStatus CalcXSection(DataCenter dataCenter, Distance cumulativeDist, XSection xSection, XSectType xSectType)
         {
-            if (dataCenter == null || xSection == null || dataCenter.XSections == null || !cumulativeDist.HasValue)
+            if (dataCenter == null || xSection == null || !cumulativeDist.HasValue)
             {
                 return CalcResultStatus.Fail;
             }
-            DBConnection dbConnection = dataCenter.DBConnection;
-            List<DbXSection> dbXSectionList = DbXSection.GetXSectionListFromDB(dbConnection, dataCenter.XSections.XSectionsID);
-            if (dbXSectionList == null)
-            {
-                return CalcResultStatus.Fail;
-            }
-
             RoadPosition position = RoadCalc.CalcCoordinate(dataCenter, cumulativeDist, (Distance)0);
             if (position == null)
             {
@@ -58,6 +52,24 @@ namespace ObveDex.Mobile.App
             if (IsBend(dataCenter, cumulativeDist, position.TangentLineAngle))
             {
                 return CalcResultStatus.Bend;
+            }
+            Angle direction = Angle.Normalization(position.TangentLineAngle + (Angle)(Math.PI / 2));
+            Coordinate centerLine = position.CenterCoord;
+            xSection.Name = GetXsectionName(dataCenter, cumulativeDist);
+            xSection.CumulativDist = cumulativeDist;
+            xSection.StructureType = dataCenter.JobInfo.StructureType;
+            xSection.DirectionAzimuth = direction;
+            xSection.CenterCoordinate = centerLine;
+
+            if (dataCenter.XSections == null)
+            {
+                return CalcResultStatus.Fail;
+            }
+            DBConnection dbConnection = dataCenter.DBConnection;
+            List<DbXSection> dbXSectionList = DbXSection.GetXSectionListFromDB(dbConnection, dataCenter.XSections.XSectionsID);
+            if (dbXSectionList == null)
+            {
+                return CalcResultStatus.Fail;
             }
 
             List<DbBuildForm> buildForms;
@@ -119,19 +131,14 @@ namespace ObveDex.Mobile.App
                 }
             }
 
-            Angle direction = Angle.Normalization(position.TangentLineAngle + (Angle)(Math.PI / 2));
-            Coordinate centerLine = position.CenterCoord;
             foreach (ComposedPoint point in points)
             {
                 point.Coordinate = CalcCoordinate(centerLine, direction, point.CLLength, point.Height);
             }
 
             xSection.XSectionID = (design != null) ? design.XSectionID : 0;
-            xSection.Name = (design != null && !string.IsNullOrEmpty(design.XSectionName)) ? design.XSectionName : GetXsectionName(dataCenter, cumulativeDist);
-            xSection.CumulativDist = cumulativeDist;
+            xSection.Name = (design != null && !string.IsNullOrEmpty(design.XSectionName)) ? design.XSectionName : xSection.Name;
             xSection.ControlSect = (design != null) && design.ControlSect;
-            xSection.StructureType = dataCenter.JobInfo.StructureType;
-            xSection.DirectionAzimuth = direction;
             xSection.CenterCoordinate = new Coordinate(centerLine.N, centerLine.E, center.Height);
             xSection.CenterComposedPoint = center;
             xSection.BuildForm = buildForms;

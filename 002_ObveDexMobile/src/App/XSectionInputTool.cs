@@ -33,8 +33,8 @@ namespace ObveDex.Mobile.App
             point.LocationType = (Math.Abs(cl) < 0.0005) ? LocationType.Center : (cl < 0.0 ? LocationType.Left : LocationType.Right);
             if (xSection != null && xSection.CenterCoordinate.IsExist2D() && xSection.DirectionAzimuth.HasValue)
             {
-                // 進行方向の右へ直角に幅だけ離れた位置
-                double right = (double)xSection.DirectionAzimuth + Math.PI / 2.0;
+                // 横断方向（進行方向の右向き）へ幅だけ離れた位置
+                double right = (double)xSection.DirectionAzimuth;
                 point.Coordinate = new Coordinate((Distance)(xSection.CenterCoordinate.N + cl * Math.Cos(right)),
                                                   (Distance)(xSection.CenterCoordinate.E + cl * Math.Sin(right)), point.Height);
             }

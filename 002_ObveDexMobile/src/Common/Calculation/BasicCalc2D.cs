@@ -560,8 +560,8 @@ namespace ObveDex.Mobile.Common.Calculation
 
         /// <summary>
         /// P1-P2 をピッチ pitch で区切った点を求めます。
-        /// 分割数 n = (P1-P2 の距離 / pitch) の切り捨てとして、P1 の手前の延長点 n 点、P1 からピッチごとの点、
-        /// 割り切れないときの P2、P2 の先の延長点 n 点の順です。
+        /// 分割数 n = (P1-P2 の距離 / pitch) の切り捨てとして、P1 の手前の延長点 n 点、P1 と P1 からピッチごとの n - 1 点、
+        /// P2（割り切れないときの端数は最後の区間に入ります）、P2 の先の延長点 n 点の順です（等分数と同じ並び）。
         /// </summary>
         public static CalcResult CalcDivision(Coordinate coordP1, Coordinate coordP2, Distance pitch, out DivisionResult result)
         {
@@ -576,23 +576,17 @@ namespace ObveDex.Mobile.Common.Calculation
                 return CalcResult.NG;
             }
             int divNum = (int)(chord / pitch);
-            // 最後のピッチ点が P2 に一致しないときは P2 を加える
-            bool addEnd = (chord - divNum * pitch) > SamePointRange;
-            int inner = divNum + 1 + (addEnd ? 1 : 0);
-            result.DivisionPtArray = new Coordinate[divNum * 2 + inner];
+            int inner = Math.Max(divNum - 1, 0);
+            result.DivisionPtArray = new Coordinate[divNum * 2 + inner + 2];
             int index = 0;
-            for (int i = -divNum; i <= divNum; i++)
+            for (int i = -divNum; i <= inner; i++)
             {
                 result.DivisionPtArray[index++] = GetLinePoint(coordP1, coordP2, chord, i * (double)pitch);
             }
-            double endLength = addEnd ? chord : divNum * (double)pitch;
-            if (addEnd)
-            {
-                result.DivisionPtArray[index++] = GetLinePoint(coordP1, coordP2, chord, chord);
-            }
+            result.DivisionPtArray[index++] = GetLinePoint(coordP1, coordP2, chord, chord);
             for (int i = 1; i <= divNum; i++)
             {
-                result.DivisionPtArray[index++] = GetLinePoint(coordP1, coordP2, chord, endLength + i * (double)pitch);
+                result.DivisionPtArray[index++] = GetLinePoint(coordP1, coordP2, chord, chord + i * (double)pitch);
             }
             return CalcResult.OK;
         }
