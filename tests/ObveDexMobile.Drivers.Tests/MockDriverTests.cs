@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
 using Brimeto.Ssi.Connection;
@@ -6,6 +7,7 @@ using ObveDex.Mobile.App;
 using ObveDex.Mobile.Common;
 using ObveDex.Mobile.Common.Calculation;
 using ObveDex.Mobile.Communications;
+using ObveDex.Mobile.DBManager;
 using Xunit;
 
 namespace ObveDexMobile.Drivers.Tests
@@ -23,13 +25,35 @@ namespace ObveDexMobile.Drivers.Tests
             new Coordinate(975.0, 480.0, 100.8), new Coordinate(1012.0, 468.0, 103.5),
         };
 
-        /// <summary>Connects the mock as the program does: InitDriver, the TR_MOCK control, AutoConnect over the internal link.</summary>
+        // The settings live in the registration database, which the program opens at start: a new temporary file for this run.
+        static MockDriverTests()
+        {
+            var path = Path.Combine(Path.GetTempPath(), $"drivers_{Guid.NewGuid():N}.db");
+            var db = new DBConnection();
+            Assert.True(db.Create(path, DBConnection.DataBaseType.SQLight));
+            RegistryMgr.Initialize(db, path);
+        }
+
+        /// <summary>The Bluetooth serial link that the TS-motor connection screen gives.</summary>
+        internal static TSControl.TInitializeOrionInfo SerialLink => new TSControl.TInitializeOrionInfo { bEnableSerial = true, iRadioSerialPort = 3 };
+
+        /// <summary>Stores the instrument protocol in the settings database, as the connection screens do.</summary>
+        internal static void StoreProtocol(TSControl.TSProtocolType protocol)
+        {
+            var prm = new InstrumentPrmIO();
+            prm.Read();
+            prm.Protocol = protocol;
+            prm.Write();
+        }
+
+        /// <summary>Connects the mock as the program does: InitDriver, the stored protocol BrimetoMock, CreateTSContorol, AutoConnect.</summary>
         internal static async Task<TSControl> ConnectMock()
         {
             Assert.True(SensorManagerTS.InitDriver(null));
-            TSControl ts = Utility.SetMockInstance();
+            StoreProtocol(TSControl.TSProtocolType.BrimetoMock);
+            TSControl ts = Utility.CreateTSContorol();
             Assert.NotNull(ts.SensorData);
-            Assert.True(await ts.AutoConnect(new TSControl.TInitializeOrionInfo { bEnableInternal = true }));
+            Assert.True(await ts.AutoConnect(SerialLink));
             return ts;
         }
 
@@ -82,10 +106,12 @@ namespace ObveDexMobile.Drivers.Tests
         [Fact]
         public async Task AnInstrumentThatDoesNotAnswerTimesOut()
         {
-            // The S-Series driver finds no instrument on the serial port: the connect fails as a timeout.
+            // The S-Series protocol that the TS-motor screen stores for its models: the S-Series driver
+            // finds no instrument on the serial port, and the connect fails as a timeout.
             Assert.True(SensorManagerTS.InitDriver(null));
-            var ts = new TSControl(TSControl.TotalStationID.TRSSERIES_ETC);
-            Assert.False(await ts.AutoConnect(new TSControl.TInitializeOrionInfo { bEnableSerial = true, iRadioSerialPort = 3 }));
+            StoreProtocol(TSControl.TSProtocolType.BrimetoSSeries);
+            TSControl ts = Utility.CreateTSContorol();
+            Assert.False(await ts.AutoConnect(SerialLink));
             Assert.Equal((int)BaseConstApi.ConnectError.Timeout, ts.ConnectError);
         }
 

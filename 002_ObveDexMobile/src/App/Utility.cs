@@ -319,6 +319,10 @@ namespace ObveDex.Mobile.App
      ts.SetTotalStationID(TSControl.TotalStationID.TR_ETC);
      break;
 
+    case TSControl.TSProtocolType.BrimetoMock:
+     ts = SetMockInstance();
+     break;
+
     case TSControl.TSProtocolType.BellerioDR:
      // An EDM type with no case here leaves ts null, and the next line then throws
      // NullReferenceException.

@@ -653,8 +653,10 @@ namespace ObveDex.Mobile.App
             BTInfoPrmIO obj;
 
             // Focus35 uses the plain Brimeto protocol, the Ri model uses its own protocol, and all
-            // other models share the S-series protocol.
-            switch (ViewType.Item)
+            // other models share the S-series protocol. A stored simulated instrument (BrimetoMock)
+            // counts as the Mock model, which has no case, so it stays stored: it connects over
+            // each of these links.
+            switch (ins.Protocol == TSControl.TSProtocolType.BrimetoMock ? UtilityCommSubMenuTSView.ConnectionInstrumnetType.Mock : ViewType.Item)
             {
                 case UtilityCommSubMenuTSView.ConnectionInstrumnetType.Focus35:
                     ins.Protocol = TSControl.TSProtocolType.Brimeto;

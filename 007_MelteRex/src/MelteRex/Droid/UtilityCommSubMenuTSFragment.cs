@@ -69,6 +69,14 @@ namespace MelteRex.Droid
                     // connection at once; a settings entry opens the screen to choose one.
                     switch ((UtilityCommSubMenuTSView.MenuItem)item.SelectItemData.Data)
                     {
+                        case UtilityCommSubMenuTSView.MenuItem.TSMotorConnection:
+                        case UtilityCommSubMenuTSView.MenuItem.TSMotorNoBTConnection:
+                            this.StartFragment(typeof(UtilityCommPrmTSMoterFragment), new ParcelableData());
+                            break;
+                        case UtilityCommSubMenuTSView.MenuItem.TSMotorSettings:
+                        case UtilityCommSubMenuTSView.MenuItem.TSMotorNoBTSettings:
+                            this.StartFragment(typeof(UtilityCommPrmTSMoterFragment));
+                            break;
                         case UtilityCommSubMenuTSView.MenuItem.ScanConnection:
                         case UtilityCommSubMenuTSView.MenuItem.RiConnection:
                         case UtilityCommSubMenuTSView.MenuItem.RiConnection_Bluetooth:
