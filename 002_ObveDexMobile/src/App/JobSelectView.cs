@@ -647,7 +647,7 @@ namespace ObveDex.Mobile.App
                 {
                     listView.Clear();
                 }
-                foreach (FileInfo fileInfo in directoryInfo.GetFiles("*.db"))
+                foreach (FileInfo fileInfo in GetJobFiles(directoryInfo))
                 {
                     View_JobSelect view = new View_JobSelect(Path.GetFileNameWithoutExtension(fileInfo.FullName), fileInfo);
                     if (IsOpen(fileInfo.FullName, currentDBConnection))
@@ -671,6 +671,15 @@ namespace ObveDex.Mobile.App
                 return true;
             }
             return false;
+        }
+
+        /// <summary>
+        /// The job files of the folder: every database file, by the extension JobCreateView gives
+        /// them (Resources.CommonExpand_Sqlite).
+        /// </summary>
+        internal static FileInfo[] GetJobFiles(DirectoryInfo directoryInfo)
+        {
+            return directoryInfo.GetFiles("*.db");
         }
 
         private static DirectoryInfo GetDirectoryInfo(string jobPath)
