@@ -62,9 +62,10 @@ namespace SiteMeasure
             {
                 try
                 {
-                    // Relaunches this executable with the "runas" verb so the licence mode runs
-                    // elevated; a refused elevation prompt throws and is swallowed.
-                    ProcessStartInfo psi = new ProcessStartInfo(ResourceAssembly.Location)
+                    // Relaunches this executable (SiteMeasure.exe; the assembly's location is its
+                    // .dll) with the "runas" verb so the licence mode runs elevated; a refused
+                    // elevation prompt throws and is swallowed.
+                    ProcessStartInfo psi = new ProcessStartInfo(Environment.ProcessPath)
                     {
                         UseShellExecute = true,
                         Verb = "runas",

@@ -35,6 +35,9 @@ namespace MelteRex.Droid
             // [T-Trac]コンパクトハウジングの対応(AppDataのパスを取得)
             string appData = JobLogic.GetFolderPath(ConstantData.AppPath);
 
+            // ダウンロードフォルダ配下のアプリケーションフォルダ（エラーログ・ログ送信の出力先）
+            Directory.CreateDirectory(Path.Combine(ConstantData.AppDownloadPath, ConstantData.AppPath));
+
             // [T-Trac]コンパクトハウジングの対応(AppRegistry配下にコピー可能ならコピー)
             string registryDBPath = string.Empty;
             // The registry database lives under AppRegistryPath when CopyRegistryFile allows it,
