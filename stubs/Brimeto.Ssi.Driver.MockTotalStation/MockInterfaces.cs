@@ -1,6 +1,6 @@
 // Stand-in for the SSI mock total-station driver: the sensor interfaces of the simulated instrument
-// (properties, ppm, targets, measurement, tracking, idle angles and data, servo, face, search, tilt,
-// power). Every answer is worked out from the telescope's direction and the simulated site.
+// (properties, ppm, targets, measurement, tracking, idle angles and data, horizontal circle offset, servo,
+// face, search, tilt, power). Every answer is worked out from the telescope's direction and the simulated site.
 using System;
 using System.Collections.Generic;
 using System.Threading;
@@ -124,7 +124,8 @@ namespace Brimeto.Ssi.Driver.MockTotalStation
         protected override IEnumerable<ISensorProperty> Properties => new ISensorProperty[]
         {
             new SensorNameProperty { Value = "Mock Total Station" },
-            new MockModelProperty { Value = "Mock" },
+            // A scanning total station: the model number of an SX10.
+            new MockModelProperty { Value = "304" },
             new SensorSerialNumberProperty { Value = "0000001" },
             new SensorFirmwareProperty { Value = GetType().Assembly.GetName().Version.ToString() },
             new SensorLicensedProperty { Value = _sensor.IsLicensed },
@@ -327,6 +328,27 @@ namespace Brimeto.Ssi.Driver.MockTotalStation
         public void StopStreamingIdleData() => _stream.Stop();
 
         public void Dispose() => _stream.Dispose();
+    }
+
+    /// <summary>Sets the horizontal circle: the offset its readings add to the telescope's direction.</summary>
+    internal class MockHorizontalAngleAdjustment : ISsiHorizontalAngleAdjustment
+    {
+        private readonly MockTotalStationSensor _sensor;
+
+        public MockHorizontalAngleAdjustment(MockTotalStationSensor sensor)
+        {
+            _sensor = sensor;
+        }
+
+        public InterfaceType InterfaceType { get; } = new InterfaceType("HorizontalAngleAdjustment");
+
+        public double GetHorizontalAngleOffset() => _sensor.HorizontalAngleOffset;
+
+        public void SetHorizontalAngleOffset(double offset)
+        {
+            _sensor.CheckConnected();
+            _sensor.HorizontalAngleOffset = offset;
+        }
     }
 
     internal class MockTurnSpeed : ITurnToFeatureSpeed

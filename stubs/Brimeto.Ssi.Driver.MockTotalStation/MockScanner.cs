@@ -81,7 +81,7 @@ namespace Brimeto.Ssi.Driver.MockTotalStation
         /// <summary>The simulated instrument keeps no scan files: there are no settings to save.</summary>
         public bool SaveParameter() => false;
 
-        public IEnumerable<FrameType> ListAllFrameTypes() => new[] { FrameType.Full, FrameType.FullDome, FrameType.Rectangular, FrameType.Ring, FrameType.Dome, FrameType.Polygonal };
+        public IEnumerable<FrameType> ListAllFrameTypes() => new[] { FrameType.Full, FrameType.FullDome, FrameType.Rectangular, FrameType.Planar, FrameType.Ring, FrameType.Dome, FrameType.Polygonal };
         public IEnumerable<PointFormatType> ListAllPointFormatTypes() => new[] { PointFormatType.PT_XYZI_I };
         public IEnumerable<ResolutionType> ListAllScanResolutionTypes() => new[] { ResolutionType.Angular };
         public IEnumerable<ScanManageType> ListSupportedScanManageTypes() => Enumerable.Empty<ScanManageType>();
@@ -93,7 +93,9 @@ namespace Brimeto.Ssi.Driver.MockTotalStation
                 case FrameType.Full:
                 case FrameType.FullDome:
                     return new FrameFull(0.0, MockScanner.VerticalLimit);
+                // A planar frame is spanned by two opposite corners, as a rectangular one is.
                 case FrameType.Rectangular:
+                case FrameType.Planar:
                     return new FrameRectangular(0.0, Math.PI);
                 case FrameType.Ring:
                     return new MockFrameRing();
@@ -219,7 +221,7 @@ namespace Brimeto.Ssi.Driver.MockTotalStation
         public override void StartScan(IScanParameter scanParameter)
         {
             _sensor.CheckConnected();
-            if (ScanningState != ScanState.None && ScanningState != ScanState.Cancelled)
+            if (IsScanning)
             {
                 throw new SensorBusyException("A scan is running.");
             }
@@ -228,7 +230,7 @@ namespace Brimeto.Ssi.Driver.MockTotalStation
             var started = DateTime.UtcNow;
             _stop = false;
             _suspend = false;
-            SetState(ScanState.Initialize);
+            SetState(ScanState.Started);
             SetState(ScanState.Scanning);
             foreach (var line in lines)
             {
@@ -243,7 +245,8 @@ namespace Brimeto.Ssi.Driver.MockTotalStation
                 var points = new List<Cartesian3DPointAndLuminance>();
                 foreach (var direction in line)
                 {
-                    double distance = MockSite.Cast(direction.HorizontalAngle, direction.VerticalAngle, out var surface);
+                    // The frame is in circle readings; the beam goes out along the telescope's direction.
+                    double distance = MockSite.Cast(direction.HorizontalAngle - _sensor.HorizontalAngleOffset, direction.VerticalAngle, out var surface);
                     if (!double.IsNaN(distance))
                     {
                         double r = distance * Math.Sin(direction.VerticalAngle);
@@ -262,12 +265,15 @@ namespace Brimeto.Ssi.Driver.MockTotalStation
                 LatestScanEstimate = new ScanEstimate(new TimeEstimate(elapsed, remaining, elapsed + remaining), scanned, predicted - scanned, predicted);
                 FireScanStatusUpdateEvent(LatestScanEstimate, predicted == 0 ? 1.0 : (double)scanned / predicted);
             }
-            SetState(_stop ? ScanState.Cancelled : ScanState.None);
+            SetState(_stop ? ScanState.Cancelled : ScanState.Normal);
         }
+
+        /// <summary>Between Started and the state a scan ends in (Normal, or Cancelled when stopped).</summary>
+        private bool IsScanning => ScanningState != ScanState.None && ScanningState != ScanState.Normal && ScanningState != ScanState.Cancelled;
 
         public override void StopScan()
         {
-            if (ScanningState != ScanState.None && ScanningState != ScanState.Cancelled)
+            if (IsScanning)
             {
                 _stop = true;
                 SetState(ScanState.Stopping);

@@ -31,6 +31,9 @@ namespace Brimeto.Ssi.Driver.MockTotalStation
         internal InstrumentFace Face { get; private set; } = InstrumentFace.Face1;
         internal ITarget Target { get; set; }
 
+        /// <summary>The offset (radians) the horizontal circle's readings are set to add to the face-1 direction.</summary>
+        internal double HorizontalAngleOffset { get; set; }
+
         /// <summary>The battery runs down by one percent every six minutes of connection.</summary>
         internal int BatteryLevel => Math.Max(5, 95 - (int)((DateTime.UtcNow - _connectedAt).TotalMinutes / 6.0));
 
@@ -43,9 +46,10 @@ namespace Brimeto.Ssi.Driver.MockTotalStation
             {
                 lock (_sync)
                 {
+                    double horizontal = HorizontalAngle + HorizontalAngleOffset;
                     return Face == InstrumentFace.Face1
-                        ? new SphericalAngles(HorizontalAngle, VerticalAngle)
-                        : new SphericalAngles(MockSite.Normalize(HorizontalAngle + Math.PI), 2.0 * Math.PI - VerticalAngle);
+                        ? new SphericalAngles(MockSite.Normalize(horizontal), VerticalAngle)
+                        : new SphericalAngles(MockSite.Normalize(horizontal + Math.PI), 2.0 * Math.PI - VerticalAngle);
                 }
             }
         }
@@ -55,6 +59,7 @@ namespace Brimeto.Ssi.Driver.MockTotalStation
         {
             lock (_sync)
             {
+                horizontalReading -= HorizontalAngleOffset;
                 verticalReading = MockSite.Normalize(verticalReading);
                 if (verticalReading > Math.PI)
                 {
@@ -143,6 +148,7 @@ namespace Brimeto.Ssi.Driver.MockTotalStation
             {
                 _connectedAt = DateTime.UtcNow;
                 Target = new MockPrismTarget();
+                HorizontalAngleOffset = 0.0;
                 _interfaces.Clear();
                 _interfaces.Add(new MockSensorProperties(this));
                 _interfaces.Add(new MockPpmCorrectionParameter());
@@ -151,6 +157,7 @@ namespace Brimeto.Ssi.Driver.MockTotalStation
                 _interfaces.Add(new MockTracking(this));
                 _interfaces.Add(new MockIdleAngles(this));
                 _interfaces.Add(new MockIdleData(this));
+                _interfaces.Add(new MockHorizontalAngleAdjustment(this));
                 _interfaces.Add(new MockServo(this));
                 _interfaces.Add(new MockFace(this));
                 _interfaces.Add(new MockSearch(this));

@@ -1,7 +1,8 @@
 // Stand-in for the SSI mock total-station driver: the simulated camera looking through the telescope.
 // Its images are plain grey frames (Bgr32) of the size asked (there is no picture of the site to show), with
-// the camera model of a coaxial camera and the slope distance the telescope's line of sight meets on
-// the simulated site; video streams such frames, a panorama takes one frame per direction of its frame.
+// the camera that took them, the camera model of a coaxial camera and the slope distance the telescope's
+// line of sight meets on the simulated site; video streams such frames, a panorama takes one frame per
+// direction of its frame.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -22,6 +23,7 @@ using Brimeto.Ssi.Interfaces.Vision.Image;
 using Brimeto.Ssi.Interfaces.Vision.Panorama;
 using Brimeto.Ssi.Interfaces.Vision.Property;
 using Brimeto.Ssi.Interfaces.Vision.Video;
+using Brimeto.Vce.Geometry;
 
 namespace Brimeto.Ssi.Driver.MockTotalStation
 {
@@ -44,7 +46,20 @@ namespace Brimeto.Ssi.Driver.MockTotalStation
 
     internal class MockTelescopeToInstrument : ExtrinsicTelescopeRelativeToInstrumentProperty, IImagePropertyExtrinsicTelescopeRelativeToInstrument
     {
-        public MockTelescopeToInstrument(SphericalAngles readings) : base(0, 0, 0, 0, readings.VerticalAngle, readings.HorizontalAngle, 0) { }
+        public MockTelescopeToInstrument(SphericalAngles readings) : this(Rotation(readings)) { }
+
+        private MockTelescopeToInstrument(BiVector3D rotation) : base(0, 0, 0, rotation.f, rotation.g, rotation.h, 0) { }
+
+        /// <summary>
+        /// The telescope's rotation from level along +Y, as the spatial image provider builds it from the
+        /// readings: raised from the horizon about X, turned clockwise by the horizontal reading about Z.
+        /// </summary>
+        private static BiVector3D Rotation(SphericalAngles readings)
+        {
+            var upward = new Spinor3D(new BiVector3D(Math.PI / 2 - readings.VerticalAngle, 0, 0));
+            var left = new Spinor3D(new BiVector3D(0, 0, -readings.HorizontalAngle));
+            return (upward & left).GetAngle();
+        }
     }
 
     internal class MockEdmToTelescope : ExtrinsicEdmRelativeToTelescopeProperty, IImagePropertyExtrinsicEdmRelativeToTelescope
@@ -55,6 +70,11 @@ namespace Brimeto.Ssi.Driver.MockTotalStation
     internal class MockCameraSpecs : CameraProperty, IImagePropertyCameraSpecs
     {
         public MockCameraSpecs() : base(MockCamera.PixelSize) { }
+    }
+
+    internal class MockCameraId : ICameraImagePropertyCameraId
+    {
+        public int ID { get; set; }
     }
 
     internal class MockSlopeDistance : IImagePropertySlopeDistance
@@ -68,7 +88,7 @@ namespace Brimeto.Ssi.Driver.MockTotalStation
         private readonly Dictionary<ImagingPropertyType, IImagingProperty> _properties = new Dictionary<ImagingPropertyType, IImagingProperty>();
         private readonly byte[] _frame;
 
-        public MockImage(MockTotalStationSensor sensor, CaptureType captureType, Resolution resolution, int brightness)
+        public MockImage(MockTotalStationSensor sensor, CameraInformation camera, CaptureType captureType, Resolution resolution, int brightness)
         {
             CaptureType = captureType;
             var readings = sensor.Readings;
@@ -80,6 +100,7 @@ namespace Brimeto.Ssi.Driver.MockTotalStation
             _properties[ImagingPropertyType.TelescopeRelativeToInstrument] = new MockTelescopeToInstrument(readings);
             _properties[ImagingPropertyType.EdmRelativeToTelescope] = new MockEdmToTelescope();
             _properties[ImagingPropertyType.CameraSpecs] = new MockCameraSpecs();
+            _properties[ImagingPropertyType.CameraID] = new MockCameraId { ID = (int)camera };
             double distance = MockSite.Cast(sensor.HorizontalAngle, sensor.VerticalAngle, out _);
             if (!double.IsNaN(distance))
             {
@@ -151,7 +172,9 @@ namespace Brimeto.Ssi.Driver.MockTotalStation
         {
             switch (frameType)
             {
+                // A planar frame is spanned by two opposite corners, as a rectangular one is.
                 case FrameType.Rectangular:
+                case FrameType.Planar:
                     return new FrameRectangular(0.0, Math.PI);
                 case FrameType.Full:
                 case FrameType.FullDome:
@@ -170,14 +193,18 @@ namespace Brimeto.Ssi.Driver.MockTotalStation
     {
         private readonly CaptureParameterType[] _types;
 
-        protected MockFeature(MockTotalStationSensor sensor, CameraFeatureType featureType, params CaptureParameterType[] types)
+        protected MockFeature(MockTotalStationSensor sensor, CameraInformation camera, CameraFeatureType featureType, params CaptureParameterType[] types)
         {
             Sensor = sensor;
+            Camera = camera;
             FeatureType = featureType;
             _types = types;
         }
 
         protected MockTotalStationSensor Sensor { get; }
+
+        /// <summary>The camera the feature belongs to, which its images name.</summary>
+        protected CameraInformation Camera { get; }
 
         public CameraFeatureType FeatureType { get; }
 
@@ -201,14 +228,14 @@ namespace Brimeto.Ssi.Driver.MockTotalStation
         protected MockImage Take(CaptureType captureType, CaptureParameterType resolution)
         {
             Sensor.CheckConnected();
-            return new MockImage(Sensor, captureType, MockParameter.Find(Parameters, resolution).Resolution, MockParameter.Find(Parameters, CaptureParameterType.Brightness).Brightness);
+            return new MockImage(Sensor, Camera, captureType, MockParameter.Find(Parameters, resolution).Resolution, MockParameter.Find(Parameters, CaptureParameterType.Brightness).Brightness);
         }
     }
 
     internal class MockImageFeature : MockFeature, ICameraFeatureImage
     {
-        public MockImageFeature(MockTotalStationSensor sensor)
-            : base(sensor, CameraFeatureType.Image, CaptureParameterType.Brightness, CaptureParameterType.Sharpness, CaptureParameterType.WhiteBalance, CaptureParameterType.ImageResolution)
+        public MockImageFeature(MockTotalStationSensor sensor, CameraInformation camera)
+            : base(sensor, camera, CameraFeatureType.Image, CaptureParameterType.Brightness, CaptureParameterType.Sharpness, CaptureParameterType.WhiteBalance, CaptureParameterType.ImageResolution)
         {
         }
 
@@ -225,8 +252,8 @@ namespace Brimeto.Ssi.Driver.MockTotalStation
         private readonly object _sync = new object();
         private MockStream _stream;
 
-        public MockVideoFeature(MockTotalStationSensor sensor)
-            : base(sensor, CameraFeatureType.Video, CaptureParameterType.Brightness, CaptureParameterType.Sharpness, CaptureParameterType.WhiteBalance,
+        public MockVideoFeature(MockTotalStationSensor sensor, CameraInformation camera)
+            : base(sensor, camera, CameraFeatureType.Video, CaptureParameterType.Brightness, CaptureParameterType.Sharpness, CaptureParameterType.WhiteBalance,
                    CaptureParameterType.VideoResolution, CaptureParameterType.DigitalZoom, CaptureParameterType.VideoQuality, CaptureParameterType.VideoFrameRate)
         {
         }
@@ -283,8 +310,8 @@ namespace Brimeto.Ssi.Driver.MockTotalStation
         private const double SecondsPerImage = 0.05;
         private volatile bool _stop;
 
-        public MockPanoramaFeature(MockTotalStationSensor sensor)
-            : base(sensor, CameraFeatureType.Panoramic, CaptureParameterType.Brightness, CaptureParameterType.Sharpness, CaptureParameterType.WhiteBalance,
+        public MockPanoramaFeature(MockTotalStationSensor sensor, CameraInformation camera)
+            : base(sensor, camera, CameraFeatureType.Panoramic, CaptureParameterType.Brightness, CaptureParameterType.Sharpness, CaptureParameterType.WhiteBalance,
                    CaptureParameterType.Frame, CaptureParameterType.PanoramaOverlap, CaptureParameterType.PanoramaExposureMode)
         {
         }
@@ -307,15 +334,16 @@ namespace Brimeto.Ssi.Driver.MockTotalStation
             var directions = Directions(parameters);
             SetParameter(parameters);
             _stop = false;
+            SetState(PanoramaState.Started);
             SetState(PanoramaState.Busy);
             for (int i = 0; i < directions.Count && !_stop; i++)
             {
-                Sensor.Aim(directions[i]);
+                Sensor.Point(directions[i].HorizontalAngle, directions[i].VerticalAngle);
                 Thread.Sleep((int)(SecondsPerImage * 1000));
                 PanoramaImage?.Invoke(this, new PanoramaUpdateEventArgs(Take(CaptureType.VideoAndPanoramic, CaptureParameterType.ImageResolution)));
                 PanoramaStatusUpdate?.Invoke(this, new PanoramaStatusUpdateEventArgs(new MockPanoramaEstimate { ImagesTotal = directions.Count, ImagesCompleted = i + 1, TimeEstimate = Estimate(directions.Count, i + 1) }));
             }
-            SetState(PanoramaState.DataEmpty);
+            SetState(PanoramaState.Normal);
         }
 
         public void StopPanorama() => _stop = true;
@@ -323,7 +351,7 @@ namespace Brimeto.Ssi.Driver.MockTotalStation
         private static TimeEstimate Estimate(int total, int done)
             => new TimeEstimate(TimeSpan.FromSeconds(done * SecondsPerImage), TimeSpan.FromSeconds((total - done) * SecondsPerImage), TimeSpan.FromSeconds(total * SecondsPerImage));
 
-        /// <summary>The face-1 directions of the frames, row by row.</summary>
+        /// <summary>The face-1 circle readings of the frames' directions, row by row.</summary>
         private static List<SphericalAngles> Directions(IEnumerable<IPanoramicCaptureParameter> parameters)
         {
             var frame = MockParameter.Find(parameters, CaptureParameterType.Frame).Frame ?? new FrameFull(0.0, MockScanner.VerticalLimit);
@@ -430,10 +458,10 @@ namespace Brimeto.Ssi.Driver.MockTotalStation
 
         private readonly ICameraFeature[] _features;
 
-        public MockCamera(MockTotalStationSensor sensor)
-            : base(CameraInformation.Standard)
+        public MockCamera(MockTotalStationSensor sensor, CameraInformation camera)
+            : base(camera)
         {
-            _features = new ICameraFeature[] { new MockImageFeature(sensor), new MockVideoFeature(sensor), new MockPanoramaFeature(sensor), new MockFocusFeature(sensor) };
+            _features = new ICameraFeature[] { new MockImageFeature(sensor, camera), new MockVideoFeature(sensor, camera), new MockPanoramaFeature(sensor, camera), new MockFocusFeature(sensor) };
         }
 
         /// <summary>The camera model is given with each image rather than for the camera.</summary>
@@ -444,23 +472,25 @@ namespace Brimeto.Ssi.Driver.MockTotalStation
         public void StopVideo() => _features.OfType<MockVideoFeature>().First().StopVideo();
     }
 
+    /// <summary>The telescope camera, under the names the program asks for it: the standard camera and the scan screen's two panorama cameras.</summary>
     internal class MockVision : ISsiVision, IDisposable
     {
-        private readonly MockCamera _camera;
+        private readonly MockCamera[] _cameras;
 
         public MockVision(MockTotalStationSensor sensor)
         {
-            _camera = new MockCamera(sensor);
+            _cameras = new[] { CameraInformation.Standard, CameraInformation.CameraInformation2, CameraInformation.CameraInformation3 }
+                .Select(camera => new MockCamera(sensor, camera)).ToArray();
         }
 
         public InterfaceType InterfaceType => InterfaceTypeVision.Vision;
 
-        public IEnumerable<CameraInformation> ListAvailableCameras() => new[] { CameraInformation.Standard };
+        public IEnumerable<CameraInformation> ListAvailableCameras() => _cameras.Select(c => c.CameraInformation);
 
-        public bool HasCamera(CameraInformation cameraInformation) => cameraInformation == CameraInformation.Standard;
+        public bool HasCamera(CameraInformation cameraInformation) => GetCamera(cameraInformation) != null;
 
         /// <summary>The camera, or null for a camera the mock does not have.</summary>
-        public ICamera GetCamera(CameraInformation cameraId) => HasCamera(cameraId) ? _camera : null;
+        public ICamera GetCamera(CameraInformation cameraId) => _cameras.FirstOrDefault(c => c.CameraInformation == cameraId);
 
         /// <summary>The mock sends raw frames: there is no H.264 video to decode.</summary>
         public Stream DecodeH264Frame(byte[] h264buffer, int width, int height) => DecodeH264Frame(h264buffer, width, height, out _);
@@ -470,6 +500,12 @@ namespace Brimeto.Ssi.Driver.MockTotalStation
             throw new OperationNotSupportedException("The mock camera sends no H.264 video.");
         }
 
-        public void Dispose() => _camera.StopVideo();
+        public void Dispose()
+        {
+            foreach (var camera in _cameras)
+            {
+                camera.StopVideo();
+            }
+        }
     }
 }

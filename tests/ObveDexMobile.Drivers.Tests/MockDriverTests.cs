@@ -33,20 +33,20 @@ namespace ObveDexMobile.Drivers.Tests
             return ts;
         }
 
-        /// <summary>The face-1 readings the mock gives for a point of its site.</summary>
-        internal static void Direction(Coordinate p, out double ha, out double va, out double sd)
+        /// <summary>The face-1 readings the mock gives for a point of its site, its circle's zero at the azimuth given.</summary>
+        internal static void Direction(Coordinate p, out double ha, out double va, out double sd, double orientation = MockOrientation)
         {
             double dn = p.N - MockStation.N, de = p.E - MockStation.E, dz = p.Z - MockStation.Z;
             double hd = Math.Sqrt(dn * dn + de * de);
-            ha = Angle.Normalization(Math.Atan2(de, dn) - MockOrientation);
+            ha = Angle.Normalization(Math.Atan2(de, dn) - orientation);
             va = Math.Atan2(hd, dz);
             sd = Math.Sqrt(hd * hd + dz * dz);
         }
 
         /// <summary>Turns to a prism and takes one accurate measurement through SensorDataTS.</summary>
-        internal static TSControl.TMeasureDistData MeasurePrism(SensorDataTS data, Coordinate prism)
+        internal static TSControl.TMeasureDistData MeasurePrism(SensorDataTS data, Coordinate prism, double orientation = MockOrientation)
         {
-            Direction(prism, out double ha, out double va, out _);
+            Direction(prism, out double ha, out double va, out _, orientation);
             // Aimed a little off: the instrument finds the prism itself.
             Assert.True(data.TurnTo((Angle)(ha + 0.002), (Angle)(va - 0.001), true, false, null));
             using var done = new ManualResetEventSlim();

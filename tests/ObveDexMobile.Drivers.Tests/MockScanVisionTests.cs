@@ -67,7 +67,7 @@ namespace ObveDexMobile.Drivers.Tests
                     Assert.Equal(1040.0, north, 6);
                     Assert.InRange(height, 100.0, 106.0);
                 }
-                Assert.Equal(new[] { ScanState.Initialize, ScanState.Scanning, ScanState.None }, listener.States);
+                Assert.Equal(new[] { ScanState.Started, ScanState.Scanning, ScanState.Normal }, listener.States);
             }
             finally
             {

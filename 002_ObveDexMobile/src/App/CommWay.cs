@@ -10,8 +10,8 @@ namespace ObveDex.Mobile.App
         Normal = Same,
         Null = Same,
         Off = Same,
-        /// <summary>モジュール（RS-232C）で通信</summary>
-        ModuleRS232,
+        /// <summary>TSをモジュールとして通信（SiteMeasureはブリメトのTSをSSIでモジュールとして接続するので、接続した器械と同じ）</summary>
+        ModuleRS232 = Same,
         Bluetooth,
         BluetoothAppToTS,
         File,

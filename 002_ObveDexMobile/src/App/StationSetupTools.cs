@@ -36,8 +36,9 @@ namespace ObveDex.Mobile.App
             DebugPrmIO debugPrmIO = new DebugPrmIO();
             debugPrmIO.Read();
 
-            // The instrument angle is touched only for the normal setup method over the module
-            // RS232 link. Every other setting counts as success.
+            // The instrument angle is touched only for the normal setup method with the total
+            // station connected as a module, as SiteMeasure connects it. Every other setting counts
+            // as success.
             if (debugPrmIO.StationSetupWay == StationSetupWay.Normal
               && debugPrmIO.CommWay == CommWay.ModuleRS232)  // Total station set to MODULE
             {

@@ -2360,9 +2360,6 @@ namespace ObveDex.Mobile.Communications
                 //モーメント計測用
                 m_StartTick = System.Environment.TickCount;
 
-                this.m_VA = va;
-                this.m_HA = ha;
-
                 //プリズム定数を使ったslope距離を現在の測定データとして保持しておく
                 Distance buff = currentMsrDataField.SD;
 

@@ -1,4 +1,5 @@
 using System.Runtime.CompilerServices;
 
-// The unit tests reach the internal DXF reader classes.
+// The unit tests reach the internal DXF reader classes, the instrument tests the station setup tools.
 [assembly: InternalsVisibleTo("ObveDexMobile.Tests")]
+[assembly: InternalsVisibleTo("ObveDexMobile.Drivers.Tests")]
