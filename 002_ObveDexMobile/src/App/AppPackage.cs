@@ -127,10 +127,10 @@ namespace ObveDex.Mobile.App
         /// 開発用Ri搭載調査.
         /// </summary>
         Dev_TS_Ri = 28,
-        JobRoadSelect = 29,
+        JobRoadSelect = Road,
         Master = 30,
         TSOffset = 31,
-        USBOUT = 32,
+        USBOUT = Output,
         UtilityIntersectionCalc = 33,
         UtilityOptBellerioWorld = 34,
     }

@@ -22,8 +22,8 @@ namespace ObveDex.Mobile.App
       /// </summary>
       Dislay = 0,
       Serial,
-      BasicSetting,
-      EditMeasureItem,
+      BasicSetting = Serial,
+      EditMeasureItem = Dislay,
     }
     #endregion
     /// <summary>

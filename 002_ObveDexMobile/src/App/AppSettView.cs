@@ -868,8 +868,8 @@ namespace ObveDex.Mobile.App
 			/// [スクリーン方向設定]View
 			/// </summary>
 			ScreenOriationSettings,
-			InitStation,
-			SurveySurveyCommonSettings,
+			InitStation = Install,
+			SurveySurveyCommonSettings = Surface,
 		};
 
 		/// <summary>

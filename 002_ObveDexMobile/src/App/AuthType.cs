@@ -14,8 +14,8 @@ namespace ObveDex.Mobile.App
         /// </summary>
         Auth_AWS,
         AuthNone,
-        Authorization,
-        Certification,
-        Feature,
+        Authorization = Auth_PassCode,
+        Certification = Auth_PassCode,
+        Feature = Auth_AWS,
     }
 }

@@ -318,10 +318,10 @@ namespace ObveDex.Mobile.App
             Background = BackGround,
             VisibleBackGround = BackGround,
             Deselect,
-            FindingDetails,
-            Kiritsuke,
-            RotateHojo,
-            ScaleDispName,
+            FindingDetails = Detail,
+            Kiritsuke = XSection,
+            RotateHojo = Rotate,
+            ScaleDispName = Scale,
         }
 
         /// <summary>

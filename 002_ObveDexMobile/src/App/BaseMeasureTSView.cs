@@ -262,15 +262,15 @@ namespace ObveDex.Mobile.App
             /// 方向指示
             /// </summary>
             TurnTo,
-            HeightSet,
-            LocalStationSetup,
             None,
             RecordStation,
-            Reset,
-            SetHermitAngle0,
-            SurveySurfaceCommonSetting,
-            SurveySurfaceInitialSetting,
             Twist0,
+            HeightSet = DiplayItem,
+            LocalStationSetup = Serial,
+            Reset = PreMeasure,
+            SetHermitAngle0 = HA0Set,
+            SurveySurfaceCommonSetting = DiplayItem,
+            SurveySurfaceInitialSetting = PreMeasure,
         }
         #endregion
 

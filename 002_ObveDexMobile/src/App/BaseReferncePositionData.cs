@@ -19,11 +19,11 @@ namespace ObveDex.Mobile.App
 			Coordinate,
 			KeyIn,
 			Marker,
-			NEZ,
 			NO,
 			NoConvert,
 			Wgs84,
-			XY,
+			NEZ = Survey,
+			XY = SelectFromDB,
 		}
 
 		/// <summary>

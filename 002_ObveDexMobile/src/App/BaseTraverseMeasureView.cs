@@ -404,15 +404,15 @@ namespace ObveDex.Mobile.App
             ToResults,
             MeasurementResults = ToResults,
             Result = ToResults,
-            AutoSet,
-            AutoSetStop,
-            AutomaticChoice,
-            Distance,
-            Dual,
             Dummy,
-            HAngle,
-            ListView,
             Measurement,
+            AutoSet = AutoModeON,
+            AutoSetStop = AutoModeOff,
+            AutomaticChoice = AutoModeON,
+            Distance = HA0Set,
+            Dual = Flip,
+            HAngle = HA0Set,
+            ListView = ToResults,
         }
 
         public enum PopupMenuItem

@@ -368,7 +368,7 @@ namespace ObveDex.Mobile.App
         public enum OptionMenuItem
         {
             RoadSelect,     //道路選択
-            Read_File,
+            Read_File = RoadSelect,
             Unknown,
         }
         #endregion

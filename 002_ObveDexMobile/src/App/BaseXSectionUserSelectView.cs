@@ -491,7 +491,7 @@ namespace ObveDex.Mobile.App
         public enum OptionMenuItem
         {
             RoadSelect,     //道路選択
-            Read_File,
+            Read_File = RoadSelect,
             Unknown,
         }
 
@@ -519,7 +519,7 @@ namespace ObveDex.Mobile.App
             Measure,        //横断測定
             measure = Measure,
             Unknown,
-            edit,
+            edit = Select,
         }
         #endregion
     }

@@ -432,9 +432,9 @@ namespace ObveDex.Mobile.App
             CoordTransformation = 7,
             Coord = 8,
             Gnss = 9,
-            JobManager = 10,
+            JobManager = JobSelect,
             RawData = 11,
-            SaveRawDataSelect = 12,
+            SaveRawDataSelect = CoordTransformation,
         };
 
         /// <param name="dataCenter">データセンタークラス</param>
@@ -1199,7 +1199,7 @@ namespace ObveDex.Mobile.App
         {
             RecordRawData,
             StationSetup,
-            Survey,
+            Survey = RecordRawData,
         }
 
         private DataCenter DataCenter { get; set; }

@@ -34,9 +34,9 @@ namespace ObveDex.Mobile.App
         L1,
         L2,
         L5,
-        Brimeto,
         BrimetoLSR,
         LS_WPF,
         ObveDex,
+        Brimeto = TSMotor,
     }
 }

@@ -150,8 +150,8 @@ namespace ObveDex.Mobile.App
         {
             InstrumentCoord,
             CurrentPosition,
-            BasePosi,
-            WorkingCoordinate,
+            BasePosi = InstrumentCoord,
+            WorkingCoordinate = CurrentPosition,
         }
 
         public static string TabName

@@ -45,7 +45,7 @@ namespace ObveDex.Mobile.App
             USER_INPUT = UserData,
             RegionData,
             REGIO_MAP = RegionData,
-            ROAD_XSECT,
+            ROAD_XSECT = ControlData,
         }
         public DataEditFormCtrlSubMenuView(DataCenter dataCenter)
         {

@@ -22,7 +22,7 @@ namespace ObveDex.Mobile.App
             Scanner,
             Scan = Scanner,
             Surface,
-            Point,
+            Point = BasicMeasure,
         };
 
         #region Constructor

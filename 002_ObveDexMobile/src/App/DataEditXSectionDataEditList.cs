@@ -628,9 +628,9 @@ namespace ObveDex.Mobile.App
             XSEC_CoordData,// 座標データ
             XSEC_RoadData,// 路線データ
             XSEC_WLData,// 水準点データ
-            XSectionData,
-            XSectionMng,
-            XSectionWidth,
+            XSectionData = XSEC_CoordData,
+            XSectionMng = XSEC_RoadData,
+            XSectionWidth = XSEC_WLData,
         }
         #endregion
 

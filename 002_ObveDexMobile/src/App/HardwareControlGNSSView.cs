@@ -63,10 +63,10 @@ namespace ObveDex.Mobile.App
             /// TMMライセンス
             /// </summary>
             TMMLicense,
-            MeasuringBasePrm,
-            RTKBaseReferencePosition,
-            RTKRoverRadioSetting,
-            SurveyParameter,
+            MeasuringBasePrm = GNSSBasePrm,
+            RTKBaseReferencePosition = Antenna,
+            RTKRoverRadioSetting = SkyPlot,
+            SurveyParameter = GNSSRoverPrm,
         }
 
         /// <summary>

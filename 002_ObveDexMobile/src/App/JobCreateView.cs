@@ -348,7 +348,7 @@ namespace ObveDex.Mobile.App
         {
             /// <summary>設定（設定画面に遷移しなおす）</summary>
             Settings,
-            Read_File,
+            Read_File = Settings,
             Unknown,
         }
 
@@ -358,7 +358,7 @@ namespace ObveDex.Mobile.App
             /// <summary>保存場所～カレントまでのフォルダを開く</summary>
             ReadFolder,
             Unknown,
-            f_read_file,
+            f_read_file = ReadFolder,
         }
 
 

@@ -89,7 +89,7 @@ namespace ObveDex.Mobile.App
         {
             CurrentJob,
             ControlJob,
-            Select,
+            Select = CurrentJob,
         }
 
         private enum CurrentobType

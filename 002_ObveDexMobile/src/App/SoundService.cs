@@ -26,8 +26,7 @@ namespace ObveDex.Mobile.App
   {
    if (commonSound != Sound.CommonSound.NonSound)
    {
-    // NonSound is filtered out above. A value that has no case below still gives null, and the
-    // using block then throws on Play.
+    // NonSound is filtered out above; every other value has its sound below.
     using (var soundPlayer = CommonSoundToByteArray(commonSound))
     {
      soundPlayer.Play(); 
@@ -51,8 +50,8 @@ namespace ObveDex.Mobile.App
   }
 
   /// <summary>
-  /// Despite the name, this returns a SoundPlayer built on the resource stream. Every value without
-  /// a case returns null, so callers must not pass one.
+  /// Despite the name, this returns a SoundPlayer built on the resource stream. Only NonSound has
+  /// no case and returns null, so callers must not pass it.
   /// </summary>
   private static System.Media.SoundPlayer CommonSoundToByteArray(Sound.CommonSound commonSound)
   {
@@ -102,6 +101,12 @@ namespace ObveDex.Mobile.App
      return new System.Media.SoundPlayer(Resources.Decision);
     case Sound.CommonSound.TiltError:
      return new System.Media.SoundPlayer(Resources.tilterr);
+    case Sound.CommonSound.Coarse:
+     return new System.Media.SoundPlayer(Resources.Fail);
+    case Sound.CommonSound.Caution:
+     return new System.Media.SoundPlayer(Resources.Attention);
+    case Sound.CommonSound.CommConnecting:
+     return new System.Media.SoundPlayer(Resources.SKY_cnt);
     case Sound.CommonSound.Success:
      return new System.Media.SoundPlayer(Resources.Success);
     default:

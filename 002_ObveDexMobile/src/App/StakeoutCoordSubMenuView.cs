@@ -32,7 +32,7 @@ namespace ObveDex.Mobile.App
             /// 一覧
             /// </summary>
             CoordList = 1,
-            SelectReferenceCoordinate = 2,
+            SelectReferenceCoordinate = CoordPoint,
         }
 
         #endregion

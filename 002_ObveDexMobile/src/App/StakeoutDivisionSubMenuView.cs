@@ -48,7 +48,7 @@ namespace ObveDex.Mobile.App
             Circle,
             /// <summary>分割曲</summary>
             Curve,
-            Arc,
+            Arc = Circle,
         }
 
         /// <summary>

@@ -77,8 +77,8 @@ namespace ObveDex.Mobile.App
             /// Survey
             /// </summary>
             Survey,
-            LineOffset,
-            XYOffset,
+            LineOffset = Survey,
+            XYOffset = SelectFromDB,
         }
     }
 }

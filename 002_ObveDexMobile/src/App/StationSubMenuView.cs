@@ -59,7 +59,7 @@ namespace ObveDex.Mobile.App
             /// TSから器械点設定
             /// </summary>
             GetStationInfoFromTS,
-            StationSettings,
+            StationSettings = GetStationInfoFromTS,
         }
         #endregion//クラス変数
 

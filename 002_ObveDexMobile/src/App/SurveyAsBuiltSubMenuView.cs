@@ -23,8 +23,8 @@ namespace ObveDex.Mobile.App
 			/// 延長延長変更点サーベイ
 			/// </summary>
 			RoadRef = 1,
-			Cross_section = 2,
-			Satakeout = 3,
+			Cross_section = WidthStake,
+			Satakeout = RoadRef,
 		}
 		#endregion NESTED ENUMERATION MEMBERS
 

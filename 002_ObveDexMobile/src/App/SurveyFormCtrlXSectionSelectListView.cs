@@ -35,7 +35,7 @@ namespace ObveDex.Mobile.App
             SelectXS,
             ShowAll,
             Sort,
-            Station,
+            Station = RoadSelect,
         }
 
         /// <summary>

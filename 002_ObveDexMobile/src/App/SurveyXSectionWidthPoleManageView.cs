@@ -16,7 +16,7 @@ namespace ObveDex.Mobile.App
             StationSetup,
             Pole,
             PoleLine = Pole,
-            Return,
+            Return = Next,
         }
         public SurveyXSectionWidthPoleManageView(DataCenter dataCenter, BaseLogicData data, bool flag, bool addOptionMenu)
             : base(dataCenter, data, flag)

@@ -57,7 +57,7 @@ namespace ObveDex.Mobile.App
 		/// Stored through RegistryMgr as an enum, so renaming or reordering members can change how
 		/// existing stored values map back.
 		/// </summary>
-		public enum ServiceType { TCC, Connect, Device, BluetoothSyncFiles, FileServer, SynchroFAJob }
+		public enum ServiceType { TCC, Connect, Device, BluetoothSyncFiles = Device, FileServer = Connect, SynchroFAJob = TCC }
 		#endregion
 
 		#region reg path

@@ -289,7 +289,7 @@ namespace ObveDex.Mobile.App
             Search,
             Detail,
             BluetoothAddress,
-            BluetoothMainPassword,
+            BluetoothMainPassword = Detail,
         }
 
         #endregion

@@ -443,8 +443,8 @@ namespace ObveDex.Mobile.App
             Manual,
             Check,
             Record,
-            Auto,
-            OneDetail,
+            Auto = Record,
+            OneDetail = Record,
         }
 
         /// <summary>

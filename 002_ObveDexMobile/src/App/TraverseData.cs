@@ -74,7 +74,7 @@ namespace ObveDex.Mobile.App
             ON = ALL,
             Half,
             Auto,
-            NotSet,
+            NotSet = OFF,
         }
 
         public enum MeasureMode

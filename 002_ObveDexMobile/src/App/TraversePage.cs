@@ -23,16 +23,16 @@ namespace ObveDex.Mobile.App
         , AutoHalf
         , Half = AutoHalf
         , Parameter
-        , AutoMeasure
-        , ErrorPrism
         , ExtensionHori
-        , Inverse
-        , Kakutou
-        , List
         , ReMeasure
         , 自動測定2R結果画面
         , 自動測定Tro2R計算結果画面
         , 追随2R計算結果画面
+        , AutoMeasure = AutoHalf
+        , ErrorPrism = Flip
+        , Inverse = Results
+        , Kakutou = Kakusa
+        , List = Kakusa
     }
 
 }

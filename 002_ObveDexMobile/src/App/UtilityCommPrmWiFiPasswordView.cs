@@ -305,7 +305,7 @@ namespace ObveDex.Mobile.App
       /// <summary>初期化</summary>
       Initialize,
       Initalize = Initialize,
-      Display,
+      Display = Detail,
     }
     #endregion
 

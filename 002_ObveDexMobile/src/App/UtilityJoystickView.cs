@@ -137,7 +137,7 @@ namespace ObveDex.Mobile.App
         {
             InitPosition,Sttings,
             UtilityRotateInitSetting = InitPosition,
-            UtilityRotateCenterSetting,
+            UtilityRotateCenterSetting = Sttings,
         }
         public override List<SelectItemData> OptionMenuDatas {
             get {

@@ -117,14 +117,14 @@ namespace ObveDex.Mobile.Common
             Coarse,
             NonSound,
             Caution,
-            CommConnected,
             CommConnecting,
-            SignalSound,
-            SignalSoundErr8,
-            TiltAngle,
             Success,
             /// <summary>完了（Success と同じ音）</summary>
             Comp = Success,
+            CommConnected = TSC2_ConnectionCompleted,
+            SignalSound = TSC2_AutoLockON,
+            SignalSoundErr8 = TSC2_AutoLockOFF,
+            TiltAngle = Tilt,
         }
 
         /// <summary>

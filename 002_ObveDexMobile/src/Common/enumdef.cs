@@ -11,7 +11,7 @@ namespace ObveDex.Mobile.Common
     public enum PressureUnit { HechtPascal, MillimeterHg, InchHg }
     public enum HeightMeasurementType { TrueHeight, BottomNotch, Bottom = BottomNotch }
     public enum RightLeft { Right, Left }
-    public enum RecordType { None, Recored, Record = Recored, Use }
+    public enum RecordType { None, Recored, Record = Recored, Use = Recored }
     public enum StackDataType { Nomal, PointName }
     /// <summary>
     /// レイアウトタイプ
@@ -35,13 +35,13 @@ namespace ObveDex.Mobile.Common
         /// </summary>
         , SubMenu
         , Left
-        , Menu
         , NextStep
         , NormalSelect
         , NormalSelectStack
         , OnlyList
         , OnlyMenu
         , Right
+        , Menu = MainMenu
     }
     /// <summary>
     /// Normal is zero, so a default value means normal size.

@@ -101,7 +101,7 @@ namespace ObveDex.Mobile.Communications
 		TemperatureChanged = 0x0010
         ,
 		PressureChanged = 0x0020
-		, TiltIndex = 33
+		, TiltIndex = CorrectionTiltChanged
     }
 
     /// <summary>
@@ -133,24 +133,24 @@ namespace ObveDex.Mobile.Communications
         ,
         ResetMsr
         ,
-        StartMsr
+        TimeOutMsr
+        , AutoMsrDistStart
+        , Stopping
+        ,
+        StartMsr = StartNormalMsr
         , MsrDistStart = StartMsr
         , StartMeasuring = StartMsr
         ,
-        KeepMsr
-        ,
-        TimeOutMsr
-        , AutoMsrDistStart
-        , EndOfRemoteMeasure
-        , EventResult
-        , MeasureStopped
-        , MsrDistComplete
-        , PreMsrDistStart
-        , Result
-        , StopMeasured
-        , Stopped
-        , Stopping
-        , Success
+        KeepMsr = StartTrackingMsr
+        , PreMsrDistStart = StartTrackingMsr
+        , MsrDistComplete = GetDistData
+        , EndOfRemoteMeasure = GetDistData
+        , EventResult = GetDistData
+        , Result = GetDistData
+        , Success = GetDistData
+        , Stopped = StopMsr
+        , MeasureStopped = StopMsr
+        , StopMeasured = StopMsr
     }
 
     /// <summary>

@@ -3762,7 +3762,7 @@ namespace ObveDex.Mobile.Communications
 			OnValue = ON,
 			Auto_Corect,
 			Auto_Corect_Mesured,
-			None,
+			None = OFF,
 		}
 
 		public enum CorrectionValue
@@ -3920,11 +3920,11 @@ namespace ObveDex.Mobile.Communications
 			MSRING = ON,
 			Measuring = MSRING,
 			OnFocus,
-			Dist,
-			Idle,
-			MeasuringDist,
-			Single,
-			TraceDistMeasuring,
+			Dist = ON,
+			Idle = OFF,
+			MeasuringDist = ON,
+			Single = ON,
+			TraceDistMeasuring = ON,
 		}
 
 		public enum MsrMode
@@ -4052,11 +4052,11 @@ namespace ObveDex.Mobile.Communications
 			Disconnected,
 			Offline = Disconnected,
 			NotDefined,
-			DONE,
-			Open,
-			Ready,
-			TS_CONNECTING,
-			Tracking,
+			DONE = Connected,
+			Open = Connected,
+			Ready = Connected,
+			TS_CONNECTING = Connected,
+			Tracking = Connected,
 		}
 
 		public enum TConnectionType

@@ -36,7 +36,7 @@ namespace ObveDex.Mobile.DataExchange
         Adj,
         Dat,
         KOO,
-        Moss,
         Raw,
+        Moss = GNSS_Ledger,
     }
 }

@@ -378,6 +378,7 @@ namespace ObveDex.Mobile.Communications.TSControlDR
                 {
                     switch (eventBit)
                     {
+                        case MsrDistEventType.StartAccMsr:
                         case MsrDistEventType.StartMsr:
                         case MsrDistEventType.KeepMsr:
                         case MsrDistEventType.TimeOutMsr:

@@ -446,6 +446,7 @@ namespace MelteRex.Droid
                 {
                     switch (e.EventType)
                     {
+                        case MsrDistEventType.StartAccMsr:
                         case MsrDistEventType.MsrDistStart:
                         case MsrDistEventType.PreMsrDistStart:
                             Activity.RunOnUiThread(() => OnMsrControlsStateChange(false));
@@ -538,9 +539,10 @@ namespace MelteRex.Droid
 
                     ReinitializeViewPager(instance.MeasurePageList);
 
-                    // These four events change whether measuring is running, so the options menu
+                    // These five events change whether measuring is running, so the options menu
                     // is rebuilt to match.
                     if (e.EventType == MsrDistEventType.AutoMsrDistStart ||
+                        e.EventType == MsrDistEventType.StartAccMsr ||
                         e.EventType == MsrDistEventType.MsrDistStart ||
                         e.EventType == MsrDistEventType.PreMsrDistStart ||
                         e.EventType == MsrDistEventType.Stopped)

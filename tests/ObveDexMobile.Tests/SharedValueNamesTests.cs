@@ -1,0 +1,65 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using ObveDex.Mobile.App;
+using ObveDex.Mobile.App.Properties;
+using ObveDex.Mobile.Common;
+using ObveDex.Mobile.DBManager;
+using Xunit;
+
+namespace ObveDexMobile.Tests
+{
+    /// <summary>Values that the program's screens ask for under other names than the core gives them.</summary>
+    public class SharedValueNamesTests
+    {
+        // The settings live in the registration database: a new temporary file for this run.
+        static SharedValueNamesTests()
+        {
+            var path = Path.Combine(Path.GetTempPath(), $"valuenames_{Guid.NewGuid():N}.db");
+            var db = new DBConnection();
+            Assert.True(db.Create(path, DBConnection.DataBaseType.SQLight));
+            RegistryMgr.Initialize(db, path);
+        }
+
+        [Fact]
+        public void TheJobListServicesAreTheServicesTheJobListRuns()
+        {
+            var prm = new SynchroPrmIO();
+            prm.Read();
+            prm.TCCServerUrl = string.Empty;
+            prm.PathRootLocal = string.Empty;
+
+            // The job list screen's normal DB communication is the TCC service: it goes for the server, which is not set here.
+            prm.Service = SynchroPrmIO.ServiceType.SynchroFAJob;
+            prm.Write();
+            var job = new SynchroSyncJob();
+            Assert.False(job.DoWork());
+            Assert.Equal(Resources.SynchronizerMessage_NotUseNetwork, job.ErrorMessage);
+
+            // Its Bluetooth file sharing is the Device service: the Bluetooth listing runs and finds no files.
+            prm.Service = SynchroPrmIO.ServiceType.BluetoothSyncFiles;
+            prm.Write();
+            job = new SynchroSyncJob();
+            Assert.False(job.DoWork());
+            Assert.Equal(Resources.SynchronizerMessage_FaileSynchroFile, job.ErrorMessage);
+        }
+
+        [Fact]
+        public void PackageChecksUnderTheAddedNamesReadTheirPackages()
+        {
+            // USB output is the Output package: a pass-code mask with the Output bit grants it, one without refuses it.
+            var passCode = new AppPackageToolWithPasscode();
+            Assert.True(passCode.CheckPackage(0x10, AppPackage.USBOUT));
+            Assert.False(passCode.CheckPackage(0x01, AppPackage.USBOUT));
+
+            // Road select looks up the Road package's key; there is no licence here, so the check itself refuses.
+            var online = new AppPackageToolWithAWS("SiteMeasure");
+            var keys = (Dictionary<AppPackage, string>)typeof(AppPackageToolWithAWS)
+                .GetField("_PackageDict", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(online);
+            Assert.True(keys.TryGetValue(AppPackage.JobRoadSelect, out string key));
+            Assert.Equal(keys[AppPackage.Road], key);
+            Assert.False(online.CheckPackage(AppPackage.JobRoadSelect));
+        }
+    }
+}
