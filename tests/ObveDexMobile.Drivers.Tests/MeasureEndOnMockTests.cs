@@ -15,12 +15,7 @@ namespace ObveDexMobile.Drivers.Tests
         [Fact]
         public async Task AMeasurementRaisesTheStartTheDistanceAndTheStopThatTheScreensWaitFor()
         {
-            // Connected as MockDriverTests.ConnectMock connects it. Right after another model's timed-out connect
-            // (AnInstrumentThatDoesNotAnswerTimesOut) the first connect fails in its setup; the second goes through.
-            Assert.True(SensorManagerTS.InitDriver(null));
-            TSControl ts = Utility.SetMockInstance();
-            var link = new TSControl.TInitializeOrionInfo { bEnableInternal = true };
-            Assert.True(await ts.AutoConnect(link) || await ts.AutoConnect(link));
+            TSControl ts = await MockDriverTests.ConnectMock();
             try
             {
                 SensorDataTS data = ts.SensorData;

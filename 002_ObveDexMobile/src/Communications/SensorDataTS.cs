@@ -348,9 +348,11 @@ namespace ObveDex.Mobile.Communications
 
                 this.ConnectError = (int)ret;
 
-                // After a failed connect the sensor manager releases the device, so the next
-                // attempt starts from a clean state.
+                // After a failed connect the sensor manager releases the device and the command
+                // thread (which keeps the sensor it started with) ends, so the next attempt starts
+                // from a clean state.
                 SensorManagerCommon.DisconnectSensor();
+                CommandThread.Abort();
             }
             return false;
         }
