@@ -327,7 +327,7 @@ namespace ProjectSally.Ssi
                 else
                 {
                     ISsiFace face = sensor.GetInterface<ISsiFace>();
-                    // Any face other than FaceLeft is reported as a horizontal flip.
+                    // Face 2 (any face other than FaceLeft, which is face 1) is reported as a horizontal flip.
                     if (face.GetFace() != Brimeto.Ssi.Interfaces.TotalStation.InstrumentFace.FaceLeft)
                     {
                         return FlipType.Horizontal;

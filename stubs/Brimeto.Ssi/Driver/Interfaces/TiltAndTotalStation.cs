@@ -55,7 +55,7 @@ namespace Brimeto.Ssi.Interfaces.Tilt
 
 namespace Brimeto.Ssi.Interfaces.TotalStation
 {
-    public enum InstrumentFace { Face1, Face2, FaceLeft }
+    public enum InstrumentFace { Face1, Face2, FaceLeft = Face1 }
 
     public partial class IdleAnglesEventArgs : EventArgs
     {
