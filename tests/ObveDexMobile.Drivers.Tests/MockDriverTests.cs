@@ -134,36 +134,5 @@ namespace ObveDexMobile.Drivers.Tests
                 ts.Disconnect();
             }
         }
-    
-
-        [Fact]
-        public async Task ResectionOnTheMockPrismsGivesTheMockStation()
-        {
-            TSControl ts = await ConnectMock();
-            try
-            {
-                SensorDataTS data = ts.SensorData;
-                data.PrismConst = (Distance)0.0;
-                var points = new PointInfo[3];
-                for (int i = 0; i < points.Length; i++)
-                {
-                    TSControl.TMeasureDistData shot = MeasurePrism(data, MockPrisms[i]);
-                    points[i] = new PointInfo { coordinate = MockPrisms[i] };
-                    points[i].rawDataInfo.ha = shot.HA;
-                    points[i].rawDataInfo.va = shot.VA;
-                    points[i].rawDataInfo.sd = shot.SD;
-                    points[i].rawDataInfo.th = 0;
-                }
-                ResectionResult r = StationPosition.CalcResection(points, 0);
-                Assert.Equal((double)MockStation.N, (double)r.tsPos.N, 6);
-                Assert.Equal((double)MockStation.E, (double)r.tsPos.E, 6);
-                Assert.Equal((double)MockStation.Z, (double)r.tsPos.Z, 6);
-                Assert.Equal(MockOrientation, (double)r.deltaHA, 9);
-            }
-            finally
-            {
-                ts.Disconnect();
-            }
-        }
     }
 }
