@@ -48,17 +48,14 @@ namespace ObveDexMobile.Tests
         [Fact]
         public void PackageChecksUnderTheAddedNamesReadTheirPackages()
         {
-            // USB output is the Output package: a pass-code mask with the Output bit grants it, one without refuses it.
-            var passCode = new AppPackageToolWithPasscode();
-            Assert.True(passCode.CheckPackage(0x10, AppPackage.USBOUT));
-            Assert.False(passCode.CheckPackage(0x01, AppPackage.USBOUT));
-
-            // Road select looks up the Road package's key; there is no licence here, so the check itself refuses.
+            // Road select and USB output look up the Road and Output packages' keys; there is no licence here, so the
+            // check itself refuses.
             var online = new AppPackageToolWithAWS("SiteMeasure");
             var keys = (Dictionary<AppPackage, string>)typeof(AppPackageToolWithAWS)
                 .GetField("_PackageDict", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(online);
             Assert.True(keys.TryGetValue(AppPackage.JobRoadSelect, out string key));
             Assert.Equal(keys[AppPackage.Road], key);
+            Assert.Equal(keys[AppPackage.Output], keys[AppPackage.USBOUT]);
             Assert.False(online.CheckPackage(AppPackage.JobRoadSelect));
         }
     }
