@@ -62,6 +62,7 @@ namespace ObveDex.Mobile.Common
 		/// <para>Textブロックにて表示のみ行う、常に複数行の表示可能。</para>
 		/// </summary>
 		, Detail
+		, DetailItem = Detail
 		/// <summary>
 		/// 詳細（それぞれの詳細を上に表示）
 		/// <para>Textブロックにて表示のみ行う、常に複数行の表示可能。</para>
@@ -77,11 +78,13 @@ namespace ObveDex.Mobile.Common
 		/// 選択値を指定のリストから表示
 		/// </summary>
 		, Select
+		, ComboBox = Select
 		/// <summary>
 		/// 選択値表示でリスト押下時点でリストビューの表示
 		/// </summary>
 		, ListView
 		, List = ListView
+		, OkList = ListView
 		/// <summary>
 		/// コンテキストメニュー表示
 		/// </summary>
@@ -95,15 +98,18 @@ namespace ObveDex.Mobile.Common
 		/// </summary>
 		, Menu
 		, MenuItem = Menu
+		, Favorite = Menu
 		/// <summary>
 		/// (ON/OFF)風のメニューコンボボックス
 		/// </summary>
 		, MenuBool
+		, NumericSelectorBool = MenuBool
 		/// <summary>
 		/// リスト選択型のメニューコンボ
 		/// <para>Selectとちがい入力はできず選択を促すコンボボックスを表示する</para>
 		/// </summary>
 		, MenuSelect
+		, NumericSelector = MenuSelect
 		/// <summary>
 		/// メニューコンボの形式でテキストボックスを表示できるもの、選択メニューにすると編集不可な文字が表示可能。
 		/// </summary>
@@ -117,6 +123,7 @@ namespace ObveDex.Mobile.Common
 		/// RC測定値編集専用画面
 		/// </summary>
 		, Measure
+		, RawData = Measure
 		/// <summary>
 		/// チェックボックスコントロール
 		/// </summary>
@@ -137,29 +144,22 @@ namespace ObveDex.Mobile.Common
 		/// 選択値を指定のリストから表示
 		/// </summary>
 		, Angle
+		, SettingSlopeHeightAngle = Angle
 		/// <summary>
 		/// テキスト編集選択コントロール
 		/// </summary>
 		, EditBool
+		, TextDirectEdit = EditBool
 		/// <summary>
 		/// ユーザ名パスワード入力
 		/// </summary>
 		, EditPassword
 		, TextBoxPassword = EditPassword
 		, CircleSmallInfoItemOne
-		, ComboBox
 		, ComboDirectEdit
-		, DetailItem
 		, DetailItemText
-		, Favorite
-		, NumericSelector
-		, NumericSelectorBool
-		, OkList
-		, RawData
 		, SelectTextBox
 		, Sensor
-		, SettingSlopeHeightAngle
 		, TextBlock
-		, TextDirectEdit
 	}
 }
