@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Threading.Tasks;
 
 namespace ObveDex.Mobile.DataExchange
@@ -23,35 +22,7 @@ namespace ObveDex.Mobile.DataExchange
 
         public override void Export(DataExchangeParam param, DataStream stream)
         {
-            if (param == null || stream == null)
-                return;
-
-            StateMessage = ObveDex.Mobile.App.Properties.Resources.DataExchangeMessage_ExportCreateData;
-            ProgressReport(0, 10);
-
-            List<string> stringLine = new List<string>();
-            State state = new APARawState();
-            while (state != null)
-            {
-                List<string> stringList;
-                state = state.ExportExecute(this, param, out stringList);
-                stringLine.AddRange(stringList);
-                CheckCancel();
-            }
-
-            ProgressReport(10, 99);
-            double start = 10;
-            double delta = stringLine.Count == 0 ? 99 : (99 - start) / (double)stringLine.Count;
-
-            switch (stream.Type)
-            {
-                case StreamType.File:
-                    ExportFileMain(stream, stringLine, start, delta);
-                    break;
-                case StreamType.Serial:
-                    ExportSerialMain(stream, stringLine, start, delta, RESPONSE_TIMEOUT);
-                    break;
-            }
+            ExportStates(new APARawState(), param, stream, RESPONSE_TIMEOUT);
         }
     }
 }

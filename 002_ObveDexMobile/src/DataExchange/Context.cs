@@ -492,6 +492,49 @@ namespace ObveDex.Mobile.DataExchange
         }
 
         /// <summary>
+        /// 入力モジュールを順次取得し、ファイルへ、またはシリアルへ(1行ごとに応答を responseTimeout まで待って)出力する
+        /// </summary>
+        /// <param name="state">最初のStateインスタンス</param>
+        /// <param name="param"></param>
+        /// <param name="stream">出力先データストリーム</param>
+        /// <param name="responseTimeout">シリアル出力の応答待ち時間</param>
+        protected void ExportStates(State state, DataExchangeParam param, DataStream stream, int responseTimeout)
+        {
+            if (param == null || stream == null)
+                return;
+
+            StateMessage = Resources.DataExchangeMessage_ExportCreateData;
+            ProgressReport(0, 10);
+
+            List<string> stringLine = new List<string>();
+            while (state != null)
+            {
+                List<string> stringList;
+                state = state.ExportExecute(this, param, out stringList);
+                stringLine.AddRange(stringList);
+                CheckCancel();
+            }
+
+            ProgressReport(10, 99);
+            double start = 10;
+            // Progress from 10 to 99 is split evenly over the lines; with 100 lines each line adds
+            // 0.89.
+            double delta = stringLine.Count == 0 ? 99 : (99 - start) / (double)stringLine.Count;
+
+            switch (stream.Type)
+            {
+                case StreamType.File:
+                    ExportFileMain(stream, stringLine, start, delta);
+                    break;
+                case StreamType.Serial:
+                    // The serial path waits up to responseTimeout for each response; the file
+                    // path has no timeout.
+                    ExportSerialMain(stream, stringLine, start, delta, responseTimeout);
+                    break;
+            }
+        }
+
+        /// <summary>
         /// ファイル出力
         /// </summary>
         /// <param name="stream"></param>
