@@ -73,6 +73,9 @@ namespace MelteRex.Droid
         {
             this.InitializeComponent();
 
+            // The toggle is the same one the status bar's vision icon runs.
+            this.VisonToggleCommand = new SyncCommand(() => this.OnVisionMenuClick(this, EventArgs.Empty));
+
             // The fragment is its own binding source, so the IsShowVision and ContentListHeight
             // change events reach the XAML.
             this.MainGrid.DataContext = this;
