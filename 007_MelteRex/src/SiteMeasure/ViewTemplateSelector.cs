@@ -91,6 +91,11 @@ namespace SiteMeasure
               return this.DetailSmallTemplate;
             return this.DetailTemplate;
 
+        // A coordinate row shows its label, the chosen point's name (TextData, written by SetData)
+        // and the "more" image.
+        case ObveDex.Mobile.Common.ViewControlType.Coordinate:
+          return this.DetailTemplate;
+
         case ObveDex.Mobile.Common.ViewControlType.ComboBox:
         case ObveDex.Mobile.Common.ViewControlType.NumericSelector:
         case ObveDex.Mobile.Common.ViewControlType.ComboDirectEdit:
