@@ -1,5 +1,5 @@
 // Stand-in for the SSI mock total-station driver: the simulated camera looking through the telescope.
-// Its images are plain grey frames (Bgr32) of the size asked (there is no picture of the site to show), with
+// Its images are plain grey frames (Bgr32 bitmaps) of the size asked (there is no picture of the site to show), with
 // the camera that took them, the camera model of a coaxial camera and the slope distance the telescope's
 // line of sight meets on the simulated site; video streams such frames, a panorama takes one frame per
 // direction of its frame.
@@ -125,11 +125,28 @@ namespace Brimeto.Ssi.Driver.MockTotalStation
         public T GetProperty<T>(ImagingPropertyType propertyType) where T : IImagingProperty
             => _properties.TryGetValue(propertyType, out var property) && property is T found ? found : default;
 
-        /// <summary>A frame of one grey level, four bytes (blue, green, red, unused) a pixel.</summary>
+        /// <summary>
+        /// A frame of one grey level as a bitmap file (four bytes a pixel: blue, green, red, unused), so the
+        /// program decodes it as it decodes a camera's image.
+        /// </summary>
         private static byte[] Frame(int width, int height, byte grey)
         {
-            var data = new byte[width * height * 4];
-            for (int i = 0; i < data.Length; i += 4)
+            const int header = 54;
+            var data = new byte[header + width * height * 4];
+            var writer = new BinaryWriter(new MemoryStream(data));
+            writer.Write((byte)'B');
+            writer.Write((byte)'M');
+            writer.Write(data.Length);
+            writer.Write(0);
+            writer.Write(header);
+            writer.Write(40);
+            writer.Write(width);
+            writer.Write(height);
+            writer.Write((short)1);
+            writer.Write((short)32);
+            writer.Write(0);
+            writer.Write(width * height * 4);
+            for (int i = header; i < data.Length; i += 4)
             {
                 data[i] = data[i + 1] = data[i + 2] = grey;
                 data[i + 3] = 255;

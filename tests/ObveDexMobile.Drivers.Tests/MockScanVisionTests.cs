@@ -117,7 +117,7 @@ namespace ObveDexMobile.Drivers.Tests
                 Assert.NotNull(container);
                 Assert.Equal(2048, container.Width);
                 Assert.Equal(1536, container.Height);
-                Assert.Equal(2048 * 1536 * 4, container.CaptureImage.Stream.Length);
+                Assert.Equal(54 + 2048 * 1536 * 4, container.CaptureImage.Stream.Length);
                 Assert.Equal(40.0, container.ImageSlopeDistance, 6);
             }
             finally
