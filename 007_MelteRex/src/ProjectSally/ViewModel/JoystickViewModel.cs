@@ -1,4 +1,5 @@
 using ObveDex.Mobile.App;
+using ObveDex.Mobile.Common;
 using ProjectSally.Ssi;
 using System;
 using System.Threading;
@@ -254,9 +255,38 @@ namespace ProjectSally.ViewModel
             ServoManager.TurnToVertical((VisionManager.Container.IsImageFlipped ? 270d : 90d).ToRadians(), null);
         }
 
-        private void Search()
+        /// <summary>
+        /// Runs the search tab's prism search (UtilitySearchView, with its saved ranges) on the
+        /// instrument as the search screen runs it, and shows the tab's message or warning.
+        /// </summary>
+        private async void Search()
         {
-            
+            var tsControl = MelteRex.Droid.BaseApplication._globalData.TSControl;
+            // The search turns live angles off when it ends; the joystick screen stays open and
+            // keeps showing them, so the earlier setting is put back.
+            bool angleUpdateEnabled = tsControl?.AngleUpdateEnabled ?? false;
+            try
+            {
+                // Prism-lock events are off for the length of the search, as on the search screen.
+                tsControl.SetEnablePrismLockedEvent(false, true, true);
+
+                var view = new UtilitySearchView(tsControl);
+                view.OnInitialzeView();
+                bool res = await view.Search(true);
+                await view.ShowMessage(res);
+            }
+            catch (Exception exp)
+            {
+                MesBox.ShowUnexpected(exp);
+            }
+            finally
+            {
+                if (tsControl != null)
+                {
+                    tsControl.ClearEnablePrismLockedEvent();
+                    tsControl.AngleUpdateEnabled = angleUpdateEnabled;
+                }
+            }
         }
 
         private void ToHorizontalAngle(double angle)
