@@ -159,6 +159,7 @@ namespace Brimeto.Ssi.Driver.MockTotalStation
                 _interfaces.Add(new MockIdleData(this));
                 _interfaces.Add(new MockHorizontalAngleAdjustment(this));
                 _interfaces.Add(new MockServo(this));
+                _interfaces.Add(new MockJoystick(this));
                 _interfaces.Add(new MockFace(this));
                 _interfaces.Add(new MockSearch(this));
                 _interfaces.Add(new MockTilt());
