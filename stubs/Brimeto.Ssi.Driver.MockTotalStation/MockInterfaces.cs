@@ -139,9 +139,15 @@ namespace Brimeto.Ssi.Driver.MockTotalStation
         public override double CarrierWaveLength => 79.39;
     }
 
+    /// <summary>A lockable prism, of the prism type it was created as.</summary>
     internal class MockPrismTarget : IPrismAdvancedTarget
     {
-        public TargetType TargetType => TargetType.PrismAdvanced;
+        public MockPrismTarget(TargetType targetType = TargetType.PrismAdvanced)
+        {
+            TargetType = targetType;
+        }
+
+        public TargetType TargetType { get; }
 
         public IEnumerable<WorkingMode> ListSupportedWorkingModes() => new[] { WorkingMode.AutolockOff, WorkingMode.AutolockBeamSearch };
 
@@ -169,7 +175,12 @@ namespace Brimeto.Ssi.Driver.MockTotalStation
             _sensor = sensor;
         }
 
-        public override IEnumerable<TargetType> ListSupportedTargetTypes() => new[] { TargetType.PrismAdvanced, TargetType.DirectReflex };
+        /// <summary>Besides its own prism, the plain (ID-less) prism types that the program's prism modes name.</summary>
+        public override IEnumerable<TargetType> ListSupportedTargetTypes() => new[]
+        {
+            TargetType.PrismAdvanced, TargetType.TargetType_360PrismNikkoOrient, TargetType.TargetType_GPSRover, TargetType.TargetType_GPSRTK,
+            TargetType.TargetType_PrismlessReflectiveFoilSticker, TargetType.DirectReflex,
+        };
 
         public override ITarget GetTarget() => _sensor.Target;
 
@@ -188,7 +199,11 @@ namespace Brimeto.Ssi.Driver.MockTotalStation
             switch (targetType)
             {
                 case TargetType.PrismAdvanced:
-                    return new MockPrismTarget();
+                case TargetType.TargetType_360PrismNikkoOrient:
+                case TargetType.TargetType_GPSRover:
+                case TargetType.TargetType_GPSRTK:
+                case TargetType.TargetType_PrismlessReflectiveFoilSticker:
+                    return new MockPrismTarget(targetType);
                 case TargetType.DirectReflex:
                     return new MockDirectReflexTarget();
                 default:

@@ -78,7 +78,7 @@ namespace Brimeto.Ssi.Interfaces.TotalStation
 
 namespace Brimeto.Ssi.Interfaces.TotalStation.Targets
 {
-    public enum TargetType { DirectReflex, Cateye360Degree, DirectReflexAdvanced, GreenHighPowerLaser, LaserPointerAdvanced, MT1000, Null, P360, Prism360Degree, PrismAdvanced, REFSHEET, ReflectiveFoilSticker, ReflectorLess, RemoteTargetLED, SensorOrCamera, T360Max, Target360, Target360ID, TargetType_360PrismCustomOrient, TargetType_360PrismCustomSeparated, TargetType_360PrismNikkoOrient, TargetType_360PrismNikkoSeparated, TargetType_BareDirectReflex, TargetType_GPSRTK, TargetType_GPSRover, TargetType_GreenDirectReflex, TargetType_Kodak2X, TargetType_KodakDR200, TargetType_KodakPhotoGrammetry, TargetType_KodakPro2X, TargetType_LightHouse, TargetType_None, TargetType_Oscar, TargetType_Prismless, TargetType_PrismlessD, TargetType_PrismlessF, TargetType_PrismlessReflectiveFoilSticker, Unknown }
+    public enum TargetType { DirectReflex, Cateye360Degree, DirectReflexAdvanced, GreenHighPowerLaser, LaserPointerAdvanced, MT1000, Null, P360, Prism360Degree, PrismAdvanced, REFSHEET, ReflectiveFoilSticker, ReflectorLess, RemoteTargetLED, SensorOrCamera, T360Max, Target360, Target360ID, TargetType_360PrismCustomOrient, TargetType_360PrismCustomSeparated, TargetType_360PrismNikkoOrient, TargetType_360PrismNikkoSeparated, TargetType_GPSRTK, TargetType_GPSRover, TargetType_GreenDirectReflex, TargetType_Kodak2X, TargetType_KodakDR200, TargetType_KodakPhotoGrammetry, TargetType_KodakPro2X, TargetType_LightHouse, TargetType_None, TargetType_Oscar, TargetType_Prismless, TargetType_PrismlessD, TargetType_PrismlessF, TargetType_PrismlessReflectiveFoilSticker, Unknown, TargetType_BareDirectReflex = DirectReflex }
 
     public partial interface ITarget
     {
