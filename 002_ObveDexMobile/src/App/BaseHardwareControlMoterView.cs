@@ -484,6 +484,11 @@ namespace ObveDex.Mobile.App
                 ViewTrackLight.SelectedChanged += OnTrackLightSelectedChanged;
             }
 
+            if (ViewLumiguide != null)
+            {
+                ViewLumiguide.SelectedChanged += OnLumiguideSelectedChanged;
+            }
+
             if (ViewReticleLight != null)
             {
                 ViewReticleLight.SelectedChanged += OnReticleLightSelectedChanged;
@@ -515,6 +520,11 @@ namespace ObveDex.Mobile.App
             if (ViewTrackLight != null)
             {
                 ViewTrackLight.SelectedChanged -= OnTrackLightSelectedChanged;
+            }
+
+            if (ViewLumiguide != null)
+            {
+                ViewLumiguide.SelectedChanged -= OnLumiguideSelectedChanged;
             }
 
             if (ViewReticleLight != null)
@@ -1132,7 +1142,7 @@ namespace ObveDex.Mobile.App
         public enum PopupMenuItem
         {
             Settings,
-            FocusPointDisplay,
+            FocusPointDisplay = Settings,
         }
 
     }

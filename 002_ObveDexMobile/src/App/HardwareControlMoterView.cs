@@ -97,6 +97,11 @@ namespace ObveDex.Mobile.App
             {
                 AddStartupMode(tsControl);
             }
+            //ビジョンの表示
+            if (IsVision)
+            {
+                AddVision(VisionVisibleTool.VisibleVision);
+            }
         }
         #endregion PrivateMethods
     }
