@@ -11,7 +11,7 @@ namespace ObveDexMobile.Drivers.Tests
     /// instrument, which adds no rows.
     /// </summary>
     [Collection("Sensor")]
-    public class HardwareControlOnMockTests
+    public class HardwareControlViewTests
     {
         /// <summary>The view with the Lumiguide row that AddLumiguide gives, the row made without its constructor.</summary>
         private sealed class LumiguideView : HardwareControlMoterView
