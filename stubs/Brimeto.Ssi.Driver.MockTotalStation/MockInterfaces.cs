@@ -455,7 +455,10 @@ namespace Brimeto.Ssi.Driver.MockTotalStation
         public double VerticalAngle { get; set; } = 0.1;
     }
 
-    /// <summary>Searches a window around the line of sight for a prism and turns onto the nearest one.</summary>
+    /// <summary>
+    /// Searches a window around the line of sight for a prism and turns and locks onto the nearest one;
+    /// with none in the window the prism target's lock is lost.
+    /// </summary>
     internal class MockSearch : ISsiSearch
     {
         private readonly MockTotalStationSensor _sensor;
@@ -470,6 +473,13 @@ namespace Brimeto.Ssi.Driver.MockTotalStation
         public SearchState SearchState { get; private set; } = SearchState.Empty;
 
         public ISearchParameter CreateParameter(SearchParameterType parameterType) => new MockSearchWindow();
+
+        /// <summary>The search is under way as soon as it is begun, before its thread runs, so its old lock is not read as found.</summary>
+        public IAsyncResult BeginSearch(ISearchParameter parameter, AsyncCallback callback, object state = null)
+        {
+            SearchState = SearchState.Searching;
+            return SsiAsync.Begin(() => Search(parameter), callback, state);
+        }
 
         public void Search(ISearchParameter parameter)
         {
@@ -492,6 +502,10 @@ namespace Brimeto.Ssi.Driver.MockTotalStation
                         bestOffset = dh + dv;
                     }
                 }
+                if (_sensor.Target is MockPrismTarget prism)
+                {
+                    prism.State = best == null ? TargetState.Lost : TargetState.OK;
+                }
                 if (best == null)
                 {
                     throw new NoTargetException("No prism in the search window.");
@@ -509,7 +523,7 @@ namespace Brimeto.Ssi.Driver.MockTotalStation
         }
     }
 
-    /// <summary>The simulated instrument stands levelled: its compensator reads no tilt.</summary>
+    /// <summary>The simulated instrument stands a little off level (MockSite): its compensator reads that small tilt.</summary>
     internal class MockTilt : SsiTiltBase, IDisposable
     {
         private readonly MockStream _stream;
@@ -519,7 +533,7 @@ namespace Brimeto.Ssi.Driver.MockTotalStation
             _stream = new MockStream(() => OnTiltChanged(new TiltChangedEventArgs(GetTilt())), 500);
         }
 
-        public static TiltObservation Observation => new TiltObservation(0.0, 0.0, TiltState.Okay);
+        public static TiltObservation Observation => new TiltObservation(MockSite.TiltTrunnion, MockSite.TiltSighting, TiltState.Okay);
 
         public override IEnumerable<TiltState> ListSupportedTiltStates() => new[] { TiltState.Okay, TiltState.OutOfRange };
 

@@ -1,6 +1,8 @@
 // Stand-in for the SSI mock total-station driver: the simulated site the mock instrument stands on.
 // Site coordinates are north, east and height in metres; the instrument's horizontal circle reads
-// clockwise from its zero, which points at the azimuth Orientation.
+// clockwise from its zero, which points at the azimuth Orientation. The instrument stands a little off
+// level, as a real one does: its compensator reads that small tilt (TiltSighting, TiltTrunnion), while
+// the circles read as a levelled instrument's, corrected for it.
 using System;
 using System.Collections.Generic;
 
@@ -35,6 +37,13 @@ namespace Brimeto.Ssi.Driver.MockTotalStation
         public const double StationEast = 500.0;
         public const double GroundHeight = 100.0;
         public const double InstrumentHeight = 1.5;
+
+        /// <summary>
+        /// How far (radians) the instrument's standing axis is off plumb, along the line of sight and
+        /// across it: 25 and 15 arc-seconds, well inside the compensator's range.
+        /// </summary>
+        public const double TiltSighting = 25.0 / 3600.0 * Math.PI / 180.0;
+        public const double TiltTrunnion = -15.0 / 3600.0 * Math.PI / 180.0;
 
         /// <summary>The azimuth (radians, clockwise from north) of the horizontal circle's zero.</summary>
         public const double Orientation = 0.4;
