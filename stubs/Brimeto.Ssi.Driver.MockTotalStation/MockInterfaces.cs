@@ -3,6 +3,7 @@
 // face, search, tilt, power). Every answer is worked out from the telescope's direction and the simulated site.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading;
 using Brimeto.Ssi.DriverCommon.Interfaces;
 using Brimeto.Ssi.DriverCommon.Interfaces.Power;
@@ -176,11 +177,13 @@ namespace Brimeto.Ssi.Driver.MockTotalStation
         }
 
         /// <summary>Besides its own prism, the plain (ID-less) prism types that the program's prism modes name.</summary>
-        public override IEnumerable<TargetType> ListSupportedTargetTypes() => new[]
+        private static readonly TargetType[] PrismTypes =
         {
             TargetType.PrismAdvanced, TargetType.TargetType_360PrismNikkoOrient, TargetType.TargetType_GPSRover, TargetType.TargetType_GPSRTK,
-            TargetType.TargetType_PrismlessReflectiveFoilSticker, TargetType.DirectReflex,
+            TargetType.TargetType_PrismlessReflectiveFoilSticker,
         };
+
+        public override IEnumerable<TargetType> ListSupportedTargetTypes() => PrismTypes.Append(TargetType.DirectReflex);
 
         public override ITarget GetTarget() => _sensor.Target;
 
@@ -196,19 +199,15 @@ namespace Brimeto.Ssi.Driver.MockTotalStation
 
         public override ITarget CreateTarget(TargetType targetType)
         {
-            switch (targetType)
+            if (targetType == TargetType.DirectReflex)
             {
-                case TargetType.PrismAdvanced:
-                case TargetType.TargetType_360PrismNikkoOrient:
-                case TargetType.TargetType_GPSRover:
-                case TargetType.TargetType_GPSRTK:
-                case TargetType.TargetType_PrismlessReflectiveFoilSticker:
-                    return new MockPrismTarget(targetType);
-                case TargetType.DirectReflex:
-                    return new MockDirectReflexTarget();
-                default:
-                    throw new OperationNotSupportedException($"The mock total station has no {targetType} target.");
+                return new MockDirectReflexTarget();
             }
+            if (!PrismTypes.Contains(targetType))
+            {
+                throw new OperationNotSupportedException($"The mock total station has no {targetType} target.");
+            }
+            return new MockPrismTarget(targetType);
         }
     }
 
