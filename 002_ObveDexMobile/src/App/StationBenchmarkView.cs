@@ -18,6 +18,7 @@ namespace ObveDex.Mobile.App
             // Starts from the current instrument position and name, which CalcInstZ later keeps.
             this.CoordInst = new SurveyCoordinate(dataCenter.CurrentStation.InstrumentCoordinate);
             this.CoordInst.PointName = dataCenter.CurrentStation.InstrumentName;
+            this.AngleBS = dataCenter.CurrentStation.BackSightAngle;
             StationBenchMarkPrmIO prmIO = new StationBenchMarkPrmIO();
             prmIO.Read();
             this.SetParameter(prmIO);

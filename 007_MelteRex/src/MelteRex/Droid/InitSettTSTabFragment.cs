@@ -256,6 +256,7 @@ namespace MelteRex.Droid
                 if (target != null)
                 {
                     target.DoWork();
+                    GlobalData.TargetSetData = TargetSetReg.ReadCurrent();
                 }
             }
             catch (Exception e)

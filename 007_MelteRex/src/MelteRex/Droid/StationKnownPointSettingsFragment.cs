@@ -35,6 +35,7 @@ namespace MelteRex.Droid
                 {
                     //計算データを戻す
                     instance.DoWork();
+                    GlobalData.StationKnownPointLogicData.ReloadParameter();
                 }
             }
             catch (Exception ex)
