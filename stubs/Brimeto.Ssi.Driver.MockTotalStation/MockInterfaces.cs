@@ -124,10 +124,10 @@ namespace Brimeto.Ssi.Driver.MockTotalStation
 
         protected override IEnumerable<ISensorProperty> Properties => new ISensorProperty[]
         {
-            new SensorNameProperty { Value = "Mock Total Station" },
+            new SensorNameProperty { Value = "Brimeto SX10" },
             // A scanning total station: the model number of an SX10.
             new MockModelProperty { Value = "304" },
-            new SensorSerialNumberProperty { Value = "0000001" },
+            new SensorSerialNumberProperty { Value = "3040001" },
             new SensorFirmwareProperty { Value = GetType().Assembly.GetName().Version.ToString() },
             new SensorLicensedProperty { Value = _sensor.IsLicensed },
         };

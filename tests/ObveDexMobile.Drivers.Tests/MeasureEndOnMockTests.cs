@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
+using Brimeto.Ssi.Interfaces.TotalStation.Observations;
 using ObveDex.Mobile.App;
 using ObveDex.Mobile.Common;
 using ObveDex.Mobile.Communications;
@@ -46,6 +47,8 @@ namespace ObveDexMobile.Drivers.Tests
                 stopped.Reset();
                 Assert.True(TSControl.MeasureStartDistTrack(false));
                 Assert.True(await TSControl.MeasureStopSyncDist());
+                // The instrument's tracking is stopped before the next (accurate) measurement.
+                Assert.Equal(TrackingState.Stopped, data.Sensor.GetInterface<ISsiTracking>().TrackingState);
                 Assert.True(stopped.Wait(10000));
                 lock (seen)
                 {

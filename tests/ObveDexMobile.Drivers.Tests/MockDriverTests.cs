@@ -116,6 +116,23 @@ namespace ObveDexMobile.Drivers.Tests
         }
 
         [Fact]
+        public async Task TheConnectedInstrumentsPpmAndBrightnessStepsAreAnSX10s()
+        {
+            TSControl ts = await ConnectMock();
+            try
+            {
+                // At 35 degrees C and 900 hPa an SX10's distance meter corrects by 42.5 ppm.
+                Assert.Equal(42.5, TSControl.GetDistPPM(35.0, 900.0), 1);
+                // The video settings' first brighter step is one the camera takes (-3..3).
+                Assert.Equal(2, new VideoImagePrmIO(ProjectSally.Ssi.VisionManager.InstrumentType).ConvertBrightnessType(VideoImagePrmIO.BrightnessType.Bright1));
+            }
+            finally
+            {
+                ts.Disconnect();
+            }
+        }
+
+        [Fact]
         public async Task MeasuringAPrismGivesItsAnglesAndDistance()
         {
             TSControl ts = await ConnectMock();

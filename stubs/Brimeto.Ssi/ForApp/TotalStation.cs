@@ -318,7 +318,7 @@ namespace Brimeto.Ssi.Interfaces.TotalStation.Observations
         Normal,
         Occult,
         Refraction,
-        Tracking,
+        Tracking = Normal,
     }
 
     public enum TrackingMode
