@@ -21,10 +21,10 @@ namespace ObveDex.Mobile.App
             ExecutionWDHAdd,
             ManagerEdit,
             Result,
-            StationSetup,
-            BackSight,
-            FirstForeSight,
-            NextXSection,
+            StationSetup = Result,
+            BackSight = ExecutionWDHAdd,
+            FirstForeSight = ExecutionWDH,
+            NextXSection = ManagerEdit,
         }
 
         /// <summary>
