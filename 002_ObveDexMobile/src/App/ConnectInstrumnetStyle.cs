@@ -36,7 +36,7 @@ namespace ObveDex.Mobile.App
         L5,
         BrimetoLSR,
         LS_WPF,
-        ObveDex,
+        ObveDex = TSManual,
         Brimeto = TSMotor,
     }
 }
