@@ -33,10 +33,10 @@ namespace ObveDex.Mobile.DataExchange
         RXL_Road,
         Scan,
         GNSS_Ledger,
-        Adj,
-        Dat,
-        KOO,
-        Raw,
+        Adj = Log_HTML,
+        Dat = APA_Coord,
+        KOO = SIMA_Coord,
+        Raw = CSV_Coord,
         Moss = GNSS_Ledger,
     }
 }
