@@ -263,7 +263,6 @@ namespace ObveDex.Mobile.App
             /// </summary>
             TurnTo,
             None,
-            RecordStation,
             Twist0,
             HeightSet = DiplayItem,
             LocalStationSetup = Serial,
@@ -271,6 +270,7 @@ namespace ObveDex.Mobile.App
             SetHermitAngle0 = HA0Set,
             SurveySurfaceCommonSetting = DiplayItem,
             SurveySurfaceInitialSetting = PreMeasure,
+            RecordStation = Offset,
         }
         #endregion
 

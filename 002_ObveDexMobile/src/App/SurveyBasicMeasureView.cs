@@ -92,6 +92,7 @@ namespace ObveDex.Mobile.App
                 var list = base.OptionMenuDatas;
                 if (list == null) { list = new List<SelectItemData>(); }
                 { var internalList = list as List<SelectItemData>; SelectItemData.AddMenuItem(Properties.Resources.HASetupTitle_HA0, BaseMeasureTSView.OptionMenuItem.HA0Set, ref internalList); }
+                { var internalList = list as List<SelectItemData>; SelectItemData.AddMenuItem(Properties.Resources.CommonTitle_MeasureOffset, BaseMeasureTSView.OptionMenuItem.Offset, ref internalList); }
                 if (AppPackageTool.CheckPackage(AppPackage.Output))
                 { var internalList = list as List<SelectItemData>; SelectItemData.AddMenuItem(Properties.Resources.AppSettBasicMeasureOutputType_Title, BaseMeasureTSView.OptionMenuItem.Serial, ref internalList); }
                 return list;
