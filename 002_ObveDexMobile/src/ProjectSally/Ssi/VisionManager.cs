@@ -145,7 +145,7 @@ namespace ProjectSally.Ssi
             /// BrimetoRi
             /// </summary>
             RiSeries = 2,
-            Brimeto = 3,
+            Brimeto = RiSeries,
             ROBOTIC = 4,
         }
 
