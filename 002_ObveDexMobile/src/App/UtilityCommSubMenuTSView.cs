@@ -1026,7 +1026,7 @@ namespace ObveDex.Mobile.App
         private bool IsRadioTypeWiFi(UtilityCommSubMenuTSView.ConnectionInstrumnetType connectionInstrumnetType)
         {
             // 指定TSを
-            TSControl.TSProtocolType tsProtocolType = TSControl.TSProtocolType.DalroRio;
+            TSControl.TSProtocolType tsProtocolType = TSControl.TSProtocolType.BrimetoRiSeries;
             if(connectionInstrumnetType == ConnectionInstrumnetType.BrimetoSX)
             {
                 tsProtocolType = TSControl.TSProtocolType.DalroRio;
