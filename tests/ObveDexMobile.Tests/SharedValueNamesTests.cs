@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using ObveDex.Mobile.App;
 using ObveDex.Mobile.App.Properties;
 using ObveDex.Mobile.Common;
@@ -57,6 +58,18 @@ namespace ObveDexMobile.Tests
             Assert.Equal(keys[AppPackage.Road], key);
             Assert.Equal(keys[AppPackage.Output], keys[AppPackage.USBOUT]);
             Assert.False(online.CheckPackage(AppPackage.JobRoadSelect));
+        }
+
+        [Fact]
+        public void BasicMeasureOffersTheOffsetItsFragmentOpensTheSubMenuFor()
+        {
+            // The view's constructor loads its images (WPF); its option menu needs none of them.
+            var view = (SurveyBasicMeasureView)RuntimeHelpers.GetUninitializedObject(typeof(SurveyBasicMeasureView));
+            SelectItemData offset = view.OptionMenuDatas.Find(d => d.Text == Resources.CommonTitle_MeasureOffset);
+            // The fragment's option handler opens the offset sub-menu on RecordStation.
+            var item = BaseMeasureTSView.OptionMenuItem.None;
+            Assert.True(SelectItemData.GetMenuItem(offset, ref item));
+            Assert.Equal(BaseMeasureTSView.OptionMenuItem.RecordStation, item);
         }
     }
 }
