@@ -529,7 +529,7 @@ namespace ObveDex.Mobile.App
         public enum OptionMenuItem
         {
             Station = 0,
-            SetupOpenSelect = 1,
+            SetupOpenSelect = Station,
         }
 
         /// <summary>

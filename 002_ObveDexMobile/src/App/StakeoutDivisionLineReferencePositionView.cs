@@ -880,7 +880,7 @@ namespace ObveDex.Mobile.App
         public enum OptionMenuItem
         {
             Station,
-            SetupOpenSelect,
+            SetupOpenSelect = Station,
         }
     }
 }
