@@ -14,6 +14,6 @@ namespace ObveDex.Mobile.App
         /// </summary>
         Dimention_3D,
         _3D = Dimention_3D,
-        Vertical,
+        Vertical = Dimention_3D,
     }
 }
