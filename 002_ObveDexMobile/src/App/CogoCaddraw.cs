@@ -60,6 +60,13 @@ namespace ObveDex.Mobile.App
                     case CogoLogic.CogoType.OffsetCurve:
                         DrawCadData_OffsetCurve(cadDraw, allData.StakeoutOffsetLogic as StakeoutCurveOffsetLogic);
                         break;
+                    case CogoLogic.CogoType.StakeoutPrmCF:
+                    case CogoLogic.CogoType.StakeoutPrmRL:
+                        // The offset screens name the result by its data type; each draw method
+                        // draws only an offset of its own kind (line or curve).
+                        DrawCadData_OffsetLine(cadDraw, allData.StakeoutOffsetLogic as StakeoutLineOffsetLogic);
+                        DrawCadData_OffsetCurve(cadDraw, allData.StakeoutOffsetLogic as StakeoutCurveOffsetLogic);
+                        break;
                     case CogoLogic.CogoType.Division:
                         DrawCadData_Division(cadDraw, allData.StakeoutDivisionLogic);
                         break;

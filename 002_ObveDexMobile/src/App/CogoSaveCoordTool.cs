@@ -175,6 +175,8 @@ namespace ObveDex.Mobile.App
 					// runtime type of the offset logic.
 					case CogoLogic.CogoType.OffsetLine:
 					case CogoLogic.CogoType.OffsetCurve:
+					case CogoLogic.CogoType.StakeoutPrmCF:
+					case CogoLogic.CogoType.StakeoutPrmRL:
 
 						LogWrite_OffsetCalc(dataCenter, saveCoordinate, allData.StakeoutOffsetLogic);
 						break;
