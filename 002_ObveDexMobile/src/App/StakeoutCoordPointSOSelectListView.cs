@@ -458,6 +458,7 @@ namespace ObveDex.Mobile.App
 					}
 				}
 			}
+			dataCenter.CoordinateControlList.GetListCoordSOFromDB(dataCenter.DBConnection);
 			return true;
 
 		}
