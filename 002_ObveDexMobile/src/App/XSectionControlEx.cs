@@ -37,7 +37,8 @@ namespace ObveDex.Mobile.App
         /// <returns>Success; Bend when the distance is at a bend of the centre line (the section
         /// direction is not defined there, xSection is left as it was); Fail when there is no road
         /// or the distance is outside the design sections (on the road, xSection still gets the name,
-        /// distance, centre and direction of the position, as for a section yet to be entered).</returns>
+        /// distance, centre and direction of the position, as for a section yet to be entered). A road
+        /// with no design section yet gives Success with that section of the position, without points.</returns>
         public static CalcResultStatus CalcXSection(DataCenter dataCenter, Distance cumulativeDist, XSection xSection, XSectType xSectType)
         {
             if (dataCenter == null || xSection == null || !cumulativeDist.HasValue)
@@ -67,9 +68,9 @@ namespace ObveDex.Mobile.App
             }
             DBConnection dbConnection = dataCenter.DBConnection;
             List<DbXSection> dbXSectionList = DbXSection.GetXSectionListFromDB(dbConnection, dataCenter.XSections.XSectionsID);
-            if (dbXSectionList == null)
+            if (dbXSectionList == null || dbXSectionList.Count == 0)
             {
-                return CalcResultStatus.Fail;
+                return CalcResultStatus.Success;
             }
 
             List<DbBuildForm> buildForms;
