@@ -36,10 +36,11 @@ namespace ObveDexMobile.Tests
 
             // The section chosen by its station name, as the vertical and cross-section screens do
             // (their views need WPF): a road made in the program has no design section there yet, but
-            // the chosen section gets its chainage, centre and direction.
+            // the chosen section gets its chainage, centre and direction, and a success, which the
+            // user section by measurement (COGO › Road calc) needs to take it.
             Assert.True(BaseXSectionUserSelectView.CalcRoadPositionForDupulicate(dc, no2, null, out RoadPosition at));
             var chosen = new XSection();
-            Assert.Equal(CalcResultStatus.Fail, XSectionControlEx.CalcXSection(dc, at.CumulativeDist, chosen, dc.XSectType));
+            Assert.Equal(CalcResultStatus.Success, XSectionControlEx.CalcXSection(dc, at.CumulativeDist, chosen, dc.XSectType));
             Assert.Equal(40.0, (double)chosen.CumulativDist, 6);
 
             // One vertical point: height 12 at station No.2 (40 m).

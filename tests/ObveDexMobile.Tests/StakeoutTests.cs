@@ -1,6 +1,10 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
 using ObveDex.Mobile.App;
 using ObveDex.Mobile.Common;
 using ObveDex.Mobile.Common.Calculation;
+using ObveDex.Mobile.DBManager;
 using Xunit;
 
 namespace ObveDexMobile.Tests
@@ -127,6 +131,40 @@ namespace ObveDexMobile.Tests
             Assert.True(StakeoutTools.CheckSelectCoord(new SurveyCoordinate(50.5, 50, 12), station));
             // Without a set-up station (GNSS) only the position is needed.
             Assert.True(StakeoutTools.CheckSelectCoord(new SurveyCoordinate(50.005, 50, 12), null));
+        }
+
+        [Fact]
+        public void CogoOffsetResultIsLogged()
+        {
+            // COGO › Offset names a line or curve result StakeoutPrmRL (StakeoutPrmCF for cut/fill).
+            var data = NorthLine(10, 2);
+            Stake(data);
+            var cogo = new CogoLogic();
+            cogo.SetCoordCalc(new SurveyCoordinate(10, 2, 11) { PointName = "C1" }, CogoLogic.CogoType.StakeoutPrmRL);
+            var all = new CogoAllLogic(null, null, data, null, null);
+
+            string path = Path.Combine(Path.GetTempPath(), $"cogooffset_{Guid.NewGuid():N}.log");
+            var dc = new DataCenter { LogWriter = LogWriter.Create(path) };
+            CogoSaveCoordTool.LogWrite(dc, cogo.CoordCalcList[0], cogo, all);
+            dc.LogWriter.Close();
+            Assert.Contains("<CogoOfsLen", File.ReadAllText(path));
+        }
+
+        [Fact]
+        public void PointJustPutOnTheStakeoutListIsNotStakedInTheJobsList()
+        {
+            var db = new DBConnection();
+            Assert.True(db.Create(Path.Combine(Path.GetTempPath(), $"stakeoutlist_{Guid.NewGuid():N}.db"), DBConnection.DataBaseType.SQLight));
+            var dc = new DataCenter { DBConnection = db };
+            DbCoordinate point = CoordinateControl.AddToDB_Coordinate(dc, new SurveyCoordinate(100, 200, 30) { PointName = "S1" });
+            // The job is open with an empty stakeout list; then the list's OK with S1 ticked.
+            dc.CoordinateControlList.GetListCoordSOFromDB(db);
+            Assert.True(StakeoutCoordPointSOSelectListView.DoWork(dc, new List<DbCheckCoordinate> { new DbCheckCoordinate(point) }, null));
+
+            // The point detail (CoordDetailTool, its rows need WPF) reads the job's stakeout list: S1 ticked, not staked.
+            CoordSOInfo so = dc.CoordinateControlList.ListCoordSO.Find(item => item.CoordID == point.CoordID);
+            Assert.True(so.Checked && !so.Measured);
+            db.Close();
         }
     }
 }
