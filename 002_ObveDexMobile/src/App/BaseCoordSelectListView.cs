@@ -49,12 +49,12 @@ namespace ObveDex.Mobile.App
             TypeChange,
             /// <summary>標高データ出力</summary>
             HeightOutput,
-            /// <summary>並び替えの設定</summary>
-            Settings,
-            /// <summary>検索の設定</summary>
-            SetSearch,
             /// <summary>削除</summary>
             Delete,
+            /// <summary>並び替えの設定（座標タイプ選択と同じ）</summary>
+            Settings = TypeChange,
+            /// <summary>検索の設定（座標タイプ選択と同じ）</summary>
+            SetSearch = TypeChange,
         }
         #endregion
 
@@ -124,6 +124,7 @@ namespace ObveDex.Mobile.App
         /// <summary>
         /// オプションメニュー
         /// 新規（座標の手入力）と検索は、ジョブを開いている場合だけ。検索は絞り込みを使う場合だけ。
+        /// 基準ジョブ（基準点現場）の座標一覧は、基準ジョブがある場合だけ（その一覧自身には出さない）。
         /// </summary>
         public override List<SelectItemData> OptionMenuDatas
         {
@@ -136,6 +137,10 @@ namespace ObveDex.Mobile.App
                     if (this.IsUseSearchFilter)
                     {
                         SelectItemData.AddMenuItem(Properties.Resources.Communications_Search, OptionMenuItem.TypeChange, ref list);
+                    }
+                    if (this.DataCenter.IsSettedControlJob && !(this is CoordSelectControlJobListView))
+                    {
+                        SelectItemData.AddMenuItem(Properties.Resources.CommonMenuItem_CoordSelectControlJob, OptionMenuItem.HeightOutput, ref list);
                     }
                 }
                 return list;
@@ -165,7 +170,7 @@ namespace ObveDex.Mobile.App
         public void ReinitializeListView()
         {
             SortItemData sortItem = ReadSortItem(this.DataCenter, this.SearchPointType, this.IsUseSearchFilter);
-            CoordinateControlList listAll = (this.DataCenter != null) ? this.DataCenter.CoordinateControlList : null;
+            CoordinateControlList listAll = OnGetCoordinateControlList();
             List<CoordinateAllList> list = CreateCoordinateAllList(listAll, this.SearchPointType, sortItem);
             list = OnSortDBCoordinateAllList(sortItem, this.SearchPointType, list) ?? new List<CoordinateAllList>();
             SetViewList(list, listAll);
@@ -188,7 +193,7 @@ namespace ObveDex.Mobile.App
         /// <param name="list">座標（null は空の一覧）</param>
         public void AddList(List<CoordinateAllList> list)
         {
-            CoordinateControlList listAll = (this.DataCenter != null) ? this.DataCenter.CoordinateControlList : null;
+            CoordinateControlList listAll = OnGetCoordinateControlList();
             SetViewList(list ?? new List<CoordinateAllList>(), listAll);
             this.Index = -1;
         }
@@ -347,6 +352,14 @@ namespace ObveDex.Mobile.App
         #endregion
 
         #region 派生クラスが変える処理
+        /// <summary>
+        /// 一覧にする座標（開いているジョブの座標）
+        /// </summary>
+        protected virtual CoordinateControlList OnGetCoordinateControlList()
+        {
+            return (this.DataCenter != null) ? this.DataCenter.CoordinateControlList : null;
+        }
+
         /// <summary>
         /// 並び替え
         /// 中心線上の点の一覧は累加距離の順。それ以外は設定の項目（座標ID・点名）と順（新しい順・古い順）。

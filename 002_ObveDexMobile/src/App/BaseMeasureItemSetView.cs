@@ -10,7 +10,7 @@ namespace ObveDex.Mobile.App
     /// </summary>
     public class BaseMeasureItemSetView : BaseView
     {
-        public enum OptionMenuItem { Initialize, SaveSetting, }
+        public enum OptionMenuItem { Initialize, SaveSetting = Initialize, }
         public override List<SelectItemData> OptionMenuDatas
         {
             get

@@ -24,8 +24,8 @@ namespace ObveDex.Mobile.App
             ManualInputCoord = New,
             Delete,
             CoordDelete = Delete,
-            SetSearch,
-            TypeChange,
+            SetSearch = Settings,
+            TypeChange = Settings,
         }
         #endregion
 
@@ -824,6 +824,14 @@ namespace ObveDex.Mobile.App
         protected override string ToStringCoordinate(BaseCoordSelectListView.CoordinateAllList item, CoordinateResources prm)
         {
             return BaseCoordSelectListView.GetStringCoordinate(item, prm);
+        }
+
+        // The list shows the control job's points, read from its own database.
+        protected override CoordinateControlList OnGetCoordinateControlList()
+        {
+            CoordinateControlList list = new CoordinateControlList();
+            list.InitialCoordinate(this.DataCenter.ControlJobDBConnection, null, false);
+            return list;
         }
 
         public async Task<bool> FindSameNameCoord(SurveyCoordinate coord)

@@ -18,11 +18,11 @@ namespace ObveDex.Mobile.App
         public bool IsTransCoordCopy { get; set; }
 
         /// <summary>
-        /// 基準点現場が選択されているか
+        /// 基準点現場が選択されているか（基準点現場を止めると接続は閉じられる）
         /// </summary>
         public bool IsSettedControlJob
         {
-            get { return this.ControlJobDBConnection != null; }
+            get { return this.ControlJobDBConnection != null && this.ControlJobDBConnection.IsOpen; }
         }
 
         /// <summary>

@@ -341,6 +341,7 @@ namespace ObveDex.Mobile.App
             DBConnection controlDBConnection = JobLogic.DataCenter.ControlJobDBConnection;
             LogWriter logWriter = JobLogic.DataCenter.LogWriter;
             string dbfullpath = JobLogic.FullPathDB;
+            string openedDBFullPath = dbfullpath;
 
             switch (CheckCurrentJob(currentDBConnection, controlDBConnection, selectedJob))
             {
@@ -370,13 +371,22 @@ namespace ObveDex.Mobile.App
                     if (OpenCurrentJob(ref currentDBConnection, ref logWriter, ref dbfullpath, selectedJob))
                     {
                         CurrentobType result = await CompareJobInfo(currentDBConnection, controlDBConnection);
-                        // On Cancel, the new connection is closed but still stored in JobLogic,
-                        // and the method ends up returning false.
+                        // On Cancel, the new job is closed and the job that was open (which
+                        // OpenCurrentJob closed) is opened again and stored in JobLogic, and the
+                        // method ends up returning false. With no job open before, nothing is stored.
                         if (result == CurrentobType.OK || result == CurrentobType.Cancel)
                         {
                             if (result == CurrentobType.Cancel)
                             {
                                 CloseDBConnection(ref currentDBConnection);
+                                CloseLogWriter(ref logWriter);
+                                currentDBConnection = OpenDBConnection(openedDBFullPath);
+                                if (currentDBConnection == null)
+                                {
+                                    return false;
+                                }
+                                logWriter = ObveDex.Mobile.Common.LogWriter.Create(Path.ChangeExtension(openedDBFullPath, "log"));
+                                dbfullpath = openedDBFullPath;
                             }
                             JobLogic.SetDBConnection(currentDBConnection);
                             JobLogic.DataCenter.DBConnection = currentDBConnection;
