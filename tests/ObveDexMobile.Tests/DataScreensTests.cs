@@ -130,6 +130,46 @@ namespace ObveDexMobile.Tests
             dc.DBConnection.Close();
         }
 
+        [Fact]
+        public void BasicMeasureShotsAreListedUnderTheirStationRaisedByABenchmarkAndDeleted()
+        {
+            MesBox.IsTest = true;
+            DataCenter dc = NewJob();
+            BasicMeasureControl.AddToDB_LocalStation(dc, "TS", (Distance)1.5);
+            int stationID = dc.CurrentStation.StationID;
+
+            // Two shots recorded with their coordinates, as the basic measure screen records them
+            // (its record message needs WPF, so the store it calls is called here).
+            var points = new List<SurveyCoordinate>();
+            foreach (string name in new[] { "P1", "P2" })
+            {
+                var raw = new TSRawData();
+                raw.SetData((Angle)1.0, (Angle)(Math.PI / 2), (Distance)12.0, (Distance)1.5, new DateTime(2024, 5, 1));
+                raw.PointName = name;
+                var coord = new SurveyCoordinate { PointName = name, Coordinate = dc.GetTargetCoordinate(raw, false) };
+                BasicMeasureControl.AddToDB_NewCoordData(dc, coord, raw, string.Empty, false);
+                points.Add(coord);
+            }
+            List<DbBasicMeasurePnt> shots = DbBasicMeasurePnt.SearchDbByStationID(dc.DBConnection, stationID);
+            Assert.Equal(2, shots?.Count ?? 0);
+
+            // Benchmark: the station set 0.25 higher raises the points measured from it.
+            double z = (double)DbCoordinate.SearchDB(dc.DBConnection, points[0].CoordID).CoordValue.Z;
+            dc.CurrentStation.SetInstrumentCoordinate(new Coordinate(0.0, 0.0, 0.25));
+            StationControl.UpdateStation(dc, stationID, dc.CurrentStation, null, null);
+            Assert.Equal(z + 0.25, (double)DbCoordinate.SearchDB(dc.DBConnection, points[0].CoordID).CoordValue.Z, 6);
+
+            // Observation data deletes a shot, Coordinate › Delete a measured point, then the station.
+            BasicMeasureControl.Delete_BasicMeasurePnt(dc, shots[0].BasicMsrPntID);
+            Assert.Null(DbCoordinate.SearchDB(dc.DBConnection, points[0].CoordID));
+            Assert.True(CoordinateControl.DeleteCoordinate(dc, points[1].CoordID));
+            Assert.Null(DbCoordinate.SearchDB(dc.DBConnection, points[1].CoordID));
+            StationControl.Delete_StationAndAllBasicMsrPnts(dc, stationID);
+            Assert.Null(DbStation.SearchDB(dc.DBConnection, stationID));
+            Assert.Null(DbBasicMeasurePnt.GetMeasurePntListFromDB(dc.DBConnection));
+            dc.DBConnection.Close();
+        }
+
         private static void AddPoint(DataCenter dc, string name, int pointType)
         {
             var coord = new DbCoordinate();

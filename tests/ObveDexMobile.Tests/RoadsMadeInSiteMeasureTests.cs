@@ -85,6 +85,27 @@ namespace ObveDexMobile.Tests
         }
 
         [Fact]
+        public void RoadMadeInTheProgramIsDeletedFromTheRoadList()
+        {
+            MesBox.IsTest = true;
+            var db = new DBConnection();
+            Assert.True(db.Create(Path.Combine(Path.GetTempPath(), $"roadsmade_{Guid.NewGuid():N}.db"), DBConnection.DataBaseType.SQLight));
+            var dc = new DataCenter { DBConnection = db };
+            Assert.Equal(RoadManager.RoadNameCompareType.Success, RoadManager.Create(dc, "R1", (Distance)20.0, HorizontalMethod.BearingDist));
+            Assert.True(new CenterLineTool(dc).AddStartPoint(null, new SurveyCoordinate(1000.0, 2000.0, Distance.DataEmpty, "BP"), (Distance)0.0, (Angle)(Math.PI / 2.0), Distance.DataEmpty));
+            DbAlignment r1 = Assert.Single(DbAlignment.GetAlignmentListFromDB(db));
+            Assert.Equal(RoadManager.RoadNameCompareType.Success, RoadManager.Create(dc, "R2", (Distance)20.0, HorizontalMethod.BearingDist));
+
+            // R1 deleted from the road list while R2 is open: R1, its plan and the section set made
+            // with it are gone, R2 and its set stay.
+            Assert.True(RoadManager.Delete(dc, r1));
+            Assert.Equal("R2", Assert.Single(DbAlignment.GetAlignmentListFromDB(db)).Name);
+            Assert.Null(DbHorizontal.SearchDB(db, r1.AlignmentID));
+            Assert.Equal(dc.XSections.XSectionsID, Assert.Single(DbXSections.GetXSectionsListFromDB(db)).XSectionsID);
+            db.Close();
+        }
+
+        [Fact]
         public void LineDividedByPitchNamesItsEndsAndExtensions()
         {
             // 50 m from (200, 300) to (230, 340) by a 15 m pitch: 3 parts, the last one 20 m long,

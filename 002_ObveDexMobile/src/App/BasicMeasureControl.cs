@@ -88,6 +88,7 @@ namespace ObveDex.Mobile.App
             {
                 instance.DBConnection.BeginTransaction();
 
+                tsRawData.StationID = instance.CurrentStation.StationID;
                 DbBasicMeasurePnt dbBasicMeasure = DbBasicMeasurePnt.SearchDbByCoordID(instance.DBConnection, coordinate.CoordID);
                 // No basic-measure row points at this coordinate yet. A raw row and a
                 // basic-measure row are then created for it, as in a new record.
@@ -476,6 +477,7 @@ namespace ObveDex.Mobile.App
                 tsRawData.CoordID = coordinate.CoordID;
                 DbCoordinate dbCoord = DbCoordinate.SearchDB(instance.DBConnection, coordinate.CoordID);
                 tsRawData.PointID = dbCoord.PointCtrl.PointID;
+                tsRawData.StationID = instance.CurrentStation.StationID;
                 RawDataControl.AddToDB_TSRawData(instance, tsRawData);
                 // BasicMsrPntテーブルへの登録設定
                 if (!onlyCoord)

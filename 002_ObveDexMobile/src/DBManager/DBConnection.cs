@@ -485,7 +485,7 @@ namespace ObveDex.Mobile.DBManager
         /// <returns>True if database is open.</returns>
         private bool OpenSQLite(string dbPath)
         {
-            string connection = string.Format("Data Source='{0}'",
+            string connection = string.Format("Data Source='{0}'; Foreign Keys=False",
                 SqlHelper.ConvertSpecialChar(dbPath));
 
             try
@@ -530,7 +530,7 @@ namespace ObveDex.Mobile.DBManager
         /// <returns>True if database is created.</returns>
         private bool CreateSQLite(string dbPath)
         {
-            string connection = string.Format("Data Source='{0}'",
+            string connection = string.Format("Data Source='{0}'; Foreign Keys=False",
                 SqlHelper.ConvertSpecialChar(dbPath));
 
             try

@@ -65,7 +65,7 @@ namespace ObveDex.Mobile.DBManager
     /// Deletes the plan data of the alignment: its horizontal alignment with the brakes, geometry
     /// elements, element points, IPs and intermediate points (their coordinates too when
     /// autoCoordDelete), and its vertical alignments with their PVI points; the alignment row
-    /// itself when delAlignment. Runs in the caller's transaction.
+    /// itself with its cross-section sets when delAlignment. Runs in the caller's transaction.
     /// </remarks>
     public static void DeleteRelatedDataFromDB(DBConnection dbConnection, int alignmentID, bool autoCoordDelete, bool delAlignment)
     {
@@ -82,6 +82,7 @@ namespace ObveDex.Mobile.DBManager
 
       if (delAlignment)
       {
+        Tables.TblXSections.DeleteFromDB(dbConnection, SqlHelper.MakeID("AlignmentID", alignmentID));
         Tables.TblAlignment.DeleteFromDB(dbConnection, alignmentID);
       }
     }
