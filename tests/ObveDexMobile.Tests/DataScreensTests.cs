@@ -170,6 +170,28 @@ namespace ObveDexMobile.Tests
             dc.DBConnection.Close();
         }
 
+        [Fact]
+        public async System.Threading.Tasks.Task BenchmarkKeepsTheStationsBacksightAzimuth()
+        {
+            MesBox.IsTest = true;
+            DataCenter dc = NewJob();
+            BasicMeasureControl.AddToDB_LocalStation(dc, "TS", (Distance)1.5);
+            dc.CurrentStation.SetBackSightAngle((Angle)1.2);
+            var data = new StationBenchmarkLogicData(dc, false);
+            data.CoordInst.Coordinate = new Coordinate(0.0, 0.0, 0.25);
+            try
+            {
+                await new StationBenchmarkResultsView(data, dc.CurrentStation).DoWork(null, station => { });
+            }
+            catch (FileNotFoundException)
+            {
+                // The closing toast needs WPF; the station is set before it.
+            }
+            Assert.Equal(1.2, (double)dc.CurrentStation.BackSightAngle, 9);
+            Assert.Equal(0.25, (double)dc.CurrentStation.InstrumentCoordinate.Z, 9);
+            dc.DBConnection.Close();
+        }
+
         private static void AddPoint(DataCenter dc, string name, int pointType)
         {
             var coord = new DbCoordinate();
