@@ -140,7 +140,7 @@ namespace ObveDex.Mobile.App
         /// </summary>
         public void SetJobInfo(JobInfo jobInfo)
         {
-            this.JobInfo = jobInfo ?? new JobInfo();
+            this.JobInfo = jobInfo?.Clone() ?? new JobInfo();
             this.PointDspStyle = this.JobInfo.PointDspStyle;
             this.CurrentStation.ReadCorrection(this.JobInfo);
         }

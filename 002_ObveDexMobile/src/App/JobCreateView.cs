@@ -660,6 +660,7 @@ namespace ObveDex.Mobile.App
             {
                 // 情報の取得
                 jobInfo.JobType = jobType;
+                jobInfo.JobCreationTime = DateTime.Now;
                 // The XML path is stored only for the import type. For other types the existing
                 // value is kept.
                 if (jobType == JobType.TSForm2006)

@@ -42,7 +42,7 @@ namespace ObveDex.Mobile.DBManager
         /// </summary>
         public JobInfo()
         {
-            JobType = JobType.TSForm2006;
+            JobType = JobType.Muramasa;
             AzimuthNorth = true;
             UseCRCorrection = true;
             CRConst = DefaultCRConst;
@@ -67,6 +67,14 @@ namespace ObveDex.Mobile.DBManager
             : this()
         {
             ReadFromDB(dbConnection);
+        }
+
+        /// <summary>
+        /// 同じ値を持つ別のインスタンスを作る
+        /// </summary>
+        public JobInfo Clone()
+        {
+            return (JobInfo)MemberwiseClone();
         }
         #endregion
 

@@ -7,7 +7,6 @@ namespace ObveDex.Mobile.DBManager
         /// </summary>
         TSForm2006,
         Normal = TSForm2006,
-        JOBTP_NORMAL = Normal,
 
         Muramasa,
         Control,
@@ -15,7 +14,8 @@ namespace ObveDex.Mobile.DBManager
         GNSSRTKStakeout,
         SiteMeasure,
         MeasureSite = SiteMeasure,
-        InputMode,
-        Survey,
+        InputMode = Muramasa,
+        Survey = TSForm2006,
+        JOBTP_NORMAL = Muramasa,
     }
 }
