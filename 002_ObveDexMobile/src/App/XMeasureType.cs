@@ -4,7 +4,7 @@ namespace ObveDex.Mobile.App
     /// Picks which point the cross-section height is measured from.
     /// </summary>
     public enum XSectionHeightRefPoint { Center, Width, Benchmark }
-    public enum XSectionManageType { New, Insert = New, Edit, Next, AddPoleData, DoWork, Survey = DoWork }
+    public enum XSectionManageType { New, Insert = New, Edit, Next, DoWork, AddPoleData = DoWork, Survey = DoWork }
     public enum XSectionMeasureWay { Normal, Continiuos }
     public enum XSectionBSPoint { Center, Width, TurningPoint, PrevPoint }
     /// <summary>

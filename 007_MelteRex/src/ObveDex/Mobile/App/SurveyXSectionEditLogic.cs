@@ -14,8 +14,6 @@ namespace ObveDex.Mobile.App
         public enum SurveyXSectionDisplayType
         {
             None,
-            Normal,
-            FullScreen,
             DataEdit,
             ExecutionWDH,
             ExecutionWDHAdd,
@@ -25,6 +23,8 @@ namespace ObveDex.Mobile.App
             BackSight = ExecutionWDHAdd,
             FirstForeSight = ExecutionWDH,
             NextXSection = ManagerEdit,
+            Normal = Result,
+            FullScreen = ManagerEdit,
         }
 
         /// <summary>
