@@ -42,6 +42,13 @@ namespace ObveDexMobile.Tests
             var chosen = new XSection();
             Assert.Equal(CalcResultStatus.Success, XSectionControlEx.CalcXSection(dc, at.CumulativeDist, chosen, dc.XSectType));
             Assert.Equal(40.0, (double)chosen.CumulativDist, 6);
+            // Form control's user section by measurement still needs a section with points, so a shot
+            // 2 m left of the centre line at 30 m isn't taken on this road yet (its record screen
+            // lists the section's points).
+            dc.CurrentStation.SetInstrumentCoordinate(new Coordinate(1000.0, 2030.0, 10.0));
+            var shot = new TSRawData();
+            shot.SetData((Angle)0.0, (Angle)(Math.PI / 2.0), (Distance)2.0, (Distance)0.0, new DateTime(2024, 5, 1));
+            Assert.False(new FormCtrlView(new FormCtrlData(dc)).CalcFormCtrlUserXSection(shot));
 
             // One vertical point: height 12 at station No.2 (40 m).
             Assert.True(await VerticalTool.CheckInputData(dc, null, VerticalTool.InputElementType.Line, (Distance)0.0, (Distance)12.0, chosen.CumulativDist));

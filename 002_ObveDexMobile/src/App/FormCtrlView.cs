@@ -133,7 +133,7 @@ namespace ObveDex.Mobile.App
         }
 
         /// <summary>
-        /// 座標の位置の横断面 (道路外・算出失敗はnull)
+        /// 座標の位置の横断面 (道路外・算出失敗・構成点の無い横断はnull)
         /// </summary>
         private static XSection CalcUserXSection(DataCenter dataCenter, SurveyCoordinate coordinate)
         {
@@ -147,7 +147,8 @@ namespace ObveDex.Mobile.App
                 return null;
             }
             XSection xSection = new XSection();
-            if (XSectionControlEx.CalcXSection(dataCenter, position.CumulativeDist, xSection, dataCenter.XSectType) != CalcResultStatus.Success)
+            if (XSectionControlEx.CalcXSection(dataCenter, position.CumulativeDist, xSection, dataCenter.XSectType) != CalcResultStatus.Success ||
+                Util.Find(xSection.ComposedPoints, 0) == null)
             {
                 return null;
             }
