@@ -91,5 +91,22 @@ namespace ObveDexMobile.Tests
             Assert.Equal(Res.CommonCoordType_CC, Text(PointTypeT.ControlPoint | PointTypeT.MeasurePoint, DataSource.ManuallyInput));
             Assert.Equal(string.Empty, BaseCoordSelectListView.GetStringPointType(null));
         }
+
+        [Fact]
+        public void StakeoutFilterChosenUnderTheStakeoutListsSortIsTheOneTheStakeoutListReads()
+        {
+            var path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), $"views_{System.Guid.NewGuid():N}.db");
+            var db = new DBConnection();
+            Assert.True(db.Create(path, DBConnection.DataBaseType.SQLight));
+            RegistryMgr.Initialize(db, path);
+
+            // The stakeout list tab opens with no parcel, so its Sort screen (the attribute view, a WPF view not built
+            // here) reads and writes the settings of the list's default type, Fixed, as below.
+            var sort = new SortItemData();
+            sort.ReadSortAttribute(CoordSelectModule.Type.Fixed);
+            sort.UseStakeoutType = Use_StakeoutType.StakeoutPointNotMeasured;
+            sort.WriteSortAttribute(CoordSelectModule.Type.Fixed);
+            Assert.Equal(Use_StakeoutType.StakeoutPointNotMeasured, StakeoutCoordPointSelectListView.GetUseStakeoutType());
+        }
     }
 }

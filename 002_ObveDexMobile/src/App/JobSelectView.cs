@@ -372,21 +372,20 @@ namespace ObveDex.Mobile.App
                     {
                         CurrentobType result = await CompareJobInfo(currentDBConnection, controlDBConnection);
                         // On Cancel, the new job is closed and the job that was open (which
-                        // OpenCurrentJob closed) is opened again and stored in JobLogic, and the
-                        // method ends up returning false. With no job open before, nothing is stored.
+                        // OpenCurrentJob closed) is opened again on its own connection with a new
+                        // log writer, so its data (station, road, transformation) stays as it was,
+                        // and the method returns false. With no job open before, nothing is opened.
                         if (result == CurrentobType.OK || result == CurrentobType.Cancel)
                         {
                             if (result == CurrentobType.Cancel)
                             {
                                 CloseDBConnection(ref currentDBConnection);
                                 CloseLogWriter(ref logWriter);
-                                currentDBConnection = OpenDBConnection(openedDBFullPath);
-                                if (currentDBConnection == null)
+                                if (!string.IsNullOrEmpty(openedDBFullPath) && JobLogic.DataCenter.DBConnection.Open(openedDBFullPath, DBConnection.DataBaseType.SQLight))
                                 {
-                                    return false;
+                                    JobLogic.DataCenter.LogWriter = OpenLogWriter(openedDBFullPath, "log");
                                 }
-                                logWriter = ObveDex.Mobile.Common.LogWriter.Create(Path.ChangeExtension(openedDBFullPath, "log"));
-                                dbfullpath = openedDBFullPath;
+                                return false;
                             }
                             JobLogic.SetDBConnection(currentDBConnection);
                             JobLogic.DataCenter.DBConnection = currentDBConnection;

@@ -147,7 +147,8 @@ namespace ObveDex.Mobile.App
             UseSS = EnableSS && RegistryMgr.GetValue<bool>(key, "UseSS", true);
             UseSS_GNSS = EnableSS_GNSS && RegistryMgr.GetValue<bool>(key, "UseSS_GNSS", true);
             UseUDF = EnableUDF && RegistryMgr.GetValue<bool>(key, "UseUDF", true);
-            UseStakeoutType = RegistryMgr.GetValue<Use_StakeoutType>(key, "UseStakeoutType", Use_StakeoutType.All);
+            // 杭打ち点の絞り込みは種類によらず一つ（杭打ちの一覧と地図は種類を持たずに開き、一覧は AllPoint で読む）
+            UseStakeoutType = RegistryMgr.GetValue<Use_StakeoutType>(KeySortOrder, "UseStakeoutType", Use_StakeoutType.All);
         }
 
         /// <summary>
@@ -164,7 +165,7 @@ namespace ObveDex.Mobile.App
             RegistryMgr.SetValue<bool>(key, "UseSS", UseSS, true);
             RegistryMgr.SetValue<bool>(key, "UseSS_GNSS", UseSS_GNSS, true);
             RegistryMgr.SetValue<bool>(key, "UseUDF", UseUDF, true);
-            RegistryMgr.SetValue<Use_StakeoutType>(key, "UseStakeoutType", UseStakeoutType, Use_StakeoutType.All);
+            RegistryMgr.SetValue<Use_StakeoutType>(KeySortOrder, "UseStakeoutType", UseStakeoutType, Use_StakeoutType.All);
         }
 
         /// <summary>

@@ -265,6 +265,8 @@ namespace MelteRex.Droid
                 case CoordSelectModule.Type.ByLevel:
                 case CoordSelectModule.Type.ByRepresentative:
                 case CoordSelectModule.Type.ByCAD:
+                case CoordSelectModule.Type.ControlPoint:
+                case CoordSelectModule.Type.ControlAllKpointBMPoint:
                     fragment.StartFragmentEx(typeof(CoordSelectTabFragment), sendData);
                     break;
                 case CoordSelectModule.Type.Offset:
