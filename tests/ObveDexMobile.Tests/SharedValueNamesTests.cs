@@ -61,15 +61,24 @@ namespace ObveDexMobile.Tests
         }
 
         [Fact]
-        public void BasicMeasureOffersTheOffsetItsFragmentOpensTheSubMenuFor()
+        public void ScreensOfferTheOptionsTheirFragmentsActOn()
         {
-            // The view's constructor loads its images (WPF); its option menu needs none of them.
-            var view = (SurveyBasicMeasureView)RuntimeHelpers.GetUninitializedObject(typeof(SurveyBasicMeasureView));
-            SelectItemData offset = view.OptionMenuDatas.Find(d => d.Text == Resources.CommonTitle_MeasureOffset);
-            // The fragment's option handler opens the offset sub-menu on RecordStation.
-            var item = BaseMeasureTSView.OptionMenuItem.None;
-            Assert.True(SelectItemData.GetMenuItem(offset, ref item));
-            Assert.Equal(BaseMeasureTSView.OptionMenuItem.RecordStation, item);
+            // Each view's option menu (the views' constructors load their images, WPF; their menus need none) against
+            // the value its fragment's option handler acts on.
+            T Offered<TView, T>(string title) where T : struct
+            {
+                var view = (BaseView)RuntimeHelpers.GetUninitializedObject(typeof(TView));
+                var item = default(T);
+                Assert.True(SelectItemData.GetMenuItem(view.OptionMenuDatas.Find(d => d.Text == title), ref item));
+                return item;
+            }
+            // Basic measure: the offset sub-menu opens on RecordStation.
+            Assert.Equal(BaseMeasureTSView.OptionMenuItem.RecordStation, Offered<SurveyBasicMeasureView, BaseMeasureTSView.OptionMenuItem>(Resources.CommonTitle_MeasureOffset));
+            // The display-item tabs reset their items on SaveSetting.
+            Assert.Equal(BaseMeasureItemSetView.OptionMenuItem.SaveSetting, Offered<BaseMeasureItemSetView, BaseMeasureItemSetView.OptionMenuItem>(Resources.CommonDetail_Initialze));
+            // The division screens open station setup on SetupOpenSelect.
+            Assert.Equal(StakeoutDivisionLineReferencePositionView.OptionMenuItem.SetupOpenSelect, Offered<StakeoutDivisionLineReferencePositionView, StakeoutDivisionLineReferencePositionView.OptionMenuItem>(Resources.MainMenu_StationSetup));
+            Assert.Equal(StakeoutDivisionCircleReferencePositionView.OptionMenuItem.SetupOpenSelect, Offered<StakeoutDivisionCircleReferencePositionView, StakeoutDivisionCircleReferencePositionView.OptionMenuItem>(Resources.MainMenu_StationSetup));
         }
     }
 }
