@@ -47,8 +47,8 @@ namespace Brimeto.Ssi.Driver.MockTotalStation
             lock (_sinceStep)
             {
                 Step();
-                _horizontalSpeed = Math.Max(-MockServo.FullSpeed, Math.Min(MockServo.FullSpeed, horizontalSpeed));
-                _verticalSpeed = Math.Max(-MockServo.FullSpeed, Math.Min(MockServo.FullSpeed, verticalSpeed));
+                _horizontalSpeed = Math.Clamp(horizontalSpeed, -MockServo.FullSpeed, MockServo.FullSpeed);
+                _verticalSpeed = Math.Clamp(verticalSpeed, -MockServo.FullSpeed, MockServo.FullSpeed);
                 _sinceStep.Restart();
             }
             _stream.Start();
