@@ -1,12 +1,15 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Threading.Tasks;
 using Brimeto.Ssi.Interfaces.Scanner;
 using Brimeto.Ssi.Interfaces.Scanner.Points;
 using Brimeto.Ssi.Interfaces.Utilities.Point;
 using Brimeto.Ssi.Interfaces.Utilities.Types;
 using Brimeto.Ssi.Interfaces.Vision.Camera;
+using Brimeto.Ssi.Interfaces.Vision.CaptureParameter;
+using Brimeto.Ssi.Interfaces.Vision.Video;
 using ObveDex.Mobile.Common;
 using Logicross.Calc;
 using ObveDex.Mobile.Communications;
@@ -119,6 +122,47 @@ namespace ObveDexMobile.Drivers.Tests
                 Assert.Equal(1536, container.Height);
                 Assert.Equal(54 + 2048 * 1536 * 4, container.CaptureImage.Stream.Length);
                 Assert.Equal(40.0, container.ImageSlopeDistance, 6);
+            }
+            finally
+            {
+                ts.Disconnect();
+            }
+        }
+
+        [Fact]
+        public async Task TheCameraSettingsTheProgramChangesReachTheMocksVideo()
+        {
+            TSControl ts = await MockDriverTests.ConnectMock();
+            try
+            {
+                var statuses = new System.Collections.Concurrent.ConcurrentQueue<VideoStatus>();
+                var frames = new List<DateTime>();
+                SensorManager.Subscribe(SensorEventType.VideoStatus, o => statuses.Enqueue((VideoStatus)o));
+                SensorManager.Subscribe(SensorEventType.VideoCapture, o => { lock (frames) frames.Add(DateTime.UtcNow); });
+                var started = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
+                Assert.True(VisionManager.StartVideoEx(CameraInformation.Standard, VisionManager.MinZoomLevel, VisionManager.VideoQuality, FrameRate.fps1, r => started.TrySetResult(r)));
+                Assert.True(await started.Task.WaitAsync(TimeSpan.FromSeconds(10)));
+                // Image settings: brightness +1 and sharpness fine, as the SX table sends them.
+                async Task Confirmed(Func<VideoStatus, bool> status)
+                {
+                    for (int i = 0; i < 100 && !statuses.ToArray().Any(status); i++)
+                    {
+                        await Task.Delay(50);
+                    }
+                }
+                Assert.True(VisionManager.ChangeBrightness(2));
+                await Confirmed(v => v.Brightness == 2);
+                Assert.True(VisionManager.ChangeSharpness(2));
+                await Confirmed(v => v.Sharpness == 2 && v.Brightness == 2);
+                lock (frames) frames.Clear();
+                await Task.Delay(2500);
+
+                // At the 1 fps asked, at most three frames in 2.5 s.
+                Assert.InRange(frames.Count, 1, 3);
+                var video = VisionManager.ISsiVision.GetCamera(CameraInformation.Standard).GetFeature<ICameraFeatureVideo>(CameraFeatureType.Video);
+                var held = (IEnumerable<ICaptureParameter>)video.GetType().GetProperty("Parameters", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(video);
+                Assert.Equal(2, held.OfType<ICaptureParameterSharpness>().First(p => p.Type == CaptureParameterType.Sharpness).SharpnessModifier);
+                Assert.Equal(2, held.OfType<ICaptureParameterBrightness>().First(p => p.Type == CaptureParameterType.Brightness).Brightness);
             }
             finally
             {

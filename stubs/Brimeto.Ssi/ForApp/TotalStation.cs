@@ -195,7 +195,7 @@ namespace Brimeto.Ssi.Interfaces.TotalStation.Targets
         Lost,
         NotSupported,
         Ok = OK,
-        Found,
+        Found = OK,
     }
 
     public enum LaserPointerOperationMode

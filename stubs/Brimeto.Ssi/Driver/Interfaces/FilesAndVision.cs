@@ -147,18 +147,18 @@ namespace Brimeto.Ssi.Interfaces.Vision.CaptureParameter
         WhiteBalance,
         Overlap,
         DynamicRange,
-        CapturedSurface = WhiteBalance,
-        Panorama_Overlap = Overlap,
         Brightness,
         DigitalZoom,
         Frame,
         ImageResolution,
         PanoramaExposureMode,
-        PanoramaOverlap = Overlap,
         Sharpness,
         VideoFrameRate,
         VideoQuality,
         VideoResolution,
+        CapturedSurface = WhiteBalance,
+        Panorama_Overlap = Overlap,
+        PanoramaOverlap = Overlap,
     }
 
     public enum DynamicRange
