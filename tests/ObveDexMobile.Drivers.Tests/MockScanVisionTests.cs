@@ -136,9 +136,9 @@ namespace ObveDexMobile.Drivers.Tests
             try
             {
                 var statuses = new System.Collections.Concurrent.ConcurrentQueue<VideoStatus>();
-                var frames = new List<DateTime>();
+                int frames = 0;
                 SensorManager.Subscribe(SensorEventType.VideoStatus, o => statuses.Enqueue((VideoStatus)o));
-                SensorManager.Subscribe(SensorEventType.VideoCapture, o => { lock (frames) frames.Add(DateTime.UtcNow); });
+                SensorManager.Subscribe(SensorEventType.VideoCapture, o => System.Threading.Interlocked.Increment(ref frames));
                 var started = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
                 Assert.True(VisionManager.StartVideoEx(CameraInformation.Standard, VisionManager.MinZoomLevel, VisionManager.VideoQuality, FrameRate.fps1, r => started.TrySetResult(r)));
                 Assert.True(await started.Task.WaitAsync(TimeSpan.FromSeconds(10)));
@@ -154,11 +154,11 @@ namespace ObveDexMobile.Drivers.Tests
                 await Confirmed(v => v.Brightness == 2);
                 Assert.True(VisionManager.ChangeSharpness(2));
                 await Confirmed(v => v.Sharpness == 2 && v.Brightness == 2);
-                lock (frames) frames.Clear();
+                System.Threading.Interlocked.Exchange(ref frames, 0);
                 await Task.Delay(2500);
 
                 // At the 1 fps asked, at most three frames in 2.5 s.
-                Assert.InRange(frames.Count, 1, 3);
+                Assert.InRange(System.Threading.Volatile.Read(ref frames), 1, 3);
                 var video = VisionManager.ISsiVision.GetCamera(CameraInformation.Standard).GetFeature<ICameraFeatureVideo>(CameraFeatureType.Video);
                 var held = (IEnumerable<ICaptureParameter>)video.GetType().GetProperty("Parameters", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(video);
                 Assert.Equal(2, held.OfType<ICaptureParameterSharpness>().First(p => p.Type == CaptureParameterType.Sharpness).SharpnessModifier);
