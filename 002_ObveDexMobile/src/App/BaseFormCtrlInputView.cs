@@ -1144,8 +1144,8 @@ namespace ObveDex.Mobile.App
                     if (input.ItemType == FormCtrlItemType.TwoPoint)
                     {
                         // In two-point mode the reference is the first point of the chosen
-                        // reference item. A null reference item throws here.
-                        tmp = Util.Find(View2PtRefPoint.Item.ComposedPointList, 0);
+                        // reference item. Without a reference item there is no reference point.
+                        tmp = View2PtRefPoint.Item != null ? Util.Find(View2PtRefPoint.Item.ComposedPointList, 0) : null;
                     }
                     else
                     {
