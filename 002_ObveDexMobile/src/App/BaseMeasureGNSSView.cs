@@ -919,6 +919,7 @@ namespace ObveDex.Mobile.App
                 Angle ave_lat_g = (Angle)0.0;
                 Angle ave_lon_g = (Angle)0.0;
                 Distance ave_hgt_g = (Distance)0.0;
+                int cnt_g = 0;
 
                 foreach (GNSSRawData output in listGNSSRawData)
                 {
@@ -929,6 +930,7 @@ namespace ObveDex.Mobile.App
                         ave_lat_g += output.PositionGroundLatitude;
                         ave_lon_g += output.PositionGroundLongitude;
                         ave_hgt_g += output.PositionGroundWgsHgt;
+                        cnt_g++;
                     }
 
                     ave_lat += output.PositionLatitude;
@@ -940,7 +942,10 @@ namespace ObveDex.Mobile.App
                 // This is a simple mean. For example, latitudes 35.0000 and 35.0002 over two
                 // samples give 35.0001.
                 gnssRawData.SetCoordinate(ave_lat / (Angle)(double)cnt, ave_lon / (Angle)(double)cnt, ave_hgt / (Distance)(double)cnt);
-                gnssRawData.SetGroundCoordinate(ave_lat_g / (Angle)(double)cnt, ave_lon_g / (Angle)(double)cnt, ave_hgt_g / (Distance)(double)cnt);
+                if (cnt_g > 0)
+                {
+                    gnssRawData.SetGroundCoordinate(ave_lat_g / (Angle)(double)cnt_g, ave_lon_g / (Angle)(double)cnt_g, ave_hgt_g / (Distance)(double)cnt_g);
+                }
             }
         }
 
