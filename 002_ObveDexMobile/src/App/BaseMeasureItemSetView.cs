@@ -171,9 +171,14 @@ namespace ObveDex.Mobile.App
             if (await MesBox.ShowQuestionAsync(Properties.Resources.BaseMeasureItem_InitializeParameter))
             {
                 var tool = new MeasureItemPrmIO();
-                // Defaults are written for four pages in Normal mode whatever _type this view has.
+                // The items are shared by both modes and kept under the Normal keys; only the page
+                // visibility is kept per shown mode, so it is also reset for this view's mode.
                 // The screen isn't reloaded here, and the caller gets true to act on.
                 tool.SetDefaultPrm(4, BaseMeasureItemPrmIO.ModeType.Normal);
+                for (int page = 0; page < 4; page++)
+                {
+                    BaseMeasureItemPrmIO.SetRegVisible(page, true, BaseMeasureItemPrmIO.ModeType.Normal, _type);
+                }
                 return true;
             }
             return false;
