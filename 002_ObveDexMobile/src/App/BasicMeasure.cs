@@ -327,21 +327,13 @@ namespace ObveDex.Mobile.App
 
                 sec = Math.Round(sec, 6);
 
-                // The decimal point is removed from the seconds, so the output is degrees,
-                // two-digit minutes, a point, then the seconds digits and their fraction run
-                // together. For example 35° 30' 12.5" becomes "3530.125".
-                string[] secArray = sec.ToString().Split(new Char[] { '.' });
-                string secConv = string.Empty;
-                foreach (string sArray in secArray)
-                {
-                    secConv += sArray;
-                }
-
+                // The seconds are turned into a fraction of a minute, so the output is degrees,
+                // two-digit minutes, a point, then the decimal minutes. For example
+                // 35° 30' 12.5" becomes "3530.2083" followed by further minute digits.
                 // Degrees get no zero padding and minutes always get two digits.
                 return
                     deg.ToString()
-                    + min.ToString("00")
-                    + "." + secConv;
+                    + (min + sec / 60.0).ToString("00.0000######");
             }
             /// <summary>
             /// [rad]をDMSに変換する
