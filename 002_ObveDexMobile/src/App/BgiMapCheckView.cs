@@ -43,7 +43,7 @@ namespace ObveDex.Mobile.App
                     this.RoadCadControl = roadCadControl;
 
                     //Duplication(重複)
-                    roadCadControl.Duplicate(roadCadControl);
+                    roadCadControl.Duplicate(this.DataCenter.RoadCadControl);
 
                     //Draw
                     InitMap(this.DataCenter, this.BgiID, roadCadControl);
