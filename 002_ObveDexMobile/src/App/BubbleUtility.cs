@@ -288,8 +288,7 @@ namespace ObveDex.Mobile.App
       if (degBk != 0)
       {
         // For tilts of 1° or more, the comparison is against the limit in both degrees and
-        // minutes. Exactly at the minute limit is allowed only when seconds are zero, but that
-        // case does not set _isOver.
+        // minutes. Exactly at the minute limit is allowed only when seconds are zero.
         if (degBk > _LimitDeg)
         {
           _isOver = true;
@@ -308,6 +307,7 @@ namespace ObveDex.Mobile.App
           }
           else
           {
+            _isOver = true;
             str = Resources.CommonMessage_Over;
           }
         }
@@ -320,7 +320,7 @@ namespace ObveDex.Mobile.App
       {
         // When the tilt is under 1° and the limit has a degree part, for example 1°20′, any minute
         // value is within the limit.
-        if (min > _LimitMin && _LimitDeg == 0)
+        if ((min > _LimitMin || (min == _LimitMin && wsec != 0)) && _LimitDeg == 0)
         {
           _isOver = true;
           str = Resources.CommonMessage_Over;
