@@ -262,17 +262,17 @@ namespace ObveDex.Mobile.App
             {
                 ViewAngleWay.Item = data.AngleWay = inData.AngleWay;
 
-                // A coordinate field is filled from data only when that point in data is empty, so
+                // A coordinate field is filled from data only when that point in data is not empty, so
                 // the field's existing entry is not overwritten.
-                if (data.CoordP1.IsEmpty())
+                if (data.CoordP1.IsEmpty() == false)
                 {
                     ViewCoordP1.Item = data.CoordP1;
                 }
-                if (data.CoordP2.IsEmpty())
+                if (data.CoordP2.IsEmpty() == false)
                 {
                     ViewCoordP2.Item = data.CoordP2;
                 }
-                if (data.CoordP3.IsEmpty())
+                if (data.CoordP3.IsEmpty() == false)
                 {
                     ViewCoordP3.Item = data.CoordP3;
                 }
