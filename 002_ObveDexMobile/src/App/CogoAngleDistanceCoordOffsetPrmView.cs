@@ -240,10 +240,11 @@ namespace ObveDex.Mobile.App
                         break;
                 }
 
-                // The result has an elevation only when both P1's Z and a height difference exist.
+                // The result has an elevation only when the height difference field is shown (P1's Z,
+                // and also P2's Z in dHA mode) and a height difference exists.
                 // For example, if P1 has Z = 10.00 and dHeight = 1.50, the result keeps coord's Z.
                 // If either is missing, Z is emptied.
-                if (!data.CoordP1.Coordinate.Z.HasValue || !data.OffsetdHeight.HasValue)
+                if (!GetViewOffsetdHeightVisible(data) || !data.OffsetdHeight.HasValue)
                 {
                     // 標高座標無し
                     data.CoordCalc.Coordinate = new Coordinate(coord.N, coord.E, Distance.DataEmpty);
