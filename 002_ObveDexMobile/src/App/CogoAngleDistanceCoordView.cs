@@ -266,13 +266,13 @@ namespace ObveDex.Mobile.App
             if (data != null)
             {
                 // P1座標
-                if (data.CoordP1.IsEmpty())
+                if (!data.CoordP1.IsEmpty())
                 {
                     this.ViewCoordP1.Item = data.CoordP1;
                 }
 
                 // P2座標
-                if (data.CoordP2.IsEmpty())
+                if (!data.CoordP2.IsEmpty())
                 {
                     this.ViewCoordP2.Item = data.CoordP2;
                 }
