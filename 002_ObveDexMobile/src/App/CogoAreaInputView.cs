@@ -25,8 +25,7 @@ namespace ObveDex.Mobile.App
             : base(dataCenter)
         {
             this.AreaMapList = areaMapList;
-            // Initialize replaces AreaMapList with a new empty list, so the list passed in is
-            // discarded and the screen always starts with no points.
+            // Initialize keeps the list passed in and creates a new one only when none is given.
             this.Initialize();
 
             ViewMessage.TextMain = Resources.CogoAreaMessage_SelectSurround;
@@ -61,9 +60,8 @@ namespace ObveDex.Mobile.App
             this.ViewListTop = new List<BaseViewObject>();
             this.ViewList = new List<BaseViewObject>();
             this.ViewMessage = new ViewTitle();
-            // The logic object keeps its own list reference; points picked here reach it only if
-            // this property is read back.
-            AreaMapList = new List<CogoAreaMapData>();
+            // The caller's list is kept, so points picked here reach it directly.
+            AreaMapList = AreaMapList ?? new List<CogoAreaMapData>();
         }
 
         #endregion
@@ -386,8 +384,13 @@ namespace ObveDex.Mobile.App
                     if(cogoAreaMapData != null)
                     {
                         // A fresh marker replaces the old one, which went with the layer, at the
-                        // same location; its new entity carries no DataHandle copied here.
+                        // same location; the old DataHandle is copied onto it.
+                        var dataHandle = cogoAreaMapData.CadIconEntity.DataHandle;
                         cogoAreaMapData.CadIconEntity = cadDraw.DrawIcon(DrawableType.Targetpo, cogoAreaMapData.CadIconEntity.Location);
+                        if (cogoAreaMapData.CadIconEntity != null)
+                        {
+                            cogoAreaMapData.CadIconEntity.DataHandle = dataHandle;
+                        }
                     }
                 }
                 return true;
