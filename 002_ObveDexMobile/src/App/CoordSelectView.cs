@@ -596,10 +596,13 @@ namespace ObveDex.Mobile.App
                                 {
                                     CadEntity lhsEnt = lhs.Data as CadEntity;
                                     CadEntity rhsEnt = rhs.Data as CadEntity;
-                                    // Both branches give the equal-handle case a definite order,
-                                    // so this comparer never returns 0, even when an item is
-                                    // compared with itself.
-                                    if (lhsEnt.DataHandle <= rhsEnt.DataHandle)
+                                    // Equal handles, including an item compared with itself,
+                                    // return 0; otherwise the lower handle comes first.
+                                    if (lhsEnt.DataHandle == rhsEnt.DataHandle)
+                                    {
+                                        return 0;
+                                    }
+                                    if (lhsEnt.DataHandle < rhsEnt.DataHandle)
                                     {
                                         return -1;
                                     }
@@ -614,9 +617,13 @@ namespace ObveDex.Mobile.App
                                 {
                                     CadEntity lhsEnt = lhs.Data as CadEntity;
                                     CadEntity rhsEnt = rhs.Data as CadEntity;
-                                    // In this descending branch, equal handles return 1, so no
-                                    // pair is ever reported as equal.
-                                    if (lhsEnt.DataHandle <= rhsEnt.DataHandle)
+                                    // In this descending branch, equal handles return 0;
+                                    // otherwise the higher handle comes first.
+                                    if (lhsEnt.DataHandle == rhsEnt.DataHandle)
+                                    {
+                                        return 0;
+                                    }
+                                    if (lhsEnt.DataHandle < rhsEnt.DataHandle)
                                     {
                                         return 1;
                                     }

@@ -1073,9 +1073,9 @@ namespace ObveDex.Mobile.App
                     data.Index = item.Index;
                     selfListCreateDates.Add(data);
                 }
-                // This comparer never returns 0, so two equal CreateDate values compare as greater
-                // in both directions. After sorting, the first entry has the earliest date.
-                selfListCreateDates.Sort((a, b) => a.DateTime > b.DateTime ? 1 : -1);
+                // Equal CreateDate values compare as 0. After sorting, the first entry has the
+                // earliest date.
+                selfListCreateDates.Sort((a, b) => a.DateTime.CompareTo(b.DateTime));
                 StackPathRegData selfData = Util.Find(selfListCreateDates, 0);
                 if (selfData != null)
                 {

@@ -255,8 +255,8 @@ namespace ObveDex.Mobile.DataExchange
                 // Offset値順にソートを行う（昇順）
                 PalingComposedPntList.Sort((lhs, rhs) =>
                 {
-                    // Equal offsets return 1 rather than 0, so ties have no fixed order.
-                    return ((double)(lhs.Point.Offset - rhs.Point.Offset) >= 0.0) ? 1 : -1;
+                    // Equal offsets return 0.
+                    return ((double)(lhs.Point.Offset - rhs.Point.Offset)).CompareTo(0.0);
                 });
             }
         }

@@ -721,9 +721,8 @@ namespace ObveDex.Mobile.DataExchange
         {
             if (lhs != null && rhs != null)
             {
-                // The result is never 0, even for equal IDs, so the order of equal items after
-                // sorting is not defined.
-                return (0 > (lhs.CoordID - rhs.CoordID)) ? -1 : 1;
+                // Equal IDs return 0.
+                return lhs.CoordID.CompareTo(rhs.CoordID);
             }
             else
             {
