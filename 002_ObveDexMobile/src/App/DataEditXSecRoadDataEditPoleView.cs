@@ -836,9 +836,10 @@ namespace ObveDex.Mobile.App
                 pole.CLLength = result.FromCenterLine;
                 pole.Height = point.Z;
 
-                // Assumes the pole was measured with TS; TSRawID.Value throws when it is null.
-                var DBTSRawData = DbTSRawData.SearchDB(dataCenter.DBConnection, pole.TSRawID.Value);
-                var tsRawData2 = RawDataControl.ConvertToDc(dataCenter, DBTSRawData);
+                // TS raw data is looked up only for a pole measured with TS; a GNSS pole passes none.
+                var tsRawData2 = pole.TSRawID.HasValue
+                    ? RawDataControl.ConvertToDc(dataCenter, DbTSRawData.SearchDB(dataCenter.DBConnection, pole.TSRawID.Value))
+                    : null;
 
                 var sc = XRadialTool.SearchSurveyCoordinateFromRawID(dataCenter, pole.TSRawID, pole.GPSRawID);
                 // Only the coordinate is replaced; the point name and other fields of the survey
