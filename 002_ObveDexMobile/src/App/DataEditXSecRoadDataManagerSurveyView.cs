@@ -415,12 +415,13 @@ namespace ObveDex.Mobile.App
                         int nextIndex = dispData.IsReverse ? index - 1 : index + 1;
                         XSecRoadDispData nextDispData = Util.Find(listData, nextIndex);
                         // If there is no neighbour at that index, for example at either end of the
-                        // list, the check falls through and deletion is refused.
+                        // list, no sight line follows and deletion is allowed.
                         if (nextDispData != null)
                         {
                             // 後続の見通し線がなければ削除可能
                             return nextDispData.XRadialMeasurePole == null;
                         }
+                        return true;
                     }
                 }
             }
