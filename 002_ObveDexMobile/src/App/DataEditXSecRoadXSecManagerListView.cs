@@ -264,7 +264,7 @@ namespace ObveDex.Mobile.App
         public void GetXSecData(int index)
         {
             var data = LogicData as DataEditXSecionData;
-            XSection xSection = Util.Find(XSectionList, index);
+            XSection xSection = FindXSectionForRow(index);
             if (xSection != null && data != null)
             {
                 data.SelectedRoadData = GetXSecRoadData(DataCenter, xSection);
@@ -279,7 +279,7 @@ namespace ObveDex.Mobile.App
         /// </summary>
         public async Task<bool> Delete(int index)
         {
-            XSection xSection = Util.Find(XSectionList, index);
+            XSection xSection = FindXSectionForRow(index);
             if (xSection != null)
             {
                 var ret = await MesBox.ShowQuestionAsync(string.Format(Properties.Resources.CommonMessage_DeleteData, xSection.Name));
@@ -304,6 +304,18 @@ namespace ObveDex.Mobile.App
             }
 
             return false;
+        }
+
+        private XSection FindXSectionForRow(int index)
+        {
+            var listPnts = XRadialMeasureControl.GetXRadialMeasurePntsListFromDB(DataCenter);
+            if (listPnts == null || XSectionList == null || index < 0 || index >= listPnts.Count)
+            {
+                return null;
+            }
+            listPnts.Sort(SortCumulativeDist);
+            XRadialMeasurePnts pnts = listPnts[index];
+            return XSectionList.Find(x => RoundCalc.Compare(x.CumulativDist, pnts.CumulativeDist) == 0);
         }
 
         public bool ReInitializeListView()
