@@ -361,6 +361,9 @@ namespace ObveDex.Mobile.App
         private void UpdateFSPoint()
         {
             XMeasurePnt xMeasurePnt = XMeasurePnt;
+            // A BM point shows neither the point type nor the direction, so both are kept as stored.
+            if (xMeasurePnt.PointType != (int)SurveyPointType.BM)
+            {
             // Only the Continue point type sets NoSortFlag. Regular, and the fixed center or
             // turning-point entries, all clear it.
             xMeasurePnt.NoSortFlag = (ViewPointTypeEdit.Item == XSecEditPointType.Continue);
@@ -370,6 +373,7 @@ namespace ObveDex.Mobile.App
             {
                 // Right-to-left, or instrument on the right, stores 0; any other choice stores 1.
                 xMeasurePnt.LeftSide = ((ViewDirection.Item == BaseSurveyXSectionWidthPointTypeView.Direction.RtoL) || (ViewDirection.Item == BaseSurveyXSectionWidthPointTypeView.Direction.InstrumentRight)) ? 0 : 1;
+            }
             }
 
             // The same object is passed as both arguments. The first argument is only null-checked
