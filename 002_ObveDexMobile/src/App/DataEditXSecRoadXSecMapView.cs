@@ -102,12 +102,11 @@ namespace ObveDex.Mobile.App
         }
 
         /// <summary>
-        /// The ref control argument is ignored; the drawing uses the CadControl captured in
-        /// OnCadControlDrawBase.
+        /// Draws on the control passed in.
         /// </summary>
         public bool DrawElement(int index,ref XSectionCadControl roadCadControl)
         {
-            return DrawElement(CadControl, XSecCadDrawTool, XSectionList, index);
+            return DrawElement(roadCadControl, XSecCadDrawTool, XSectionList, index);
         }
         #endregion
     }

@@ -122,9 +122,9 @@ namespace ObveDex.Mobile.App
         /*****************************************************************/
         public bool DrawElement(DataCenter dataCenter, int index, ref XSectionCadControl roadCadControl)
         {
-            // This uses the stored DataCenter and CadControl, not the dataCenter and
-            // roadCadControl arguments; only index is taken from the call.
-            return DrawElement(DataCenter, CadControl, XSecCadDrawTool, LogicData, index);
+            // This draws with the dataCenter, roadCadControl and index arguments; the draw tool
+            // and logic data are the stored ones.
+            return DrawElement(dataCenter, roadCadControl, XSecCadDrawTool, LogicData, index);
         }
     }
 }
