@@ -209,7 +209,7 @@ namespace ObveDex.Mobile.App
             //
             // ファイルチェック
             //=============================================
-            if (await CheckFileName(FullPath))
+            if (await CheckFileName(ViewExportFormat.Item == ExportFormat.GNSS_Ledger ? FullPathLedger : FullPath))
             {
                 //
                 // データ設定
@@ -254,7 +254,7 @@ namespace ObveDex.Mobile.App
         {
             // 使用デバイスの記憶
             //==============================
-            if (await CheckFileName(FullPath))
+            if (await CheckFileName(ViewExportFormat.Item == ExportFormat.GNSS_Ledger ? FullPathLedger : FullPath))
             {
                 //
                 // ファイル出力
