@@ -985,9 +985,8 @@ namespace ObveDex.Mobile.App
                         break;
                 }
 
-                // Called with the device view as sender, so the format handler's type check fails
-                // and the name is not refreshed through this call.
-                viewExportFormat_SelectedChanged(sender, e);
+                // The format view is passed as sender, so the name is refreshed for the new path.
+                viewExportFormat_SelectedChanged(ViewExportFormat, e);
             }
             catch(Exception ex)
             {

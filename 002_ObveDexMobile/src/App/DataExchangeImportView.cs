@@ -292,9 +292,9 @@ namespace ObveDex.Mobile.App
 							break;
 					}
 
-					// Calling this refreshes the file list for the new path. Because sender is the
-					// device view and not the format view, the call does nothing.
-					this.viewImportFormat_SelectedChanged( sender, e );
+					// Calling this refreshes the file list for the new path. The format view is
+					// passed as sender, so the handler does not return early.
+					this.viewImportFormat_SelectedChanged( this.ViewImportFormat, e );
 
 					// The same IsSame check as above is made again after the refresh. This
 					// repaints only when the device really changed.
