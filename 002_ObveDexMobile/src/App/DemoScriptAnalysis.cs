@@ -248,9 +248,9 @@ namespace ObveDex.Mobile.App
                                 StrOK = ErrType.LOOPINVALID;
                                 break;
                             }
-                            // "LOOP n" runs the body n times: the first pass plus n-1 jumps back.
+                            // "LOOP n" runs the body n times (once for 0): the first pass plus n-1 jumps back.
                             // Count stays at n, so "#" shows n on every pass.
-                            c.Times = int.Parse(token[1]) - 1;
+                            c.Times = Math.Max(int.Parse(token[1]) - 1, 0);
                             c.Count = int.Parse(token[1]);
                             c.ConutType = CountType.NONE;
                         }
@@ -335,9 +335,10 @@ namespace ObveDex.Mobile.App
             timeType = CheckTimeFormat(list[1]);
             if (timeType == TimeType.MSEC)
             {
-                // The digits-only format is checked first, so int.Parse here fails only on values
-                // beyond int range, which throws.
-                if (1000 * 60 * 60 < int.Parse(list[1])) return ErrType.INVALID;    //1時間=3,600,000msec
+                // The digits-only format is checked first, so parsing here fails only on values
+                // beyond int range, which are rejected.
+                int msec;
+                if (!int.TryParse(list[1], out msec) || 1000 * 60 * 60 < msec) return ErrType.INVALID;    //1時間=3,600,000msec
                 return ErrType.NONE;
             }
             else if (timeType == TimeType.TIME)
@@ -501,7 +502,8 @@ namespace ObveDex.Mobile.App
                             return false;
                         }
                         // Repeating TIME is not rejected, unlike the angle keys.
-                        if (3600000 < int.Parse(result[1])) return false;    //1時間=3,600,000msec
+                        int timeMsec;
+                        if (!int.TryParse(result[1], out timeMsec) || 3600000 < timeMsec) return false;    //1時間=3,600,000msec
                         break;
                     default:
                         return false;
