@@ -132,7 +132,7 @@ namespace ObveDex.Mobile.App
             }
             else
             {
-                SetupCoordinateDataList();
+                DrawComposedLine(SetupCoordinateDataList(), CadControl.BaseColor.Blue);
             }
 
             VisibleDevelopment = true;
@@ -183,9 +183,12 @@ namespace ObveDex.Mobile.App
             }
             // The half-width of the plan is scaled so that the widest offset spans half the
             // station range. Example: stations 100 to 300 and a widest offset of 10 give a rate of
-            // 200 * 0.5 / 10 = 10. With no composed points, maxCLOffset stays at double.MinValue
-            // and the rate comes out as a tiny negative number.
-            rate = (maxCumulative - minCumulative) * 0.5 / maxCLOffset;
+            // 200 * 0.5 / 10 = 10. With no composed points, or with all of them on the centre
+            // line, the rate stays at 1.
+            if (maxCLOffset > 0.0d)
+            {
+                rate = (maxCumulative - minCumulative) * 0.5 / maxCLOffset;
+            }
             DrawCenterLine(maxCumulative, minCumulative);
 
             return result;
