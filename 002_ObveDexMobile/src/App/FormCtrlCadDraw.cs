@@ -231,8 +231,7 @@ namespace ObveDex.Mobile.App
         }
 
         /// <summary>
-        /// Indexes ComposedPointList[0] directly, so an item with an empty list throws instead of
-        /// being skipped.
+        /// Items whose composed point list is empty are skipped.
         /// </summary>
         private static FormCtrlSetup.TargetData FindTrgetDataCurrent(XSection xSection, List<FormCtrlSetup.TargetData> itemsPnt)
         {
@@ -240,7 +239,8 @@ namespace ObveDex.Mobile.App
             {
                 foreach (var item in itemsPnt)
                 {
-                    var pnt = xSection.ComposedPoints.Find(input => input.ComposedPntID == item.ComposedPointList[0].ComposedPntID);
+                    var first = Util.Find(item.ComposedPointList, 0);
+                    var pnt = (first == null) ? null : xSection.ComposedPoints.Find(input => input.ComposedPntID == first.ComposedPntID);
                     if (pnt != null)
                     {
                         return item;
@@ -440,8 +440,9 @@ namespace ObveDex.Mobile.App
             //--- 座標変換（座標はy, x）
             if (xSection != null && xSection.ComposedPoints != null)
             {
-                ComposedPoint point = xSection.ComposedPoints.Find(input => 0 == RoundCalc.Compare(input.Coordinate.Z, xSectionMapCoord.N) 
-                                                                         && 0 == RoundCalc.Compare(input.CLLength, xSectionMapCoord.E));
+                bool isRiver = IsStructureTypeRiver(xSection);
+                ComposedPoint point = xSection.ComposedPoints.Find(input => 0 == RoundCalc.Compare(input.Height, xSectionMapCoord.N) 
+                                                                         && 0 == RoundCalc.Compare(isRiver ? -input.CLLength : input.CLLength, xSectionMapCoord.E));
                 if (point != null)
                 {
                     return point;
