@@ -1452,11 +1452,10 @@ namespace ObveDex.Mobile.App
                 if (pntList != null)
                 {
                     ComposedPoint pnt = data.ComposedPoint.GetComposedPoint();
-                    ComposedPoint pntRef = new ComposedPoint();
+                    ComposedPoint pntRef = null;
                     bool bValid = GetThicknessRefComposedPoint(pntList, pnt, ref pntRef);
-                    // GetThicknessRefComposedPoint can set pntRef to null when the partner index
-                    // is missing, so the caller's placeholder point only survives when no lookup
-                    // happened.
+                    // pntRef stays null when no partner point is found, so the reference data is
+                    // only set up when a real partner exists.
                     if (pntRef != null)
                     {
                         SetupToComposedPoint_FromRef(pntRef, data.XSectionType, data.WorkerType, data.FormCtrlControl, ref data);
