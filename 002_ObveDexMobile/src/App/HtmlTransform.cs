@@ -43,8 +43,7 @@ namespace ObveDex.Mobile.App
             if (bRet)
             {
                 // XMLからHTMLへの変換
-                TransformXMLToHTML(pathXSLT, pathXML, pathHTML);
-                return true;
+                return TransformXMLToHTML(pathXSLT, pathXML, pathHTML);
             }
 
             return false;
@@ -108,9 +107,9 @@ namespace ObveDex.Mobile.App
             catch (Exception ex)
             {
                 MesBox.ShowUnexpected(ex);
-                // Returns true even after an exception, so the HTML step then runs on whatever
+                // Returns false after an exception, so the HTML step does not run on whatever
                 // partial XML was written.
-                return true;
+                return false;
             }
 
             return true;
