@@ -584,13 +584,13 @@ namespace ObveDex.Mobile.App
             {
                 // StrConv with the Narrow option and locale 0 turns full-width characters into
                 // half-width ones. The half-width prolonged sound mark that may remain is then
-                // replaced by a minus sign. If the conversion fails, the text becomes empty, and
-                // the later parse step rejects it.
+                // replaced by a minus sign. If the conversion fails, the text is kept as typed,
+                // and the later parse step checks it.
                 return Strings.StrConv(input, VbStrConv.Narrow, 0).Replace("ｰ", "-");
             }
             catch (Exception)
             {
-                return string.Empty;
+                return input.Replace("ｰ", "-");
             }
         }
 
