@@ -248,17 +248,16 @@ namespace ObveDex.Mobile.App
         /// </summary>
         public override void OnInitialzeView()
         {
-            // This dereferences XmlImportParam without a null check, even though later lines check
-            // it for null.
-            ViewScaleAuto.SetData((Common.Distance)XmlImportParam.CalcScaleFactor, ToString(XmlImportParam, true, round));
+            // XmlImportParam may be null; the values are then left empty.
+            ViewScaleAuto.SetData(XmlImportParam == null ? Common.Distance.DataEmpty : (Common.Distance)XmlImportParam.CalcScaleFactor, ToString(XmlImportParam, true, round));
 
-            if ((Common.Distance)XmlImportParam.CalcScaleFactor == Common.Distance.DataEmpty)
+            if ((XmlImportParam == null) || ((Common.Distance)XmlImportParam.CalcScaleFactor == Common.Distance.DataEmpty))
             {
                 ViewScaleAuto.Enabled = false;
             }
 
             // 現在の設定値はカレントジョブの縮尺係数がなく、拡張子がxmlの時はNULLになる
-            ViewScaleCurrent.SetData((Common.Distance)XmlImportParam.ScaleFactor, ToString(XmlImportParam, false, round));
+            ViewScaleCurrent.SetData(XmlImportParam == null ? Common.Distance.DataEmpty : (Common.Distance)XmlImportParam.ScaleFactor, ToString(XmlImportParam, false, round));
 
             // The value passes through float before becoming a Distance, so only about seven
             // significant digits of the current factor are kept in the edit field.
