@@ -419,7 +419,13 @@ namespace ObveDex.Mobile.App
                     // 取得した情報に変更する
                     GetJobInfo(jobType, xmlFullPath, ref jobInfo);
 
-                    AddJobInfo(dbConnection, jobInfo, prefixInfo);
+                    if (!AddJobInfo(dbConnection, jobInfo, prefixInfo))
+                    {
+                        JobSelectView.CloseDBConnection(ref dbConnection);
+                        // 新規ジョブの作成に失敗しました
+                        MesBox.ShowWarning(Resources.JobManagerMessage_FaildCreateJob);
+                        return false;
+                    }
 
                     // The new connection is handed to JobLogic only after the job and prefix rows
                     // are added.
