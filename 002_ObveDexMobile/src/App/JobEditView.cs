@@ -85,7 +85,10 @@ namespace ObveDex.Mobile.App
 
                 ObveDex.Mobile.DBManager.DBConnection dbConnection = dataCenter.DBConnection;
                 LogWriter logWriter = dataCenter.LogWriter;
-                return ChangeJobNameMain(orgPath, newPath, ref dbConnection, ref logWriter);
+                bool result = ChangeJobNameMain(orgPath, newPath, ref dbConnection, ref logWriter);
+                dataCenter.DBConnection = dbConnection;
+                dataCenter.LogWriter = logWriter;
+                return result;
             }
             return false;
         }
@@ -133,7 +136,11 @@ namespace ObveDex.Mobile.App
                 catch
                 {
                     // Rolls back the raw-folder rename so the job keeps its original layout.
-                    Directory.Move(newRaw, orgRaw);
+                    try
+                    {
+                        Directory.Move(newRaw, orgRaw);
+                    }
+                    catch { }
 
                     // 失敗
                     MesBox.ShowError(Properties.Resources.JobManagerMessage_FailChangeJobName);
