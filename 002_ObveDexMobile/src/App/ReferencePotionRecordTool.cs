@@ -132,6 +132,7 @@ namespace ObveDex.Mobile.App
 		private async static Task<bool> RecordToDB_CoordinateTS(DataCenter dataCenter,
 			SurveyCoordinate coordinate, TSRawData tsRawData)
 		{
+			bool inTransaction = false;
 			try
 			{
 				if (dataCenter == null || coordinate == null || tsRawData == null)
@@ -151,6 +152,7 @@ namespace ObveDex.Mobile.App
 				// new coordinate's ID and name.
 				dataCenter.DBConnection.BeginTransaction();
 
+				inTransaction = true;
 				coordinate.TimeStamp = tsRawData.TimeStamp;
 				int id = CoordinateControl.RecordToDB_Coordinate(dataCenter, coordinate);
 
@@ -167,6 +169,10 @@ namespace ObveDex.Mobile.App
 			}
 			catch (System.Exception e)
 			{
+				if (inTransaction)
+				{
+					dataCenter.DBConnection.RollBackTransaction();
+				}
 				MesBox.ShowUnexpected(e);
 			}
 			return false;
@@ -175,6 +181,7 @@ namespace ObveDex.Mobile.App
 		private static bool RecordToDB_CoordinateGNSS(DataCenter dataCenter,
 			SurveyCoordinate coordinate, GNSSRawData gnssRawData)
 		{
+			bool inTransaction = false;
 			try
 			{
 				if (dataCenter == null || coordinate == null || gnssRawData == null)
@@ -185,6 +192,7 @@ namespace ObveDex.Mobile.App
 
 				dataCenter.DBConnection.BeginTransaction();
 
+				inTransaction = true;
 				coordinate.TimeStamp = gnssRawData.TimeStamp;
 				int id = CoordinateControl.RecordToDB_Coordinate(dataCenter, coordinate);
 
@@ -200,6 +208,10 @@ namespace ObveDex.Mobile.App
 			}
 			catch (System.Exception e)
 			{
+				if (inTransaction)
+				{
+					dataCenter.DBConnection.RollBackTransaction();
+				}
 				MesBox.ShowUnexpected(e);
 			}
 			return false;
