@@ -145,7 +145,10 @@ namespace ObveDex.Mobile.App
                     resultHorizontal.Name = alignment.Name;
 
                     // Keeps the loaded road's name in step with the database.
-                    dataCenter.Horizontal.Name = alignment.Name;                
+                    if (dataCenter.Horizontal.HorizontalID == alignment.AlignmentID)
+                    {
+                        dataCenter.Horizontal.Name = alignment.Name;
+                    }
                     // 更新
                     resultHorizontal.UpdateToDB(dataCenter.DBConnection);
 
