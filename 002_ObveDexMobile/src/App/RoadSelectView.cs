@@ -223,7 +223,7 @@ namespace ObveDex.Mobile.App
 			List<DbAlignment> alignmentListFromDB = RoadSelectView.GetAlignmentListFromDB(dataCenter.DBConnection);
 			if (alignmentListFromDB != null)
 			{
-				this.ViewRoadList = RoadSelectView.GetViewRoadSelectList(dataCenter, alignmentListFromDB, currentHorizontalID);
+				this.ViewRoadList = RoadSelectView.GetViewRoadSelectList(dataCenter, alignmentListFromDB, currentHorizontalID) ?? new List<RoadSelectView.View_RoadSelect>();
 				if (this.ViewRoadList != null)
 				{
 					if (currentHorizontalID == 0)
