@@ -309,9 +309,7 @@ namespace ObveDex.Mobile.App
             }
 
             string[] strState = commandPrm.Split('=');
-            // time is reset to 0 for every token, so a TIME= token must come last, or a later
-            // valid token sets the limit back to 0, which means no limit.
-            time = 0;
+            // time is only changed by a TIME= token, so other tokens keep the limit already set.
 
             if (strState.Length != 2)
             {
