@@ -263,10 +263,11 @@ namespace ObveDex.Mobile.App
             if (CalcStakeOutCurveOffsetMain(ref param, 0, 0, 0) ==
                 Calculation.BasicCalc2D.Status.NormalEnd)
             {
-                // The cast truncates toward zero. Example: arc 25, pitch 10 gives 2. If the pitch
-                // is longer than the arc, this gives 0 and only the start and end points are
+                // The quotient is rounded up, less a small tolerance so that an exact multiple
+                // does not repeat the end point. Example: arc 25, pitch 10 gives 3. If the pitch
+                // is longer than the arc, this gives 1 and only the start and end points are
                 // produced.
-                divNum = (int)(double)((Distance)param.CurveOffsetResult.ArcLength / pitch);
+                divNum = (int)Math.Ceiling((double)((Distance)param.CurveOffsetResult.ArcLength / pitch) - 1.0E-9);
                 return CalcDivisionCurveMain(param, divNum, pitch, ref list);
             }
             return false;
