@@ -140,8 +140,8 @@ namespace ObveDex.Mobile.App
                     TSRawData.SetAngle(data.HA, data.VA);
                     // 表示テキスト作成
                     Station station = DataCenter.CurrentStation;
-                    // The difference output is thrown away here; only the display text is used.
-                    if (StationBSCheckView.CreateViewString(TSRawData, station, out _, out string text1, out string text2, out string text3))
+                    // The difference output is kept for the log; the texts are used for display.
+                    if (StationBSCheckView.CreateViewString(TSRawData, station, out m_DiffAngle, out string text1, out string text2, out string text3))
                     {
                         // The three rows match the titles set in OnPageCreated: horizontal angle,
                         // backsight and error.
