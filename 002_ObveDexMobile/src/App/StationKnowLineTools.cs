@@ -85,9 +85,8 @@ namespace ObveDex.Mobile.App
             catch (Exception e)
             {
                 MesBox.ShowUnexpected(e);
+                return false;
             }
-            // Unexpected exceptions still return true after the message is shown; only a
-            // BaseException returns false.
             return true;
         }
 
