@@ -121,7 +121,8 @@ public class StationResectionPointRecordView : BaseCoordInputView
     {
         if (dataCenter != null && data != null && coord != null)
         {
-            UpdateToDBStation(dataCenter, coord.PointName, data.InstrumnetHeightData, coord.Coordinate);
+            if (!UpdateToDBStation(dataCenter, coord.PointName, data.InstrumnetHeightData, coord.Coordinate))
+            { return false; }
             // The backsight index counts only checked points, because the log writes its entries
             // by that index.
             var iBSIndex = StationResectionPointResultsView.FindBSIndex(data.ResectionArray, dataCenter.CurrentStation.BackSightName);
