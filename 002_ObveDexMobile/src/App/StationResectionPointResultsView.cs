@@ -518,9 +518,9 @@ public class StationResectionPointResultsView : BaseView
     private static void RotateHA(ref StationResectionPointLogicData resectionPointData, int index)
     {
         // The rotation is the backsight's raw horizontal angle minus AngleBS, so after rotating,
-        // the backsight reads AngleBS. The index counts checked points but is used here on the
-        // full list.
-        Angle ha = resectionPointData.ResectionArray[index].TSRawData.HorizontalAngle - resectionPointData.AngleBS;
+        // the backsight reads AngleBS. The index counts checked points and is used here on the
+        // checked points only.
+        Angle ha = resectionPointData.ResectionArray.FindAll(item => item.Checked)[index].TSRawData.HorizontalAngle - resectionPointData.AngleBS;
         foreach (var ra in resectionPointData.ResectionArray)
         {
             ra.TSRawData = StationSetupTools.RotateHA(ra.TSRawData, ha);
