@@ -139,6 +139,11 @@ namespace ObveDex.Mobile.App
                         light.LightState = StatusLightState.White;
                         light.Brightness = 100;
                     }
+                    if (light.LightType == StatusLightType.Centerground)  // Centerground
+                    {
+                        light.LightState = DefaultValue.WhiteStatusLightState;
+                        light.Brightness = DefaultValue.WhiteBrightness;
+                    }
                 }
             }
             return prmList;
