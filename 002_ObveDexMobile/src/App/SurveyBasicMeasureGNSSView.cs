@@ -213,7 +213,10 @@ namespace ObveDex.Mobile.App
                     OnMeasureAndCheck();
                 }
             }
-            catch { }
+            catch (Exception ex)
+            {
+                MesBox.ShowUnexpected(ex);
+            }
         }
 
         /// <summary>
