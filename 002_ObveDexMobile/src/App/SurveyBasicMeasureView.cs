@@ -249,7 +249,10 @@ namespace ObveDex.Mobile.App
                         }
                 }
             }
-            catch { }
+            catch (Exception ex)
+            {
+                MesBox.ShowUnexpected(ex);
+            }
         }
 
         /// <summary>
