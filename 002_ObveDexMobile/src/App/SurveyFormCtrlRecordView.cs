@@ -171,9 +171,9 @@ namespace ObveDex.Mobile.App
                     pointNameStr = fcPoints.SurveyCoordinate.PointName;
                 }
                 this.FormCtrlRecord.GetReMeasuredPointName(ref pointNameStr);
-                // This test checks the pointName argument, not pointNameStr, so the next name is
-                // fetched only when the caller passed an empty name.
-                if (string.IsNullOrEmpty(pointName)) this.FormCtrlRecord.GetNextPointName(ref pointNameStr);
+                // The next sequential name is fetched only when no re-measured point name is
+                // found.
+                if (string.IsNullOrEmpty(pointNameStr)) this.FormCtrlRecord.GetNextPointName(ref pointNameStr);
                 ViewPointName.Item = pointNameStr;
             }
 
