@@ -167,7 +167,7 @@ namespace ObveDex.Mobile.App
         {
             // Hand input reads the typed code; otherwise the code comes from the item picked in
             // the list.
-            var pointCode = FormCtrlData.ItemUserType == FormCtrlData.UserType.HandInput ? ViewPointCode.Item : ViewPointCodeSelect.Item.Code;
+            var pointCode = FormCtrlData.ItemUserType == FormCtrlData.UserType.HandInput ? ViewPointCode.Item : ViewPointCodeSelect.Item?.Code;
             // An empty code stops the record with a warning, and nothing has been written to the
             // data or history yet.
             if (string.IsNullOrEmpty(pointCode))
