@@ -160,13 +160,13 @@ namespace ObveDex.Mobile.App
 
             // チェックを行います
             // 最大距離より最小距離が大きい場合エラー
-            if ((double)Scan.Maximum < (double)Scan.Minimum)
+            if (Scan.EnableMinimum && Scan.EnableMaximum && (double)Scan.Maximum < (double)Scan.Minimum)
             {
                 MesBox.ShowToast(Properties.Resources.CommonMessage_CheckInputData);
                 return false;
             }             
             // 最小距離と最大距離が等しい場合はエラー
-            if(Scan.Minimum == Scan.Maximum)
+            if(Scan.EnableMinimum && Scan.EnableMaximum && Scan.Minimum == Scan.Maximum)
             {
                 MesBox.ShowToast(Properties.Resources.CommonMessage_CheckInputData);
                 return false;
