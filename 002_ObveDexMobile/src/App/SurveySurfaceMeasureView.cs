@@ -81,6 +81,9 @@ namespace ObveDex.Mobile.App
         {
             // Values are captured on the UI thread before the background task, so a measurement
             // that arrives during the save cannot change what gets stored.
+            await _DataUpdateSem.WaitAsync();
+            try
+            {
             SurveyCoordinate coord = new SurveyCoordinate(Coord);
             int surfaceId = SurfaceData.SurfaceID;
             double heightTheory = (double)HeightTheory;
@@ -127,6 +130,11 @@ namespace ObveDex.Mobile.App
 
             if (CanPreMeasuring())
                 PreMeasureSetup();
+            }
+            finally
+            {
+                _DataUpdateSem.Release();
+            }
         }
 
         void UpdateResult()
