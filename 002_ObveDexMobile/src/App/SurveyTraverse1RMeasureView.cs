@@ -223,9 +223,9 @@ namespace ObveDex.Mobile.App
                 tsuikaiStationList.Sort(
                     (lhs, rhs) =>
                     {
-                        // Sorts by StationID descending so the newest station comes first; the
-                        // comparer never returns 0, even for equal IDs.
-                        return ((lhs.StationID - rhs.StationID) >= 0) ? -1 : 1;
+                        // Sorts by StationID descending so the newest station comes first; equal
+                        // IDs compare as 0.
+                        return (lhs.StationID == rhs.StationID) ? 0 : (((lhs.StationID - rhs.StationID) > 0) ? -1 : 1);
                     });
 
                 List<SelectItemData> slist = new List<SelectItemData>();
