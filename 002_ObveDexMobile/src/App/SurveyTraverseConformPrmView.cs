@@ -146,6 +146,7 @@ namespace ObveDex.Mobile.App
             {
                 this.ViewTraverseNumH.Item = prm.TraverseNumH;
             }
+            this.IsSameTraverseNumH = false;
         }
 
         /// <summary>
