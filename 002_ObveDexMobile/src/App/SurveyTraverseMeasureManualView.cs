@@ -164,13 +164,13 @@ namespace ObveDex.Mobile.App
 		/// </summary>
 		public void CalcFlip()
 		{
-			// Adds 180° to both angles and normalizes, e.g. 270° becomes 90°.
+			// Adds 180° to the horizontal angle, mirrors the vertical angle to full circle minus angle, and normalizes, e.g. 270° becomes 90°.
 			var hHead = ViewHorizontal.Item;
 			hHead += (Angle)Math.PI;
 			ViewHorizontal.Item = Angle.Normalization(hHead);
 
 			var vHead = ViewVertical.Item;
-			vHead += (Angle)Math.PI;
+			vHead = (Angle)(2 * Math.PI) - vHead;
 			ViewVertical.Item = Angle.Normalization(vHead);
 		}
 
