@@ -73,6 +73,10 @@ namespace ObveDex.Mobile.App
 		public bool DoWork()
 		{
 
+			if (Data == null)
+			{
+				return false;
+			}
 			// X断の取得
 			XSection xSection = Data.GetXSection();
 			//杭打の座標
