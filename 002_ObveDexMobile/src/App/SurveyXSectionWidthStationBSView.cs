@@ -713,7 +713,7 @@ namespace ObveDex.Mobile.App
 
                 if (data.XSectionHeightRefPoint == XSectionHeightRefPoint.Benchmark && data.InstrumentPosition == InstrumentPosition.XSection)
                 {
-                    data.HeightStakeBS = ViewStakeHeightBS.Item;
+                    data.HeightStakeBS = ViewStakeHeightInst.Item;
                 }
 
                 data.HeightStake = ViewStakeHeightBS.Item;
