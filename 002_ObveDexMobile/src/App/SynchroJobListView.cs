@@ -90,7 +90,7 @@ namespace ObveDex.Mobile.App
         {
             var localPath = SyncTool.GetPathRoot(rootPath);
             // Creates the local root on first use so the directory listing below does not throw.
-            if (!System.IO.Directory.Exists(localPath))
+            if (!string.IsNullOrEmpty(localPath) && !System.IO.Directory.Exists(localPath))
             {
                 System.IO.Directory.CreateDirectory(localPath);
             }
