@@ -102,12 +102,12 @@ namespace ObveDex.Mobile.App
             syncFileInfos = GetTargetFiles(prm, syncFileInfos);
             if (syncFileInfos == null || syncFileInfos.Count == 0)
             {
+                this.SynchroData.SyncFiles.Clear();
                 this.ErrorMessage = Resources.SynchronizerMessage_NoSynchroFile;
                 return false;
             }
 
-            // SyncFiles is cleared only once there is something to sync; a run with nothing to
-            // sync leaves the old list in place.
+            // SyncFiles is cleared on every run, including a run with nothing to sync.
             this.SynchroData.SyncFiles.Clear();
             List<SyncFileInfo> jobLists;
             var ret = mgt.Syncfiles(
@@ -155,6 +155,7 @@ namespace ObveDex.Mobile.App
                 syncFileInfos = GetTargetFiles(prm, syncFileInfos);
                 if (syncFileInfos == null || syncFileInfos.Count == 0)
                 {
+                    this.SynchroData.SyncFiles.Clear();
                     this.ErrorMessage = Resources.SynchronizerMessage_NoSynchroFile;
                     return false;
                 }
