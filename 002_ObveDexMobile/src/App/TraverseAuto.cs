@@ -792,7 +792,7 @@ namespace ObveDex.Mobile.App
 				var ha2 = tsControl.GetHAngle();
 				// The difference is normalised before conversion, so a tiny negative drift wraps
 				// to nearly a full circle and fails the check rather than passing it.
-				var haDiff = ((ha1 - ha2).Normalization() / (Angle)Math.PI * (Angle)180.0 / (Angle)3600.0);
+				var haDiff = ((ha1 - ha2).Normalization() / (Angle)Math.PI * (Angle)180.0);
 
 				// The threshold is 10 arc-seconds expressed in degrees (10/3600), compared against
 				// the horizontal-angle change per 500 ms poll.
