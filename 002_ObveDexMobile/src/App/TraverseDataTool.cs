@@ -970,13 +970,15 @@ namespace ObveDex.Mobile.App
             if ((0 <= pointDataIndex) && (pointDataIndex < pointDataList.Count))
             {
                 // In remeasure mode, point 0 is replaced by the back-sight index. That index is
-                // then looked up in the point list, not in the back list.
+                // then looked up in the back list.
+                List<TraversePointData> targetList = pointDataList;
                 if ((pointDataIndex == 0) && (msrMode == TraverseData.MeasureMode.ReMsrTsuikai))
                 {
                     pointDataIndex = GetBkKubunIndex(traverseConfortPrm.TkSurveyType, pointBackList);
+                    targetList = pointBackList;
                 }
 
-                TraversePointData pointData = Util.Find(pointDataList, pointDataIndex);
+                TraversePointData pointData = Util.Find(targetList, pointDataIndex);
                 if (pointData != null)
                 {
                     return CalSetKakusaMain(traverseConfortPrm, ref pointData);
