@@ -608,7 +608,7 @@ namespace ObveDex.Mobile.App
                     dirPointList.Add(dbDirectionPoint);
 
                     var measureDataList = DbTkMeasureData.SearchDbByStationID(instance.DBConnection, station.DbTkStation.StationID);
-                    if (measureDataList != null || measureDataList.Count != 0)
+                    if (measureDataList != null && measureDataList.Count != 0)
                     {
                         tsuikaiTSRawDataList = new List<TsuikaiTSRawData>();
                         foreach (var item in measureDataList)
