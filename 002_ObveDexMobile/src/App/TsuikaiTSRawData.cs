@@ -253,6 +253,7 @@ namespace ObveDex.Mobile.App
         internal void ConvertToDb(ref DbTkMeasureData tkMeasure)
         {
             tkMeasure.Face2 = !Face1;
+            tkMeasure.InputCode &= ~(TkInputCode.SD | TkInputCode.VA | TkInputCode.HA);
             if (InputSD)
             {
                 tkMeasure.InputCode |= TkInputCode.SD;
