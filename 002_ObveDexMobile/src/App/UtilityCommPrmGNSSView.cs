@@ -120,6 +120,7 @@ namespace ObveDex.Mobile.App
             // 機種別のBluetoothIDの設定の読込み.
             var bp = new BluetoothIDPrmIO();
             bp.Read(prm.ConnectInstrumnetStyle);
+            ViewBluetoothID.AddStackList(bp.Address, bp.Name);
         }
 
         /// <summary>
