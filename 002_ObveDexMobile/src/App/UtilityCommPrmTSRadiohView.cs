@@ -82,6 +82,7 @@ namespace ObveDex.Mobile.App
 
             // Bluetoth
             var btIO = new BTInfoPrmIO();
+            btIO.Read();
             // Radio is enabled and plain Bluetooth disabled, the opposite of the Bluetooth screen.
             btIO.IsEnableBT = false;
             btIO.IsEnableRadioBT = true;
