@@ -120,7 +120,7 @@ namespace ObveDex.Mobile.App
                         break;
                     case View_WiFiChannelSelect.Frequency_Type.Frecuency5:
                         ViewWiFiChannel2GHzItems.Visible = false;
-                        ViewWiFiChannel5GHzItems.Visible = false;
+                        ViewWiFiChannel5GHzItems.Visible = true;
                         break;
                 }
 
