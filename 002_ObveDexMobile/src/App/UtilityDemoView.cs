@@ -25,7 +25,13 @@ namespace ObveDex.Mobile.App
         private DemoControl m_Instance;
 
         /// <summary> デモ処理終了フラグ </summary>
-        private static bool m_ThreadEnd = false;
+        private static volatile bool m_ThreadEnd = false;
+
+        /// <summary> True while DoDemo is running. </summary>
+        private static bool m_Running = false;
+
+        /// <summary> Guards m_Running and the stop request. </summary>
+        private static readonly object m_StopLock = new object();
         #endregion
 
         #region コンストラクタ
@@ -118,7 +124,11 @@ namespace ObveDex.Mobile.App
 
             // Set to true before the run; DemoStop sets it false to request a stop, and the loop
             // sets it true again to confirm the stop.
-            m_ThreadEnd = true;
+            lock (m_StopLock)
+            {
+                m_ThreadEnd = true;
+                m_Running = true;
+            }
 
             // Waits for the whole demo on a pool thread, so Demo only returns once the run has
             // ended.
@@ -215,6 +225,12 @@ namespace ObveDex.Mobile.App
 
                 //戻し
                 TSControl.AngleUpdateEnabled = false;
+
+                lock (m_StopLock)
+                {
+                    m_Running = false;
+                    m_ThreadEnd = true;
+                }
             }
         }
 
@@ -323,9 +339,16 @@ namespace ObveDex.Mobile.App
         public void DemoStop()
         {
             m_Instance.SearchCancel = true;
-            // Busy-waits until ProcCommandLoop sets the flag back to true. If no demo is running,
-            // nothing resets the flag and this never returns.
-            m_ThreadEnd = false;
+            // Busy-waits until ProcCommandLoop or the end of DoDemo sets the flag back to true.
+            // If no demo is running, this returns at once.
+            lock (m_StopLock)
+            {
+                if (!m_Running)
+                {
+                    return;
+                }
+                m_ThreadEnd = false;
+            }
 
             //DoDemoを止める
             do
