@@ -108,7 +108,7 @@ namespace ObveDex.Mobile.App
                 // instrument was when the screen opened.
                 if (!_IsGetMeasureData) {
                     _InitAngleData = new TSControl.TMeasureAngleData() {
-                        HA = oldHA,
+                        HA = angleData.HA,
                         VA = angleData.VA
                     };
                     _IsGetMeasureData = true;
