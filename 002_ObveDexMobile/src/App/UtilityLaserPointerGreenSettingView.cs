@@ -33,6 +33,7 @@ namespace ObveDex.Mobile.App
 
             // 点滅
             ViewLaserGreenFlushStyle = new View_LaserGreenFlushStyle();
+            ViewList.Add(ViewLaserGreenFlushStyle);
         }
 
         private TSControl TSControl {get;set;}
