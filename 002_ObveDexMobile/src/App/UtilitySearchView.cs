@@ -380,6 +380,15 @@ namespace ObveDex.Mobile.App
                     await Task.Run(() => Thread.Sleep(500));
                 }
 
+                if (IsCancel)
+                {
+                    TurnTo(tsControl, originalHA, originalVA);
+
+                    SearchOperation = null;
+                    Errorcode = ErrorType.Cancel;
+                    return false;
+                }
+
                 SearchOperation = null;
                 return true;
             }
