@@ -177,7 +177,9 @@ namespace ObveDex.Mobile.App
             // direction by the tangent length.
             double e = pvic.CumulativeDist - (Distance)(prm.tl * Math.Cos(prm.theta));
             double n = pvic.PH - (Distance)(prm.tl * Math.Sin(prm.theta));
-            DrawCurve(n, e, ca);
+            Coordinate cs = new Coordinate(n, e);
+            m_CadDraw.DrawLine(m_CoordSt, cs);
+            m_CoordSt = cs;
             // This ends one tangent length ahead along the outgoing direction phi.
             e = pvic.CumulativeDist + (Distance)(prm.tl * Math.Cos(prm.phai));
             n = pvic.PH + (Distance)(prm.tl * Math.Sin(prm.phai));
