@@ -60,7 +60,7 @@ namespace ObveDex.Mobile.App
 				CadDraw drawRoad = InitLayer(cadControl, "SurveXSecRoadMap");
 
 				XSectionCadControl.MaxMin prm = new XSectionCadControl.MaxMin();
-				// If no entry has a measured point, nothing is drawn and prm is never initialised.
+				// If the list has no entries, nothing is drawn and prm is never initialised.
 				DrawPointData(this.DataCenter, drawRoad, ListData, ref prm);
 
 				// マージンを付けて拡大表示範囲計算
@@ -86,9 +86,9 @@ namespace ObveDex.Mobile.App
 		private static bool DrawPointData(DataCenter dataCenter, CadDraw cadDraw, List<XSecRoadDispData> listData, ref XSectionCadControl.MaxMin prm)
 		{
 			// The yellow icon marks the point with the highest measured point ID; if none exists,
-			// the whole drawing is skipped.
+			// no point is marked yellow.
 			XSecRoadDispData prevPoint = FindLastMeasurePoint(listData);
-			if (cadDraw != null && listData != null && prevPoint != null)
+			if (cadDraw != null && listData != null)
 			{
 				if (listData.Count > 0)
 				{
