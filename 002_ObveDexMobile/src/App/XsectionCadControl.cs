@@ -185,14 +185,14 @@ namespace ObveDex.Mobile.App
 			{
 				// Seeding with the first point means a single-point section still gets a finite
 				// range even though the segment loop does not run.
-				prm.Init(cpList[0].Height, cpList[0].CLLength);
+				prm.Init(cpList[0].Height == Common.Distance.DataEmpty ? (Common.Distance)0 : cpList[0].Height, cpList[0].CLLength);
 			}
 
 			for (int i = 0; i < cpList.Count - 1; i++)
 			{
 				ComposedPoint cp0 = cpList[i];
 				Common.Distance height = cp0.Height;
-				// Points with no height are drawn at height 0, but the raw value is still fed to
+				// Points with no height are drawn at height 0, and that value is also fed to
 				// prm below.
 				if (height == Common.Distance.DataEmpty)
 				{
@@ -223,11 +223,11 @@ namespace ObveDex.Mobile.App
 					DrawStraightLine(coord0, coord1, i, colorIndex, layer);
 				}
 
-				prm.Set(cp0.Height, cp0.CLLength);
+				prm.Set(height, cp0.CLLength);
 				// Each pass adds only cp0, so the last point is added on the final pass.
 				if (i == cpList.Count - 2)
 				{
-					prm.Set(cp1.Height, cp1.CLLength);
+					prm.Set(height1, cp1.CLLength);
 				}
 			}
 		}
