@@ -66,6 +66,7 @@ namespace ObveDex.Mobile.BgiManager
                 TBL.TblBgiEntity addData = new TBL.TblBgiEntity();
                 addData.BgiID = item.BgiID;
                 addData.LayerID = item.Layer.LayerID;
+                addData.EntityType = item._TblBgiEntity.EntityType;
                 addData.ColorCode = item.ColorCode;
                 addData.EOrder = item.EOrder;
                 addData.LineStyle = item.LineStyle;
@@ -364,8 +365,8 @@ namespace ObveDex.Mobile.BgiManager
         {
             _TblBgiEntityPolyline = rhs._TblBgiEntityPolyline;
             // Makes a new list of the same vertex objects: adding or removing vertices does not
-            // affect rhs, but editing a vertex does. A null rhs.Vertices throws here.
-            Vertices = new List<DbBgiPolylineVertex>(rhs.Vertices);
+            // affect rhs, but editing a vertex does. A null rhs.Vertices stays null.
+            Vertices = (rhs.Vertices == null) ? null : new List<DbBgiPolylineVertex>(rhs.Vertices);
         }
 
         #region PROPERTY
