@@ -87,12 +87,13 @@ namespace ObveDex.Mobile.BgiManager
         /// <param name="list">検索結果のリスト</param>
         public static void AddToDB(DBConnection dbConnection, List<DbBgiEntityCircle> list)
         {
-            // Only Center and Radius are carried into new rows. EntityID and base fields are not
-            // copied, so the table layer decides IDs. A null list throws.
+            // EntityID, Center and Radius are carried into new rows. Base fields are not
+            // copied. A null list throws.
             List<TblBgiEntityCircle> TblList = new List<TblBgiEntityCircle>(list.Count);
             foreach (DbBgiEntityCircle item in list)
             {
                 TblBgiEntityCircle tbl = new TblBgiEntityCircle();
+                tbl.EntityID = item.EntityID;
                 tbl.Center = item.Center;
                 tbl.Radius = item.Radius;
                 TblList.Add(tbl);

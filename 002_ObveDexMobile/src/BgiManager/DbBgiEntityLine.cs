@@ -98,12 +98,13 @@ namespace ObveDex.Mobile.BgiManager
         /// <param name="list">検索結果のリスト</param>
         public static void AddToDB(DBConnection dbConnection, List<DbBgiEntityLine> list)
         {
-            // Only P1, P2 and Bulge are carried into new rows. EntityID and base fields are not
+            // EntityID, P1, P2 and Bulge are carried into new rows. Base fields are not
             // copied. A null list throws.
             List<TblBgiEntityLine> TblList = new List<TblBgiEntityLine>(list.Count);
             foreach (DbBgiEntityLine item in list)
             {
                 TblBgiEntityLine tbl = new TblBgiEntityLine();
+                tbl.EntityID = item.EntityID;
                 tbl.P1 = item.P1;
                 tbl.P2 = item.P2;
                 tbl.Bulge = item.Bulge;
