@@ -930,9 +930,9 @@ namespace ObveDex.Mobile.BgiManager
                     circle.Center = ((circle.Center - block.BasePoint) * ie.ScaleFactor)
                                .Rotate(ie.RotationAngle)
                                + ie.InsertionPoint;
-                    // A circle cannot represent unequal axes, so the smaller scale factor is
-                    // applied. For scale (2, 3), the radius is doubled.
-                    circle.Radius *= Math.Min(ie.ScaleFactor.X, ie.ScaleFactor.Y);
+                    // A circle cannot represent unequal axes, so the smaller scale factor magnitude
+                    // is applied. For scale (2, 3), the radius is doubled.
+                    circle.Radius *= Math.Min(Math.Abs(ie.ScaleFactor.X), Math.Abs(ie.ScaleFactor.Y));
                 }
                 else if (item.EntityType == DxfEntityType.ARC)
                 {
@@ -946,9 +946,9 @@ namespace ObveDex.Mobile.BgiManager
 
                     arc.EndAngle = (double)Angle.Normalization((Angle)(ie.RotationAngle + arc.EndAngle));
 
-                    // As with circles, the smaller of the two scale factors sets the radius. Start
-                    // and end angles are only rotated, not adjusted for non-uniform scale.
-                    arc.Radius *= Math.Min(ie.ScaleFactor.X, ie.ScaleFactor.Y);
+                    // As with circles, the smaller of the two scale factor magnitudes sets the
+                    // radius. Start and end angles are only rotated, not adjusted for non-uniform scale.
+                    arc.Radius *= Math.Min(Math.Abs(ie.ScaleFactor.X), Math.Abs(ie.ScaleFactor.Y));
                 }
                 else if (item.EntityType == DxfEntityType.TEXT)
                 {
