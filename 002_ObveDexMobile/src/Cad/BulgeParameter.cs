@@ -94,8 +94,8 @@ namespace ObveDex.Mobile.Cad
             // radius.
             for (int i = 0; i < 4; ++i)
             {
-                start4Rad = (start4Rad + limit4Rad) % (2.0 * Math.PI);
-                end4Rad = (end4Rad + limit4Rad) % (2.0 * Math.PI);
+                start4Rad = ((start4Rad + limit4Rad) % (2.0 * Math.PI) + 2.0 * Math.PI) % (2.0 * Math.PI);
+                end4Rad = ((end4Rad + limit4Rad) % (2.0 * Math.PI) + 2.0 * Math.PI) % (2.0 * Math.PI);
                 if ((isClockwise && end4Rad < start4Rad) || (!isClockwise && end4Rad > start4Rad))
                 {
                     //例)Eエリア検索
