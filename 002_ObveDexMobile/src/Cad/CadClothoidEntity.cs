@@ -458,7 +458,7 @@ namespace ObveDex.Mobile.Cad
                     minLength = midLength;
                     minDy = midDy;
                 }
-                else if (midDy > startDy)
+                else
                 {
                     maxLength = midLength;
                     maxDy = midDy;
