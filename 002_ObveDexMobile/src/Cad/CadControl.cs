@@ -2480,9 +2480,9 @@ namespace ObveDex.Mobile.Cad
                 {
                     double bLength = CalcIntCoordinateLength(sel, a);
                     double aLength = CalcIntCoordinateLength(sel, b);
-                    // Sorting is ascending by distance to sel. The comparer never returns 0, so
+                    // Sorting is ascending by distance to sel. Equal distances compare as 0, and
                     // ties come out in an unspecified order.
-                    return bLength - aLength > 0 ? 1 : -1;
+                    return bLength.CompareTo(aLength);
                 });
         }
 
@@ -3215,7 +3215,7 @@ namespace ObveDex.Mobile.Cad
             double defStep = (double)(ToDouble(scale));
             double s1 = 0, x1 = 0, y1 = 0, s2 = 0, x2 = 0, y2 = 0;
             clEnt.ClothoidCalcLength(d10 - d12, defStep, ref s1, ref x1, ref y1);
-            clEnt.ClothoidCalcLength(d11 + d12, defStep, ref s2, ref x2, ref y2);
+            clEnt.ClothoidCalcLength(d10 + d12, defStep, ref s2, ref x2, ref y2);
 
             double realy = Math.Min(x1, x2);
             if (Math.Max(x1, x2) < d20 || realy > d21) return;
