@@ -223,6 +223,7 @@ namespace ObveDex.Mobile.Cad
                         System.Windows.Forms.MouseEventArgs me = ConvertToMouseEventArgs(e);
 
                         State = TuchState.SingleTuchDraging;
+                        KillTimer();
                         CadControl.OnMouseMove(me);
                     }
                 }
