@@ -236,14 +236,15 @@ namespace ObveDex.Mobile.Cad
                     PngBitmapEncoder pngEncoder = new PngBitmapEncoder();
                     pngEncoder.Frames.Add(BitmapFrame.Create(image));
                     pngEncoder.Save(ms);
+                    ms.Position = 0;
 
-                    // The stream closes when the using block ends; GDI+ keeps reading from a
-                    // Bitmap's source stream, so the bitmap is drawn from a stream that has
-                    // already been closed.
-                    osPanBitmap = new Bitmap(ms);
+                    // GDI+ keeps reading from a Bitmap's source stream, so the bitmap is drawn
+                    // and released while the stream is still open.
+                    using (osPanBitmap = new Bitmap(ms))
+                    {
+                        this.Canvas.DrawImage(osPanBitmap, panDestRect);
+                    }
                 }
-
-                this.Canvas.DrawImage(osPanBitmap, panDestRect);
             }
         }
 
@@ -361,8 +362,13 @@ namespace ObveDex.Mobile.Cad
                             PngBitmapEncoder pngEncoder = new PngBitmapEncoder();
                             pngEncoder.Frames.Add(BitmapFrame.Create(imageToDraw));
                             pngEncoder.Save(ms);
+                            ms.Position = 0;
 
-                            osBitmapToDraw = new Bitmap(ms);
+                            // The cached copy does not depend on the stream, which closes after this block.
+                            using (var loaded = new Bitmap(ms))
+                            {
+                                osBitmapToDraw = new Bitmap(loaded);
+                            }
 
                             // The cache lives on the entity, so later draws of the same entity
                             // skip the PNG round trip until ImageBigmap is cleared.
@@ -433,16 +439,15 @@ namespace ObveDex.Mobile.Cad
         {
             if (bitmap != null)
             {
-                // The third and fourth arguments hold X + Width and Y + Height, so they are right
-                // and bottom values placed in Rectangle's Width and Height slots.
-                var rect = new Rectangle(srcRect.X, srcRect.Y, srcRect.X + srcRect.Width, srcRect.Y + srcRect.Height);
-                var rect2 = new Rectangle(destRect.X, destRect.Y, destRect.X + destRect.Width, destRect.Y + destRect.Height);
+                // The third and fourth arguments hold the width and height of each rectangle.
+                var rect = new Rectangle(srcRect.X, srcRect.Y, srcRect.Width, srcRect.Height);
+                var rect2 = new Rectangle(destRect.X, destRect.Y, destRect.Width, destRect.Height);
                 if (bitmap.Bitmap != null)
                 {
-                    // rect, built from srcRect, is passed as the destination and rect2, built from
-                    // destRect, as the source. GraphicsUnit.Display is used whatever srcUnit is.
+                    // rect2, built from destRect, is passed as the destination and rect, built from
+                    // srcRect, as the source, measured in srcUnit.
                     // Canvas is not null-checked here.
-                    this.Canvas.DrawImage(bitmap.Bitmap, rect, rect2, GraphicsUnit.Display);
+                    this.Canvas.DrawImage(bitmap.Bitmap, rect2, rect, srcUnit);
                 }
             }
         }
