@@ -859,6 +859,10 @@ namespace ObveDex.Mobile.Common
                         {
                             buffer.Append(format, stt, i - stt);
                         }
+                        else if (i < 0)
+                        {
+                            buffer.Append(format, stt, end - stt);
+                        }
                     }
 
                     // A minus sign is added only if some printed field is non-zero, so a value
@@ -931,7 +935,7 @@ namespace ObveDex.Mobile.Common
                     // Same as ToString except uu: here it is the first five decimal digits of the
                     // seconds, truncated and not zero-padded. For example, 3723.45678 s gives
                     // 45678.
-                    int dms = (int)Math.Round(ToDms() * 10);
+                    int dms = (int)(ToDms() * 10);
 
                     int abs_dms = System.Math.Abs(dms);
                     int dd = abs_dms / 36000;
@@ -1001,9 +1005,13 @@ namespace ObveDex.Mobile.Common
                         {
                             buffer.Append(format, stt, i - stt);
                         }
+                        else if (i < 0)
+                        {
+                            buffer.Append(format, stt, end - stt);
+                        }
                     }
 
-                    if (dms < 0 && !is_zero)
+                    if (ToDms() < 0 && !is_zero)
                     {
                         buffer.Insert(0, "-");
                     }
