@@ -165,13 +165,12 @@ namespace ObveDex.Mobile.Common
                             SetData(data.Data, data.Text);
                         }
                         
-                        // Writing then reading the history runs off the calling thread. ReadStack
-                        // clears and refills StackList there, so a screen bound to StackList can
-                        // see it change while this runs.
+                        // Writing the history runs off the calling thread; ReadStack then clears
+                        // and refills StackList back on the calling thread.
                         await System.Threading.Tasks.Task.Run(() => {
                             WriteStack();
-                            ReadStack();
                         });
+                        ReadStack();
                     }
                 }
             }
@@ -292,6 +291,7 @@ namespace ObveDex.Mobile.Common
         private bool _editable;
         private bool _IsPassword;
         private bool _checked;
+        private bool _isSettingData;
 
         public System.EventHandler SelectedChanged;
         public System.EventHandler SelectItemDataChanged;
@@ -638,7 +638,9 @@ namespace ObveDex.Mobile.Common
             // Data is set after the item is built with the DataPropertyChanged handler, so that
             // handler runs before Text, IsSame, TextData and SelectedChanged are updated.
             this.SelectItemData = new SelectItemData(new EventHandler(this.DataPropertyChanged));
+            this._isSettingData = true;
             this.SelectItemData.Data = data;
+            this._isSettingData = false;
             this.SelectItemData.Text = text;
             this.SelectItemData.IsSame = isSame;
             this.TextData = text;
@@ -666,7 +668,9 @@ namespace ObveDex.Mobile.Common
         public void SetData(object data, string text, bool isSame = true)
         {
             this.SelectItemData = new SelectItemData(new EventHandler(this.DataPropertyChanged));
+            this._isSettingData = true;
             this.SelectItemData.Data = data;
+            this._isSettingData = false;
             this.SelectItemData.Text = text;
             this.SelectItemData.IsSame = isSame;
             this.TextData = text;
@@ -744,9 +748,9 @@ namespace ObveDex.Mobile.Common
                 }
             }
 
-            // SelectedChanged is raised here only when there is no history at all; with a history,
-            // SetData raises it instead, so it is not raised twice.
-            if (this.SelectIndex == -1)
+            // SelectedChanged is raised here only when there is no history at all and Data was not
+            // set by SetData; otherwise SetData raises it, so it is not raised twice.
+            if (this.SelectIndex == -1 && !this._isSettingData)
             {
                 if (StackList == null || StackList.Count == 0)
                 {
