@@ -257,12 +257,19 @@ namespace ObveDex.Mobile.Common.Calculation
                     // become 12959990 and 12960010.
                     if (System.Math.Abs((int)min_HK[j] - (int)max_HK[j]) > 6480000)
                     {
+                        max_HK[j] = min_HK[j];
                         for (int i = 0; i < angleArray.GetLength(0); i++)
                         {
                             // Null entries compare false here, so they stay null.
                             if (kaku_genzanHK[i, j + 1] < 6480000)
                             {
                                 kaku_genzanHK[i, j + 1] = kaku_genzanHK[i, j + 1] + 12960000;
+                                kaku_genzanDK[i, j + 1] = kaku_genzanDK[i, j + 1] + 360;
+                            }
+
+                            if (kaku_genzanHK[i, j + 1] < max_HK[j])
+                            {
+                                max_HK[j] = kaku_genzanHK[i, j + 1];
                             }
                         }
                     }
@@ -287,9 +294,8 @@ namespace ObveDex.Mobile.Common.Calculation
                         if (kaku_genzanHK[i, j] != null && max_HK[j - 1] != null)
                         {
                             // The base degrees and minutes come from the target's max_HK value.
-                            // The degree/minute/tenths split from the earlier loop was taken
-                            // before the 360° adjustment, so rows adjusted there keep their
-                            // unadjusted split.
+                            // The degree/minute/tenths split from the earlier loop is moved by
+                            // 360° for rows adjusted there, so it matches the adjusted value.
                             kaku_HK_DK[i, j] = (int)(max_HK[j - 1] / 36000);
                             kaku_HK_MK[i, j] = (int)((max_HK[j - 1] - (kaku_HK_DK[i, j] * 60 * 60 * 10)) / 600);//60秒単位で表示
 
