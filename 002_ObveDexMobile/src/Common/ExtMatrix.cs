@@ -148,9 +148,27 @@ namespace ObveDex.Mobile.Common
             double E, EE;
             if (M != N) { return null; }
             mtrx = CopyMatrix();
+            int[] piv = new int[N];
 
             for (int k = 0; k < N; k++)
             {
+                piv[k] = k;
+                if (FZERO(mtrx[k, k]))
+                {
+                    for (int p = k + 1; p < N; p++)
+                    {
+                        if (!FZERO(mtrx[p, k])) { piv[k] = p; break; }
+                    }
+                    if (piv[k] != k)
+                    {
+                        for (int j = 0; j < N; j++)
+                        {
+                            double tmp = mtrx[k, j];
+                            mtrx[k, j] = mtrx[piv[k], j];
+                            mtrx[piv[k], j] = tmp;
+                        }
+                    }
+                }
                 E = mtrx[k, k];
                 // A near-zero pivot is not divided by. Its row is left unscaled and its column
                 // entries are set to 0, so a singular input still returns a matrix instead of
@@ -178,6 +196,16 @@ namespace ObveDex.Mobile.Common
                             else mtrx[i, j] = FZERO(E) ? 0.0 : -EE / E;
                         }
                     }
+                }
+            }
+            for (int k = N - 1; k >= 0; k--)
+            {
+                if (piv[k] == k) continue;
+                for (int i = 0; i < N; i++)
+                {
+                    double tmp = mtrx[i, k];
+                    mtrx[i, k] = mtrx[i, piv[k]];
+                    mtrx[i, piv[k]] = tmp;
                 }
             }
 
