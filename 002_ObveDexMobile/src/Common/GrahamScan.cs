@@ -23,13 +23,15 @@ namespace ObveDex.Mobile.Common
                 // Every point that compares equal to p0 under != is dropped, so repeats of the
                 // base point never reach the scan.
                 var order = points.FindAll(input => input != p0);
-                // Sorts by angle from p0. The comparer never returns 0, so points at equal angles
-                // have no defined order between them.
+                // Sorts by angle from p0. The comparer never returns 0; points at equal angles
+                // are ordered nearer first.
                 order.Sort((a, b) => 
                 {
                     var angleA = GetAngle(p0, a);
                     var angleB = GetAngle(p0, b);
-                    if(angleA<angleB)
+                    if(angleA<angleB
+                        || (angleA == angleB
+                            && Math.Abs(a.N - p0.N) + Math.Abs(a.E - p0.E) < Math.Abs(b.N - p0.N) + Math.Abs(b.E - p0.E)))
                     {
                         return -1;
                     }
@@ -42,6 +44,10 @@ namespace ObveDex.Mobile.Common
                 // Seeds the hull with p0 and the first two sorted points, and removes those two
                 // from order so the loop below only visits the rest.
                 var results = GetResultLists(p0, ref order);
+                if (results == null)
+                {
+                    return null;
+                }
                 foreach (var p in order)
                 {
                     KeepLeft(ref results, p);
