@@ -103,9 +103,8 @@ namespace ObveDex.Mobile.Common
                 {
                     _ShowAlertDialg?.Invoke(message, caption, () =>
                     {
-                        // OnMessageDone is called without a null check, so the alert close
-                        // callback throws if SetOnMessageDone was never called.
-                        OnMessageDone();
+                        // OnMessageDone is invoked only when SetOnMessageDone has set it.
+                        OnMessageDone?.Invoke();
                     });
                 });
             }
@@ -113,7 +112,7 @@ namespace ObveDex.Mobile.Common
             {
                 _ShowAlertDialg?.Invoke(message, caption, () =>
                 {
-                    OnMessageDone();
+                    OnMessageDone?.Invoke();
                 });
             }
         }
@@ -182,7 +181,7 @@ namespace ObveDex.Mobile.Common
                 {
                     _ShowAlertDialg?.Invoke(message, caption, () =>
                     {
-                        OnMessageDone();
+                        OnMessageDone?.Invoke();
                         isWaiting = false;
                     });
                 });
@@ -194,7 +193,7 @@ namespace ObveDex.Mobile.Common
             {
                 _ShowAlertDialg?.Invoke(message, caption, () =>
                 {
-                    OnMessageDone();
+                    OnMessageDone?.Invoke();
                     isWaiting = false;
                 });
 
@@ -246,7 +245,7 @@ namespace ObveDex.Mobile.Common
                     // supplied it.
                     bool okCancel = await _ShowConfirmDialog(message, Resources.CommonCaption_OK, Resources.CommonCaption_Cancel, () =>
                     {
-                        OnMessageDone();
+                        OnMessageDone?.Invoke();
                     });
                     ret = okCancel;
                     return;
@@ -257,7 +256,7 @@ namespace ObveDex.Mobile.Common
             {
                 return await _ShowConfirmDialog(message, Resources.CommonCaption_OK, Resources.CommonCaption_Cancel, () =>
                 {
-                    OnMessageDone();
+                    OnMessageDone?.Invoke();
                 });
             }
         }
@@ -330,7 +329,7 @@ namespace ObveDex.Mobile.Common
             // ポップアップ表示終了処理
             _ShowToastDialog?.Invoke(message, dispTime, bgBrush, () =>
             {
-                // The toast callback, unlike the alert callback, allows OnMessageDone to be unset.
+                // The toast callback, like the alert callback, allows OnMessageDone to be unset.
                 OnMessageDone?.Invoke();
                 action?.Invoke();
             });
