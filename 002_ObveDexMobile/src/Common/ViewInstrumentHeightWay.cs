@@ -146,6 +146,7 @@ namespace ObveDex.Mobile.Common
             set
             {
                 _InstrumnetHeightData.Copy(value);
+                _HeightInstBack = Distance.DataEmpty;
                 // The height is set before the method change below, so the range handling sees the
                 // incoming value.
                 ViewHeightInst.Item = value.Height;
