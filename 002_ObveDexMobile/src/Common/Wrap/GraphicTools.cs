@@ -53,6 +53,7 @@ namespace ObveDex.Mobile.Common.Wrap
                     // Bitmap and rotate or flip it.
                     bitmapEncoder.Frames.Add(BitmapFrame.Create(bitmapImage));
                     bitmapEncoder.Save(memoryStream);
+                    memoryStream.Position = 0;
 
                     // Bitmap生成
                     using (BITMAP bitmap = new BITMAP(memoryStream))
