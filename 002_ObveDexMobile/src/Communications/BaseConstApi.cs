@@ -201,6 +201,8 @@ namespace ObveDex.Mobile.Communications
         public static string GetFirmware(ISensor sensor)
         {
             var firmware = string.Empty;
+            if (!CheckInstance(sensor))
+                return firmware;
 
             var properties = sensor.GetInterface<Brimeto.Ssi.Interfaces.SensorProperties.ISsiSensorProperties>();
             if (properties != null)
@@ -231,6 +233,8 @@ namespace ObveDex.Mobile.Communications
         }
         public static int GetAntennaID(ISensor sensor)
         {
+            if (!CheckInstance(sensor))
+                return 0;
             ISsiAntenna sensorAntenna = sensor.GetInterface<ISsiAntenna>();
             if (sensorAntenna != null)
             {
