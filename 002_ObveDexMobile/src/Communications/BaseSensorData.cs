@@ -57,9 +57,9 @@ namespace ObveDex.Mobile.Communications
         {
             get
             {
-                // The link type is queried only while disconnected. Otherwise the last queried
+                // The link type is queried only while not disconnected. Otherwise the last queried
                 // value is returned, starting as UNCONNECTED.
-                if (ConnectionState == TConnectionState.Disconnected)
+                if (ConnectionState != TConnectionState.Disconnected)
                 {
                     // Preset to a value outside the enum, so an unrecognised or unset type falls
                     // to default and keeps the previous value.
