@@ -161,15 +161,15 @@ namespace ObveDex.Mobile.Communications
                     this._stopCommand = false;
 
                     //IPv6対応
-                    this._listener = new TcpListener(IPAddress.Any, this.TCPIP_Port);
+                    this._listener = new TcpListener(IPAddress.IPv6Any, this.TCPIP_Port);
                     // Clearing IPv6Only lets one socket accept both IPv4 and IPv6 clients, where
                     // the socket is dual-mode.
                     this._listener.Server.SetSocketOption(SocketOptionLevel.IPv6, SocketOptionName.IPv6Only, 0);
-                    this._listener.Server.SetSocketOption(SocketOptionLevel.IP, SocketOptionName.ReuseAddress, true);
+                    this._listener.Server.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
 
                     // Both ReuseAddress calls must come before Start, because socket options on a
                     // listening socket are set before it binds.
-                    this._listener.Server.SetSocketOption(SocketOptionLevel.IP, SocketOptionName.ReuseAddress, 255);
+                    this._listener.Server.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, 255);
                     this._listener.Start();
 
                     // Accepting runs on its own thread because AcceptTcpClient blocks until a
