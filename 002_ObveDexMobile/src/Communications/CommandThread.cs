@@ -113,7 +113,7 @@ namespace ObveDex.Mobile.Communications
                 var listDelay = new List<CommandItem>();
                 bool beginEndFlag = false;
                 bool beginMeasureFlag = false;
-                while (!m_ThreadStop)
+                while (!m_ThreadStop && m_Thread == Thread.CurrentThread)
                 {
                     AutoResetEvent!.WaitOne();
                     // AutoResetEvent already resets itself on release. This Reset also drops any
@@ -137,7 +137,7 @@ namespace ObveDex.Mobile.Communications
             {
                 // Clearing the reference lets the next Start create a new thread after this one
                 // ends through a stop, a lost connection or an error.
-                if (m_Thread != null)
+                if (m_Thread == Thread.CurrentThread)
                 {
                     m_Thread = null;
                 }
@@ -160,10 +160,10 @@ namespace ObveDex.Mobile.Communications
                 if (beginEndFlag)
                 {
                     // index stays 0 because every branch removes the head item, so the loop always
-                    // looks at the new head. The loop bound is read again as the list shrinks, so
-                    // some items can be left for the next pass.
+                    // looks at the new head. The loop runs once for each item present when the
+                    // pass starts.
                     int index = 0;
-                    for (int i = 0; i < list.Count; i++)
+                    for (int i = list.Count; i > 0; i--)
                     {
                         var data = CommandItem.GetCommandItem(index, list);
                         if (data != null)
@@ -233,14 +233,15 @@ namespace ObveDex.Mobile.Communications
                                         ConnectionChange?.Invoke(null, new ConnectionStateChangedEventArgs(null, ConnectionState.Connected));
                                         return false;
                                     }
-                                    // Nothing is left after the End, so the thread wakes itself
-                                    // for the next pass and then leaves group mode.
+                                    // After the End the thread wakes itself for the next pass and
+                                    // leaves group mode, so later items run in normal mode.
                                     if (list.Count == 0)
                                     {
                                         AutoResetEvent!.Set();
                                         break;
                                     }
-                                    index = 0;
+                                    AutoResetEvent!.Set();
+                                    break;
                                 }
                                 else
                                 {
