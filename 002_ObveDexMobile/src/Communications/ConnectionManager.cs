@@ -25,7 +25,7 @@ namespace ObveDex.Mobile.Communications
             if (nif != null)
             {
                 var dhcp = nif.GetIPProperties();
-                string stationIP = dhcp.DhcpServerAddresses[0].ToString();
+                string stationIP = dhcp.DhcpServerAddresses.Count > 0 ? dhcp.DhcpServerAddresses[0].ToString() : string.Empty;
                 return dhcp;
             }
             return null!;
