@@ -569,15 +569,21 @@ namespace ObveDex.Mobile.Communications
         {
             CommandItem commandItem = new CommandItem();
             commandItem.SetFunction(sensor, MeasureCompleted_Tracking, StopTrackingInSyncThread);
+            _isEnd = false;
             if (commandItem.SetCommand(timeout: 6000, waitOne: waitOne))
             {
-                // Poll every 50 ms until StopTrackingInSyncThread sets _isEnd. The returned value
-                // is the shared _result written by that worker.
+                // Poll every 50 ms until StopTrackingInSyncThread sets _isEnd, giving up after the
+                // 6000 ms command timeout. The returned value is the shared _result written by that worker.
+                DateTime waitStart = DateTime.Now;
                 while (true)
                 {
                     if (_isEnd)
                     {
                         break;
+                    }
+                    if ((DateTime.Now - waitStart).TotalMilliseconds > 6000)
+                    {
+                        return false;
                     }
 
                     await Task.Run(() =>
