@@ -219,8 +219,7 @@ namespace ObveDex.Mobile.Communications
             CommandItem command = new CommandItem();
             command.SetFunction(sensor, face, ChangeFaceInThread);
 
-            command.SetCommand(10000);
-            return true;
+            return command.SetCommand(10000);
         }
 
         private static bool ChangeFaceInThread(CommandItem data)
@@ -402,7 +401,7 @@ namespace ObveDex.Mobile.Communications
                             return true;
                         }catch
                         {
-                            return true;
+                            return false;
                         }
                     }
                 }
@@ -707,7 +706,7 @@ namespace ObveDex.Mobile.Communications
         }
 
         /// <summary>
-        /// The search is cancelled only when SearchState is Empty; in every case the method returns
+        /// The search is cancelled only when SearchState is not Empty; in every case the method returns
         /// true.
         /// </summary>
         private static object CancelSearchInThread(CommandItem data)
@@ -715,7 +714,7 @@ namespace ObveDex.Mobile.Communications
             if (data != null)
             {
                 ISsiSearch searchProvider = data.Sensor.GetInterface<ISsiSearch>();
-                if (searchProvider != null && searchProvider.SearchState == SearchState.Empty)
+                if (searchProvider != null && searchProvider.SearchState != SearchState.Empty)
                 {
                     searchProvider.CancelSearch();
                 }
