@@ -276,10 +276,16 @@ namespace ObveDex.Mobile.Communications
 
                 // TargetChangedBlock reads true while the instrument applies the target, so
                 // handlers reacting to the instrument's own change events can ignore that echo.
-                // The flag is not reset if SetTarget throws.
+                // The flag is reset even if SetTarget throws.
                 m_TargetChangedBlock = true;
-                Targets.SetTarget(input);
-                m_TargetChangedBlock = false;
+                try
+                {
+                    Targets.SetTarget(input);
+                }
+                finally
+                {
+                    m_TargetChangedBlock = false;
+                }
 
                 // The change is raised here once, after the block is lifted, carrying the
                 // requested target rather than one read back from the instrument.
