@@ -366,16 +366,17 @@ namespace ObveDex.Mobile.Communications
         /// </summary>
         private static void TimeoutThreadAbort()
         {
+            m_ThreadStop = true;
             if (m_AutoResetEvent != null)
             {
                 // Setting the event wakes a thread blocked in WaitOne so it can reach the stop
                 // check.
                 m_AutoResetEvent.Set();
             }
-            m_ThreadStop = true;
             if (m_Thread != null)
             {
-                m_Thread.Abort();
+                m_Thread.Join();
+                m_Thread = null;
             }
 
             if (m_AutoResetEvent != null)
