@@ -40,13 +40,25 @@ namespace ObveDex.Mobile.Communications
 				if (setting != null)
 				{
 					// BeginConnect is polled every 200 ms instead of awaited. m_Error is written
-					// by OnConnectionCompleted, so it should only be read after IsCompleted turns
-					// true.
-					var res = Sensor.BeginConnect(setting, OnConnectionCompleted);
+					// by OnConnectionCompleted, so it should only be read after that callback has
+					// finished.
+					var callbackDone = new TaskCompletionSource<bool>();
+					var res = Sensor.BeginConnect(setting, ar =>
+					{
+						try
+						{
+							OnConnectionCompleted(ar);
+						}
+						finally
+						{
+							callbackDone.TrySetResult(true);
+						}
+					});
 					while (!res.IsCompleted)
 					{
 						await Task.Delay(200);
 					}
+					await callbackDone.Task;
 
 					return m_Error;
 				}
@@ -909,11 +921,8 @@ namespace ObveDex.Mobile.Communications
 		{			
 			CommandItem item = new CommandItem();
 			item.SetFunction(sensor, param, TurnToInThread);
-			// The result of the command is not used, so this method always returns true once the
-			// command has been issued.
-			item.SetCommand(10000);
-
-			return true;
+			// The result of the command is returned to the caller.
+			return item.SetCommand(10000);
 		}
 
 		private static bool TurnToInThread(CommandItem data)
