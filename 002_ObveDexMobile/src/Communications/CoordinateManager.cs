@@ -731,8 +731,10 @@ namespace ObveDex.Mobile.Communications
             }
 
             // This returns true only for a non-NaN height. For .isg files, an out-of-area result
-            // is the header's nodata value, not NaN, so it still counts as a success.
+            // is the header's nodata value, which is turned into NaN here.
             geoidHeight = this.GetGeoidHeight(latitude, longitude, filePath);
+            if (Path.GetFileName(filePath).EndsWith(GeoidExtenstion) && geoidHeight == InvalidValue)
+                geoidHeight = double.NaN;
             return !(double.IsNaN(geoidHeight));
         }
         #endregion
