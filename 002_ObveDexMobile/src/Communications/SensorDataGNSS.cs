@@ -143,7 +143,7 @@ namespace ObveDex.Mobile.Communications
             // An existing live link is closed before a new one is opened, so the receiver never
             // holds two sessions and the old session's device event subscriptions are removed by
             // the disconnect path first.
-            if (Sensor.ConnectionState == Brimeto.Ssi.Connection.ConnectionState.Available)
+            if (Sensor != null && Sensor.ConnectionState == Brimeto.Ssi.Connection.ConnectionState.Available)
             {
                 Disconnect(Brimeto.Ssi.DisconnectMode.StopIfInstrumentSupportsIt);
             }
