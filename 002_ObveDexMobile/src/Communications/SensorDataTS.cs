@@ -301,9 +301,7 @@ namespace ObveDex.Mobile.Communications
 
         private async Task<bool> _AutoConnect(TSControl.TInitializeOrionInfo orionInfo)
         {
-            // Sensor is read here before the null check on the next lines, so a null Sensor throws
-            // at this line.
-            if (this.Sensor.ConnectionState == Brimeto.Ssi.Connection.ConnectionState.Connected)
+            if (this.Sensor != null && this.Sensor.ConnectionState == Brimeto.Ssi.Connection.ConnectionState.Connected)
             {
                 Disconnect();
             }
@@ -2309,10 +2307,17 @@ namespace ObveDex.Mobile.Communications
             }
             finally
             {
-                // The result is read again in finally, so m_AutoFocusMeasure ends up as whatever
-                // this returns, which can replace the data stored above.
-                IObservationContainer observations = ConstApiTS.GetMsrObservation(Sensor, ar);
-                m_AutoFocusMeasure = observations;
+                // The result is read again in finally; when that read succeeds, m_AutoFocusMeasure
+                // ends up as whatever it returns, which can replace the data stored above.
+                try
+                {
+                    IObservationContainer observations = ConstApiTS.GetMsrObservation(Sensor, ar);
+                    m_AutoFocusMeasure = observations;
+                }
+                catch
+                {
+                    //エラー吐かれてもしょうがないので。
+                }
                 m_ResetEventGetDist?.Set();
 
                 ConstApiTS.RemoveMeasuremntStateChanged(Sensor);
