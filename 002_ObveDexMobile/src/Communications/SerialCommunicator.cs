@@ -15,10 +15,9 @@ namespace ObveDex.Mobile.Communications
     {
         #region Private Fields
         /// <summary>
-        /// The port is static, so each new instance replaces the port used by all existing
-        /// instances.
+        /// Each instance owns its own port.
         /// </summary>
-        private static SerialPort _serialPort = null;
+        private SerialPort _serialPort = null;
         bool _stopthread;
         Thread _readThread;
 
