@@ -185,7 +185,7 @@ namespace ObveDex.Mobile.Communications.TSControlDR
 			// The character after "58." and two more must be 0 or 6, otherwise the match fails and
 			// DataEmpty is returned.
 			Regex regex = new Regex("58\\..{2}[06](?<PrismConst>[+-][0-9]+)");
-			Match match = regex.Match(text);
+			Match match = regex.Match(text ?? string.Empty);
 			if (match.Success)
 			{
 				// The reply is in units of 1/10000. For example, "+175" parses as 175 and becomes
@@ -212,7 +212,7 @@ namespace ObveDex.Mobile.Communications.TSControlDR
 			}
 			if (anglePollingThreadField != null)
 			{
-				anglePollingThreadField.Join(2500);
+				anglePollingThreadField.Join();
 			}
 			measureThreadField = null;
 			anglePollingThreadField = null;
@@ -651,10 +651,13 @@ namespace ObveDex.Mobile.Communications.TSControlDR
 			// failed.
 			for (int i = 0; i < 3; i++)
 			{
-				if (SendCommand(command) && ReceiveResponse(startSymbol, out recvData))
+				lock (scopedLockField)
 				{
-					result = true;
-					break;
+					if (SendCommand(command) && ReceiveResponse(startSymbol, out recvData))
+					{
+						result = true;
+						break;
+					}
 				}
 			}
 			return result;
