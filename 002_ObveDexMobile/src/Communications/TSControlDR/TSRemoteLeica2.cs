@@ -752,9 +752,9 @@ namespace ObveDex.Mobile.Communications.TSControlDR
                 // 終了指示
                 releaseDistanceThreadEventField.Set();
                 // スレッド終了待ち
-                measureThreadField.Join(ThreadAbortTime);
-                // The field is cleared even if Join timed out, so a later StartMeasureThread can
-                // run a second thread alongside one that has not yet finished.
+                // The thread checks the stop event between reads, so it ends; Thread.Abort is
+                // not supported on .NET, and the field is cleared only once the thread has ended.
+                measureThreadField.Join();
                 measureThreadField = null;
             }
             // 終了指示を解除
