@@ -239,6 +239,8 @@ namespace ObveDex.Mobile.Communications.TSControlDR
                 return RequestChangeMode(Set0AngleCmd);
             }
 
+            lock (this.scopedLockField)
+            {
             if (!RequestChangeMode(SetAngleCmd))
             {
                 return false;
@@ -253,6 +255,7 @@ namespace ObveDex.Mobile.Communications.TSControlDR
 
             hhStr = hhStr + (char)EXT_CODE;
             return SendDataCommand(hhStr);
+            }
         }
 
         #endregion
@@ -277,6 +280,7 @@ namespace ObveDex.Mobile.Communications.TSControlDR
                 // The previous average is cleared so that a stopped or failed run cannot leave an
                 // old aveSD visible.
                 measureDistDataField.aveSD = Distance.DataEmpty;
+                measureStopField = false;
             }
 
             // The prism constant is pushed before every prism measurement. If it cannot be set, no
@@ -515,7 +519,6 @@ namespace ObveDex.Mobile.Communications.TSControlDR
                     lock (fieldSycObject)
                     {
                         measureDistStatusField.HasDistData = false;
-                        measureStopField = false;
                     }
                     if (commObjectField == null) throw new System.InvalidOperationException();
                     commObjectField.DiscardInBuffer();
