@@ -124,6 +124,9 @@ namespace ObveDex.Mobile.Communications.TSControlDR
         /// <summary>Thread that receives the remote command.</summary>
         Thread m_RemoteCommand = null;
         AutoResetEvent m_RemoteCommandEvent =  new AutoResetEvent(false);
+
+        /// <summary>Whether to end the thread that receives the remote command.</summary>
+        private bool endRemoteCommandField = false;
         /// <summary>
         /// This is the number of readings accepted in the current measurement, compared against the
         /// average count.
@@ -183,8 +186,8 @@ namespace ObveDex.Mobile.Communications.TSControlDR
             // Any distance thread left from an earlier session is stopped before the remote
             // command listener starts sharing the port.
             EndDistanceThread();
-            // This thread never ends. Its loop has no exit, and Release only waits for it up to
-            // UpdateAngInterval.
+            // This thread runs until Release sets endRemoteCommandField and signals its event.
+            endRemoteCommandField = false;
             m_RemoteCommand = new Thread(RemoteCacherCommandReceived);
             m_RemoteCommand.Start();
 
@@ -301,9 +304,12 @@ namespace ObveDex.Mobile.Communications.TSControlDR
                 // ReadyWaitTime plus one interval to finish.
                 anglePollingThreadField.Join(ReadyWaitTime + UpdateAngInterval);
             }
+            endRemoteCommandField = true;
             if (m_RemoteCommand != null)
             {
-                m_RemoteCommand.Join(UpdateAngInterval);
+                m_RemoteCommandEvent.Set();
+                m_RemoteCommand.Join(ReadyWaitTime + UpdateAngInterval);
+                m_RemoteCommand = null;
             }
             EndDistanceThread();
 
@@ -422,6 +428,7 @@ namespace ObveDex.Mobile.Communications.TSControlDR
                 {
                     // The wait has no timeout, so stopping blocks until the measuring thread
                     // leaves its loop.
+                    releaseDistanceThreadEventField.Set();
                     measureThreadField.Join();
                 }
 
@@ -1063,32 +1070,45 @@ namespace ObveDex.Mobile.Communications.TSControlDR
             commObjectField.DataReceived += readFunc;
 
             // do no ending until operating command.
-            while (true)
+            while (!endRemoteCommandField)
             {
                 // The wait is signalled by every DataReceived event while no measurement is
-                // running, so a single line can be read here as well as by a command already
-                // waiting for its reply.
+                // running, so a single line is read here under the port lock, never while a
+                // command exchange holds it.
                 m_RemoteCommandEvent.WaitOne();
-
-                if (!RemoteCommandBlock)
+                if (endRemoteCommandField)
                 {
-                    string EndCode = "\r\n";
+                    break;
+                }
 
-                    string distData = ReadLine(null , EndCode ,TimeoutForReadLine) ;
-                    if (distData != string.Empty)
+                string remoteData = null;
+                lock (scopedLockField)
+                {
+                    if (!RemoteCommandBlock)
                     {
-                        if (RemoteDataMain(distData))
-                        {
-                            // After a remote "*RCA", the flag blocks further signals to this loop
-                            // until a measurement finishes or fails and clears it.
-                            RemoteMeasureStart = true;      // Local Block by "ON"
+                        string EndCode = "\r\n";
 
-                            // Shoot the change of the measured value event.
-                            OnRemoteCommandReceived(distData);
+                        string distData = ReadLine(null , EndCode ,TimeoutForReadLine) ;
+                        if (distData != string.Empty)
+                        {
+                            if (RemoteDataMain(distData))
+                            {
+                                // After a remote "*RCA", the flag blocks further signals to this loop
+                                // until a measurement finishes or fails and clears it.
+                                RemoteMeasureStart = true;      // Local Block by "ON"
+                                remoteData = distData;
+                            }
                         }
                     }
                 }
+
+                if (remoteData != null)
+                {
+                    // Shoot the change of the measured value event.
+                    OnRemoteCommandReceived(remoteData);
+                }
             }
+            commObjectField.DataReceived -= readFunc;
         }
         private void commObjectField_DataReceivedEx(object sender, SerialDataReceivedEventArgs e)
         {
@@ -1519,18 +1539,25 @@ namespace ObveDex.Mobile.Communications.TSControlDR
         public override bool TurnTo(Angle targetHA, Angle targetVA)
         {
             bool savedAngleRead = AngleUpdateEnabled;
+            bool ret;
 
             if (savedAngleRead)
             {
-                // Polling is switched off, and the line already in flight is read and dropped so
-                // that it is not taken as the rotation's reply.
+                // Polling is switched off, and the port lock waits for any poll in flight. A line
+                // still left is read and dropped so that it is not taken as the rotation's reply.
                 AngleUpdateEnabled = false;
-
-                //Wait finish of angle transmission
-                ReadLine(null, "\r\n", TimeoutForAngleData);
             }
 
-            bool ret = TurnToMain(targetHA, targetVA);
+            lock (scopedLockField)
+            {
+                if (savedAngleRead && commObjectField != null && commObjectField.BytesToRead != 0)
+                {
+                    //Wait finish of angle transmission
+                    ReadLine(null, "\r\n", TimeoutForAngleData);
+                }
+
+                ret = TurnToMain(targetHA, targetVA);
+            }
 
             // The earlier polling setting is restored whether or not the turn succeeded.
             AngleUpdateEnabled = savedAngleRead;
@@ -1566,10 +1593,10 @@ namespace ObveDex.Mobile.Communications.TSControlDR
         /// </summary>
         private string ToString(Angle  input)
         {
-            // This produces three degree digits, two minute digits and two second digits with no
-            // separators. For example, 359°50'59" becomes "3595059", the form used in the rotation
+            // This produces three degree digits, a decimal point, two minute digits and two second
+            // digits. For example, 359°50'59" becomes "359.5059", the form used in the rotation
             // command.
-            return string.Format("{0:000}{1:00}{2:00}", 
+            return string.Format("{0:000}.{1:00}{2:00}", 
                                            (int)input.ToDegree(),
                                            input.ToString("%m"),
                                            input.ToString("%s"));
