@@ -172,14 +172,15 @@ namespace ObveDex.Mobile.Communications.TSControlDR
 
 			endAngleUpdateField = true;
 			releaseEventField.Set();
+			m_RemoteCommandEvent.Set();
 
 			// スレッド開放処理
 			if (measureThreadField != null)
 				measureThreadField.Join(TimeoutForReadLine);
 			if (anglePollingThreadField != null)
-				anglePollingThreadField.Join(TimeoutForCmdReceived + TimeoutForReadLine);
+				anglePollingThreadField.Join();
 			if (m_RemoteCommand != null)
-				m_RemoteCommand.Join(TimeoutForReadLine);
+				m_RemoteCommand.Join();
 
 			measureThreadField = null;
 			anglePollingThreadField = null;
@@ -520,7 +521,10 @@ namespace ObveDex.Mobile.Communications.TSControlDR
 					throw new InvalidOperationException();
 
 				// データをクリアする
-				commObjectField.DiscardInBuffer();
+				lock (scopedLockField)
+				{
+					commObjectField.DiscardInBuffer();
+				}
 
 				Distance aveSDTotal = (Distance)0.0; // 距離の平均値計算用
 				if (command != string.Empty)
@@ -530,7 +534,7 @@ namespace ObveDex.Mobile.Communications.TSControlDR
 					WriteLog("TSRemoteTopcon::MeasureStart() [Write] Message = " + command);
 					// Mode true makes a failed start command throw, which is handled below as an
 					// invalid operation.
-					if (SendRecvCommand(command, true) == false)
+					if (SendRecvCommand_Lock(command, true) == false)
 						return;
 
 					// 測定数繰返し
@@ -741,12 +745,13 @@ namespace ObveDex.Mobile.Communications.TSControlDR
 			escapeHandler = new SerialDataReceivedEventHandler(commObjectField_DataReceivedEx);
 			commObjectField.DataReceived += escapeHandler;
 
-			// This loop never exits and its thread is not signalled on Release, so the Join there
-			// always ends by timeout.
-			while (true)
+			// This loop ends when Release sets the stop flag and signals the event.
+			while (!endAngleUpdateField)
 			{
 				//受信通知(*** 引繰返しのタイミングを待つ ***)
 				m_RemoteCommandEvent.WaitOne();
+				if (endAngleUpdateField)
+					break;
 
 				// データ受信出来る状態にする
 				if (RemoteCommandBlock == false)
@@ -775,6 +780,10 @@ namespace ObveDex.Mobile.Communications.TSControlDR
 				}
 
 			}
+
+			// 受信通知ハンドラ解除
+			if (commObjectField != null)
+				commObjectField.DataReceived -= escapeHandler;
 		}
 
 		// 受信通知ハンドラ定義
@@ -1034,13 +1043,13 @@ namespace ObveDex.Mobile.Communications.TSControlDR
 				this.ReadLine(null, "\r\n", TimeoutForAngleData);
 			}
 
-			TurnToMain(targetHA, targetVA);
+			bool result = TurnToMain(targetHA, targetVA);
 
 			// 角度ポーリングを戻す
 			this.AngleUpdateEnabled = restart;
 
 			// 戻り値を返す
-			return true;
+			return result;
 		}
 
 		private bool TurnToMain(Angle targetHA, Angle targetVA)
