@@ -813,7 +813,7 @@ namespace ObveDex.Mobile.Communications.TSControlDR
         private bool CheckResponse()
         {
             string irEndSymbol = this.SelectEndSymbol();
-            string irResponse = this.ReadLine(ACK_CODE.ToString(), irEndSymbol, this.TimeoutForCmdReceived);
+            string irResponse = base.ReadLine(ACK_CODE.ToString(), irEndSymbol, this.TimeoutForCmdReceived);
             // A valid acknowledgement is the ACK character followed by its own BCC. That BCC is
             // the ACK code itself written as three digits, "006".
             string irCheckStr = ACK_CODE + this.CreateBCCString(ACK_CODE.ToString());
