@@ -118,8 +118,8 @@ namespace ObveDex.Mobile.DBManager
             {
                 var tblSurface = new Tables.TblSurface();
 
-                // HorizontalID is not copied, so surfaces saved through this list method lose it;
-                // the surface key is assigned on save.
+                // The surface key is assigned on save.
+                tblSurface.HorizontalID = dbSurface.HorizontalID;
                 tblSurface.Name       = dbSurface.Name;
                 tblSurface.Note       = dbSurface.Note;
                 tblSurface.SurfacesID = dbSurface.SurfacesID;
