@@ -280,21 +280,21 @@ namespace ObveDex.Mobile.DBManager
       // delete removes the rows the select would find.
       var dels = Tables.BaseTables.GetCoordDeleteParams(dbConnection, cmdText, "SurfaceMeasurePnt", "SurfaceMeasurePntID");
 
+      bool retValue = false;
       if (dels != null)
       {
         foreach (var del in dels)
         {
-          // Returns after the first row that is deleted, so even when the condition matches
-          // several rows only one coordinate goes through DelCoordinate.
+          // Every row that is deleted has its coordinate passed through DelCoordinate.
           if (Tables.TblSurfaceMeasurePnt.DeleteFromDB(dbConnection, del.coordID))
           {
             // 4 is passed on to DelCoordinate as it stands.
-            return DbCoordBase.DelCoordinate(dbConnection, del, autoCoordDelete, 4);
+            retValue |= DbCoordBase.DelCoordinate(dbConnection, del, autoCoordDelete, 4);
           }
         }
       }
-      // Also returned when nothing matched or when no surface row could be deleted.
-      return false;
+      // Stays false when nothing matched or when no surface row could be deleted.
+      return retValue;
     }
 
     private static string GetSqlCommand(DBConnection dbConnection, string searchCondition)
