@@ -96,6 +96,12 @@ namespace ObveDex.Mobile.DBManager
 
             // Save Surfaces
             var resultList = Tables.TblSurfaces.AddToDB(dbConnection, tblSurfacesList);
+
+            // Hand the assigned keys back to the caller's objects
+            for (int i = 0; i < list.Count; i++)
+            {
+                list[i].SurfacesID = tblSurfacesList[i].SurfacesID;
+            }
         }
 
         /// <summary>
