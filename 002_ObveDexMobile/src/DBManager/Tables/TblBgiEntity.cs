@@ -109,7 +109,7 @@ namespace ObveDex.Mobile.DBManager.Tables
         /// </summary>
         public static List<TblBgiEntity> SearchDB(DBConnection dbConnection, int bgiID)
         {
-            String searchCondition = "EntityID = " + bgiID.ToString();
+            String searchCondition = "BgiID = " + bgiID.ToString();
             return SearchDB(dbConnection, searchCondition, null);
         }
         /// <summary>
