@@ -177,9 +177,8 @@ namespace ObveDex.Mobile.DBManager.Tables
 
         public bool UpdateToDB(DBConnection dbConnection)
         {
-            // Only Name is written on update; changes to SurfacesID, Type, HorizontalID or Note
-            // stay in the object and are saved only by an insert.
-            string commandText = "UPDATE Surface SET Name = @Name  WHERE SurfaceID = @SurfaceID";
+            // SurfacesID, Type, HorizontalID, Name and Note are all written on update.
+            string commandText = "UPDATE Surface SET SurfacesID = @SurfacesID, Type = @Type, HorizontalID = @HorizontalID, Name = @Name, Note = @Note WHERE SurfaceID = @SurfaceID";
             return UpdateToDB(dbConnection, commandText);
         }
 
