@@ -1441,11 +1441,11 @@ namespace ObveDex.Mobile.DBManager
                 return false;
             }
 
-            // First() throws when no item is checked. The result can never be null, so that
-            // exception ends the whole export through the catch.
+            // When no item is checked the result is null, and the check below returns false
+            // so the report is skipped.
             var firstRaw = checkedData
                 .Where(x => x.Checked)
-                .First();
+                .FirstOrDefault();
 
             if (firstRaw == null ||
                 firstRaw.GNSSRawData == null ||
