@@ -107,8 +107,8 @@ namespace ObveDex.Mobile.DBManager
                     if (MessageCallBack != null)
                     {
                         await MessageCallBack(MessageType.CanNOTUseSchemaVersion4);
-                        return false;
                     }
+                    return false;
                 }
 
                 var schemaType = conv.GetSchemaType();
@@ -331,7 +331,10 @@ namespace ObveDex.Mobile.DBManager
                     var slash = dbcrs.HorizontalCoordSys.IndexOf("(");
                     if (slash > 0)
                     {
-                        zone = int.Parse(dbcrs.HorizontalCoordSys.Substring(0, slash));
+                        if (!int.TryParse(dbcrs.HorizontalCoordSys.Substring(0, slash), out zone))
+                        {
+                            return 0.0;
+                        }
                     }
                     else
                     {
