@@ -78,6 +78,12 @@ namespace ObveDex.Mobile.DBManager
             var direction = value.ToString("%d-%m");
             var value_deg_min = value.ToDegree() * 60.0;
             var value_min = (value_deg_min - (int)value_deg_min) * 60.0;
+            value_min = double.Parse(value_min.ToString("F" + RoundEx.GetRountPrmKeta(keta), System.Globalization.CultureInfo.InvariantCulture), System.Globalization.CultureInfo.InvariantCulture);
+            // Seconds that round up to 60 belong to the next minute, which direction already shows.
+            if (value_min >= 60.0)
+            {
+                value_min -= 60.0;
+            }
 
             var value_min_int = (int)value_min;
             var value_sec = value_min - value_min_int;
