@@ -490,9 +490,8 @@ namespace ObveDex.Mobile.DataExchange
         {
             if (item.RecDate != null)
             {
-                // Only the day of the year is compared, in local time, so the same day in another
-                // year also matches.
-                return item.RecDate.Value.ToLocalTime().DayOfYear == dateTime.ToLocalTime().DayOfYear;
+                // Only the calendar date is compared, in local time.
+                return item.RecDate.Value.ToLocalTime().Date == dateTime.ToLocalTime().Date;
             }
             return false;
         }
@@ -689,8 +688,8 @@ namespace ObveDex.Mobile.DataExchange
         }
 
         /// <summary>
-        /// With the GNSS ledger package installed, choosing only one of CP and CP_GNSS keeps points
-        /// whose type is exactly that kind. Choosing both or neither leaves the list as it is.
+        /// With the GNSS ledger package installed, choosing only one of CP and CP_GNSS drops the
+        /// coordinate points of the other kind. Choosing both or neither leaves the list as it is.
         /// </summary>
         private static void FilterControlPoints(DataExchangeParam.Export_Filter filter, ref List<DbCoordinate> definedcoordList)
         {
@@ -707,11 +706,11 @@ namespace ObveDex.Mobile.DataExchange
                         {
                             if (filter.Attribs.IsCP && !filter.Attribs.IsCP_GNSS)
                             {
-                                definedcoordList = newList.FindAll(input => input.PointType == (int)DbCoordinate.Kind.Coordinate);
+                                definedcoordList = newList.FindAll(input => input.PointType != (int)DbCoordinate.Kind.Coordinate + (int)DbCoordinate.Kind.CoordFromGnss);
                             }
                             else if (!filter.Attribs.IsCP && filter.Attribs.IsCP_GNSS)
                             {
-                                definedcoordList = newList.FindAll(input => input.PointType == (int)DbCoordinate.Kind.Coordinate + (int)DbCoordinate.Kind.CoordFromGnss);
+                                definedcoordList = newList.FindAll(input => input.PointType != (int)DbCoordinate.Kind.Coordinate);
                             }
                         }
                     }
