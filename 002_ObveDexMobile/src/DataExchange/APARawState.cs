@@ -65,8 +65,10 @@ namespace ObveDex.Mobile.DataExchange
             foreach (DbStation station in stationList) // Loop between the stations.
             {
                 // May return null when the station has no observation data and no initial
-                // backsight; the inner foreach would then throw.
+                // backsight; such a station is skipped.
                 List<DbTSRawData> stationRawList = GetStationRawList(dbConnection, station);
+                if (stationRawList == null)
+                    continue;
                 bool first = true;
                 int index = 0;
 
@@ -122,10 +124,14 @@ namespace ObveDex.Mobile.DataExchange
             // Combine the list.
             if (tsRawDataList != null)
             {
-                // Stake-out data is appended only when observation data exists; with no
-                // observations it is dropped.
+                // Stake-out data is appended to observation data when both exist; with no
+                // observations the stake-out list is used alone.
                 if (tskoRawDataList != null)
                     tsRawDataList.AddRange(tskoRawDataList);
+            }
+            else
+            {
+                tsRawDataList = tskoRawDataList;
             }
 
             // Initial BS.
