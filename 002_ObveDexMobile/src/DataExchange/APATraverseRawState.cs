@@ -202,7 +202,7 @@ namespace ObveDex.Mobile.DataExchange
 		{
 			// The lowest DirPntID of the station is taken as the start (backsight) direction. It
 			// heads every condition's list, whichever condition it belongs to.
-			DbTkDirectionPoint startDirectionPoint = new DbTkDirectionPoint();
+			DbTkDirectionPoint startDirectionPoint = null;
 			int minDirPntID = int.MaxValue;
 			// 該当方向任意枝番最小値を探します
 			foreach (DbTkDirectionPoint directionPoint in tkStationDirectionPointList)
