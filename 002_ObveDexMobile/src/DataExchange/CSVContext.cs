@@ -93,12 +93,6 @@ namespace ObveDex.Mobile.DataExchange
                 {
                     // データベースへ各データインポート
                     m_State = await m_State.ImportExecute(this, param, nextStringLine);
-
-                    // シリアル通信で改行までデータが来た場合は終了
-                    if (stream.EndCode)
-                    {
-                        throw new DataExchangeException(DataExchangeException.DeExceptionID.ERR_SERIAL_END_CODE);
-                    }
                 }
                 catch (DataExchangeException dee)
                 {
@@ -112,11 +106,30 @@ namespace ObveDex.Mobile.DataExchange
 
                 ImportProgressReport(stream, ref stringLine, ref nextStringLine);
 
+                // シリアル通信で改行までデータが来た場合は終了
+                if (stream.EndCode)
+                {
+                    break;
+                }
+
                 // A null state means the end block was processed, so nothing more is read and the
                 // loop ends. After this, m_State stays null for any later import on this context.
                 if (m_State != null)
                 {
-					nextStringLine = StreamReadLine(stream, TIMEOUT);
+                    try
+                    {
+                        nextStringLine = StreamReadLine(stream, TIMEOUT);
+                    }
+                    catch (TimeoutException)
+                    {
+                        // A timeout on a serial stream counts as the end of the data, so the
+                        // result gathered so far is kept.
+                        if (stream.Type != StreamType.Serial)
+                        {
+                            throw;
+                        }
+                        nextStringLine = string.Empty;
+                    }
                 }
 
 				retData.StringLine = stringLine;
