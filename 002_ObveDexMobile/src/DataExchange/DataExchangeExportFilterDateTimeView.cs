@@ -233,9 +233,9 @@ namespace ObveDex.Mobile.DataExchange
                     listDateTime = new List<DateTimeItem>();
                 }
 
-                // Days are matched by local DayOfYear only, so the same day-of-year in different
-                // years counts as one day and only the first reading's timestamp is kept.
-                DateTimeItem itemFind = listDateTime.Find(input => input.DateTime.ToLocalTime().DayOfYear == msrDate.ToLocalTime().DayOfYear);
+                // Days are matched by local calendar date, so readings on the same date count as
+                // one day and only the first reading's timestamp is kept.
+                DateTimeItem itemFind = listDateTime.Find(input => input.DateTime.ToLocalTime().Date == msrDate.ToLocalTime().Date);
                 if (itemFind == null)
                 {
                     DateTimeItem dateTimeItem = new DateTimeItem(msrDate, true);
