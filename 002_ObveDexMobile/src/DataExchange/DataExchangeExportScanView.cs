@@ -132,6 +132,8 @@ namespace ObveDex.Mobile.DataExchange
                 DateTime _from = a.LastWriteTime;
                 DateTime _end = b.LastWriteTime;
                 TimeSpan tsDiff = _from - _end;
+                if (tsDiff == TimeSpan.Zero)
+                    return 0;
                 if (sortOrder == ScanSortPrmIO.Sort_Order.Down)
                 {
                     if (tsDiff.TotalSeconds < 0)
@@ -159,6 +161,8 @@ namespace ObveDex.Mobile.DataExchange
             if (a != null && b != null)
             {
                 var iCompare = a.DataCount - b.DataCount;
+                if (iCompare == 0)
+                    return 0;
                 if (sortOrder == ScanSortPrmIO.Sort_Order.Down)
                 {
                     if (iCompare >= 0)
