@@ -158,6 +158,11 @@ namespace ObveDex.Mobile.DataExchange
 
                 param.ImportFormat = this.ImportFormat;
 
+                if (this.Context == null)
+                {
+                    throw new Exception(Properties.Resources.DataExchangeMessage_ImportFaild);
+                }
+
                 this.Context.ProgressReportCallback = progressReportCallback;
                 this.Context.TimerEnableCallback = timerEnableCallback;
 
