@@ -82,12 +82,6 @@ namespace ObveDex.Mobile.DataExchange
                     try
                     {
                         m_State = await m_State.ImportExecute(this, param, nextStringLine);
-                        if (stream.EndCode == true)
-                        {
-                            // Thrown inside the try, so the end code is first recorded as a line
-                            // error and the loop then keeps running.
-                            throw new DataExchangeException(DataExchangeException.DeExceptionID.ERR_SERIAL_END_CODE);
-                        }
                     }
                     catch (DataExchangeException de)
                     {
@@ -103,10 +97,28 @@ namespace ObveDex.Mobile.DataExchange
                     throw new DataExchangeException(DataExchangeException.DeExceptionID.ERR_FORMAT);
                 }
                 ImportProgressReport(stream, ref stringLine, ref nextStringLine);
+                if (stream.EndCode == true)
+                {
+                    // The serial end code finishes the import normally.
+                    break;
+                }
                 // Once a state returns null, nextStringLine is not refreshed here.
                 if (m_State != null)
                 {
-                    nextStringLine = StreamReadLine(stream, TIMEOUT);
+                    try
+                    {
+                        nextStringLine = StreamReadLine(stream, TIMEOUT);
+                    }
+                    catch (TimeoutException)
+                    {
+                        // Over serial, a read timeout means the sender has stopped, so the data
+                        // read so far is kept.
+                        if (stream.Type != StreamType.Serial)
+                        {
+                            throw;
+                        }
+                        nextStringLine = string.Empty;
+                    }
                 }
                 retData.StringLine = stringLine;
                 retData.NextStringLine = nextStringLine;
