@@ -175,7 +175,7 @@ namespace ObveDex.Mobile.DataExchange
         protected const string RESTR_SIMA_F99 = @"^(?:\s*(?<kind>F99)\s*,)";
 
         protected const string RESTR_CMN_POINTNO    = @"(\s*[0-9]+\s*)";
-        protected const string RESTR_CMN_COORD = @"^-?([0-9]*(.[0-9]*)*)?$";
+        protected const string RESTR_CMN_COORD = @"^(-?([0-9]+(\.[0-9]*)?|\.[0-9]+))?$";
         #endregion
 
         #region 抽象メソッド
@@ -438,8 +438,8 @@ namespace ObveDex.Mobile.DataExchange
             }
 
             // The pattern accepts an empty string, so a blank coordinate passes here and becomes
-            // DataEmpty. Because '.' is not escaped, any character may stand between digits, and
-            // such text can still fail later in double.Parse.
+            // DataEmpty. Otherwise only an optionally signed decimal number with at most one
+            // period is accepted.
             Regex regex = new Regex(RESTR_CMN_COORD);
 
             if (!regex.Match(n).Success)
@@ -756,6 +756,7 @@ namespace ObveDex.Mobile.DataExchange
                 FileSize = stream.FileSize;
                 string stringLine = string.Empty;
                 string nextStringLine = Stream_ReadLine(stream);
+                var errorInfoList = new List<ErrorInfo>();
 
                 // An empty read ends the import. An ERR_SERIAL_END_CODE is swallowed and the loop
                 // goes on to test the last nextStringLine.
@@ -766,6 +767,10 @@ namespace ObveDex.Mobile.DataExchange
                         retData = await InportAPA(param, stream, stringLine, nextStringLine);
                         stringLine = retData.StringLine;
                         nextStringLine = retData.NextStringLine;
+                        if (!retData.Result && retData.ErrorInfoList != null)
+                        {
+                            errorInfoList.AddRange(retData.ErrorInfoList);
+                        }
                     }
                     catch (DataExchangeException ex)
                     {
@@ -775,6 +780,11 @@ namespace ObveDex.Mobile.DataExchange
                             throw;
                         }
                     }
+                }
+                if (errorInfoList.Count > 0)
+                {
+                    retData.ErrorInfoList = errorInfoList;
+                    retData.Result = false;
                 }
             }
             return retData;
