@@ -398,6 +398,7 @@ namespace GARTEBEX.DataExchange.Devices
             }
             catch (Exception)
             {
+                return false;
             }
 
             return true;
@@ -487,11 +488,11 @@ namespace GARTEBEX.DataExchange.Devices
                         lock (_Lock)
                         {
                             _IsEnd = true;
-                            // On timeout the shared list is emptied, so a caller cannot mistake a
-                            // partial or older listing for this one.
+                            // On timeout the shared list is replaced with an empty one, so a caller
+                            // cannot mistake a partial or older listing for this one.
                             if (_Filelist != null)
                             {
-                                _Filelist.Clear();
+                                _Filelist = new List<SyncFileInfo>();
                             }
                         }
 
@@ -743,7 +744,6 @@ namespace GARTEBEX.DataExchange.Devices
                         {
                             _Filelist = new List<SyncFileInfo>();
                         }
-                        _Filelist.Clear();
                         // The parsed listing replaces the list instance, and setting _IsEnd
                         // releases WaitResponseAsync.
                         _Filelist = SetFileInfo(revstr);
@@ -1010,7 +1010,7 @@ namespace GARTEBEX.DataExchange.Devices
                 // is BitConverter output in machine byte order and always carries 2044, even for
                 // the last, shorter chunk. For example, a 5000-byte file goes out as payloads of
                 // 2044, 2044 and 912 bytes, which is 2048, 2048 and 916 bytes on the wire.
-                using (FileStream fs = new FileStream(path, FileMode.Open))
+                using (FileStream fs = new FileStream(path, FileMode.Open, FileAccess.Read))
                 {
                     byte[] sizeBytes = BitConverter.GetBytes(_BufferSize - 4);
                     byte[] bs = new byte[_BufferSize - sizeBytes.Length];
