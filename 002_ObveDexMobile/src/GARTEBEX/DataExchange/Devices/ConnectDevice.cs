@@ -65,13 +65,13 @@ namespace GARTEBEX.DataExchange.Devices
             // reach the transfer in progress.
             var service = new ConnectWebService();
 
-            _downloadHelper = new FileDownloaderUploaderHelper<string>(service, file.Size);
+            var downloadHelper = _downloadHelper = new FileDownloaderUploaderHelper<string>(service, file.Size);
             // The event is obtained before the async download starts, so a completion that fires
             // immediately still signals it and WaitOne cannot hang.
-            ManualResetEvent evt = _downloadHelper.StartMonitoring();
-            service.DownloadFileAsync(file.Identifier, _tempDownloadFile, _downloadHelper.DownloadUploadCompleted);
+            ManualResetEvent evt = downloadHelper.StartMonitoring();
+            service.DownloadFileAsync(file.Identifier, _tempDownloadFile, downloadHelper.DownloadUploadCompleted);
             evt.WaitOne();
-            WebClientResult<string> result = _downloadHelper.Result;
+            WebClientResult<string> result = downloadHelper.Result;
             // A null result counts as a failure, and a generic message is used because no error
             // text is available.
             if (result == null || !result.EndedInSuccess)
@@ -108,14 +108,14 @@ namespace GARTEBEX.DataExchange.Devices
 
             var service = new ConnectWebService();
 
-            _uploadHelper = new FileDownloaderUploaderHelper<UploadSuccess>(service, file.Size);
-            ManualResetEvent evt = _uploadHelper.StartMonitoring();
-            service.UploadFileAsync(url.ToString(), file, nameValueCollection, "filename", _uploadHelper.DownloadUploadCompleted, readStream: readStream);
+            var uploadHelper = _uploadHelper = new FileDownloaderUploaderHelper<UploadSuccess>(service, file.Size);
+            ManualResetEvent evt = uploadHelper.StartMonitoring();
+            service.UploadFileAsync(url.ToString(), file, nameValueCollection, "filename", uploadHelper.DownloadUploadCompleted, readStream: readStream);
             evt.WaitOne();
 
             // Unlike ReadFile, this does not check for a null result, so the helper must always
             // set Result before signalling.
-            ThrowOnWebClientError(_uploadHelper.Result);
+            ThrowOnWebClientError(uploadHelper.Result);
         }
 
         /// <summary>
@@ -193,7 +193,7 @@ namespace GARTEBEX.DataExchange.Devices
 
             // found is true only if the last non-empty segment matched. A path with no directory
             // leaves found false and depth 0.
-            if (found)
+            if (found || parts.All(string.IsNullOrEmpty))
                 return f;  //Found lowest subfolder already
 
             //Create new folder from the depth onwards
