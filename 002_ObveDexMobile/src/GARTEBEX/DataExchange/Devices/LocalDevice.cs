@@ -69,7 +69,7 @@ namespace GARTEBEX.DataExchange.Devices
                 relPath = relPath.Substring(1);
             }
 
-            return _stream = new FileStream(CombineWithRoot(relPath), FileMode.Open);
+            return _stream = new FileStream(CombineWithRoot(relPath), FileMode.Open, FileAccess.Read, FileShare.Read);
         }
 
         /// <summary>
@@ -152,7 +152,7 @@ namespace GARTEBEX.DataExchange.Devices
 
         public void DeleteFile(SyncFileInfo file)
         {
-            string path = CombineWithRoot(file.RelativePath);
+            string path = GetFullPath(file);
             DeleteFile(path);
         }
 

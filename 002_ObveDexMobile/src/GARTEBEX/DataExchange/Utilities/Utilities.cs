@@ -145,7 +145,7 @@ namespace GARTEBEX.DataExchange.Utilities
             try
             {
                 using (var md5 = MD5.Create())
-                using (var filestream = new FileStream(filePath, FileMode.Open))
+                using (var filestream = new FileStream(filePath, FileMode.Open, FileAccess.Read))
                 {
                     md5Hash = Convert.ToBase64String(md5.ComputeHash((filestream)));
                 }
