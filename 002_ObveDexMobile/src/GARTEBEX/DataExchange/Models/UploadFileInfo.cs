@@ -71,7 +71,7 @@ namespace GARTEBEX.DataExchange.Models
 				return new byte[0];
 
 			// FileMode.Open throws if the file disappears between the existence check and here.
-			using (var fStream = new FileStream(this.DiskFilePath, FileMode.Open))
+			using (var fStream = new FileStream(this.DiskFilePath, FileMode.Open, FileAccess.Read))
 			{
                 using (var mStream = new MemoryStream())
                 {
@@ -84,11 +84,12 @@ namespace GARTEBEX.DataExchange.Models
 
                     fileBytes = new byte[(length - index)];
                     int readFileLength = 0; int readCount = 0;
-                    // Seeking before the loop means reading starts at index; the end limit is
-                    // still readLength as counted by the loop.
+                    // Seeking before the loop means reading starts at index; the loop counts
+                    // readLength minus index so reading stops at the end offset.
                     fStream.Position = index;
                     if (readLength == -1)
                         readLength = (int)length;
+                    readLength -= index;
 
                     while (readFileLength < readLength)
                     {
