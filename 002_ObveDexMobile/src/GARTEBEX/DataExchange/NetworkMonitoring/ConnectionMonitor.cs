@@ -172,6 +172,11 @@ namespace GARTEBEX.DataExchange.NetworkMonitoring
 
         public bool RefreshAndWait()
         {
+            if (_exiting || _connectionWorkerThread == null)
+            {
+                return false;
+            }
+
             Refresh();
             return _updateCompleteWakeEvent.WaitOne();
         }
@@ -193,17 +198,22 @@ namespace GARTEBEX.DataExchange.NetworkMonitoring
                     if (!_suspended && !_exiting)
                     {
                         UpdateConnectionStatus();
-                        _updateCompleteWakeEvent.Set();
                     }
                 }
                 catch (Exception e)
                 {
                     Log.Error("Error on Connection Monitor thread", e);
                 }
+                finally
+                {
+                    _updateCompleteWakeEvent.Set();
+                }
 
                 nextWaitInterval = GetNextWaitInterval();
                 _connectionWorkerThreadWakeEvent.WaitOne(nextWaitInterval, false);
             }
+
+            _updateCompleteWakeEvent.Set();
         }
 
         private int GetNextWaitInterval()
