@@ -77,8 +77,8 @@ namespace GARTEBEX.DataExchange.WebClient
         public delegate void UploadProgressChangedEventHandler(object sender, UploadProgressChangedEventArgs e);
 
         /// <summary>
-        /// Returns the collection held at the time of access; TidyUp swaps in a new collection, so
-        /// a reference kept across calls no longer feeds requests.
+        /// Returns the collection of extra headers that is sent with each request made by this
+        /// instance.
         /// </summary>
         public WebHeaderCollection RequestHeaders { get { return _extraRequestHeaders; } }
 
@@ -154,8 +154,7 @@ namespace GARTEBEX.DataExchange.WebClient
 
             AddSessionAuthorization(r);
             SetProxy(r);
-            // Copies the extra headers onto each new request. _extraRequestHeaders is replaced by
-            // TidyUp, so only headers added since the last TidyUp are sent.
+            // Copies the extra headers onto each new request.
             foreach (var key in _extraRequestHeaders.AllKeys)
             {
                 r.Headers.Add(key, _extraRequestHeaders[key]);
@@ -287,7 +286,7 @@ namespace GARTEBEX.DataExchange.WebClient
 
                 // A caller-supplied stream is read from its current position and is never disposed
                 // here; only a FileStream opened from file.FullPath is closed.
-                var fs = stream == null ? new System.IO.FileStream(file.FullPath, FileMode.Open) : stream;
+                var fs = stream == null ? new System.IO.FileStream(file.FullPath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite) : stream;
 
                 while (!_canceled)
                 {
@@ -309,6 +308,13 @@ namespace GARTEBEX.DataExchange.WebClient
                 // until finalized.
                 if (stream == null)
                     fs.Dispose();
+
+                // A cancelled upload aborts the request so that no partial body is sent.
+                if (_canceled)
+                {
+                    request.Abort();
+                    throw new WebException("The upload was cancelled.", WebExceptionStatus.RequestCanceled);
+                }
 
                 logMessage.Append($"-----FILE: Wrote {count}bytes of file {file.FileName} to stream.----");
                         
@@ -575,7 +581,7 @@ namespace GARTEBEX.DataExchange.WebClient
                     {
                         result = JsonConvert.DeserializeObject<T>(resString);
                     }
-                    catch (JsonSerializationException)
+                    catch (JsonException)
                     {
                         result = (T)(object)resString;
                     }
@@ -1071,9 +1077,6 @@ namespace GARTEBEX.DataExchange.WebClient
             _worker = null;
             _canceled = false;
             _invokeCallbackOnMainThread = false;
-            // Runs before every call starts, so headers added through RequestHeaders before a call
-            // are dropped; add them after the call is set up or inside AddSessionAuthorization.
-            _extraRequestHeaders = new WebHeaderCollection();
         }
 
         public void CancelAsync()
@@ -1083,17 +1086,15 @@ namespace GARTEBEX.DataExchange.WebClient
                 // Each read loop checks _canceled between chunks, so a blocked Read or GetResponse
                 // does not notice it until that call returns.
                 _canceled = true;
-                // Waits up to 20 x 100 ms = 2 seconds for _worker to become null. Only TidyUp sets
-                // it to null, and only WorkerDownloadJson and WorkerDownloadData call TidyUp, so
-                // file and JSON uploads and file downloads are always aborted after the full wait.
+                // Waits up to 20 x 100 ms = 2 seconds for the worker to be cleared or to finish.
                 for (int i = 0; i < 20; i++)
                 {
-                    if (_worker == null)
+                    if (!(_worker?.IsAlive ?? false))
                         break;
                     Thread.Sleep(100);
                 }
 
-                if (_worker != null)
+                if (_worker?.IsAlive ?? false)
                 {
                     try
                     {
