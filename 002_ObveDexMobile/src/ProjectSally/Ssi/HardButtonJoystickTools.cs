@@ -70,6 +70,12 @@ namespace ProjectSally.Ssi
             //排他制御
             await _lockObj.WaitAsync();
 
+            if (mode && this.Direction != direction)
+            {
+                _lockObj.Release();
+                return;
+            }
+
             var prmio = new JoystickSettingPrmIO();
             prmio.Read();
 
