@@ -75,12 +75,13 @@ namespace ProjectSally.Ssi
 
         public static bool StopJoystick(bool isDispose = false)
         {
+            bool result = false;
             try
             {
                 // A stop is sent only when a joystick exists and its turning state is known.
                 if (CheckInstance(SensorData) && _joystick != null && _joystick.TurningState != TurningState.UnknownTurningState)
                 {
-                    return SensorData.JoystickStop();
+                    result = SensorData.JoystickStop();
                 }
             }
             catch (Exception ex)
@@ -94,7 +95,7 @@ namespace ProjectSally.Ssi
                 _joystick = null;
                 _Flag = false;
             }
-            return false;
+            return result;
         }
         /// <summary>
         /// Records the latest turning state and forwards it to app subscribers under TurningState.
