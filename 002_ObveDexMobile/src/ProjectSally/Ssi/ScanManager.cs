@@ -823,7 +823,7 @@ namespace ProjectSally.Ssi
                 }
             }
 
-            if (crossingCounter != -1)
+            if (crossingCounter != 1)
             {
                 // ゼロ跨ぎ修正
                 FixZeroCrossing(ref anglesZero);
