@@ -163,5 +163,21 @@ namespace ObveDexMobile.Tests
             Assert.Null(SurveyXSectionWidthMeasureFSView.RecordForeSight(data, Shot(0.0, Right, 0.0)));
             db.Close();
         }
+
+        [Fact]
+        public void GgaSentenceGivesThePositionInDegreesAndDecimalMinutes()
+        {
+            // A GNSS point at 36°00'05" N, 139°50'30" E, stored on the plane of zone 9.
+            double? north = null, scale = null;
+            Assert.True(ObveDex.Mobile.Communications.CoordinateManager.GetInstance().Examination_BLtoXY(9,
+                (36.0 + 5.0 / 3600.0) * Math.PI / 180.0, (139.0 + 50.0 / 60.0 + 30.0 / 3600.0) * Math.PI / 180.0,
+                out double x, out double y, ref north, ref scale));
+            var dc = new DataCenter();
+            dc.SetJobInfo(new JobInfo { CoordinateSystemNo = 9 });
+            string[] fields = SurveyBasicSerialOutput.MakeGPGGA(dc, new Coordinate(x, y, Distance.DataEmpty), new GNSSRawData()).Split(',');
+            // ddmm.mmmm: 5" is 0.0833' and 30" is 0.5'.
+            Assert.Equal(3600.0833, Math.Round(double.Parse(fields[2], System.Globalization.CultureInfo.InvariantCulture), 4));
+            Assert.Equal(13950.5, Math.Round(double.Parse(fields[4], System.Globalization.CultureInfo.InvariantCulture), 4));
+        }
     }
 }
