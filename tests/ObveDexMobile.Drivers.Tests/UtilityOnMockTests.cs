@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Threading.Tasks;
 using ObveDex.Mobile.App;
 using ObveDex.Mobile.Common;
@@ -84,6 +85,22 @@ namespace ObveDexMobile.Drivers.Tests
                 await TiltManager.StopStreaming();
                 ts.Disconnect();
             }
+        }
+
+        [Fact]
+        public void TheDemoScriptCheckRejectsATimeBeyondAnInt()
+        {
+            // Utility › Demo checks the script (UtilityDemoView.ReadFile) before any line runs.
+            DemoScriptAnalysis.ErrType Check(string line)
+            {
+                var lines = new List<string>();
+                int errorLine = 0;
+                return new DemoScriptAnalysis().AnalysisList(new List<string> { line }, ref lines, ref errorLine);
+            }
+            Assert.Equal(DemoScriptAnalysis.ErrType.NONE, Check("WAIT 5000"));
+            Assert.Equal(DemoScriptAnalysis.ErrType.INVALID, Check("WAIT 99999999999"));
+            Assert.Equal(DemoScriptAnalysis.ErrType.NONE, Check("SEARCH HA_RANGE=10 VA_RANGE=10 TIME=5000"));
+            Assert.Equal(DemoScriptAnalysis.ErrType.INVALID, Check("SEARCH HA_RANGE=10 VA_RANGE=10 TIME=99999999999"));
         }
     }
 }
