@@ -131,6 +131,35 @@ namespace ObveDexMobile.Tests
         }
 
         [Fact]
+        public void TsuikaiEditStoresOnlyTheInputsStillMadeAndAPointWithoutReadingsListsNone()
+        {
+            DataCenter dc = NewJob();
+            var station = new TsuikaiStation { InstrumentName = "T1" };
+            Assert.True(TsuikaiDataControl.AddTsuikaiStation(dc, station));
+            var condition = new TsuikaiMeasuringCondition();
+            var raw = new TsuikaiTSRawData { PointName = "BS", Face1 = true, TsuikaiNumber = 1, InputSD = true };
+            raw.SetData((Angle)1.0, (Angle)(Math.PI / 2), (Distance)12.0, (Distance)1.5, new DateTime(2024, 5, 1));
+            Assert.True(TsuikaiDataControl.AddTsuikaiPoint(dc, station, ref raw, ref condition));
+
+            // The distance is measured again instead of typed in: the stored record no longer says input.
+            TsuikaiTSRawData stored = Assert.Single(TsuikaiDataControl.GetTsuikaiPointList(dc, station));
+            stored.InputSD = false;
+            Assert.True(TsuikaiDataControl.EditTsuikaiPoint(dc, stored));
+            Assert.False(Assert.Single(TsuikaiDataControl.GetTsuikaiPointList(dc, station)).InputSD);
+
+            // A face-two reading deleted on its own leaves its point, the backsight, without readings.
+            var face2 = new TsuikaiTSRawData { PointName = "P2", Face1 = false, TsuikaiNumber = 1 };
+            face2.SetData((Angle)2.0, (Angle)(Math.PI / 2), (Distance)8.0, (Distance)1.5, new DateTime(2024, 5, 1));
+            var station2 = new TsuikaiStation { InstrumentName = "T2" };
+            var condition2 = new TsuikaiMeasuringCondition();
+            Assert.True(TsuikaiDataControl.AddTsuikaiStation(dc, station2));
+            Assert.True(TsuikaiDataControl.AddTsuikaiPoint(dc, station2, ref face2, ref condition2));
+            Assert.True(TsuikaiDataControl.DeleteTsuikaiPoint(dc, face2));
+            Assert.Null(TsuikaiDataControl.GetTsuikaiDirectionPointListByName(dc, station2, "P2"));
+            dc.DBConnection.Close();
+        }
+
+        [Fact]
         public void BasicMeasureShotsAreListedUnderTheirStationRaisedByABenchmarkAndDeleted()
         {
             MesBox.IsTest = true;
