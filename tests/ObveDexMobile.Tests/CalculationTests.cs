@@ -252,5 +252,19 @@ namespace ObveDexMobile.Tests
             Assert.Equal(97.5288, (double)c.N, 4);
             Assert.Equal(16.3714, (double)c.E, 4);
         }
+
+        [Fact]
+        public void DoubleAngleAndObservationDifferenceAcrossZero()
+        {
+            // Two sets (face left, face right) on a target near 0°; the reduced directions are
+            // 359°59'59.0", 0°00'01.0", 0°00'00.5" and 359°59'59.5" (0.1" units).
+            int?[,] angles = { { 0, 12959990 }, { 6480000, 6480010 }, { 0, 5 }, { 6480000, 6479995 } };
+            TsuikaiHResult result;
+            Assert.Equal(TsuikaiStatus.General, CalcTsuikai.CalcTsuikaiH(angles, out result));
+            Assert.Equal(1200, result.Baikaku[0, 0]);
+            Assert.Equal(1200, result.Baikaku[1, 0]);
+            Assert.Equal(0, result.BaikatuSa[0]);
+            Assert.Equal(30, result.KansokuSa[0]);
+        }
     }
 }
