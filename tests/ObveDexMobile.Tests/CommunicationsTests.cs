@@ -27,6 +27,35 @@ namespace ObveDexMobile.Tests
         }
 
         [Fact]
+        public void GeoidHeightOfAnIsgFileIsFoundOnlyInsideItsGrid()
+        {
+            // A 3 x 3 grid from 35°00' N, 139°00' E in 1' steps; rows run from north to south.
+            string path = Path.Combine(Path.GetTempPath(), $"geoid_{System.Guid.NewGuid():N}.isg");
+            File.WriteAllLines(path, new[]
+            {
+                "begin_of_head", "ISG format = 2.0", "lat min = 35°00'00\"", "lon min = 139°00'00\"",
+                "delta lat = 0°01'00\"", "delta lon = 0°01'00\"", "nrows = 3", "ncols = 3", "nodata = -9999.0000", "end_of_head",
+                "30.2000 30.3000 30.4000", "30.1000 30.2000 30.3000", "30.0000 30.1000 30.2000",
+            });
+            CoordinateManager manager = CoordinateManager.GetInstance();
+            manager.InitGSIGEO2024();
+            try
+            {
+                double deg = System.Math.PI / 180.0;
+                Assert.True(manager.GetGeoidHeight((35.0 + 0.5 / 60) * deg, (139.0 + 0.5 / 60) * deg, out double inside, path));
+                Assert.Equal(30.1, inside, 4);
+                // A point north of the grid has no geoid height: the file's nodata value is not one.
+                Assert.False(manager.GetGeoidHeight(36.0 * deg, 139.0 * deg, out double outside, path));
+                Assert.True(double.IsNaN(outside));
+            }
+            finally
+            {
+                manager.InitGSIGEO2024();
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
         public void WriteExOnAClosedPortFails()
         {
             // No device: the port is never opened, so nothing can be sent.
