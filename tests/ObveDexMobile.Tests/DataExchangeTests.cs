@@ -154,6 +154,26 @@ namespace ObveDexMobile.Tests
         }
 
         [Fact]
+        public void ApaRawExportSkipsAStationWithNothingObserved()
+        {
+            DataCenter dc = NewJob();
+            // A station set up but with no observation and no backsight.
+            new DbStation { StnPointID = AddPointName(dc, "S1"), Ni = (Distance)100.0, Ei = (Distance)200.0, Zi = (Distance)10.0, Hi = (Distance)1.5 }.AddToDB(dc.DBConnection);
+
+            string[] lines = Export(dc, ExportFormat.APA_Raw);
+            Assert.Equal(new[] { "A", "B", "Z" }, lines.Select(l => l.Split(',')[0]));
+        }
+
+        [Fact]
+        public void XmlAngleSecondsKeepTheirWholeValue()
+        {
+            // 9" computes as 8.999..., and 35'00" as 34'59.999...
+            Angle Dms(int d, int m, int s) => new Angle((d + m / 60.0 + s / 3600.0) * Math.PI / 180.0);
+            Assert.Equal("0-00-09.00000", XmlWriteHelper.ToString(Dms(0, 0, 9), 1e-05));
+            Assert.Equal("0-35-00.00000", XmlWriteHelper.ToString(Dms(0, 35, 0), 1e-05));
+        }
+
+        [Fact]
         public void SimaCrossRoadResultListsThePolesOfEachStationAcrossTheCentreLine()
         {
             DataCenter dc = NewJob();
