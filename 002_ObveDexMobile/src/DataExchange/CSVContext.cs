@@ -116,20 +116,7 @@ namespace ObveDex.Mobile.DataExchange
                 // loop ends. After this, m_State stays null for any later import on this context.
                 if (m_State != null)
                 {
-                    try
-                    {
-                        nextStringLine = StreamReadLine(stream, TIMEOUT);
-                    }
-                    catch (TimeoutException)
-                    {
-                        // A timeout on a serial stream counts as the end of the data, so the
-                        // result gathered so far is kept.
-                        if (stream.Type != StreamType.Serial)
-                        {
-                            throw;
-                        }
-                        nextStringLine = string.Empty;
-                    }
+                    nextStringLine = StreamReadLineToTimeout(stream, TIMEOUT);
                 }
 
 				retData.StringLine = stringLine;

@@ -746,6 +746,22 @@ namespace ObveDex.Mobile.DataExchange
             return readLine;
         }
 
+        /// <summary>
+        /// StreamReadLine; over serial, a read timeout means the sender has stopped, so an empty
+        /// line is given and the data read so far is kept.
+        /// </summary>
+        protected string StreamReadLineToTimeout(DataStream stream, int timeout)
+        {
+            try
+            {
+                return StreamReadLine(stream, timeout);
+            }
+            catch (TimeoutException) when (stream.Type == StreamType.Serial)
+            {
+                return string.Empty;
+            }
+        }
+
         #endregion メソッド
 
         #region 内部クラス

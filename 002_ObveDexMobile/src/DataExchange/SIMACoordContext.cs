@@ -105,20 +105,7 @@ namespace ObveDex.Mobile.DataExchange
                 // Once a state returns null, nextStringLine is not refreshed here.
                 if (m_State != null)
                 {
-                    try
-                    {
-                        nextStringLine = StreamReadLine(stream, TIMEOUT);
-                    }
-                    catch (TimeoutException)
-                    {
-                        // Over serial, a read timeout means the sender has stopped, so the data
-                        // read so far is kept.
-                        if (stream.Type != StreamType.Serial)
-                        {
-                            throw;
-                        }
-                        nextStringLine = string.Empty;
-                    }
+                    nextStringLine = StreamReadLineToTimeout(stream, TIMEOUT);
                 }
                 retData.StringLine = stringLine;
                 retData.NextStringLine = nextStringLine;
