@@ -280,9 +280,6 @@ namespace ObveDex.Mobile.App
 								// 標定点の取り込み完了フラグを立てる
 								data.Station.SetSetupDone(true);
 								data.Station.EquipmentType = StationKnownPointResultsView.GetEquipmentType(tsControl);
-								// The flag records the value the calculation stored from
-								// data.IsUseControlAndBMPoint and the job type.
-								data.Station.SetIsUseControlAndBMPoint(station.IsUseControlAndBMPoint);
 
 								#endregion 標定点の取り込み完了フラグを立てる
 
