@@ -17,17 +17,23 @@ namespace ObveDexMobile.Tests
     /// </summary>
     public class RoadsMadeInSiteMeasureTests
     {
+        /// <summary>A new job in which road R1, stations every 20 m, starts at (1000, 2000) heading east.</summary>
+        private static DataCenter NewJobWithRoadR1(out DBConnection db)
+        {
+            MesBox.IsTest = true;
+            db = new DBConnection();
+            Assert.True(db.Create(Path.Combine(Path.GetTempPath(), $"roadsmade_{Guid.NewGuid():N}.db"), DBConnection.DataBaseType.SQLight));
+            var dc = new DataCenter { DBConnection = db };
+            Assert.Equal(RoadManager.RoadNameCompareType.Success, RoadManager.Create(dc, "R1", (Distance)20.0, HorizontalMethod.BearingDist));
+            Assert.True(new CenterLineTool(dc).AddStartPoint(null, new SurveyCoordinate(1000.0, 2000.0, Distance.DataEmpty, "BP"), (Distance)0.0, (Angle)(Math.PI / 2.0), Distance.DataEmpty));
+            return dc;
+        }
+
         [Fact]
         public async Task RoadEnteredInTheProgramIsStakedOutAndBatterRailed()
         {
-            MesBox.IsTest = true;
-            var db = new DBConnection();
-            Assert.True(db.Create(Path.Combine(Path.GetTempPath(), $"roadsmade_{Guid.NewGuid():N}.db"), DBConnection.DataBaseType.SQLight));
-            var dc = new DataCenter { DBConnection = db };
-
             // A new road, stations every 20 m: a straight centre line from (1000, 2000) heading east for 100 m.
-            Assert.Equal(RoadManager.RoadNameCompareType.Success, RoadManager.Create(dc, "R1", (Distance)20.0, HorizontalMethod.BearingDist));
-            Assert.True(new CenterLineTool(dc).AddStartPoint(null, new SurveyCoordinate(1000.0, 2000.0, Distance.DataEmpty, "BP"), (Distance)0.0, (Angle)(Math.PI / 2.0), Distance.DataEmpty));
+            var dc = NewJobWithRoadR1(out DBConnection db);
             var tool = new CenterLineTool(dc);
             var end = tool.CalcBearingData(null, -1, CenterLineTool.InputElementType.Line, (Angle)(Math.PI / 2.0), (Distance)100.0, (Distance)0.0, (Distance)0.0, (Distance)0.0);
             var endPoint = new SurveyCoordinate(end.CenterCoord) { PointName = RoadCenterLineInputBearingCoordView.ToStationName(dc, end.CumulativeDist) };
@@ -95,12 +101,7 @@ namespace ObveDexMobile.Tests
         [Fact]
         public void RoadMadeInTheProgramIsDeletedFromTheRoadList()
         {
-            MesBox.IsTest = true;
-            var db = new DBConnection();
-            Assert.True(db.Create(Path.Combine(Path.GetTempPath(), $"roadsmade_{Guid.NewGuid():N}.db"), DBConnection.DataBaseType.SQLight));
-            var dc = new DataCenter { DBConnection = db };
-            Assert.Equal(RoadManager.RoadNameCompareType.Success, RoadManager.Create(dc, "R1", (Distance)20.0, HorizontalMethod.BearingDist));
-            Assert.True(new CenterLineTool(dc).AddStartPoint(null, new SurveyCoordinate(1000.0, 2000.0, Distance.DataEmpty, "BP"), (Distance)0.0, (Angle)(Math.PI / 2.0), Distance.DataEmpty));
+            var dc = NewJobWithRoadR1(out DBConnection db);
             DbAlignment r1 = Assert.Single(DbAlignment.GetAlignmentListFromDB(db));
             Assert.Equal(RoadManager.RoadNameCompareType.Success, RoadManager.Create(dc, "R2", (Distance)20.0, HorizontalMethod.BearingDist));
 
