@@ -456,6 +456,8 @@ namespace ProjectSally.Ssi
                         case FocusMode.FocusModeAuto:
                         case FocusMode.FocusModeAutoToWake:
                         case FocusMode.FocusModeLock:
+                            if (focusMode != FocusMode.FocusModeManual && focusMode != FocusMode.Manual)
+                                break;
                             // Manualに変更
                             feature.FocusMode = FocusMode.FocusModeManual;
                             // 基点の距離
@@ -470,7 +472,7 @@ namespace ProjectSally.Ssi
 
                         case FocusMode.FocusModeManual:
                             // Remember the manual distance before leaving manual so a later return
-                            // to a non-manual mode can focus back to it.
+                            // to manual mode can focus back to it.
                             _lastCurrentDistance = (ObveDex.Mobile.Common.Distance)feature.GetCurrentFocusDistance();
                             break;
                     }
