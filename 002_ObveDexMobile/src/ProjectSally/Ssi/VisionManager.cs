@@ -1312,7 +1312,7 @@ namespace ProjectSally.Ssi
                 }
             }
 
-            if (crossCount != -1)
+            if (crossCount != 1)
             {
                 FixZeroCrossing(ref array);
                 return array;
