@@ -88,7 +88,7 @@ namespace Android.Content
         }
     }
 
-    public class DialogClickEventArgs : EventArgs { public DialogClickEventArgs(int which) { } public int Which { get; } }
+    public class DialogClickEventArgs : EventArgs { public DialogClickEventArgs(int which) { this.Which = which; } public int Which { get; } }
 }
 namespace Android.OS
 {
