@@ -169,6 +169,10 @@ namespace MelteRex.Droid
                 var obj = new Update();
                 await obj.Exec();
             }
+            catch (Exception ex)
+            {
+                MesBox.ShowUnexpected(ex);
+            }
             finally
             {
                 this.Progress.Dismiss();
