@@ -231,11 +231,20 @@ namespace MelteRex.Droid
         async void DoWork()
         {
             bool isWaiting = true;
-            await Task.Run(async () =>
+            try
             {
-                await MeasureStopSyncDist();
-                isWaiting = false;
-            });
+                await Task.Run(async () =>
+                {
+                    await MeasureStopSyncDist();
+                    isWaiting = false;
+                });
+            }
+            catch (Exception ex)
+            {
+                this.Dispatcher.Invoke(() => this.Progress.Dismiss());
+                MesBox.ShowUnexpected(ex);
+                return;
+            }
 
             // This loop only spins when the Task.Run call returns early. Once the await above
             // completes, isWaiting is already false.
@@ -281,7 +290,7 @@ namespace MelteRex.Droid
             {
                 // Streaming of tilt values is switched off around the hardware change and back on
                 // afterwards. If a step throws in between, the catch below is reached and
-                // streaming stays off.
+                // switches streaming back on.
                 await Task.Run(async () =>
                 {
                     await OnSetStreamingTiltValues(false);
@@ -310,7 +319,16 @@ namespace MelteRex.Droid
             }
             catch (Exception e1)
             {
+                this.Dispatcher.Invoke(() => Progress.Dismiss());
                 MesBox.ShowUnexpected(e1);
+                try
+                {
+                    await OnSetStreamingTiltValues(true);
+                }
+                catch (Exception e2)
+                {
+                    MesBox.ShowUnexpected(e2);
+                }
             }
         }
 
@@ -356,7 +374,16 @@ namespace MelteRex.Droid
             }
             catch (Exception e1)
             {
+                this.Dispatcher.Invoke(() => Progress.Dismiss());
                 MesBox.ShowUnexpected(e1);
+                try
+                {
+                    await OnSetStreamingTiltValues(true);
+                }
+                catch (Exception e2)
+                {
+                    MesBox.ShowUnexpected(e2);
+                }
             }
         }
 
@@ -402,7 +429,16 @@ namespace MelteRex.Droid
             }
             catch (Exception e1)
             {
+                this.Dispatcher.Invoke(() => Progress.Dismiss());
                 MesBox.ShowUnexpected(e1);
+                try
+                {
+                    await OnSetStreamingTiltValues(true);
+                }
+                catch (Exception e2)
+                {
+                    MesBox.ShowUnexpected(e2);
+                }
             }
         }
 
@@ -445,6 +481,7 @@ namespace MelteRex.Droid
             }
             catch (Exception e1)
             {
+                this.Dispatcher.Invoke(() => Progress.Dismiss());
                 MesBox.ShowUnexpected(e1);
             }
         }
@@ -483,6 +520,7 @@ namespace MelteRex.Droid
             }
             catch (Exception e)
             {
+                this.Dispatcher.Invoke(() => Progress.Dismiss());
                 MesBox.ShowUnexpected(e);
             }
         }
@@ -521,6 +559,7 @@ namespace MelteRex.Droid
             }
             catch (Exception e1)
             {
+                this.Dispatcher.Invoke(() => Progress.Dismiss());
                 MesBox.ShowUnexpected(e1);
             }
         }
@@ -560,6 +599,7 @@ namespace MelteRex.Droid
             }
             catch (Exception e1)
             {
+                this.Dispatcher.Invoke(() => Progress.Dismiss());
                 MesBox.ShowUnexpected(e1);
             }
         }
