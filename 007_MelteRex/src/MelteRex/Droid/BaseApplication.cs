@@ -868,6 +868,10 @@ namespace MelteRex.Droid
                     // Detached before Disconnect so this user-chosen disconnect does not open the
                     // lost-connection dialog.
                     TSControl.ConnectionChanged -= OnConnectionChanged;
+                    if (TSControl.IsDataRecorderMode)
+                    {
+                        TSControl.BluetoothConnectionChanged -= OnConnectionChanged;
+                    }
                     TSControl.Disconnect();
                     MesBox.TSControl = null;
                     SiteMeasure.Device.TSControl = null;
