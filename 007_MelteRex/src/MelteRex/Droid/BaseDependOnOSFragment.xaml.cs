@@ -112,6 +112,12 @@ namespace MelteRex.Droid
                     {
                         GridName.RowDefinitions[1].Height = GridLength.Auto;
                     }
+
+                    // The list column may also have been collapsed by SetGridHeight.
+                    if (GridName.ColumnDefinitions[2].Width.Value == 0)
+                    {
+                        GridName.ColumnDefinitions[2].Width = new GridLength(1, GridUnitType.Star);
+                    }
                 }
 
                 SetMapDirection(input.MapInfo.VisibleDirection);
