@@ -352,9 +352,9 @@ namespace MelteRex.Droid
                 await Task.Delay(200);
                 // eventType is the argument captured on entry and never changes inside the loop,
                 // so only the TSControl state check can end the wait early. A TSControl that is
-                // present but no longer Ready ends the wait without dismissing or cancelling
+                // present and Ready again ends the wait without dismissing or cancelling
                 // anything.
-                if (eventType == ConnectionEventType.Connected || GlobalData.TSControl != null && GlobalData.TSControl.ConnectionState != TSControl.TConnectionState.Ready)
+                if (eventType == ConnectionEventType.Connected || GlobalData.TSControl != null && GlobalData.TSControl.ConnectionState == TSControl.TConnectionState.Ready)
                     return;
                 elapsed = DateTime.Now - startTime;
             } while (ScanCancelState == CancelState.Pending || elapsed.Minutes < 5 && ScanCancelState != CancelState.Done);
@@ -700,7 +700,8 @@ namespace MelteRex.Droid
             {
                 // If the exception happens before the Scan case, _ProgressScan may still be null
                 // or may belong to an earlier scan.
-                _ProgressScan.Dismiss();
+                if (_ProgressScan?.IsShowing == true)
+                    _ProgressScan.Dismiss();
                 EnabledButtonBack = true;
                 EnabledButtonOK = true;
                 MesBox.ShowUnexpected(ex);
