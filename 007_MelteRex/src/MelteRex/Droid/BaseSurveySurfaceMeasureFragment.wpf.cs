@@ -247,10 +247,14 @@ namespace MelteRex.Droid
                 // While the work runs the OK button stays disabled, because SetViewEnabled ignores
                 // OK updates when IsDoWorking is set.
                 this.IsDoWorking = true;
-
-                await surfaceMeasureView.DoWork();
-
-                this.IsDoWorking = false;
+                try
+                {
+                    await surfaceMeasureView.DoWork();
+                }
+                finally
+                {
+                    this.IsDoWorking = false;
+                }
                 // The map is redrawn only after the work finishes, so it shows the newly stored
                 // point.
                 this.MapFragmentModule.OnButtonOKClick(sender, e);//地図部分の再描画
