@@ -341,6 +341,7 @@ namespace MelteRex.Droid
                     instance.TSRawData.Copy(_TraverseTSRawData);
                     instance.OnAngleChanged();
                     instance.TraverseTSRawData.Empty();
+                    GlobalData.SelectData.TraverseTSRawData.Empty();
                     _FlipDebugFlag = false;
                 }
             }
