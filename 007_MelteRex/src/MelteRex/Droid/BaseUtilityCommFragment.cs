@@ -128,7 +128,7 @@ public abstract class BaseUtilityCommFragment : BaseFragment
 				tSControl.ConnectionChanged -= globalData.OnConnectionChanged;
 			}
 			tSControl.Disconnect();
-			tSControl = null;
+			TSControl = null;
 			MesBox.TSControl = null;
 		}
 		Progress = new CustomProgressDialog(base.Activity);
