@@ -415,7 +415,7 @@ namespace MelteRex.Droid
             }
             catch (Exception e)
             {
-                Progress.Show(() => DoWork());
+                Progress.Dismiss();
                 MesBox.ShowUnexpected(e);
             }
         }
