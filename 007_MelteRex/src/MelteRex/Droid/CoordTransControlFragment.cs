@@ -105,13 +105,15 @@ namespace MelteRex.Droid
                 if (Instance is CoordTransControlPointListView instance && sender is CustomInputDialog dialog)
                 {
 
-                    // The name is written straight into the stored control point, so it changes
-                    // even when the duplicate check then fails.
+                    // The name is written straight into the stored control point for the check, and
+                    // the previous name is put back when the duplicate check fails.
                     var newPoint = GlobalData.DataCenter.TransCoordControlData.CoordList[Index].Kwn;
+                    var oldName = newPoint.PointName;
                     newPoint.PointName = dialog.Text;
 
                     //点名重複していないかのチェック
                     var result = await instance.FindSameNameCoord(newPoint, Index);
+                    if (result) { newPoint.PointName = oldName; }
                     // The dialog stays open while the name clashes with another point, so the user
                     // can type a new one.
                     if (!result)
