@@ -83,16 +83,22 @@ namespace MelteRex.Droid
 
         /// <summary>
         /// Runs the export off the UI thread, then closes the progress dialog and leaves the
-        /// screen. OutputJxl swallows its own exceptions, so the screen closes even when nothing
-        /// was written.
+        /// screen. An export that fails is shown as an error, and the screen closes after it.
         /// </summary>
         private async void DoWork()
         {
             var path = GlobalData.ScanExportData.FolderPath;
             var fileName = GlobalData.ScanExportData.FileName;
             var scanList = GlobalData.ScanExportData.ScanList;
-            // 非同期メソッド
-            await Task.Run(async () => await DataExchangeExportScanTools.OutputJxl(path, fileName, scanList));
+            try
+            {
+                // 非同期メソッド
+                await Task.Run(async () => await DataExchangeExportScanTools.OutputJxl(path, fileName, scanList));
+            }
+            catch (Exception ex)
+            {
+                this.Dispatcher.Invoke(() => MesBox.ShowUnexpected(ex));
+            }
 
             // ダイアログを閉じる
             Progress.Dismiss();

@@ -264,6 +264,7 @@ namespace MelteRex.Droid
             }
             catch (Exception)
             {
+                throw;
             }
         }
 
