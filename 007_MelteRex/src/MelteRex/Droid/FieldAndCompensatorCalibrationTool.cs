@@ -34,7 +34,13 @@ namespace MelteRex.Droid {
                 // flag.
                 CallBackClose = Close;
                 ConstApiTS.IsCalibrationing = true;
-                await DoCalibrationModule();
+                try {
+                    await DoCalibrationModule();
+                }
+                catch {
+                    ConstApiTS.IsCalibrationing = false;
+                    throw;
+                }
             }
         }
         #endregion
@@ -49,7 +55,7 @@ namespace MelteRex.Droid {
             // to do.
             var calibrationState = await TSControl.CheckIdleDataState(12000);
             // The state is handled back on the UI thread, since it touches dialogs.
-            await Task.Run(() => { Dispatcher.Invoke(async () => await DoCalibrationModule(calibrationState)); });
+            await Task.Run(() => Dispatcher.Invoke(() => DoCalibrationModule(calibrationState)));
         }
 
         private async Task DoCalibrationModule(TSControl.CalibrationState calibrationState) {
