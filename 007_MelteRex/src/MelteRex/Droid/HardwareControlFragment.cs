@@ -366,7 +366,7 @@ namespace MelteRex.Droid
 
         /// <summary>
         /// async void: exceptions are caught here, because nothing awaits this method. On failure,
-        /// Progress is not dismissed.
+        /// Progress is dismissed.
         /// </summary>
         private async void MenuItemClick_AutoLockMain()
         {
@@ -391,6 +391,7 @@ namespace MelteRex.Droid
             }
             catch (Exception ex)
             {
+                Progress.Dismiss();
                 MesBox.ShowUnexpected(ex);
             }
         }
@@ -432,6 +433,7 @@ namespace MelteRex.Droid
             }
             catch (Exception ex)
             {
+                Progress.Dismiss();
                 MesBox.ShowUnexpected(ex);
             }
         }
@@ -471,6 +473,7 @@ namespace MelteRex.Droid
             }
             catch (Exception ex)
             {
+                Progress.Dismiss();
                 MesBox.ShowUnexpected(ex);
             }
         }
@@ -537,6 +540,7 @@ namespace MelteRex.Droid
             }
             catch (Exception ex)
             {
+                Progress.Dismiss();
                 MesBox.ShowUnexpected(ex);
             }
         }
