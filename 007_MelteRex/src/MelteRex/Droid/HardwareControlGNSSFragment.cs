@@ -93,19 +93,24 @@ namespace MelteRex.Droid {
         }
 
         private async void IMUSelectChangeMain() {
-            if (Instance is HardwareControlGNSSView view) {
-                if (view.ViewIMU.Item) {
-                    // The inertial navigation mode is set first, then a two-second wait passes
-                    // before IMU streaming is switched to match.
-                    await GlobalData.GNSSControl.SetInertialNavigationMode(GNSSControl.InertialNavigationMode.Extrapolate);
-                    await Task.Delay(2000);
-                    await GlobalData.GNSSControl.SetStreamingImuData(true);
+            try {
+                if (Instance is HardwareControlGNSSView view) {
+                    if (view.ViewIMU.Item) {
+                        // The inertial navigation mode is set first, then a two-second wait passes
+                        // before IMU streaming is switched to match.
+                        await GlobalData.GNSSControl.SetInertialNavigationMode(GNSSControl.InertialNavigationMode.Extrapolate);
+                        await Task.Delay(2000);
+                        await GlobalData.GNSSControl.SetStreamingImuData(true);
+                    }
+                    else {
+                        await GlobalData.GNSSControl.SetInertialNavigationMode(GNSSControl.InertialNavigationMode.Off);
+                        await Task.Delay(2000);
+                        await GlobalData.GNSSControl.SetStreamingImuData(false);
+                    }
                 }
-                else {
-                    await GlobalData.GNSSControl.SetInertialNavigationMode(GNSSControl.InertialNavigationMode.Off);
-                    await Task.Delay(2000);
-                    await GlobalData.GNSSControl.SetStreamingImuData(false);
-                }
+            }
+            catch (Exception exp) {
+                MesBox.ShowUnexpected(exp);
             }
             // Dismiss runs even when the view is gone, so the dialog never stays open.
             Progress.Dismiss();
