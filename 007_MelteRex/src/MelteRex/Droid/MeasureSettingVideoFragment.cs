@@ -262,8 +262,8 @@ namespace MelteRex.Droid
         }
 
         /// <summary>
-        /// This is an async void handler, so any exception thrown by the focus step is not caught
-        /// here.
+        /// This is an async void handler; any exception thrown by the focus step is caught in
+        /// ButtonClick.
         /// </summary>
         private async void ButtonOKClick(object sender, EventArgs e)
         {
@@ -294,8 +294,16 @@ namespace MelteRex.Droid
         /// </summary>
         private async Task ButtonClick(int step)
         {
-            // フォーカスの操作
-            await (Instance as MeasureSettingVideoFocusView).SetFocusStep(step);
+            try
+            {
+                // フォーカスの操作
+                await (Instance as MeasureSettingVideoFocusView).SetFocusStep(step);
+            }
+            catch (Exception Ex)
+            {
+                // エラーダイアログを表示
+                MesBox.ShowUnexpected(Ex);
+            }
         }
 
         /// <summary>
