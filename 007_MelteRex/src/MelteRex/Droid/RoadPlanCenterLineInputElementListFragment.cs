@@ -406,38 +406,52 @@ namespace MelteRex.Droid
         }
 
         /// <summary>
-        /// async void, so an exception thrown after the await is not caught by
+        /// async void, so an exception thrown after the await is caught here, not by
         /// ItemMenuClick_Delete's try block. The list is rebuilt only when the delete reports
         /// success.
         /// </summary>
         private async void ItemMenuClick_DeleteIP()
         {
-            RoadPlanCenterLineInputElementListView listView = this.Instance as RoadPlanCenterLineInputElementListView;
-            ViewIPList data = this.SelectData as ViewIPList;
-            if (data != null)
+            try
             {
-                bool ret = await listView.DeleteIPData(data.Item);
-                if (ret)
+                RoadPlanCenterLineInputElementListView listView = this.Instance as RoadPlanCenterLineInputElementListView;
+                ViewIPList data = this.SelectData as ViewIPList;
+                if (data != null)
                 {
-                    OnActivityResult(null);
+                    bool ret = await listView.DeleteIPData(data.Item);
+                    if (ret)
+                    {
+                        OnActivityResult(null);
+                    }
                 }
+            }
+            catch (Exception e2)
+            {
+                MesBox.ShowUnexpected(e2);
             }
         }
 
         private async void ItemMenuClick_DeleteElem()
         {
-            RoadPlanCenterLineInputElementListView listView = this.Instance as RoadPlanCenterLineInputElementListView;
-            ViewGmElemList data = this.SelectData as ViewGmElemList;
-            if (data != null)
+            try
             {
-                int index = GetSelectedIndex(data, ((BaseView)this.Instance).ViewList);
-                // The row index goes with the element point so the view can locate it in its
-                // sequence.
-                bool ret = await listView.DeleteElemData(data.Item.ElemPnt, index);
-                if (ret)
+                RoadPlanCenterLineInputElementListView listView = this.Instance as RoadPlanCenterLineInputElementListView;
+                ViewGmElemList data = this.SelectData as ViewGmElemList;
+                if (data != null)
                 {
-                    OnActivityResult(null);
+                    int index = GetSelectedIndex(data, ((BaseView)this.Instance).ViewList);
+                    // The row index goes with the element point so the view can locate it in its
+                    // sequence.
+                    bool ret = await listView.DeleteElemData(data.Item.ElemPnt, index);
+                    if (ret)
+                    {
+                        OnActivityResult(null);
+                    }
                 }
+            }
+            catch (Exception e2)
+            {
+                MesBox.ShowUnexpected(e2);
             }
         }
 
