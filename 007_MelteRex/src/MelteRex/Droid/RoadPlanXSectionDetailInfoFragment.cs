@@ -62,9 +62,9 @@ namespace MelteRex.Droid
 
                     // インデックスを取得する
                     RoadPlanXSectionData data = RoadPlanXSectionData.GetInstance(instance.LogicData);
-                    // The check requires an index greater than 0, so both the reset value of -1
-                    // and 0 skip the reload.
-                    if (data != null && data.Index > 0)
+                    // The check requires an index of 0 or more, so only the reset value of -1
+                    // skips the reload.
+                    if (data != null && data.Index >= 0)
                     {
                         // 現在データを取得する
                         instance.GetCurrentData(data.Index);
