@@ -64,9 +64,9 @@ namespace MelteRex.Droid
 
                     // インデックスを取得する
                     RoadPlanXSectionData data = RoadPlanXSectionData.GetInstance(instance.LogicData);
-                    // Index is reset to -1 in OnDestroy; this check also skips 0, so a stored
-                    // index of 0 does not reload the current data.
-                    if (data != null && data.Index > 0)
+                    // Index is reset to -1 in OnDestroy; this check skips only that value, so a
+                    // stored index of 0 also reloads the current data.
+                    if (data != null && data.Index >= 0)
                     {
                         // 現在データを取得する
                         instance.GetCurrentData(data.Index);
