@@ -290,12 +290,15 @@ namespace MelteRex.Droid
 				{
 					instance.OnInitialzeView();
 					ReinitializeControls(Instance);
-					Progress.Dismiss();
 				}
 			}
 			catch(System.Exception ex)
 			{
 				MesBox.ShowUnexpected(ex);
+			}
+			finally
+			{
+				Progress.Dismiss();
 			}
 		}
 		/// <summary>
