@@ -16,7 +16,7 @@ namespace MelteRex.Droid
     /// </summary>
     [Activity(
         Label = "@string/app_name",
-        MainLauncher = true,
+        MainLauncher = false,
         ConfigurationChanges = ConfigChanges.Keyboard
             | ConfigChanges.KeyboardHidden
             | ConfigChanges.Orientation
