@@ -5,11 +5,11 @@ using ObveDex.Mobile.Common;
 namespace MelteRex.Droid
 {
     /// <summary>
-    /// Handling orientation, locale and font scale changes here keeps the activity alive on
+    /// Handling orientation, screen size, locale and font scale changes here keeps the activity alive on
     /// rotation, so OnDestroy does not clear the shared measurement data mid-survey.
     /// </summary>
     [Activity(Label = "@string/ApplicationTitle",
-        ConfigurationChanges = Android.Content.PM.ConfigChangeFlags.Orientation | Android.Content.PM.ConfigChangeFlags.Locale | Android.Content.PM.ConfigChangeFlags.FontScale)]
+        ConfigurationChanges = Android.Content.PM.ConfigChangeFlags.Orientation | Android.Content.PM.ConfigChangeFlags.ScreenSize | Android.Content.PM.ConfigChangeFlags.Locale | Android.Content.PM.ConfigChangeFlags.FontScale)]
     public class SurveySurfaceActivity : BaseActivity
     {
         public override string ApplicationTitle => ObveDex.Mobile.App.AppResources.MainMenu_Survey_Surface;

@@ -24,6 +24,7 @@ namespace Android.Content.PM
     {
         public const ConfigChanges Locale = ConfigChanges.Locale;
         public const ConfigChanges Orientation = ConfigChanges.Orientation;
+        public const ConfigChanges ScreenSize = ConfigChanges.ScreenSize;
         public const ConfigChanges FontScale = ConfigChanges.FontScale;
     }
 
