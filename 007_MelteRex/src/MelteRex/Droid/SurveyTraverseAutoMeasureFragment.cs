@@ -262,15 +262,22 @@ namespace MelteRex.Droid
         /// </summary>
         private async void DoBubbleOrCalibration()
         {
-            // When the calibration check state is set, automatic calibration runs; otherwise the
-            // bubble utility screen opens for manual levelling.
-            if (FieldAndCompensatorCalibrationTool.IsCheckCalibrationState)
+            try
             {
-                await DoCalibration();
+                // When the calibration check state is set, automatic calibration runs; otherwise the
+                // bubble utility screen opens for manual levelling.
+                if (FieldAndCompensatorCalibrationTool.IsCheckCalibrationState)
+                {
+                    await DoCalibration();
+                }
+                else
+                {
+                    ActivityParents.StartActivityModule(typeof(UtilityBubbleActivity));
+                }
             }
-            else
+            catch (Exception ex)
             {
-                ActivityParents.StartActivityModule(typeof(UtilityBubbleActivity));
+                MesBox.ShowUnexpected(ex);
             }
         }
 

@@ -645,12 +645,19 @@ namespace MelteRex.Droid
                 OnMsrControlsStateChange(true);
             }
 
-            // Calibration runs when a calibration check is flagged. Otherwise the bubble-levelling
-            // screen opens.
-            if (FieldAndCompensatorCalibrationTool.IsCheckCalibrationState)
-                await DoCalibration();
-            else
-                ActivityParents.StartActivityModule(typeof(UtilityBubbleActivity));
+            try
+            {
+                // Calibration runs when a calibration check is flagged. Otherwise the bubble-levelling
+                // screen opens.
+                if (FieldAndCompensatorCalibrationTool.IsCheckCalibrationState)
+                    await DoCalibration();
+                else
+                    ActivityParents.StartActivityModule(typeof(UtilityBubbleActivity));
+            }
+            catch (System.Exception ex)
+            {
+                MesBox.ShowUnexpected(ex);
+            }
         }
 
         protected virtual void OnMsrControlsStateChange(bool enabled)
