@@ -99,7 +99,20 @@ namespace MelteRex.Droid
             {
                 Task.Run(async () =>
                 {
-                    await DoAutoHalfMain();
+                    try
+                    {
+                        await DoAutoHalfMain();
+                    }
+                    catch (Exception ex)
+                    {
+                        (this.Instance as SurveyTraverseAutoMeasureSubMenuView)?.SetEnablePrismLockedEvent(true);
+                        this.Dispatcher.Invoke(() =>
+                        {
+                            Progress?.Dismiss();
+                            MesBox.ShowUnexpected(ex);
+                        });
+                        return;
+                    }
 
                     // The dialog is dismissed and the fragment closed on the UI thread once the
                     // half-auto work finishes.
