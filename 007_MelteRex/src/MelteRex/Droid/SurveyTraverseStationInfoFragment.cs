@@ -77,17 +77,28 @@ namespace MelteRex.Droid
         /// </summary>
         private async void DoWork()
         {
-            // The horizontal angle is set on the instrument before moving on to 1R measurement;
-            // because the method is async void, an exception here is not caught by OK's handler.
-            await SurveyTraverseStationInfoView.SetHAngle(GlobalData.TSControl);
-            // 測定へ画面遷移
-            this.Dispatcher.Invoke(() =>
+            try
             {
-                StartFragmentEx(typeof(SurveyTraverse1RMeasureFragment));
-                // Navigation and dismissal run together on the UI thread; if SetHAngle throws,
-                // this line is never reached and the dialog stays open.
-                Progress.Dismiss();
-            });
+                // The horizontal angle is set on the instrument before moving on to 1R measurement;
+                // because the method is async void, an exception here is handled within this method.
+                await SurveyTraverseStationInfoView.SetHAngle(GlobalData.TSControl);
+                // 測定へ画面遷移
+                this.Dispatcher.Invoke(() =>
+                {
+                    StartFragmentEx(typeof(SurveyTraverse1RMeasureFragment));
+                    // Navigation and dismissal run together on the UI thread; if SetHAngle throws,
+                    // the dialog is closed by the handler below instead.
+                    Progress.Dismiss();
+                });
+            }
+            catch (Exception ex)
+            {
+                this.Dispatcher.Invoke(() =>
+                {
+                    Progress.Dismiss();
+                    MesBox.ShowUnexpected(ex);
+                });
+            }
         }
 
         public override void OnPause()
