@@ -69,8 +69,20 @@ namespace MelteRex.Droid
         private async void DoWork()
         {
             // Uses the same angle setting as the station tab; an exception skips the navigation
-            // and the dialog dismissal.
-            await SurveyTraverseStationInfoView.SetHAngle(GlobalData.TSControl);
+            // and closes the dialog.
+            try
+            {
+                await SurveyTraverseStationInfoView.SetHAngle(GlobalData.TSControl);
+            }
+            catch (Exception ex)
+            {
+                this.Dispatcher.Invoke(() =>
+                {
+                    Progress.Dismiss();
+                    MesBox.ShowUnexpected(ex);
+                });
+                return;
+            }
 
             // 測定へ画面遷移
             this.Dispatcher.Invoke(() =>
