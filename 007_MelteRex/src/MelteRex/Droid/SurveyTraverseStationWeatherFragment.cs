@@ -69,16 +69,27 @@ namespace MelteRex.Droid
         /// </summary>
         private async void DoWork()
         {
-            // The horizontal angle is set through the station info view, shared by all three tabs;
-            // if this throws, the dialog is never dismissed.
-            await SurveyTraverseStationInfoView.SetHAngle(GlobalData.TSControl);
-
-            // 測定へ画面遷移
-            this.Dispatcher.Invoke(() =>
+            try
             {
-                StartFragmentEx(typeof(SurveyTraverse1RMeasureFragment));
-                Progress.Dismiss();
-            });
+                // The horizontal angle is set through the station info view, shared by all three tabs;
+                // if this throws, the dialog is dismissed and the error is shown.
+                await SurveyTraverseStationInfoView.SetHAngle(GlobalData.TSControl);
+
+                // 測定へ画面遷移
+                this.Dispatcher.Invoke(() =>
+                {
+                    StartFragmentEx(typeof(SurveyTraverse1RMeasureFragment));
+                    Progress.Dismiss();
+                });
+            }
+            catch (Exception ex)
+            {
+                this.Dispatcher.Invoke(() =>
+                {
+                    Progress.Dismiss();
+                    MesBox.ShowUnexpected(ex);
+                });
+            }
         }
         
         public override void OnPause()
