@@ -210,8 +210,9 @@ namespace MelteRex.Droid
         {
             // Three-way result: true means synced, false means failed with a message, and null
             // means the view needs the user to choose, so the choice list opens. An exception also
-            // leaves it null.
+            // leaves it null, but then the choice list does not open.
             bool? ret = null;
+            bool failed = false;
             SynchroJobListView view = this.Instance as SynchroJobListView;
             try
             {
@@ -225,6 +226,7 @@ namespace MelteRex.Droid
             }
             catch (Exception ex)
             {
+                failed = true;
                 if (this.Progress != null)
                 {
                     this.Progress.Dismiss();
@@ -248,7 +250,7 @@ namespace MelteRex.Droid
                 {
                     await MesBox.ShowWarningAsync(view.ErrorMessage);
                 }
-                else
+                else if (!failed)
                 {
                     this.StartFragmentEx(typeof(SynchroChoiceListFragment));
                 }
