@@ -101,6 +101,7 @@ namespace MelteRex.Droid
             try
             {
                 base.OnStart();
+                _UtilityBubbleVisible = true;
                 this.VisibleButtonOK = true;
                 TSControl tsControl = GlobalData.TSControl;
                 if (tsControl != null)
@@ -135,19 +136,31 @@ namespace MelteRex.Droid
         {
             Task.Run(async () =>
             {
-                // Tilt streaming is started only after any Brimeto RI target switch has finished,
-                // because the awaits run in sequence on a worker thread.
-                if (UtilityBubbleView.IsBrimetoRi)
+                try
                 {
-                    await this.SetTargetChange(true);
-                }
-                await this.OnTiltStreamingStart();
-                // OnStarted runs after streaming has begun, so the camera state it saves is the
-                // state at screen entry, and OnTiltStreamingStop later restores that saved state.
-                this.OnStarted();
+                    // Tilt streaming is started only after any Brimeto RI target switch has finished,
+                    // because the awaits run in sequence on a worker thread.
+                    if (UtilityBubbleView.IsBrimetoRi)
+                    {
+                        await this.SetTargetChange(true);
+                    }
+                    await this.OnTiltStreamingStart();
+                    this._isStoppVideo = false;
+                    // OnStarted runs after streaming has begun, so the camera state it saves is the
+                    // state at screen entry, and OnTiltStreamingStop later restores that saved state.
+                    this.OnStarted();
 
-                // 終了
-                this.Dispatcher.Invoke(() => this.Progress.Dismiss());
+                    // 終了
+                    this.Dispatcher.Invoke(() => this.Progress.Dismiss());
+                }
+                catch (Exception exp)
+                {
+                    this.Dispatcher.Invoke(() =>
+                    {
+                        this.Progress?.Dismiss();
+                        MesBox.ShowUnexpected(exp);
+                    });
+                }
             });
         }
 
@@ -217,11 +230,12 @@ namespace MelteRex.Droid
                 {
                     if (GlobalData.TSControl == null)
                     {
+                        this.Dispatcher.Invoke(() => this.Progress?.Dismiss());
                         return;
                     }
                     // Before the main work runs, this waits up to 5000 ms for auto focusing to
                     // finish. If TSControl is null, the whole work is abandoned and the progress
-                    // dialog is never dismissed here.
+                    // dialog is dismissed.
                     await GlobalData.TSControl?.IsFinishedAutoFocusing(5000);
                 }
 
@@ -583,9 +597,9 @@ namespace MelteRex.Droid
         /// <returns></returns>
         private async Task OnTiltStreamingStop()
         {
-            // This guard makes the stop run at most once per fragment instance, although Back, app
-            // close, OK and OnPause can each call it. The flag is never cleared, so streaming is
-            // not stopped again after a later restart.
+            // This guard makes the stop run at most once per streaming start, although Back, app
+            // close, OK and OnPause can each call it. The flag is cleared when streaming is
+            // restarted in DoOnStart.
             if (_isStoppVideo == false)
             {
                 _isStoppVideo = true;
