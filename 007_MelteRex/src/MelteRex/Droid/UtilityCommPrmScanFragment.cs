@@ -73,25 +73,41 @@ public class UtilityCommPrmScanFragment : BaseUtilityCommFragment
 
 	private async void DoNorma()
 	{
-		(await DoCommon()).StartDiscovering();
-		Progress.Dismiss();
+		try
+		{
+			(await DoCommon()).StartDiscovering();
+			Progress.Dismiss();
+		}
+		catch (Exception exception)
+		{
+			Progress.Dismiss();
+			MesBox.ShowUnexpected(exception);
+		}
 	}
 
 	private async void DoPrevConnect()
 	{
-		UtilityCommPrmScanView scanView = await DoCommon();
-		// If the previous-connection attempt fails, the screen falls back to a normal scan.
-		if (scanView == null || !(await scanView.DoPrevConnect()))
+		try
 		{
-			scanView.StartDiscovering();
-			Progress.Dismiss();
+			UtilityCommPrmScanView scanView = await DoCommon();
+			// If the previous-connection attempt fails, the screen falls back to a normal scan.
+			if (scanView == null || !(await scanView.DoPrevConnect()))
+			{
+				scanView.StartDiscovering();
+				Progress.Dismiss();
+			}
+			else
+			{
+				Progress.Dismiss();
+				// StartConnect is posted instead of called directly, so it runs after the progress
+				// dialog has closed.
+				ObveDex.Mobile.Common.Util.PostHandler(StartConnect);
+			}
 		}
-		else
+		catch (Exception exception)
 		{
 			Progress.Dismiss();
-			// StartConnect is posted instead of called directly, so it runs after the progress
-			// dialog has closed.
-			ObveDex.Mobile.Common.Util.PostHandler(StartConnect);
+			MesBox.ShowUnexpected(exception);
 		}
 	}
 
