@@ -38,7 +38,20 @@ public class UtilityCommPrmWiFiFragment : BaseFragment
 			// catch block.
 			Task.Run(async delegate
 			{
-				bool ret = await (Instance as UtilityCommPrmWiFiView).DoWork();
+				bool ret;
+				try
+				{
+					ret = await (Instance as UtilityCommPrmWiFiView).DoWork();
+				}
+				catch (Exception exception)
+				{
+					base.Dispatcher.Invoke(delegate
+					{
+						Progress.Dismiss();
+						MesBox.ShowUnexpected(exception);
+					});
+					return;
+				}
 				base.Dispatcher.Invoke(delegate
 				{
 					Progress.Dismiss();
