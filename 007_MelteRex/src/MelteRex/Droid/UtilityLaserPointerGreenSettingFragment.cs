@@ -51,12 +51,15 @@ namespace MelteRex.Droid
             await v?.DoWork();
             
 
-            // 終了
-            this.Progress.Dismiss();
             }
             catch (Exception exp)
             {
                 MesBox.ShowUnexpected(exp);
+            }
+            finally
+            {
+                // 終了
+                this.Progress.Dismiss();
             }
         }
         #endregion
