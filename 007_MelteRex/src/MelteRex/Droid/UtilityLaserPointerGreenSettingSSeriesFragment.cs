@@ -39,13 +39,15 @@ namespace MelteRex.Droid
                 // still dismissed.
                 if (view != null) await view.DoWork();
 
-                // If DoWork throws, this line is skipped and the dialog stays open behind the
-                // error message.
-                Progress.Dismiss();
+                // The dialog is dismissed in finally, so it also closes when DoWork throws.
             }
             catch (System.Exception e)
             {
                 ObveDex.Mobile.Common.MesBox.ShowUnexpected(e);
+            }
+            finally
+            {
+                Progress.Dismiss();
             }
         }
     }
