@@ -58,10 +58,16 @@ namespace MelteRex.Droid
                     if (await this.JobRoadCheck())
                     {
                         // The button stays disabled while Rotate runs so it cannot be started
-                        // twice; if Rotate throws, the button is not re-enabled.
+                        // twice; it is re-enabled when Rotate ends, even if Rotate throws.
                         this.EnabledButtonOK = false;
-                        await target.Rotate();
-                        this.EnabledButtonOK = true;
+                        try
+                        {
+                            await target.Rotate();
+                        }
+                        finally
+                        {
+                            this.EnabledButtonOK = true;
+                        }
                     }
                 }
             }
