@@ -170,7 +170,9 @@ namespace MelteRex.Droid
             catch (Exception exp)
             {
                 // Here the dialog may already be null if it was dismissed before the exception.
-                this.Progress.Dismiss();
+                this.Progress?.Dismiss();
+                this.Progress = null;
+                this.EnabledButtonOK = true;
                 MesBox.ShowUnexpected(exp);
             }
             finally
