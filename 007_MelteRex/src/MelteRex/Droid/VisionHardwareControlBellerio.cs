@@ -141,6 +141,7 @@ namespace MelteRex.Droid
             }
             catch (Exception ex)
             {
+                this.Dispatcher.Invoke(() => { Progress?.Dismiss(); });
                 MesBox.ShowUnexpected(ex);
             }
         }
@@ -179,6 +180,7 @@ namespace MelteRex.Droid
             }
             catch (Exception ex)
             {
+                this.Dispatcher.Invoke(() => { Progress?.Dismiss(); });
                 MesBox.ShowUnexpected(ex);
             }
         }
