@@ -137,8 +137,8 @@ namespace ProjectSally.Common.File
 
                 // _measurements and _instruments are read by the same index, so every method that
                 // adds a measurement to _measurements must first add exactly one point to
-                // _instruments. If an extra instrument point is added, such as one per target in a
-                // resection, later measurements are paired with the wrong station coordinates.
+                // _instruments. If an extra instrument point is added, later measurements are
+                // paired with the wrong station coordinates.
                 for (var i = 0; i < _measurements.Count; i++)
                 {
                     // Only a keyed-in point carries coordinates to copy into the reduction. An
@@ -569,11 +569,6 @@ namespace ProjectSally.Common.File
             {
                 AddPointKeyinRecord(jxl, instPntName, 0);
             }
-            var instpt = FindPointRecord(jxl, x => x.Name == instPntName);
-            if (instpt != null)
-            {
-                _instruments.Add(instpt);
-            }
 
             //フリーステーションレコード
             var rec = new JXLFreeStationSinglePointAdjustmentRecord()
@@ -875,8 +870,8 @@ namespace ProjectSally.Common.File
                                 FileNameModified = string.Empty,
                                 HorizontalAngle = dbImage.HorizontalAngle,
                                 VerticalAngle = dbImage.VerticalAngle,
-                                Width = (uint)(dbImage.Width == 0 ? 2592 : dbImage.SourceWidth),
-                                Height = (uint)(dbImage.Height == 0 ? 1944 : dbImage.SourceHeight),
+                                Width = (uint)(dbImage.Width == 0 ? 2592 : dbImage.Width),
+                                Height = (uint)(dbImage.Height == 0 ? 1944 : dbImage.Height),
                                 SourceX = (uint)dbImage.SourceX,
                                 SourceY = (uint)dbImage.SourceY,
                                 SourceWidth = (uint)(dbImage.SourceWidth == 0 ? 2592 : dbImage.SourceWidth),
