@@ -53,8 +53,8 @@ namespace ProjectSally.Controls
         private void LongPressButton_PreviewMouseDown(object sender, MouseButtonEventArgs e)
         {
             _handled = false;
-            // Any mouse button starts the timer, not only the left one.
-            if (LongPressStartCommand != null)
+            // Only the left button starts the timer; the button captures the mouse for it.
+            if (LongPressStartCommand != null && e.ChangedButton == MouseButton.Left)
             {
                 _longPressTimer.Start();
             }
