@@ -104,8 +104,8 @@ namespace ProjectSally.Controls
             {
                 double angle = (double)e.NewValue;
 
-                // Angle is passed through RadToDeg here but converted as degrees in the mouse
-                // handlers, so both paths must agree on the unit before either is changed.
+                // Angle is in radians and is passed through RadToDeg here; the mouse handlers use
+                // it as radians too, so both paths must agree on the unit before either is changed.
                 pThis.lineRotate.Angle = AngUtil.RadToDeg(angle);
                 pThis.ellipseRotate.Angle = AngUtil.RadToDeg(angle);
                 // A programmatic Angle change while the user is not dragging clears the pick
@@ -161,9 +161,10 @@ namespace ProjectSally.Controls
                 System.Windows.Point p = e.GetPosition(ellipse);
                 // Atan2(dx, dy) takes the horizontal offset first, so 0 means straight up from the
                 // centre and the result grows counter-clockwise; the outer negation makes it grow
-                // clockwise to match RotateTransform. Angle is treated here as degrees, so 90
-                // turns a click at the top into pi/2 radians.
-                double rad = -(Math.Atan2(ellipse.Width / 2 - p.X, ellipse.Height / 2 - p.Y) - (Angle * Math.PI / 180));
+                // clockwise to match RotateTransform. Angle (radians) is subtracted, so the pick is
+                // relative to the dial and the marker, drawn inside the dial's rotation, lies under
+                // the pointer.
+                double rad = -(Math.Atan2(ellipse.Width / 2 - p.X, ellipse.Height / 2 - p.Y) + Angle);
 
                 this.angleText.Text = AngUtil.RadToDmsHyphen(AngUtil.Normalize(rad));
 
@@ -190,7 +191,7 @@ namespace ProjectSally.Controls
                 System.Windows.Point p = e.GetPosition(ellipse);
                 // The direction is recomputed from the release point rather than the last move, so
                 // the value handed to Command is exactly where the button was released.
-                double rad = -(Math.Atan2(ellipse.Width / 2 - p.X, ellipse.Height / 2 - p.Y) - (Angle * Math.PI / 180));
+                double rad = -(Math.Atan2(ellipse.Width / 2 - p.X, ellipse.Height / 2 - p.Y) + Angle);
 
                 // The text shows the normalised angle, but the Command receives the raw rad, which
                 // can be negative or above 2 pi; the executing code must normalise it if it needs
@@ -235,7 +236,7 @@ namespace ProjectSally.Controls
             {
                 Ellipse ellipse = (Ellipse)sender;
                 System.Windows.Point p = e.GetPosition(ellipse);
-                double rad = -(Math.Atan2(ellipse.Width / 2 - p.X, ellipse.Height / 2 - p.Y) - (Angle * Math.PI / 180));
+                double rad = -(Math.Atan2(ellipse.Width / 2 - p.X, ellipse.Height / 2 - p.Y) + Angle);
 
                 this.angleText.Text = AngUtil.RadToDmsHyphen(AngUtil.Normalize(rad));
 
