@@ -176,14 +176,14 @@ namespace ProjectSally.Controls
             // A release counts only after a press, and only if no pinch fired during that press.
             if (_downPoint != null && !_inManipulation && _inDrag)
             {
-                if (_isMoved && !_gestureDisableTimer.IsEnabled)
+                if (_isMoved)
                 {
                     double x = point.X - _downPoint.X;
                     double y = point.Y - _downPoint.Y;
                     // The swipe vector runs from press to release, so its sign gives the
                     // direction. With screen coordinates, positive Y means downward.
                     var v = new Xyz(x, y, 0);
-                    if (SwipeCommand != null && SwipeCommand.CanExecute(v))
+                    if (!_gestureDisableTimer.IsEnabled && SwipeCommand != null && SwipeCommand.CanExecute(v))
                     {
                         SwipeCommand.Execute(v);
                         _gestureDisableTimer.Start();
