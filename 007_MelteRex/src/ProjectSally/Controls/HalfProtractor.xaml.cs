@@ -158,8 +158,9 @@ namespace ProjectSally.Controls
 
                 // The pivot is at (width/2 - 20, height/2), which matches the line centre
                 // (130,150) on the 300-pixel canvas. Atan2 is taken as (dx, dy) so that 0 points
-                // straight up, and the result is offset by Angle treated as degrees.
-                var rad = -(Math.Atan2(ellipse.Width / 2 - 20 - point.X, ellipse.Height / 2 - point.Y) - Angle * Math.PI / 180);
+                // straight up. The red marker is not inside the Angle rotation (that turns only
+                // the black marker), so the pointer angle is used as it is.
+                var rad = -Math.Atan2(ellipse.Width / 2 - 20 - point.X, ellipse.Height / 2 - point.Y);
 
                 var norm = _isReverse ? Math.PI * 2 - rad : rad;
                 angleText.Text = AngUtil.RadToDmsHyphen(AngUtil.Normalize(norm));
@@ -182,7 +183,7 @@ namespace ProjectSally.Controls
                 var ellipse = (Path)sender;
                 var point = e.GetPosition(ellipse);
 
-                var rad = -(Math.Atan2(ellipse.Width / 2 - 20 - point.X, ellipse.Height / 2 - point.Y) - Angle * Math.PI / 180);
+                var rad = -Math.Atan2(ellipse.Width / 2 - 20 - point.X, ellipse.Height / 2 - point.Y);
 
                 var norm = _isReverse ? Math.PI * 2 - rad : rad;
                 angleText.Text = AngUtil.RadToDmsHyphen(AngUtil.Normalize(norm));
@@ -240,7 +241,7 @@ namespace ProjectSally.Controls
                 var ellipse = (Path)sender;
                 var point = e.GetPosition(ellipse);
 
-                var rad = -(Math.Atan2(ellipse.Width / 2 - 20 - point.X, ellipse.Height / 2 - point.Y) - Angle * Math.PI / 180);
+                var rad = -Math.Atan2(ellipse.Width / 2 - 20 - point.X, ellipse.Height / 2 - point.Y);
 
                 var norm = _isReverse ? Math.PI * 2 - rad : rad;
                 angleText.Text = AngUtil.RadToDmsHyphen(AngUtil.Normalize(norm));
