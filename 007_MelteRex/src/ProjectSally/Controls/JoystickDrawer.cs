@@ -81,9 +81,8 @@ namespace ProjectSally.Controls
 
             // The handler is attached only while a command is bound, and removed when the command
             // is cleared to null.
-            if (e.NewValue == null)
-                owner.PreviewMouseDown -= OnPreviewMouseDown;
-            else
+            owner.PreviewMouseDown -= OnPreviewMouseDown;
+            if (e.NewValue != null)
                 owner.PreviewMouseDown += OnPreviewMouseDown;
         }
 
@@ -91,9 +90,8 @@ namespace ProjectSally.Controls
         {
             var owner = (JoystickDrawer)d;
 
-            if (e.NewValue == null)
-                owner.PreviewMouseUp -= OnPreviewMouseUp;
-            else
+            owner.PreviewMouseUp -= OnPreviewMouseUp;
+            if (e.NewValue != null)
                 owner.PreviewMouseUp += OnPreviewMouseUp;
         }
 
