@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 using System.Windows;
@@ -230,9 +231,12 @@ namespace ProjectSally.Controls
             }
             #endregion
             #region Draw SVG path
-            // Leading points that do not project are dropped. The i-1 lookups into drawPlotAngles
-            // below assume none were dropped, which is only true when the first point projects.
-            var pixels = (from a in drawPlotAngles select ImageContainer.AnglesToPixel(a)).SkipWhile(x => double.IsNaN(x.X) && double.IsNaN(x.Y)).ToArray();
+            // Leading points that do not project are dropped from both lists, so the i-1 lookups
+            // into drawPlotAngles below stay aligned with pixels.
+            var pixels = (from a in drawPlotAngles select ImageContainer.AnglesToPixel(a)).ToArray();
+            var skipped = pixels.TakeWhile(x => double.IsNaN(x.X) && double.IsNaN(x.Y)).Count();
+            drawPlotAngles.RemoveRange(0, skipped);
+            pixels = pixels.Skip(skipped).ToArray();
 
             // Create SVG path string
             var pathFig = new StringBuilder("F0");
@@ -287,7 +291,7 @@ namespace ProjectSally.Controls
                     }
                     var x = pixels[i - 1].X * _captureImageWidth;
                     var y = pixels[i - 1].Y * _captureImageHeight;
-                    pathFig.Append(string.Format(" M{0},{1}", x, y));
+                    pathFig.Append(string.Format(CultureInfo.InvariantCulture, " M{0},{1}", x, y));
                 }
 
                 // Points that do not project are snapped to the nearest image edge (0 or 1) rather
@@ -337,7 +341,7 @@ namespace ProjectSally.Controls
 
                 var dx = pixels[i].X*_captureImageWidth;
                 var dy = pixels[i].Y*_captureImageHeight;
-                pathFig.Append(string.Format(" L{0},{1}", dx, dy));
+                pathFig.Append(string.Format(CultureInfo.InvariantCulture, " L{0},{1}", dx, dy));
             }
             // A path is made only when at least one segment was added. The "Z" closes the figure,
             // and F0 sets the EvenOdd fill rule.
@@ -466,7 +470,7 @@ namespace ProjectSally.Controls
         private void InternalUpdateImageContainer()
         {
             Children.Clear();
-            if (PlotList == null) return;
+            if (PlotList == null || ImageContainer == null) return;
 
             DbCoordinateExt[] coords;
             lock (PlotList) coords = PlotList.ToArray();
@@ -483,7 +487,7 @@ namespace ProjectSally.Controls
                 // A full arc of radius 4 that ends 0.1 below its start draws a near-closed circle
                 // centred on the pixel. An arc whose start and end points are the same would draw
                 // nothing.
-                var drawingFigure = string.Format(@"M {0},{1} A 4,4 45 1 1 {2},{3}", pix.X - 4, pix.Y, pix.X - 4, pix.Y + 0.1);
+                var drawingFigure = string.Format(CultureInfo.InvariantCulture, @"M {0},{1} A 4,4 45 1 1 {2},{3}", pix.X - 4, pix.Y, pix.X - 4, pix.Y + 0.1);
                 var path = new Path { Fill = _fullBrush };
                 var text = new TextBlock
                                {
@@ -538,7 +542,7 @@ namespace ProjectSally.Controls
         private void InternalUpdateImageContainer()
         {
             Children.Clear();
-            if (PlotList == null) return;
+            if (PlotList == null || ImageContainer == null) return;
 
             ConnectionPoint[] lines;
             lock (PlotList) lines = PlotList.ToArray();
