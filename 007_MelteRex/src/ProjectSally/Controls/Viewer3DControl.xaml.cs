@@ -479,9 +479,11 @@ namespace ProjectSally.Controls
                 var dbScanDataList = Database.Select<DbScanData>();
                 var allClouds = SdeManager.GetClouds();
 
-                // Held across the loop so clouds are not loaded at the same time elsewhere. If an
-                // exception is thrown inside the loop, the semaphore is not released.
+                // Held across the loop so clouds are not loaded at the same time elsewhere. It is
+                // released in the finally block even if the loop throws.
                 await  SdeManager.DataLoadingSemaphore.WaitAsync();
+                try
+                {
                 // Maps the instrument coordinate No to its assigned colour, so every scan from one
                 // station shares a colour.
                 Dictionary<int, Color> scanColor = new Dictionary<int, Color>();
@@ -522,8 +524,10 @@ namespace ProjectSally.Controls
                         if (dbScanData != null)
                         {
                             var dbScanStation = Database.SelectFirst<DbScanStation>(Database.WhereSelector.Gen("Id", dbScanData.ScanStationId));
-                            // If there is no station row, dbScanStation is null and this line
-                            // throws. Missing coordinates fall back to the origin below.
+                            // A scan with no station row is skipped. Missing coordinates fall
+                            // back to the origin below.
+                            if (dbScanStation == null)
+                                continue;
                             var dbInstCoord = Database.SelectFirst<DbCoordinateExt>(Database.WhereSelector.Gen("Id", dbScanStation.InstCoordId));
                             var dbBSCoord = Database.SelectFirst<DbCoordinateExt>(Database.WhereSelector.Gen("Id", dbScanStation.BSCoordId));
                             if (dbInstCoord == null)
@@ -633,7 +637,11 @@ namespace ProjectSally.Controls
                     }
                 }
 
-                SdeManager.DataLoadingSemaphore.Release();
+                }
+                finally
+                {
+                    SdeManager.DataLoadingSemaphore.Release();
+                }
             }
 
             _scanModel.ClientDisplayList = clientModelList;
