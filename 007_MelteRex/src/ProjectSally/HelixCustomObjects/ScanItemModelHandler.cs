@@ -509,11 +509,11 @@ namespace ProjectSally.HelixCustomObjects
 
 
         /// <summary>
-        /// The name is built from the numbers alone, without a key.
+        /// The name is built with the same key as in AddLineItemModel.
         /// </summary>
-        public void RemoveLineItemModel(DbCoordinateExt item1, DbCoordinateExt item2)
+        public void RemoveLineItemModel(string key, DbCoordinateExt item1, DbCoordinateExt item2)
         {
-            var name = $"{item1.No}to{item2.No}";
+            var name = $"{key}{item1.No}to{item2.No}";
 
             var findModel = _models.FirstOrDefault(x => x.Name == name) as LineItemModel;
 
