@@ -665,6 +665,7 @@ namespace ProjectSally.HelixCustomObjects
             if (GL.Width <= 0 || GL.Height <= 0)
             {
                 Detach();
+                return;
             }
 
             base.OnCreateGeometryBuffers();
