@@ -340,6 +340,7 @@ namespace ProjectSally.Model
 
         public void Clear()
         {
+            _rawHa = double.NaN;
             _ha = double.NaN;
             _va = double.NaN;
             _sd = double.NaN;
