@@ -63,7 +63,11 @@ namespace ProjectSally.Model
         public double StationHeight
         {
             get => _stationHeight;
-            private set => Set(ref _stationHeight, value, nameof(StationHeight));
+            private set
+            {
+                Set(ref _stationHeight, value, nameof(StationHeight));
+                RaisePropertyChanged(nameof(ScanPosition));
+            }
         }
 
         /// <summary> 測点座標 </summary>
