@@ -9,6 +9,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
+using System.Threading;
 using System.Threading.Tasks;
 using Brimeto.Jxl.Types;
 using Brimeto.Ssi.Interfaces.Utilities.Point;
@@ -31,6 +32,7 @@ namespace ProjectSally.Model
         private DbScanStation _tmpStation;
         private bool _freeScanFlag;
         private double _tmpRingRange;
+        private int _estimateGeneration;
 
         #endregion
 
@@ -926,9 +928,12 @@ namespace ProjectSally.Model
 
         public void Estimate()
         {
-            // The estimate runs on a worker thread and reads _angleList and FrameType without a
-            // lock, so it sees whatever state they hold when it runs; IsAreaReady, the count and
+            // The estimate runs on a worker thread on a copy of the points and frame type taken
+            // when it starts, and a result from an older run is dropped; IsAreaReady, the count and
             // time strings and OnEstimated are all set from that thread.
+            var frameType = FrameType;
+            var angles = new List<Avd>(_angleList);
+            int generation = Interlocked.Increment(ref _estimateGeneration);
             Task.Run(() =>
             {
                 int scanCount = 0;
@@ -941,14 +946,14 @@ namespace ProjectSally.Model
                 // Minimum points per frame: rectangular and ring need exactly 2, polygonal 3 or
                 // more, dome 1 or 2, planar none.
                 if (
-                    (FrameType == FrameType.Rectangular && _angleList.Count == 2) ||
-                    (FrameType == FrameType.Polygonal && _angleList.Count >= 3) ||
-                    (FrameType == FrameType.Ring && _angleList.Count == 2) ||
-                    (FrameType == FrameType.Dome && (_angleList.Count == 1 || _angleList.Count == 2)) ||
-                     FrameType == FrameType.Planar
+                    (frameType == FrameType.Rectangular && angles.Count == 2) ||
+                    (frameType == FrameType.Polygonal && angles.Count >= 3) ||
+                    (frameType == FrameType.Ring && angles.Count == 2) ||
+                    (frameType == FrameType.Dome && (angles.Count == 1 || angles.Count == 2)) ||
+                     frameType == FrameType.Planar
                     )
                 {
-                    flg = ScanManager.Estimate(FrameType, _angleList, GetDensityValue(), out scanCount, out scanTime);
+                    flg = ScanManager.Estimate(frameType, angles, GetDensityValue(), out scanCount, out scanTime);
 
                     // A scan count of zero means nothing to scan, so the frame is treated as not
                     // ready even if the estimator reported success.
@@ -961,11 +966,11 @@ namespace ProjectSally.Model
                     // called with CameraInformation3, whatever GetPanoramaCamera returns.
                     if (flg && !IsNone)
                     {
-                        flg = VisionManager.Estimate(FrameType, _angleList, ProjectManager.GetContainer<RegScan>().Overlap, ProjectManager.GetContainer<RegScan>().FixExposure,CameraInformation.CameraInformation3, out panoramaCount, out panoramaTime);
+                        flg = VisionManager.Estimate(frameType, angles, ProjectManager.GetContainer<RegScan>().Overlap, ProjectManager.GetContainer<RegScan>().FixExposure,CameraInformation.CameraInformation3, out panoramaCount, out panoramaTime);
 
                         // A planar frame stays ready even when the panorama estimate fails or
                         // returns zero images; other frames need at least one panorama image.
-                        if (FrameType == FrameType.Planar){
+                        if (frameType == FrameType.Planar){
                             flg = true;
                         }
                         else if (panoramaCount == 0)
@@ -973,6 +978,11 @@ namespace ProjectSally.Model
                             flg = false;
                         }
                     }
+                }
+
+                if (generation != Volatile.Read(ref _estimateGeneration))
+                {
+                    return;
                 }
 
                 IsAreaReady = flg;
