@@ -57,10 +57,21 @@ namespace ProjectSally.Sde.ModelObject
         public void Remove(Brimeto.Sde.Model model)
         {
             mutexListAccess.WaitOne();
-            // TryTake overwrites the argument with whatever item the bag gives, which is then
-            // removed from the native list.
-            base.TryTake(out model);
-            sdeList.Remove(model);
+            // Takes items until the given model is found, removes it from the native list and
+            // puts the other items back into the bag.
+            System.Collections.Generic.List<Brimeto.Sde.Model> kept = new System.Collections.Generic.List<Brimeto.Sde.Model>();
+            Brimeto.Sde.Model taken;
+            while (base.TryTake(out taken))
+            {
+                if (object.Equals(taken, model))
+                {
+                    sdeList.Remove(model);
+                    break;
+                }
+                kept.Add(taken);
+            }
+            foreach (Brimeto.Sde.Model m in kept)
+                base.Add(m);
             mutexListAccess.ReleaseMutex();
         }
 
