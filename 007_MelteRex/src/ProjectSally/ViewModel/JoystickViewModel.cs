@@ -91,12 +91,14 @@ namespace ProjectSally.ViewModel
             MeasureData.Set(e);
         }
         /// <summary>
-        /// async void: exceptions here are not observed by the command, and an exception before
-        /// Release would leave the lock held and block every later joystick call.
+        /// async void: exceptions here are not observed by the command; the lock is released
+        /// in a finally block.
         /// </summary>
         private async void StartJoystick(DirectionPreset direction)
         {
             await _lockObj.WaitAsync();
+            try
+            {
             JoystickSettingPrmIO io = new JoystickSettingPrmIO();
             io.Read();
 
@@ -129,7 +131,11 @@ namespace ProjectSally.ViewModel
                     timeout++;
                 }
             }
-            _lockObj.Release();
+            }
+            finally
+            {
+                _lockObj.Release();
+            }
         }
 
         private async void StopJoystick()
@@ -156,6 +162,8 @@ namespace ProjectSally.ViewModel
         private async void StartJoystickSlow(DirectionPreset direction)
         {
             await _lockObj.WaitAsync();
+            try
+            {
             JoystickSettingPrmIO io = new JoystickSettingPrmIO();
             io.Read();
 
@@ -182,7 +190,11 @@ namespace ProjectSally.ViewModel
                     timeout++;
                 }
             }
-            _lockObj.Release();
+            }
+            finally
+            {
+                _lockObj.Release();
+            }
         }
 
         /// <summary>
