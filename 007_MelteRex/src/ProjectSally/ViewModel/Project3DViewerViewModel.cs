@@ -167,7 +167,6 @@ namespace ProjectSally.ViewModel
             catch (Exception)
             {
                 SdeManager.DataLoadingSemaphore.Release();
-                ResetPositionInMeter();
                 return;
             }
             // This grouping is not used afterwards; CreateDisplayItems builds its own.
@@ -224,8 +223,7 @@ namespace ProjectSally.ViewModel
 
                 var color = dbScanData.ScanColor.Split(',');
                 // The four parsed values are discarded; these calls only throw when ScanColor does
-                // not hold at least four comma-separated byte values, which sends the load into
-                // the retry path.
+                // not hold at least four comma-separated byte values, which ends the load early.
                 byte.Parse(color[0]);
                 byte.Parse(color[1]);
                 byte.Parse(color[2]);
@@ -238,7 +236,7 @@ namespace ProjectSally.ViewModel
 
                 // When an update finds the station position unchanged, the existing item and model
                 // are kept and only its index slot is skipped.
-                if (isUpdate && _internalItems[scanIndex - 1].StationItem.StationPosition.X == stationItem.StationPosition.X &&
+                if (isUpdate && scanIndex <= _internalItems.Count && _internalItems[scanIndex - 1].StationItem.StationPosition.X == stationItem.StationPosition.X &&
                         _internalItems[scanIndex - 1].StationItem.StationPosition.Y == stationItem.StationPosition.Y &&
                         _internalItems[scanIndex - 1].StationItem.StationPosition.Z == stationItem.StationPosition.Z)
                 {
@@ -265,13 +263,13 @@ namespace ProjectSally.ViewModel
                     scanStationItem.SetBoundingBoxes();
                     // In update mode scanIndex is advanced once below, for both the replaced and
                     // the kept item; in first-load mode it is advanced here.
-                    if (isUpdate)
+                    if (isUpdate && scanIndex <= _internalItems.Count)
                     {
                         _internalItems[scanIndex - 1] = scanStationItem;
                     }
                     else
                     {
-                        scanIndex++;
+                        if (!isUpdate) scanIndex++;
                         // Only scans stored as visible are drawn initially; hidden ones are still
                         // kept in _internalItems.
                         if (dbScanData.ScanVisible)
@@ -299,7 +297,7 @@ namespace ProjectSally.ViewModel
                 multiFileName[i++] = GetFileName(cloud.GetFilePath());
                 // The first matched cloud is used as is; each further one is combined with the
                 // running sum, so three files give Cloud(Cloud(a, b), c). With no match sumCloud
-                // stays null and the next line throws.
+                // stays null and the scan is skipped.
                 if (sumCloud == null)
                 {
                     sumCloud = cloud;
@@ -308,6 +306,7 @@ namespace ProjectSally.ViewModel
                 sumCloud = new Cloud(sumCloud, cloud, new SdeCloudAdditionOperator());
             }
             var stationItem = new StationItem(station, dbScanStation.GetTrueHeight()) { Name = GetPointName(station) };
+            if (sumCloud == null) return;
             sumCloud.SetPositionInMeter(stationItem.StationPosition);
 
             var coordinateSystem = new CoordinateSystem()
@@ -335,7 +334,7 @@ namespace ProjectSally.ViewModel
             {
                 UpdateColor(_internalItems[scanIndex - 1]);
             }
-            if (isUpdate && _internalItems[scanIndex - 1].StationItem.StationPosition.X == stationItem.StationPosition.X &&
+            if (isUpdate && scanIndex <= _internalItems.Count && _internalItems[scanIndex - 1].StationItem.StationPosition.X == stationItem.StationPosition.X &&
                     _internalItems[scanIndex - 1].StationItem.StationPosition.Y == stationItem.StationPosition.Y &&
                     _internalItems[scanIndex - 1].StationItem.StationPosition.Z == stationItem.StationPosition.Z)
             {
@@ -360,13 +359,13 @@ namespace ProjectSally.ViewModel
                 };
                 UpdateColor(scanStationItem);
                 scanStationItem.SetBoundingBoxes();
-                if (isUpdate)
+                if (isUpdate && scanIndex <= _internalItems.Count)
                 {
                     _internalItems[scanIndex - 1] = scanStationItem;
                 }
                 else
                 {
-                    scanIndex++;
+                    if (!isUpdate) scanIndex++;
                     if (dbScanData.ScanVisible)
                     {
                         ScanData.Add(sdeModel);
