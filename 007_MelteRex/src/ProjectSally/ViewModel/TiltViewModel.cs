@@ -171,6 +171,8 @@ namespace ProjectSally.ViewModel
             BubblePosition = BubbleTools.GetMain();
             BubblePositionSighting = new Point(TiltBubbleHorzVertFix, BubbleTools.GetSub().Y);
             BubblePositionTrunnion = new Point(BubbleTools.GetSub().X, TiltBubbleHorzVertFix);
+            RaisePropertyChanged(nameof(Sighting));
+            RaisePropertyChanged(nameof(Trunnion));
         }
 
         private string GetTiltValueStr(bool mode)
