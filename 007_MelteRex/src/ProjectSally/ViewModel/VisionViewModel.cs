@@ -252,10 +252,16 @@ namespace ProjectSally.ViewModel
                 // once; the properties set below raise change notifications from that thread.
                 Task.Run(() =>
                 {
-                    FacadeVideoCaptureCore(e);
-                    // The flag is cleared only after the whole frame, overlay and crosshair update
-                    // has run, so the next frame cannot start until all of them are done.
-                    _DecodeStreamFlag = false;
+                    try
+                    {
+                        FacadeVideoCaptureCore(e);
+                    }
+                    finally
+                    {
+                        // The flag is cleared only after the whole frame, overlay and crosshair update
+                        // has run, so the next frame cannot start until all of them are done.
+                        _DecodeStreamFlag = false;
+                    }
                 });
             }
         }
