@@ -144,12 +144,13 @@ namespace SiteMeasure
                             break;
                     }
 
-                    // Text is replaced and selected after the focus event completes, so the mouse
-                    // click that gave focus does not undo the selection.
+                    // Text is replaced (except for bool values) and selected after the focus event
+                    // completes, so the mouse click that gave focus does not undo the selection.
                     Dispatcher.InvokeAsync(() =>
                     {
                         System.Threading.Tasks.Task.Delay(0);
-                        Text = InputDataEdit.TextView;
+                        if (Type != DataType.Bool)
+                            Text = InputDataEdit.TextView;
                         SelectAll();
 
                     });
