@@ -472,6 +472,8 @@ namespace SiteMeasure
             // Navigation calls are serialised. The semaphore allows one Start/Finish operation at
             // a time, and the UI work runs synchronously on the dispatcher inside it.
             await _navigationSemaphore.WaitAsync();
+            try
+            {
             Context.Dispatcher.Invoke(() =>
             {
                 var topActivity = Activities.LastOrDefault();
@@ -520,9 +522,13 @@ namespace SiteMeasure
                     }
                 });
             });
-            // The release is not in a finally block, so an exception inside Invoke leaves the
-            // semaphore held and blocks later navigation.
-            _navigationSemaphore.Release();
+            }
+            finally
+            {
+                // The release is in a finally block, so an exception inside Invoke does not leave
+                // the semaphore held.
+                _navigationSemaphore.Release();
+            }
             return true;
         }
 
@@ -531,6 +537,8 @@ namespace SiteMeasure
             if (fragment == null) return false;
 
             await _navigationSemaphore.WaitAsync();
+            try
+            {
             Context.Dispatcher.Invoke(() =>
             {
                 // This expects at least one activity. With none, topActivity is null and the Guid
@@ -581,7 +589,11 @@ namespace SiteMeasure
                     }
                 });
             });
-            _navigationSemaphore.Release();
+            }
+            finally
+            {
+                _navigationSemaphore.Release();
+            }
             return true;
         }
 
@@ -595,6 +607,8 @@ namespace SiteMeasure
             }
 
             await _navigationSemaphore.WaitAsync();
+            try
+            {
             Context.Dispatcher.Invoke(() =>
             {
                 // This is computed before removal. Only when the finished activity was on top does
@@ -670,7 +684,11 @@ namespace SiteMeasure
                     Context._displayField.Children.Clear();
                 }
             });
-            _navigationSemaphore.Release();
+            }
+            finally
+            {
+                _navigationSemaphore.Release();
+            }
             return true;
         }
 
@@ -708,9 +726,6 @@ namespace SiteMeasure
             {
                 var topFragment = Fragments[topActivity.Guid].LastOrDefault();
                 var isLastFragment = topFragment.Guid == fragment.Guid;
-                fragment.OnPause();
-                fragment.OnStop();
-                fragment.OnDestroy();
                 try
                 {
                     // The semaphore is released before finishing the fragments stacked above this
@@ -729,6 +744,9 @@ namespace SiteMeasure
                     // The semaphore is reacquired so that removing the target and showing the next
                     // screen stay serialised with other navigation.
                     await _navigationSemaphore.WaitAsync();
+                    fragment.OnPause();
+                    fragment.OnStop();
+                    fragment.OnDestroy();
                     Fragments[topActivity.Guid].Remove(fragment);
                     IDroidWindow displayContent = Fragments[topActivity.Guid].Any() ? Fragments[topActivity.Guid].LastOrDefault() as IDroidWindow : topActivity;
                     displayContent.Attribute = attribute;
@@ -782,8 +800,12 @@ namespace SiteMeasure
         public static async Task<bool> BackToFragment(Type fragmentType, IParcelable attribute = null)
         {
             WpfActivity topActivity = Activities.LastOrDefault();
-            // The top activity's fragment list is indexed directly, so this throws if that
-            // activity has no fragment entry. The checks below come after this lookup.
+            // The top activity's fragment list is indexed directly, so the method returns early
+            // when there is no activity or that activity has no fragment entry.
+            if (topActivity == null || !Fragments.ContainsKey(topActivity.Guid))
+            {
+                return false;
+            }
             List<WpfFragment> ListTFragment = Fragments[topActivity.Guid];
             // Fragments are matched by their ToString text, not by their Type, so two types with
             // equal ToString output are treated as the same fragment.
@@ -832,6 +854,8 @@ namespace SiteMeasure
             var deleteCount = (count - searchIndex) - 1;
 
             await _navigationSemaphore.WaitAsync();
+            try
+            {
             Context.Dispatcher.Invoke(() =>
             {
                 try
@@ -876,10 +900,6 @@ namespace SiteMeasure
                 }
                 finally
                 {
-                    // The former top fragment was already stopped and destroyed by the loop above
-                    // when deleteCount is at least 1, so these calls run on it a second time.
-                    currentFragment.OnStop();
-                    currentFragment.OnDestroy();
                     Context._overflow.Visibility = Visibility.Visible;
                     if (!wpfFragments.Any())
                     {
@@ -887,7 +907,11 @@ namespace SiteMeasure
                     }
                 }
             });
-            _navigationSemaphore.Release();
+            }
+            finally
+            {
+                _navigationSemaphore.Release();
+            }
             return true;
         }
 
