@@ -37,11 +37,11 @@ namespace SiteMeasure
 
             if (from > to)
             {
-                return new GridLength((1 - animationClock.CurrentProgress.Value) * (from - to) + to, GridUnitType.Star);
+                return new GridLength((1 - animationClock.CurrentProgress.Value) * (from - to) + to, fromValue.GridUnitType);
             }
 
 
-            return new GridLength(animationClock.CurrentProgress.Value * (to - from) + from, GridUnitType.Star);
+            return new GridLength(animationClock.CurrentProgress.Value * (to - from) + from, fromValue.GridUnitType);
 
         }
 
