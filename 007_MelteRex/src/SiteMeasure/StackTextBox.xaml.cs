@@ -38,7 +38,7 @@ namespace SiteMeasure
                 {
                     // The unit suffix is appended only for display; GotFocus strips it again so
                     // the user edits the bare number.
-                    if (!string.IsNullOrEmpty(Text) && !string.IsNullOrEmpty(UnitString))
+                    if (!string.IsNullOrEmpty(Text) && !string.IsNullOrEmpty(UnitString) && !Text.EndsWith(UnitString))
                     {
                         Text += UnitString;
                     }
@@ -117,10 +117,10 @@ namespace SiteMeasure
                                 break;
                         }
 
-                        // Strips exactly UnitString.Length characters from the end without
-                        // checking that Text really ends with the unit. For example "12.5m" with
-                        // unit "m" becomes "12.5", but "5" with unit "mm" would throw.
-                        if (!string.IsNullOrEmpty(Text) && !string.IsNullOrEmpty(UnitString))
+                        // Strips exactly UnitString.Length characters from the end, only when
+                        // Text really ends with the unit. For example "12.5m" with unit "m"
+                        // becomes "12.5", while "5" with unit "mm" is left as is.
+                        if (!string.IsNullOrEmpty(Text) && !string.IsNullOrEmpty(UnitString) && Text.EndsWith(UnitString))
                         {
                             Text = Text.Substring(0, Text.Length - UnitString.Length);
                         }
