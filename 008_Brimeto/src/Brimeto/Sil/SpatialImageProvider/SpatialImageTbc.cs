@@ -37,6 +37,9 @@ namespace Brimeto.Sil.SpatialImageProvider
             if (edmRelativeToTelescope != null) {
                 _edmRotation = new BiVector3D(edmRelativeToTelescope.EdmRotationX, edmRelativeToTelescope.EdmRotationY, edmRelativeToTelescope.EdmRotationZ);
                 _edmTranslation = new Vector3D(edmRelativeToTelescope.EdmPositionX, edmRelativeToTelescope.EdmPositionY, edmRelativeToTelescope.EdmPositionZ);
+                _crossX = 0;
+                _crossY = 0;
+                AdjustTelescopeBeam();
             }
         }
 
