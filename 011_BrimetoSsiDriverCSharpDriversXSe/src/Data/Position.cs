@@ -81,12 +81,21 @@ namespace Brimeto.Ssi.Driver.CSharpDrivers.XSeries.Data
         }
 
         /// <summary>
-        /// Equality compares hash codes only, so two different positions with the same hash count
-        /// as equal; a null argument gives false.
+        /// Equality compares every field; a null argument gives false.
         /// </summary>
         private bool Equals(PositionInfo obj)
         {
-            return GetHashCode() == obj?.GetHashCode();
+            return obj != null &&
+                   Confidence.Equals(obj.Confidence) &&
+                   DeltaAltitude.Equals(obj.DeltaAltitude) &&
+                   string.Equals(FirmwareVersion, obj.FirmwareVersion) &&
+                   string.Equals(LinkedTzf, obj.LinkedTzf) &&
+                   MoveX.Equals(obj.MoveX) &&
+                   MoveY.Equals(obj.MoveY) &&
+                   Orientation.Equals(obj.Orientation) &&
+                   StepStrideOffset.Equals(obj.StepStrideOffset) &&
+                   StepStrideSlope.Equals(obj.StepStrideSlope) &&
+                   Timestamp.Equals(obj.Timestamp);
         }
     }
 }
