@@ -12,6 +12,7 @@ internal class SsiDiagnostics : SsiDiagnosticsBase
 {
     private readonly XSeriesSensorImpl _sensor;
     private bool _running;
+    private bool _started;
     public SsiDiagnostics(XSeriesSensorImpl sensor)
     {
         _sensor = sensor;
@@ -20,6 +21,10 @@ internal class SsiDiagnostics : SsiDiagnosticsBase
     public void UpdateRunState(bool running)
     {
         _running = running;
+        if (running)
+        {
+            _started = true;
+        }
     }
     
 
@@ -113,17 +118,20 @@ internal class SsiDiagnostics : SsiDiagnosticsBase
     }
 
     /// <summary>
-    /// The order is fixed: take the busy lock, start the command, wait for _running to become true,
+    /// The order is fixed: take the busy lock, start the command, wait for the run to be reported as started,
     /// then wait for it to become false. If UpdateRunState never reports the run as started, this
     /// loops forever.
     /// </summary>
     private void StartAndWaitForCommand(Action command)
     {
+        var acquired = false;
         try
         {
             _sensor.CheckSensorBusy(true);
+            acquired = true;
+            _started = false;
             command?.Invoke();
-            while(!_running)
+            while(!_started)
             {
                 Task.Delay(500).Wait();
             }            
@@ -146,7 +154,10 @@ internal class SsiDiagnostics : SsiDiagnosticsBase
         finally
         {
             // The busy lock is released even when the start or the wait throws.
-            _sensor.ReleaseInstrumentBusy();
+            if (acquired)
+            {
+                _sensor.ReleaseInstrumentBusy();
+            }
         }
     }
 }
