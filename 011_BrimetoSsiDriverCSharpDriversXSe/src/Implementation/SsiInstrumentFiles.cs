@@ -27,6 +27,10 @@ internal class SsiInstrumentFiles : SsiInstrumentFilesBase
     /// Set by UpdateRunState and polled by StartAndWaitForCommand.
     /// </summary>
     private bool _running;
+    /// <summary>
+    /// Set by UpdateRunState when a run-started update arrives, and reset before each command.
+    /// </summary>
+    private bool _runStarted;
 
     public SsiInstrumentFiles(XSeriesSensorImpl sensor)
     {
@@ -178,11 +182,12 @@ internal class SsiInstrumentFiles : SsiInstrumentFilesBase
     /// </summary>
     private void StartAndWaitForCommand(Action command)
     {
+        _sensor.CheckSensorBusy(true);
         try
         {
-            _sensor.CheckSensorBusy(true);
+            _runStarted = false;
             command?.Invoke();
-            while(!_running)
+            while(!_runStarted)
             {
                 Task.Delay(500).Wait();
             }            
@@ -351,6 +356,10 @@ internal class SsiInstrumentFiles : SsiInstrumentFilesBase
     public void UpdateRunState(bool running, bool fileSystemChanged)
     {
         _running = running;
+        if (running)
+        {
+            _runStarted = true;
+        }
         if (fileSystemChanged)
         {
             OnFileSystemChanged(EventArgs.Empty);
