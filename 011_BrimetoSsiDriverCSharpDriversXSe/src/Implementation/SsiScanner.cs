@@ -178,12 +178,13 @@ namespace Brimeto.Ssi.Driver.CSharpDrivers.XSeries.Implementation
 					_resetEventScanStateChanged.WaitOne(1000);
 				}
 			}
-			catch (SensorException)
+			catch (SensorException sensorException)
 			{
-				// A SensorException is not rethrown here; FinalizeScanMethod then raises the
-				// instrument's last recorded error, if any. FinalizeScanMethod is called again
-				// below, and by then the stored error has been deleted.
+				// On a SensorException, FinalizeScanMethod raises the instrument's last recorded
+				// error, if any; otherwise the SensorException itself is raised. FinalizeScanMethod
+				// is called again below, and by then the stored error has been deleted.
 				FinalizeScanMethod();
+				_sensor.LogAndThrowException(Logger.GetMethodName(), sensorException);
 			}
 			catch (Exception ex)
 			{
@@ -616,7 +617,7 @@ namespace Brimeto.Ssi.Driver.CSharpDrivers.XSeries.Implementation
 
 			// On the first dark-environment panorama error, the panorama time is added once more
 			// to the predicted duration; the flag keeps later state changes from adding it again.
-			if (_sensor.Instrument.GetLastError() == ErrorType.MozaicDarkEnvironmentError && !_darkEnvironmentPanoramaError)
+			if (LatestScanEstimate != null && _sensor.Instrument.GetLastError() == ErrorType.MozaicDarkEnvironmentError && !_darkEnvironmentPanoramaError)
 			{
 				var durationSeconds = LatestScanEstimate.TimeEstimate.PredictedDuration.TotalSeconds + _panoramaTime;
 				var predictedDomeSize = LatestScanEstimate.PointsNumberPredicted;
