@@ -11,8 +11,7 @@ namespace Brimeto.Ssi.Driver.CSharpDrivers.XSeries.Implementation
         private readonly XSeriesSensorImpl _sensor;
         private ITarget _currentTarget;
         /// <summary>
-        /// This starts false even when the instrument's laser is on, so the first
-        /// HandleLaserChange(false) is suppressed and a first true raises a change event.
+        /// This starts with the laser state the instrument reports at construction.
         /// </summary>
         private bool _lastLaserState;
 
@@ -23,6 +22,7 @@ namespace Brimeto.Ssi.Driver.CSharpDrivers.XSeries.Implementation
             // so this reads the device before any connection check.
             var defaultTarget = new DTarget.DefaultDirectReflexTarget(true) { UseLaserPointer = _sensor.Instrument.GetLaserActive() };
             _currentTarget = defaultTarget;
+            _lastLaserState = defaultTarget.UseLaserPointer;
         }
 
         /// <summary>
