@@ -55,8 +55,8 @@ internal class SsiTilt : SsiTiltBase
     }
 
     /// <summary>
-    /// Subscribes only when StreamingState is Error, which is the state StopStreamingTiltValues
-    /// leaves behind. Any other state makes this a no-op, and repeated calls cannot subscribe
+    /// Subscribes only when StreamingState is Inactive or Error. Any other state makes this a
+    /// no-op, and repeated calls cannot subscribe
     /// twice.
     /// </summary>
     public override void StartStreamingTiltValues()
@@ -64,7 +64,7 @@ internal class SsiTilt : SsiTiltBase
         try
         {
             _sensor.CheckConnection();
-            if (StreamingState == StreamingState.Error)
+            if (StreamingState == StreamingState.Inactive || StreamingState == StreamingState.Error)
             {
                 StreamingState = StreamingState.Inactive;
 
@@ -91,9 +91,9 @@ internal class SsiTilt : SsiTiltBase
 
                 _sensor.TiltChanged -= _tiltChangedHandler;
 
-                // Setting Error here is what allows the next StartStreamingTiltValues to subscribe
+                // Setting Inactive here allows the next StartStreamingTiltValues to subscribe
                 // again.
-                StreamingState = StreamingState.Error;
+                StreamingState = StreamingState.Inactive;
             }
         }
         catch
