@@ -958,7 +958,7 @@ namespace Brimeto.Ssi.Driver.CSharpDrivers.XSeries
                 // Counts rounds in which the instrument is not running the measurement task; after
                 // more than 10 such rounds, about 10 seconds, the wait gives up. The counter is
                 // never reset, so the rounds need not be consecutive.
-                var currentTaskId = _webServiceConsumer.GetStatusInfo().CurrentTaskID;
+                var currentTaskId = _webServiceConsumer.GetStatusInfo()?.CurrentTaskID;
                 if ((currentTaskId != taskId))
                 {
                     counter++;
