@@ -238,7 +238,7 @@ namespace Brimeto.Ssi.Driver.CSharpDrivers.XSeries
                 catch (Exception e)
                 {
                     ErrorLog(Logger.GetMethodName(nameof(CmdWorkThread)), e, "");
-                    throw;
+                    ev.WaitOne(1000);
                 }
             }
 
