@@ -153,6 +153,16 @@ public class SpatialImageTests
     }
 
     [Fact]
+    public void TrackerOffsetsHoldForATiltedEdm()
+    {
+        var tracked = SpatialImageFactory.CreateSpatialImage(Sensor, null, null, new ExtrinsicCameraRelativeToTelescopeProperty(0, 0, 0, 0, 0, 0, 0.1, -0.05), null,
+            new ExtrinsicEdmRelativeToTelescopeProperty(0, 0, 0, 0, 0, 0.01), null);
+        tracked.GetTelescopeBeam(out double col, out double row);
+        Assert.Equal(0.6, col, 9);
+        Assert.Equal(0.45, row, 9);
+    }
+
+    [Fact]
     public void FieldOfViewAndPrincipalPointOfTheCroppedImage()
     {
         var cropped = new ImageProperty(200, 100, 1600, 1200, 800, 600);

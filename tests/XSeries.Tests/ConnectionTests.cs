@@ -1,4 +1,7 @@
+using System;
 using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
 using Brimeto.Ssi;
 using Brimeto.Ssi.Connection;
 using Brimeto.Ssi.Interfaces;
@@ -43,6 +46,31 @@ namespace XSeries.Tests
 
             rig.Instrument.Start();
             Assert.True(Rig.WaitUntil(() => rig.Sensor.ConnectionState == ConnectionState.Connected));
+        }
+
+        [Fact]
+        public void AFailingListener_DoesNotStopThePolling_AndDisconnectReturns()
+        {
+            var rig = new Rig();
+            try
+            {
+                var calls = 0;
+                rig.Sensor.TiltChanged += (sender, args) =>
+                {
+                    if (Interlocked.Increment(ref calls) == 1)
+                    {
+                        throw new InvalidOperationException("listener failed");
+                    }
+                };
+
+                Assert.True(Rig.WaitUntil(() => Volatile.Read(ref calls) > 1));
+                Assert.True(Task.Run(() => rig.Sensor.Disconnect()).Wait(TimeSpan.FromSeconds(10)));
+                Assert.Equal(ConnectionState.Disconnected, rig.Sensor.ConnectionState);
+            }
+            finally
+            {
+                rig.Instrument.Dispose();
+            }
         }
 
         [Fact]
