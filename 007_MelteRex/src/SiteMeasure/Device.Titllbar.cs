@@ -465,16 +465,31 @@ namespace SiteMeasure
             }
         }
 
+        /// <summary>
+        /// Runs one navigation step on the dispatcher while holding the navigation semaphore. The
+        /// release is in a finally block, so an exception inside Invoke does not leave the
+        /// semaphore held.
+        /// </summary>
+        private static async Task RunNavigation(Action work)
+        {
+            await _navigationSemaphore.WaitAsync();
+            try
+            {
+                Context.Dispatcher.Invoke(work);
+            }
+            finally
+            {
+                _navigationSemaphore.Release();
+            }
+        }
+
         public static async Task<bool> StartActivity(WpfActivity activity, IParcelable attribute = null)
         {
             if (activity == null) return false;
 
             // Navigation calls are serialised. The semaphore allows one Start/Finish operation at
             // a time, and the UI work runs synchronously on the dispatcher inside it.
-            await _navigationSemaphore.WaitAsync();
-            try
-            {
-            Context.Dispatcher.Invoke(() =>
+            await RunNavigation(() =>
             {
                 var topActivity = Activities.LastOrDefault();
                 WpfFragment topFragment = null;
@@ -522,13 +537,6 @@ namespace SiteMeasure
                     }
                 });
             });
-            }
-            finally
-            {
-                // The release is in a finally block, so an exception inside Invoke does not leave
-                // the semaphore held.
-                _navigationSemaphore.Release();
-            }
             return true;
         }
 
@@ -536,10 +544,7 @@ namespace SiteMeasure
         {
             if (fragment == null) return false;
 
-            await _navigationSemaphore.WaitAsync();
-            try
-            {
-            Context.Dispatcher.Invoke(() =>
+            await RunNavigation(() =>
             {
                 // This expects at least one activity. With none, topActivity is null and the Guid
                 // access below throws.
@@ -589,11 +594,6 @@ namespace SiteMeasure
                     }
                 });
             });
-            }
-            finally
-            {
-                _navigationSemaphore.Release();
-            }
             return true;
         }
 
@@ -606,10 +606,7 @@ namespace SiteMeasure
                 return false;
             }
 
-            await _navigationSemaphore.WaitAsync();
-            try
-            {
-            Context.Dispatcher.Invoke(() =>
+            await RunNavigation(() =>
             {
                 // This is computed before removal. Only when the finished activity was on top does
                 // the screen beneath it get shown again.
@@ -684,11 +681,6 @@ namespace SiteMeasure
                     Context._displayField.Children.Clear();
                 }
             });
-            }
-            finally
-            {
-                _navigationSemaphore.Release();
-            }
             return true;
         }
 
@@ -853,10 +845,7 @@ namespace SiteMeasure
             // at index 1 gives 5 - 1 - 1 = 3 fragments to remove.
             var deleteCount = (count - searchIndex) - 1;
 
-            await _navigationSemaphore.WaitAsync();
-            try
-            {
-            Context.Dispatcher.Invoke(() =>
+            await RunNavigation(() =>
             {
                 try
                 {
@@ -907,11 +896,6 @@ namespace SiteMeasure
                     }
                 }
             });
-            }
-            finally
-            {
-                _navigationSemaphore.Release();
-            }
             return true;
         }
 
