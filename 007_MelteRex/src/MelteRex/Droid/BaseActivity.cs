@@ -319,16 +319,25 @@ namespace MelteRex.Droid
             }
             catch (Exception e1)
             {
-                this.Dispatcher.Invoke(() => Progress.Dismiss());
-                MesBox.ShowUnexpected(e1);
-                try
-                {
-                    await OnSetStreamingTiltValues(true);
-                }
-                catch (Exception e2)
-                {
-                    MesBox.ShowUnexpected(e2);
-                }
+                await OnHardwareChangeFailed(e1);
+            }
+        }
+
+        /// <summary>
+        /// A hardware change that throws closes the dialog, shows the error and switches tilt
+        /// streaming back on.
+        /// </summary>
+        async Task OnHardwareChangeFailed(Exception e1)
+        {
+            this.Dispatcher.Invoke(() => Progress.Dismiss());
+            MesBox.ShowUnexpected(e1);
+            try
+            {
+                await OnSetStreamingTiltValues(true);
+            }
+            catch (Exception e2)
+            {
+                MesBox.ShowUnexpected(e2);
             }
         }
 
@@ -374,16 +383,7 @@ namespace MelteRex.Droid
             }
             catch (Exception e1)
             {
-                this.Dispatcher.Invoke(() => Progress.Dismiss());
-                MesBox.ShowUnexpected(e1);
-                try
-                {
-                    await OnSetStreamingTiltValues(true);
-                }
-                catch (Exception e2)
-                {
-                    MesBox.ShowUnexpected(e2);
-                }
+                await OnHardwareChangeFailed(e1);
             }
         }
 
@@ -429,16 +429,7 @@ namespace MelteRex.Droid
             }
             catch (Exception e1)
             {
-                this.Dispatcher.Invoke(() => Progress.Dismiss());
-                MesBox.ShowUnexpected(e1);
-                try
-                {
-                    await OnSetStreamingTiltValues(true);
-                }
-                catch (Exception e2)
-                {
-                    MesBox.ShowUnexpected(e2);
-                }
+                await OnHardwareChangeFailed(e1);
             }
         }
 
