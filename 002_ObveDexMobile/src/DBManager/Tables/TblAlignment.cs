@@ -65,7 +65,7 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static TblAlignment ReadFromDB(DBConnection dbConnection, int alignmentID)
         {
             var table = new TblAlignment();
-            return ((BaseTables)table).ReadFromDB<TblAlignment>(dbConnection, alignmentID);
+            return table.ReadFromDB<TblAlignment>(dbConnection, alignmentID);
         }
 
         /// <summary>
@@ -74,25 +74,25 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static List<TblAlignment> SearchDB(DBConnection dbConnection)
         {
             var table = new TblAlignment();
-            return ((BaseTables)table).SearchDB<TblAlignment>(dbConnection, null, table.GetOrderCommandUp());
+            return table.SearchDB<TblAlignment>(dbConnection, null, table.GetOrderCommandUp());
         }
 
         public static List<TblAlignment> SearchDB(DBConnection dbConnection, string searchCondition, string orderCondition)
         {
             var table = new TblAlignment();
-            return ((BaseTables)table).SearchDB<TblAlignment>(dbConnection, searchCondition, orderCondition);
+            return table.SearchDB<TblAlignment>(dbConnection, searchCondition, orderCondition);
         }
 
         public static int Count(DBConnection dbConnection, string searchCondition)
         {
             var table = new TblAlignment();
-            return ((BaseTables)table).Count<TblAlignment>(dbConnection, searchCondition);
+            return table.Count<TblAlignment>(dbConnection, searchCondition);
         }
 
         public static bool DeleteFromDB(DBConnection dbConnection, int alignmentID)
         {
             var table = new TblAlignment();
-            return ((BaseTables)table).DeleteFromDB<TblAlignment>(dbConnection, alignmentID);
+            return table.DeleteFromDB<TblAlignment>(dbConnection, alignmentID);
         }
 
         /// <summary>
@@ -101,7 +101,7 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static int DeleteFromDB(DBConnection dbConnection, string searchCondition)
         {
             var table = new TblAlignment();
-            return ((BaseTables)table).DeleteFromDB<TblAlignment>(dbConnection, searchCondition);
+            return table.DeleteFromDB<TblAlignment>(dbConnection, searchCondition);
         }
 
         public bool AddToDB(DBConnection dbConnection)

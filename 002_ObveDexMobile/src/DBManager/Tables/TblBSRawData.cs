@@ -167,7 +167,7 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static TblBSRawData ReadFromDB(DBConnection dbConnection, int bSRawID)
         {
             var table = new TblBSRawData();
-            return ((BaseTables)table).ReadFromDB<TblBSRawData>(dbConnection, bSRawID);
+            return table.ReadFromDB<TblBSRawData>(dbConnection, bSRawID);
         }
 
         /// <summary>
@@ -176,25 +176,25 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static List<TblBSRawData> SearchDB(DBConnection dbConnection)
         {
             var table = new TblBSRawData();
-            return ((BaseTables)table).SearchDB<TblBSRawData>(dbConnection, null, table.GetOrderCommandUp());
+            return table.SearchDB<TblBSRawData>(dbConnection, null, table.GetOrderCommandUp());
         }
 
         public static List<TblBSRawData> SearchDB(DBConnection dbConnection, string searchCondition, string orderCondition)
         {
             var table = new TblBSRawData();
-            return ((BaseTables)table).SearchDB<TblBSRawData>(dbConnection, searchCondition, orderCondition);
+            return table.SearchDB<TblBSRawData>(dbConnection, searchCondition, orderCondition);
         }
 
         public static int Count(DBConnection dbConnection, string searchCondition)
         {
             var table = new TblBSRawData();
-            return ((BaseTables)table).Count<TblBSRawData>(dbConnection, searchCondition);
+            return table.Count<TblBSRawData>(dbConnection, searchCondition);
         }
 
         public static bool DeleteFromDB(DBConnection dbConnection, int bSRawID)
         {
             var table = new TblBSRawData();
-            return ((BaseTables)table).DeleteFromDB<TblBSRawData>(dbConnection, bSRawID);
+            return table.DeleteFromDB<TblBSRawData>(dbConnection, bSRawID);
         }
 
         /// <summary>
@@ -203,7 +203,7 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static int DeleteFromDB(DBConnection dbConnection, string searchCondition)
         {
             var table = new TblBSRawData();
-            return ((BaseTables)table).DeleteFromDB<TblBSRawData>(dbConnection, searchCondition);
+            return table.DeleteFromDB<TblBSRawData>(dbConnection, searchCondition);
         }
 
         public bool AddToDB(DBConnection dbConnection)

@@ -55,7 +55,7 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static TblBenchMark ReadFromDB(DBConnection dbConnection, int benchMarkID)
         {
             var table = new TblBenchMark();
-            return ((BaseTables)table).ReadFromDB<TblBenchMark>(dbConnection, benchMarkID);
+            return table.ReadFromDB<TblBenchMark>(dbConnection, benchMarkID);
         }
 
         /// <summary>
@@ -64,25 +64,25 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static List<TblBenchMark> SearchDB(DBConnection dbConnection)
         {
             var table = new TblBenchMark();
-            return ((BaseTables)table).SearchDB<TblBenchMark>(dbConnection, null, table.GetOrderCommandUp());
+            return table.SearchDB<TblBenchMark>(dbConnection, null, table.GetOrderCommandUp());
         }
 
         public static List<TblBenchMark> SearchDB(DBConnection dbConnection, string searchCondition, string orderCondition)
         {
             var table = new TblBenchMark();
-            return ((BaseTables)table).SearchDB<TblBenchMark>(dbConnection, searchCondition, orderCondition);
+            return table.SearchDB<TblBenchMark>(dbConnection, searchCondition, orderCondition);
         }
 
         public static int Count(DBConnection dbConnection, string searchCondition)
         {
             var table = new TblBenchMark();
-            return ((BaseTables)table).Count<TblBenchMark>(dbConnection, searchCondition);
+            return table.Count<TblBenchMark>(dbConnection, searchCondition);
         }
 
         public static bool DeleteFromDB(DBConnection dbConnection, int benchMarkID)
         {
             var table = new TblBenchMark();
-            return ((BaseTables)table).DeleteFromDB<TblBenchMark>(dbConnection, benchMarkID);
+            return table.DeleteFromDB<TblBenchMark>(dbConnection, benchMarkID);
         }
 
         /// <summary>
@@ -91,7 +91,7 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static int DeleteFromDB(DBConnection dbConnection, string searchCondition)
         {
             var table = new TblBenchMark();
-            return ((BaseTables)table).DeleteFromDB<TblBenchMark>(dbConnection, searchCondition);
+            return table.DeleteFromDB<TblBenchMark>(dbConnection, searchCondition);
         }
 
         public bool AddToDB(DBConnection dbConnection)

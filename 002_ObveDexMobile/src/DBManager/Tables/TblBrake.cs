@@ -129,7 +129,7 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static TblBrake ReadFromDB(DBConnection dbConnection, int brakeID)
         {
             var table = new TblBrake();
-            return ((BaseTables)table).ReadFromDB<TblBrake>(dbConnection, brakeID);
+            return table.ReadFromDB<TblBrake>(dbConnection, brakeID);
         }
 
         /// <summary>
@@ -138,25 +138,25 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static List<TblBrake> SearchDB(DBConnection dbConnection)
         {
             var table = new TblBrake();
-            return ((BaseTables)table).SearchDB<TblBrake>(dbConnection, null, table.GetOrderCommandUp());
+            return table.SearchDB<TblBrake>(dbConnection, null, table.GetOrderCommandUp());
         }
 
         public static List<TblBrake> SearchDB(DBConnection dbConnection, string searchCondition, string orderCondition)
         {
             var table = new TblBrake();
-            return ((BaseTables)table).SearchDB<TblBrake>(dbConnection, searchCondition, orderCondition);
+            return table.SearchDB<TblBrake>(dbConnection, searchCondition, orderCondition);
         }
 
         public static int Count(DBConnection dbConnection, string searchCondition)
         {
             var table = new TblBrake();
-            return ((BaseTables)table).Count<TblBrake>(dbConnection, searchCondition);
+            return table.Count<TblBrake>(dbConnection, searchCondition);
         }
 
         public static bool DeleteFromDB(DBConnection dbConnection, int brakeID)
         {
             var table = new TblBrake();
-            return ((BaseTables)table).DeleteFromDB<TblBrake>(dbConnection, brakeID);
+            return table.DeleteFromDB<TblBrake>(dbConnection, brakeID);
         }
 
         /// <summary>
@@ -165,13 +165,13 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static int DeleteFromDB(DBConnection dbConnection, string searchCondition)
         {
             var table = new TblBrake();
-            return ((BaseTables)table).DeleteFromDB<TblBrake>(dbConnection, searchCondition);
+            return table.DeleteFromDB<TblBrake>(dbConnection, searchCondition);
         }
 
         public static List<int> GetPrimarykeyList(DBConnection dbConnection, string searchCondition, bool desc)
         {
             var table = new TblBrake();
-            return ((BaseTables)table).GetPrimarykeyList<TblBrake>(dbConnection, searchCondition, desc);
+            return table.GetPrimarykeyList<TblBrake>(dbConnection, searchCondition, desc);
         }
 
         protected override void OnSetupParameters(DBConnection dbConnection, ref DbCommand sqlCommand, bool isUpdate)

@@ -112,7 +112,7 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static TblCRS ReadFromDB(DBConnection dbConnection, int crsID)
         {
             var table = new TblCRS();
-            return ((BaseTables)table).ReadFromDB<TblCRS>(dbConnection, crsID);
+            return table.ReadFromDB<TblCRS>(dbConnection, crsID);
         }
 
         /// <summary>
@@ -121,25 +121,25 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static List<TblCRS> SearchDB(DBConnection dbConnection)
         {
             var table = new TblCRS();
-            return ((BaseTables)table).SearchDB<TblCRS>(dbConnection, null, table.GetOrderCommandUp());
+            return table.SearchDB<TblCRS>(dbConnection, null, table.GetOrderCommandUp());
         }
 
         public static List<TblCRS> SearchDB(DBConnection dbConnection, string searchCondition, string orderCondition)
         {
             var table = new TblCRS();
-            return ((BaseTables)table).SearchDB<TblCRS>(dbConnection, searchCondition, orderCondition);
+            return table.SearchDB<TblCRS>(dbConnection, searchCondition, orderCondition);
         }
 
         public static int Count(DBConnection dbConnection, string searchCondition)
         {
             var table = new TblCRS();
-            return ((BaseTables)table).Count<TblCRS>(dbConnection, searchCondition);
+            return table.Count<TblCRS>(dbConnection, searchCondition);
         }
 
         public static bool DeleteFromDB(DBConnection dbConnection, int crsID)
         {
             var table = new TblCRS();
-            return ((BaseTables)table).DeleteFromDB<TblCRS>(dbConnection, crsID);
+            return table.DeleteFromDB<TblCRS>(dbConnection, crsID);
         }
 
         /// <summary>
@@ -148,7 +148,7 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static int DeleteFromDB(DBConnection dbConnection, string searchCondition)
         {
             var table = new TblCRS();
-            return ((BaseTables)table).DeleteFromDB<TblCRS>(dbConnection, searchCondition);
+            return table.DeleteFromDB<TblCRS>(dbConnection, searchCondition);
         }
 
         public bool AddToDB(DBConnection dbConnection)

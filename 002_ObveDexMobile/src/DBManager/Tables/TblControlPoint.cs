@@ -55,7 +55,7 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static TblControlPoint ReadFromDB(DBConnection dbConnection, int controlPointID)
         {
             var table = new TblControlPoint();
-            return ((BaseTables)table).ReadFromDB<TblControlPoint>(dbConnection, controlPointID);
+            return table.ReadFromDB<TblControlPoint>(dbConnection, controlPointID);
         }
 
         /// <summary>
@@ -64,25 +64,25 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static List<TblControlPoint> SearchDB(DBConnection dbConnection)
         {
             var table = new TblControlPoint();
-            return ((BaseTables)table).SearchDB<TblControlPoint>(dbConnection, null, table.GetOrderCommandUp());
+            return table.SearchDB<TblControlPoint>(dbConnection, null, table.GetOrderCommandUp());
         }
 
         public static List<TblControlPoint> SearchDB(DBConnection dbConnection, string searchCondition, string orderCondition)
         {
             var table = new TblControlPoint();
-            return ((BaseTables)table).SearchDB<TblControlPoint>(dbConnection, searchCondition, orderCondition);
+            return table.SearchDB<TblControlPoint>(dbConnection, searchCondition, orderCondition);
         }
 
         public static int Count(DBConnection dbConnection, string searchCondition)
         {
             var table = new TblControlPoint();
-            return ((BaseTables)table).Count<TblControlPoint>(dbConnection, searchCondition);
+            return table.Count<TblControlPoint>(dbConnection, searchCondition);
         }
 
         public static bool DeleteFromDB(DBConnection dbConnection, int controlPointID)
         {
             var table = new TblControlPoint();
-            return ((BaseTables)table).DeleteFromDB<TblControlPoint>(dbConnection, controlPointID);
+            return table.DeleteFromDB<TblControlPoint>(dbConnection, controlPointID);
         }
 
         /// <summary>
@@ -91,7 +91,7 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static int DeleteFromDB(DBConnection dbConnection, string searchCondition)
         {
             var table = new TblControlPoint();
-            return ((BaseTables)table).DeleteFromDB<TblControlPoint>(dbConnection, searchCondition);
+            return table.DeleteFromDB<TblControlPoint>(dbConnection, searchCondition);
         }
 
         public bool AddToDB(DBConnection dbConnection)

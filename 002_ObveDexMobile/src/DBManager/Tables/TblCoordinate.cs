@@ -132,7 +132,7 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static TblCoordinate ReadFromDB(DBConnection dbConnection, int coordID)
         {
             var table = new TblCoordinate();
-            return ((BaseTables)table).ReadFromDB<TblCoordinate>(dbConnection, coordID);
+            return table.ReadFromDB<TblCoordinate>(dbConnection, coordID);
         }
 
         /// <summary>
@@ -141,25 +141,25 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static List<TblCoordinate> SearchDB(DBConnection dbConnection)
         {
             var table = new TblCoordinate();
-            return ((BaseTables)table).SearchDB<TblCoordinate>(dbConnection, null, table.GetOrderCommandUp());
+            return table.SearchDB<TblCoordinate>(dbConnection, null, table.GetOrderCommandUp());
         }
 
         public static List<TblCoordinate> SearchDB(DBConnection dbConnection, string searchCondition, string orderCondition)
         {
             var table = new TblCoordinate();
-            return ((BaseTables)table).SearchDB<TblCoordinate>(dbConnection, searchCondition, orderCondition);
+            return table.SearchDB<TblCoordinate>(dbConnection, searchCondition, orderCondition);
         }
 
         public static int Count(DBConnection dbConnection, string searchCondition)
         {
             var table = new TblCoordinate();
-            return ((BaseTables)table).Count<TblCoordinate>(dbConnection, searchCondition);
+            return table.Count<TblCoordinate>(dbConnection, searchCondition);
         }
 
         public static bool DeleteFromDB(DBConnection dbConnection, int coordID)
         {
             var table = new TblCoordinate();
-            return ((BaseTables)table).DeleteFromDB<TblCoordinate>(dbConnection, coordID);
+            return table.DeleteFromDB<TblCoordinate>(dbConnection, coordID);
         }
 
         /// <summary>
@@ -168,7 +168,7 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static int DeleteFromDB(DBConnection dbConnection, string searchCondition)
         {
             var table = new TblCoordinate();
-            return ((BaseTables)table).DeleteFromDB<TblCoordinate>(dbConnection, searchCondition);
+            return table.DeleteFromDB<TblCoordinate>(dbConnection, searchCondition);
         }
 
         public bool AddToDB(DBConnection dbConnection)

@@ -110,7 +110,7 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static TblCrossPnt ReadFromDB(DBConnection dbConnection, int crossPntID)
         {
             var table = new TblCrossPnt();
-            return ((BaseTables)table).ReadFromDB<TblCrossPnt>(dbConnection, crossPntID);
+            return table.ReadFromDB<TblCrossPnt>(dbConnection, crossPntID);
         }
 
         /// <summary>
@@ -119,25 +119,25 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static List<TblCrossPnt> SearchDB(DBConnection dbConnection)
         {
             var table = new TblCrossPnt();
-            return ((BaseTables)table).SearchDB<TblCrossPnt>(dbConnection, null, table.GetOrderCommandUp());
+            return table.SearchDB<TblCrossPnt>(dbConnection, null, table.GetOrderCommandUp());
         }
 
         public static List<TblCrossPnt> SearchDB(DBConnection dbConnection, string searchCondition, string orderCondition)
         {
             var table = new TblCrossPnt();
-            return ((BaseTables)table).SearchDB<TblCrossPnt>(dbConnection, searchCondition, orderCondition);
+            return table.SearchDB<TblCrossPnt>(dbConnection, searchCondition, orderCondition);
         }
 
         public static int Count(DBConnection dbConnection, string searchCondition)
         {
             var table = new TblCrossPnt();
-            return ((BaseTables)table).Count<TblCrossPnt>(dbConnection, searchCondition);
+            return table.Count<TblCrossPnt>(dbConnection, searchCondition);
         }
 
         public static bool DeleteFromDB(DBConnection dbConnection, int crossPntID)
         {
             var table = new TblCrossPnt();
-            return ((BaseTables)table).DeleteFromDB<TblCrossPnt>(dbConnection, crossPntID);
+            return table.DeleteFromDB<TblCrossPnt>(dbConnection, crossPntID);
         }
 
         /// <summary>
@@ -146,13 +146,13 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static int DeleteFromDB(DBConnection dbConnection, string searchCondition)
         {
             var table = new TblCrossPnt();
-            return ((BaseTables)table).DeleteFromDB<TblCrossPnt>(dbConnection, searchCondition);
+            return table.DeleteFromDB<TblCrossPnt>(dbConnection, searchCondition);
         }
 
         public static List<int> GetPrimarykeyList(DBConnection dbConnection, string searchCondition, bool desc)
         {
             var table = new TblCrossPnt();
-            return ((BaseTables)table).GetPrimarykeyList<TblCrossPnt>(dbConnection, searchCondition, desc);
+            return table.GetPrimarykeyList<TblCrossPnt>(dbConnection, searchCondition, desc);
         }
 
         protected override void OnSetupParameters(DBConnection dbConnection, ref DbCommand sqlCommand, bool isUpdate)

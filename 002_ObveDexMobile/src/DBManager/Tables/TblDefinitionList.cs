@@ -16,7 +16,7 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static List<TblDefinitionList> SearchDB(DBConnection dbConnection)
         {
             var table = new TblDefinitionList();
-            return ((BaseTables)table).SearchDB<TblDefinitionList>(dbConnection, null, table.GetOrderCommandUp());
+            return table.SearchDB<TblDefinitionList>(dbConnection, null, table.GetOrderCommandUp());
         }
 
         #region For Sql Create

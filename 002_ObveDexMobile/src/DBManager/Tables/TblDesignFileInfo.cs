@@ -74,7 +74,7 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static TblDesignFileInfo ReadFromDB(DBConnection dbConnection, int designFileInfoID)
         {
             var table = new TblDesignFileInfo();
-            return ((BaseTables)table).ReadFromDB<TblDesignFileInfo>(dbConnection, designFileInfoID);
+            return table.ReadFromDB<TblDesignFileInfo>(dbConnection, designFileInfoID);
         }
 
         /// <summary>
@@ -83,25 +83,25 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static List<TblDesignFileInfo> SearchDB(DBConnection dbConnection)
         {
             var table = new TblDesignFileInfo();
-            return ((BaseTables)table).SearchDB<TblDesignFileInfo>(dbConnection, null, table.GetOrderCommandUp());
+            return table.SearchDB<TblDesignFileInfo>(dbConnection, null, table.GetOrderCommandUp());
         }
 
         public static List<TblDesignFileInfo> SearchDB(DBConnection dbConnection, string searchCondition, string orderCondition)
         {
             var table = new TblDesignFileInfo();
-            return ((BaseTables)table).SearchDB<TblDesignFileInfo>(dbConnection, searchCondition, orderCondition);
+            return table.SearchDB<TblDesignFileInfo>(dbConnection, searchCondition, orderCondition);
         }
 
         public static int Count(DBConnection dbConnection, string searchCondition)
         {
             var table = new TblDesignFileInfo();
-            return ((BaseTables)table).Count<TblDesignFileInfo>(dbConnection, searchCondition);
+            return table.Count<TblDesignFileInfo>(dbConnection, searchCondition);
         }
 
         public static bool DeleteFromDB(DBConnection dbConnection, int designFileInfoID)
         {
             var table = new TblDesignFileInfo();
-            return ((BaseTables)table).DeleteFromDB<TblDesignFileInfo>(dbConnection, designFileInfoID);
+            return table.DeleteFromDB<TblDesignFileInfo>(dbConnection, designFileInfoID);
         }
 
         /// <summary>
@@ -110,7 +110,7 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static int DeleteFromDB(DBConnection dbConnection, string searchCondition)
         {
             var table = new TblDesignFileInfo();
-            return ((BaseTables)table).DeleteFromDB<TblDesignFileInfo>(dbConnection, searchCondition);
+            return table.DeleteFromDB<TblDesignFileInfo>(dbConnection, searchCondition);
         }
 
         public bool AddToDB(DBConnection dbConnection)

@@ -93,7 +93,7 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static TblElementPnt ReadFromDB(DBConnection dbConnection, int elementPntID)
         {
             var table = new TblElementPnt();
-            return ((BaseTables)table).ReadFromDB<TblElementPnt>(dbConnection, elementPntID);
+            return table.ReadFromDB<TblElementPnt>(dbConnection, elementPntID);
         }
 
         /// <summary>
@@ -102,25 +102,25 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static List<TblElementPnt> SearchDB(DBConnection dbConnection)
         {
             var table = new TblElementPnt();
-            return ((BaseTables)table).SearchDB<TblElementPnt>(dbConnection, null, table.GetOrderCommandUp());
+            return table.SearchDB<TblElementPnt>(dbConnection, null, table.GetOrderCommandUp());
         }
 
         public static List<TblElementPnt> SearchDB(DBConnection dbConnection, string searchCondition, string orderCondition)
         {
             var table = new TblElementPnt();
-            return ((BaseTables)table).SearchDB<TblElementPnt>(dbConnection, searchCondition, orderCondition);
+            return table.SearchDB<TblElementPnt>(dbConnection, searchCondition, orderCondition);
         }
 
         public static int Count(DBConnection dbConnection, string searchCondition)
         {
             var table = new TblElementPnt();
-            return ((BaseTables)table).Count<TblElementPnt>(dbConnection, searchCondition);
+            return table.Count<TblElementPnt>(dbConnection, searchCondition);
         }
 
         public static bool DeleteFromDB(DBConnection dbConnection, int elementPntID)
         {
             var table = new TblElementPnt();
-            return ((BaseTables)table).DeleteFromDB<TblElementPnt>(dbConnection, elementPntID);
+            return table.DeleteFromDB<TblElementPnt>(dbConnection, elementPntID);
         }
 
         /// <summary>
@@ -129,13 +129,13 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static int DeleteFromDB(DBConnection dbConnection, string searchCondition)
         {
             var table = new TblElementPnt();
-            return ((BaseTables)table).DeleteFromDB<TblElementPnt>(dbConnection, searchCondition);
+            return table.DeleteFromDB<TblElementPnt>(dbConnection, searchCondition);
         }
 
         public static List<int> GetPrimarykeyList(DBConnection dbConnection, string searchCondition, bool desc)
         {
             var table = new TblElementPnt();
-            return ((BaseTables)table).GetPrimarykeyList<TblElementPnt>(dbConnection, searchCondition, desc);
+            return table.GetPrimarykeyList<TblElementPnt>(dbConnection, searchCondition, desc);
         }
 
         protected override void OnSetupParameters(DBConnection dbConnection, ref DbCommand sqlCommand, bool isUpdate)

@@ -91,7 +91,7 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static TblExistingBuildForm ReadFromDB(DBConnection dbConnection, int existingBuildFormID)
         {
             var table = new TblExistingBuildForm();
-            return ((BaseTables)table).ReadFromDB<TblExistingBuildForm>(dbConnection, existingBuildFormID);
+            return table.ReadFromDB<TblExistingBuildForm>(dbConnection, existingBuildFormID);
         }
 
         /// <summary>
@@ -100,25 +100,25 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static List<TblExistingBuildForm> SearchDB(DBConnection dbConnection)
         {
             var table = new TblExistingBuildForm();
-            return ((BaseTables)table).SearchDB<TblExistingBuildForm>(dbConnection, null, table.GetOrderCommandUp());
+            return table.SearchDB<TblExistingBuildForm>(dbConnection, null, table.GetOrderCommandUp());
         }
 
         public static List<TblExistingBuildForm> SearchDB(DBConnection dbConnection, string searchCondition, string orderCondition)
         {
             var table = new TblExistingBuildForm();
-            return ((BaseTables)table).SearchDB<TblExistingBuildForm>(dbConnection, searchCondition, orderCondition);
+            return table.SearchDB<TblExistingBuildForm>(dbConnection, searchCondition, orderCondition);
         }
 
         public static int Count(DBConnection dbConnection, string searchCondition)
         {
             var table = new TblExistingBuildForm();
-            return ((BaseTables)table).Count<TblExistingBuildForm>(dbConnection, searchCondition);
+            return table.Count<TblExistingBuildForm>(dbConnection, searchCondition);
         }
 
         public static bool DeleteFromDB(DBConnection dbConnection, int existingBuildFormID)
         {
             var table = new TblExistingBuildForm();
-            return ((BaseTables)table).DeleteFromDB<TblExistingBuildForm>(dbConnection, existingBuildFormID);
+            return table.DeleteFromDB<TblExistingBuildForm>(dbConnection, existingBuildFormID);
         }
 
         /// <summary>
@@ -127,13 +127,13 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static int DeleteFromDB(DBConnection dbConnection, string searchCondition)
         {
             var table = new TblExistingBuildForm();
-            return ((BaseTables)table).DeleteFromDB<TblExistingBuildForm>(dbConnection, searchCondition);
+            return table.DeleteFromDB<TblExistingBuildForm>(dbConnection, searchCondition);
         }
 
         public static List<int> GetPrimarykeyList(DBConnection dbConnection, string searchCondition, bool desc)
         {
             var table = new TblExistingBuildForm();
-            return ((BaseTables)table).GetPrimarykeyList<TblExistingBuildForm>(dbConnection, searchCondition, desc);
+            return table.GetPrimarykeyList<TblExistingBuildForm>(dbConnection, searchCondition, desc);
         }
 
         protected override void OnSetupParameters(DBConnection dbConnection, ref DbCommand sqlCommand, bool isUpdate)

@@ -110,7 +110,7 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static TblExistingComposedPnt ReadFromDB(DBConnection dbConnection, int existingComposedPntID)
         {
             var table = new TblExistingComposedPnt();
-            return ((BaseTables)table).ReadFromDB<TblExistingComposedPnt>(dbConnection, existingComposedPntID);
+            return table.ReadFromDB<TblExistingComposedPnt>(dbConnection, existingComposedPntID);
         }
 
         /// <summary>
@@ -119,25 +119,25 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static List<TblExistingComposedPnt> SearchDB(DBConnection dbConnection)
         {
             var table = new TblExistingComposedPnt();
-            return ((BaseTables)table).SearchDB<TblExistingComposedPnt>(dbConnection, null, table.GetOrderCommandUp());
+            return table.SearchDB<TblExistingComposedPnt>(dbConnection, null, table.GetOrderCommandUp());
         }
 
         public static List<TblExistingComposedPnt> SearchDB(DBConnection dbConnection, string searchCondition, string orderCondition)
         {
             var table = new TblExistingComposedPnt();
-            return ((BaseTables)table).SearchDB<TblExistingComposedPnt>(dbConnection, searchCondition, orderCondition);
+            return table.SearchDB<TblExistingComposedPnt>(dbConnection, searchCondition, orderCondition);
         }
 
         public static int Count(DBConnection dbConnection, string searchCondition)
         {
             var table = new TblExistingComposedPnt();
-            return ((BaseTables)table).Count<TblExistingComposedPnt>(dbConnection, searchCondition);
+            return table.Count<TblExistingComposedPnt>(dbConnection, searchCondition);
         }
 
         public static bool DeleteFromDB(DBConnection dbConnection, int existingComposedPntID)
         {
             var table = new TblExistingComposedPnt();
-            return ((BaseTables)table).DeleteFromDB<TblExistingComposedPnt>(dbConnection, existingComposedPntID);
+            return table.DeleteFromDB<TblExistingComposedPnt>(dbConnection, existingComposedPntID);
         }
 
         /// <summary>
@@ -146,13 +146,13 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static int DeleteFromDB(DBConnection dbConnection, string searchCondition)
         {
             var table = new TblExistingComposedPnt();
-            return ((BaseTables)table).DeleteFromDB<TblExistingComposedPnt>(dbConnection, searchCondition);
+            return table.DeleteFromDB<TblExistingComposedPnt>(dbConnection, searchCondition);
         }
 
         public static List<int> GetPrimarykeyList(DBConnection dbConnection, string searchCondition, bool desc)
         {
             var table = new TblExistingComposedPnt();
-            return ((BaseTables)table).GetPrimarykeyList<TblExistingComposedPnt>(dbConnection, searchCondition, desc);
+            return table.GetPrimarykeyList<TblExistingComposedPnt>(dbConnection, searchCondition, desc);
         }
 
         protected override void OnSetupParameters(DBConnection dbConnection, ref DbCommand sqlCommand, bool isUpdate)

@@ -129,7 +129,7 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static TblExistingMeasurePnt ReadFromDB(DBConnection dbConnection, int existingMsrPntID)
         {
             var table = new TblExistingMeasurePnt();
-            return ((BaseTables)table).ReadFromDB<TblExistingMeasurePnt>(dbConnection, existingMsrPntID);
+            return table.ReadFromDB<TblExistingMeasurePnt>(dbConnection, existingMsrPntID);
         }
 
         /// <summary>
@@ -138,25 +138,25 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static List<TblExistingMeasurePnt> SearchDB(DBConnection dbConnection)
         {
             var table = new TblExistingMeasurePnt();
-            return ((BaseTables)table).SearchDB<TblExistingMeasurePnt>(dbConnection, null, table.GetOrderCommandUp());
+            return table.SearchDB<TblExistingMeasurePnt>(dbConnection, null, table.GetOrderCommandUp());
         }
 
         public static List<TblExistingMeasurePnt> SearchDB(DBConnection dbConnection, string searchCondition, string orderCondition)
         {
             var table = new TblExistingMeasurePnt();
-            return ((BaseTables)table).SearchDB<TblExistingMeasurePnt>(dbConnection, searchCondition, orderCondition);
+            return table.SearchDB<TblExistingMeasurePnt>(dbConnection, searchCondition, orderCondition);
         }
 
         public static int Count(DBConnection dbConnection, string searchCondition)
         {
             var table = new TblExistingMeasurePnt();
-            return ((BaseTables)table).Count<TblExistingMeasurePnt>(dbConnection, searchCondition);
+            return table.Count<TblExistingMeasurePnt>(dbConnection, searchCondition);
         }
 
         public static bool DeleteFromDB(DBConnection dbConnection, int existingMsrPntID)
         {
             var table = new TblExistingMeasurePnt();
-            return ((BaseTables)table).DeleteFromDB<TblExistingMeasurePnt>(dbConnection, existingMsrPntID);
+            return table.DeleteFromDB<TblExistingMeasurePnt>(dbConnection, existingMsrPntID);
         }
 
         /// <summary>
@@ -165,13 +165,13 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static int DeleteFromDB(DBConnection dbConnection, string searchCondition)
         {
             var table = new TblExistingMeasurePnt();
-            return ((BaseTables)table).DeleteFromDB<TblExistingMeasurePnt>(dbConnection, searchCondition);
+            return table.DeleteFromDB<TblExistingMeasurePnt>(dbConnection, searchCondition);
         }
 
         public static List<int> GetPrimarykeyList(DBConnection dbConnection, string searchCondition, bool desc)
         {
             var table = new TblExistingMeasurePnt();
-            return ((BaseTables)table).GetPrimarykeyList<TblExistingMeasurePnt>(dbConnection, searchCondition, desc);
+            return table.GetPrimarykeyList<TblExistingMeasurePnt>(dbConnection, searchCondition, desc);
         }
 
         protected override void OnSetupParameters(DBConnection dbConnection, ref DbCommand sqlCommand, bool isUpdate)

@@ -91,7 +91,7 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static TblExistingMeasurePnts ReadFromDB(DBConnection dbConnection, int existingMsrPntsID)
         {
             var table = new TblExistingMeasurePnts();
-            return ((BaseTables)table).ReadFromDB<TblExistingMeasurePnts>(dbConnection, existingMsrPntsID);
+            return table.ReadFromDB<TblExistingMeasurePnts>(dbConnection, existingMsrPntsID);
         }
 
         /// <summary>
@@ -100,25 +100,25 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static List<TblExistingMeasurePnts> SearchDB(DBConnection dbConnection)
         {
             var table = new TblExistingMeasurePnts();
-            return ((BaseTables)table).SearchDB<TblExistingMeasurePnts>(dbConnection, null, table.GetOrderCommandUp());
+            return table.SearchDB<TblExistingMeasurePnts>(dbConnection, null, table.GetOrderCommandUp());
         }
 
         public static List<TblExistingMeasurePnts> SearchDB(DBConnection dbConnection, string searchCondition, string orderCondition)
         {
             var table = new TblExistingMeasurePnts();
-            return ((BaseTables)table).SearchDB<TblExistingMeasurePnts>(dbConnection, searchCondition, orderCondition);
+            return table.SearchDB<TblExistingMeasurePnts>(dbConnection, searchCondition, orderCondition);
         }
 
         public static int Count(DBConnection dbConnection, string searchCondition)
         {
             var table = new TblExistingMeasurePnts();
-            return ((BaseTables)table).Count<TblExistingMeasurePnts>(dbConnection, searchCondition);
+            return table.Count<TblExistingMeasurePnts>(dbConnection, searchCondition);
         }
 
         public static bool DeleteFromDB(DBConnection dbConnection, int existingMsrPntsID)
         {
             var table = new TblExistingMeasurePnts();
-            return ((BaseTables)table).DeleteFromDB<TblExistingMeasurePnts>(dbConnection, existingMsrPntsID);
+            return table.DeleteFromDB<TblExistingMeasurePnts>(dbConnection, existingMsrPntsID);
         }
 
         /// <summary>
@@ -127,13 +127,13 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static int DeleteFromDB(DBConnection dbConnection, string searchCondition)
         {
             var table = new TblExistingMeasurePnts();
-            return ((BaseTables)table).DeleteFromDB<TblExistingMeasurePnts>(dbConnection, searchCondition);
+            return table.DeleteFromDB<TblExistingMeasurePnts>(dbConnection, searchCondition);
         }
 
         public static List<int> GetPrimarykeyList(DBConnection dbConnection, string searchCondition, bool desc)
         {
             var table = new TblExistingMeasurePnts();
-            return ((BaseTables)table).GetPrimarykeyList<TblExistingMeasurePnts>(dbConnection, searchCondition, desc);
+            return table.GetPrimarykeyList<TblExistingMeasurePnts>(dbConnection, searchCondition, desc);
         }
 
         protected override void OnSetupParameters(DBConnection dbConnection, ref DbCommand sqlCommand, bool isUpdate)

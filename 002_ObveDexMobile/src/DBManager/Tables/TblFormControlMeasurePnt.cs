@@ -184,7 +184,7 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static TblFormControlMeasurePnt ReadFromDB(DBConnection dbConnection, int fCMsrPntID)
         {
             var table = new TblFormControlMeasurePnt();
-            return ((BaseTables)table).ReadFromDB<TblFormControlMeasurePnt>(dbConnection, fCMsrPntID);
+            return table.ReadFromDB<TblFormControlMeasurePnt>(dbConnection, fCMsrPntID);
         }
 
         /// <summary>
@@ -193,25 +193,25 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static List<TblFormControlMeasurePnt> SearchDB(DBConnection dbConnection)
         {
             var table = new TblFormControlMeasurePnt();
-            return ((BaseTables)table).SearchDB<TblFormControlMeasurePnt>(dbConnection, null, table.GetOrderCommandUp());
+            return table.SearchDB<TblFormControlMeasurePnt>(dbConnection, null, table.GetOrderCommandUp());
         }
 
         public static List<TblFormControlMeasurePnt> SearchDB(DBConnection dbConnection, string searchCondition, string orderCondition)
         {
             var table = new TblFormControlMeasurePnt();
-            return ((BaseTables)table).SearchDB<TblFormControlMeasurePnt>(dbConnection, searchCondition, orderCondition);
+            return table.SearchDB<TblFormControlMeasurePnt>(dbConnection, searchCondition, orderCondition);
         }
 
         public static int Count(DBConnection dbConnection, string searchCondition)
         {
             var table = new TblFormControlMeasurePnt();
-            return ((BaseTables)table).Count<TblFormControlMeasurePnt>(dbConnection, searchCondition);
+            return table.Count<TblFormControlMeasurePnt>(dbConnection, searchCondition);
         }
 
         public static bool DeleteFromDB(DBConnection dbConnection, int fCMsrPntID)
         {
             var table = new TblFormControlMeasurePnt();
-            return ((BaseTables)table).DeleteFromDB<TblFormControlMeasurePnt>(dbConnection, fCMsrPntID);
+            return table.DeleteFromDB<TblFormControlMeasurePnt>(dbConnection, fCMsrPntID);
         }
 
         /// <summary>
@@ -220,13 +220,13 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static int DeleteFromDB(DBConnection dbConnection, string searchCondition)
         {
             var table = new TblFormControlMeasurePnt();
-            return ((BaseTables)table).DeleteFromDB<TblFormControlMeasurePnt>(dbConnection, searchCondition);
+            return table.DeleteFromDB<TblFormControlMeasurePnt>(dbConnection, searchCondition);
         }
 
         public static List<int> GetPrimarykeyList(DBConnection dbConnection, string searchCondition, bool desc)
         {
             var table = new TblFormControlMeasurePnt();
-            return ((BaseTables)table).GetPrimarykeyList<TblFormControlMeasurePnt>(dbConnection, searchCondition, desc);
+            return table.GetPrimarykeyList<TblFormControlMeasurePnt>(dbConnection, searchCondition, desc);
         }
 
         protected override void OnSetupParameters(DBConnection dbConnection, ref DbCommand sqlCommand, bool isUpdate)

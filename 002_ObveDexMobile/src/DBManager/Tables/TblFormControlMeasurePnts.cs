@@ -128,7 +128,7 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static TblFormControlMeasurePnts ReadFromDB(DBConnection dbConnection, int fCMsrPntsID)
         {
             var table = new TblFormControlMeasurePnts();
-            return ((BaseTables)table).ReadFromDB<TblFormControlMeasurePnts>(dbConnection, fCMsrPntsID);
+            return table.ReadFromDB<TblFormControlMeasurePnts>(dbConnection, fCMsrPntsID);
         }
 
         /// <summary>
@@ -137,25 +137,25 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static List<TblFormControlMeasurePnts> SearchDB(DBConnection dbConnection)
         {
             var table = new TblFormControlMeasurePnts();
-            return ((BaseTables)table).SearchDB<TblFormControlMeasurePnts>(dbConnection, null, table.GetOrderCommandUp());
+            return table.SearchDB<TblFormControlMeasurePnts>(dbConnection, null, table.GetOrderCommandUp());
         }
 
         public static List<TblFormControlMeasurePnts> SearchDB(DBConnection dbConnection, string searchCondition, string orderCondition)
         {
             var table = new TblFormControlMeasurePnts();
-            return ((BaseTables)table).SearchDB<TblFormControlMeasurePnts>(dbConnection, searchCondition, orderCondition);
+            return table.SearchDB<TblFormControlMeasurePnts>(dbConnection, searchCondition, orderCondition);
         }
 
         public static int Count(DBConnection dbConnection, string searchCondition)
         {
             var table = new TblFormControlMeasurePnts();
-            return ((BaseTables)table).Count<TblFormControlMeasurePnts>(dbConnection, searchCondition);
+            return table.Count<TblFormControlMeasurePnts>(dbConnection, searchCondition);
         }
 
         public static bool DeleteFromDB(DBConnection dbConnection, int fCMsrPntsID)
         {
             var table = new TblFormControlMeasurePnts();
-            return ((BaseTables)table).DeleteFromDB<TblFormControlMeasurePnts>(dbConnection, fCMsrPntsID);
+            return table.DeleteFromDB<TblFormControlMeasurePnts>(dbConnection, fCMsrPntsID);
         }
 
         /// <summary>
@@ -164,13 +164,13 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static int DeleteFromDB(DBConnection dbConnection, string searchCondition)
         {
             var table = new TblFormControlMeasurePnts();
-            return ((BaseTables)table).DeleteFromDB<TblFormControlMeasurePnts>(dbConnection, searchCondition);
+            return table.DeleteFromDB<TblFormControlMeasurePnts>(dbConnection, searchCondition);
         }
 
         public static List<int> GetPrimarykeyList(DBConnection dbConnection, string searchCondition, bool desc)
         {
             var table = new TblFormControlMeasurePnts();
-            return ((BaseTables)table).GetPrimarykeyList<TblFormControlMeasurePnts>(dbConnection, searchCondition, desc);
+            return table.GetPrimarykeyList<TblFormControlMeasurePnts>(dbConnection, searchCondition, desc);
         }
 
         protected override void OnSetupParameters(DBConnection dbConnection, ref DbCommand sqlCommand, bool isUpdate)

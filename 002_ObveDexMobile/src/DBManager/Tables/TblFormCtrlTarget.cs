@@ -128,7 +128,7 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static TblFormCtrlTarget ReadFromDB(DBConnection dbConnection, int formCtrlTargetID)
         {
             var table = new TblFormCtrlTarget();
-            return ((BaseTables)table).ReadFromDB<TblFormCtrlTarget>(dbConnection, formCtrlTargetID);
+            return table.ReadFromDB<TblFormCtrlTarget>(dbConnection, formCtrlTargetID);
         }
 
         /// <summary>
@@ -137,25 +137,25 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static List<TblFormCtrlTarget> SearchDB(DBConnection dbConnection)
         {
             var table = new TblFormCtrlTarget();
-            return ((BaseTables)table).SearchDB<TblFormCtrlTarget>(dbConnection, null, table.GetOrderCommandUp());
+            return table.SearchDB<TblFormCtrlTarget>(dbConnection, null, table.GetOrderCommandUp());
         }
 
         public static List<TblFormCtrlTarget> SearchDB(DBConnection dbConnection, string searchCondition, string orderCondition)
         {
             var table = new TblFormCtrlTarget();
-            return ((BaseTables)table).SearchDB<TblFormCtrlTarget>(dbConnection, searchCondition, orderCondition);
+            return table.SearchDB<TblFormCtrlTarget>(dbConnection, searchCondition, orderCondition);
         }
 
         public static int Count(DBConnection dbConnection, string searchCondition)
         {
             var table = new TblFormCtrlTarget();
-            return ((BaseTables)table).Count<TblFormCtrlTarget>(dbConnection, searchCondition);
+            return table.Count<TblFormCtrlTarget>(dbConnection, searchCondition);
         }
 
         public static bool DeleteFromDB(DBConnection dbConnection, int formCtrlTargetID)
         {
             var table = new TblFormCtrlTarget();
-            return ((BaseTables)table).DeleteFromDB<TblFormCtrlTarget>(dbConnection, formCtrlTargetID);
+            return table.DeleteFromDB<TblFormCtrlTarget>(dbConnection, formCtrlTargetID);
         }
 
         /// <summary>
@@ -164,13 +164,13 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static int DeleteFromDB(DBConnection dbConnection, string searchCondition)
         {
             var table = new TblFormCtrlTarget();
-            return ((BaseTables)table).DeleteFromDB<TblFormCtrlTarget>(dbConnection, searchCondition);
+            return table.DeleteFromDB<TblFormCtrlTarget>(dbConnection, searchCondition);
         }
 
         public static List<int> GetPrimarykeyList(DBConnection dbConnection, string searchCondition, bool desc)
         {
             var table = new TblFormCtrlTarget();
-            return ((BaseTables)table).GetPrimarykeyList<TblFormCtrlTarget>(dbConnection, searchCondition, desc);
+            return table.GetPrimarykeyList<TblFormCtrlTarget>(dbConnection, searchCondition, desc);
         }
 
         protected override void OnSetupParameters(DBConnection dbConnection, ref DbCommand sqlCommand, bool isUpdate)

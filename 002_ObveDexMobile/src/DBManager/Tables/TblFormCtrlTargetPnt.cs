@@ -100,7 +100,7 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static TblFormCtrlTargetPnt ReadFromDB(DBConnection dbConnection, int formCtrlTargetPntID)
         {
             var table = new TblFormCtrlTargetPnt();
-            return ((BaseTables)table).ReadFromDB<TblFormCtrlTargetPnt>(dbConnection, formCtrlTargetPntID);
+            return table.ReadFromDB<TblFormCtrlTargetPnt>(dbConnection, formCtrlTargetPntID);
         }
 
         /// <summary>
@@ -109,25 +109,25 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static List<TblFormCtrlTargetPnt> SearchDB(DBConnection dbConnection)
         {
             var table = new TblFormCtrlTargetPnt();
-            return ((BaseTables)table).SearchDB<TblFormCtrlTargetPnt>(dbConnection, null, table.GetOrderCommandUp());
+            return table.SearchDB<TblFormCtrlTargetPnt>(dbConnection, null, table.GetOrderCommandUp());
         }
 
         public static List<TblFormCtrlTargetPnt> SearchDB(DBConnection dbConnection, string searchCondition, string orderCondition)
         {
             var table = new TblFormCtrlTargetPnt();
-            return ((BaseTables)table).SearchDB<TblFormCtrlTargetPnt>(dbConnection, searchCondition, orderCondition);
+            return table.SearchDB<TblFormCtrlTargetPnt>(dbConnection, searchCondition, orderCondition);
         }
 
         public static int Count(DBConnection dbConnection, string searchCondition)
         {
             var table = new TblFormCtrlTargetPnt();
-            return ((BaseTables)table).Count<TblFormCtrlTargetPnt>(dbConnection, searchCondition);
+            return table.Count<TblFormCtrlTargetPnt>(dbConnection, searchCondition);
         }
 
         public static bool DeleteFromDB(DBConnection dbConnection, int formCtrlTargetPntID)
         {
             var table = new TblFormCtrlTargetPnt();
-            return ((BaseTables)table).DeleteFromDB<TblFormCtrlTargetPnt>(dbConnection, formCtrlTargetPntID);
+            return table.DeleteFromDB<TblFormCtrlTargetPnt>(dbConnection, formCtrlTargetPntID);
         }
 
         /// <summary>
@@ -136,13 +136,13 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static int DeleteFromDB(DBConnection dbConnection, string searchCondition)
         {
             var table = new TblFormCtrlTargetPnt();
-            return ((BaseTables)table).DeleteFromDB<TblFormCtrlTargetPnt>(dbConnection, searchCondition);
+            return table.DeleteFromDB<TblFormCtrlTargetPnt>(dbConnection, searchCondition);
         }
 
         public static List<int> GetPrimarykeyList(DBConnection dbConnection, string searchCondition, bool desc)
         {
             var table = new TblFormCtrlTargetPnt();
-            return ((BaseTables)table).GetPrimarykeyList<TblFormCtrlTargetPnt>(dbConnection, searchCondition, desc);
+            return table.GetPrimarykeyList<TblFormCtrlTargetPnt>(dbConnection, searchCondition, desc);
         }
 
         protected override void OnSetupParameters(DBConnection dbConnection, ref DbCommand sqlCommand, bool isUpdate)

@@ -834,7 +834,7 @@ namespace ObveDex.Mobile.DBManager.Tables
 		{
 			TblGPSRawData dummy = new TblGPSRawData();
 
-			return ((BaseTables)dummy).ReadFromDB<TblGPSRawData>(dbConnection, gPSRawID);
+			return dummy.ReadFromDB<TblGPSRawData>(dbConnection, gPSRawID);
 		}
 
 		/// <summary>
@@ -845,7 +845,7 @@ namespace ObveDex.Mobile.DBManager.Tables
 		{
 			TblGPSRawData dummy = new TblGPSRawData();
 
-			return ((BaseTables)dummy).SearchDB<TblGPSRawData>(dbConnection, searchCondition, orderCondition);
+			return dummy.SearchDB<TblGPSRawData>(dbConnection, searchCondition, orderCondition);
 		}
 
     /// <summary>
@@ -855,7 +855,7 @@ namespace ObveDex.Mobile.DBManager.Tables
     {
       TblGPSRawData dummy = new TblGPSRawData();
 
-      return ((BaseTables)dummy).Count<TblGPSRawData>(dbConnection, searchCondition);
+      return dummy.Count<TblGPSRawData>(dbConnection, searchCondition);
     }
 
     /// <summary>
@@ -866,7 +866,7 @@ namespace ObveDex.Mobile.DBManager.Tables
 		{
 			TblGPSRawData dummy = new TblGPSRawData();
 
-			return ((BaseTables)dummy).DeleteFromDB<TblGPSRawData>(dbConnection, gPSRawID);
+			return dummy.DeleteFromDB<TblGPSRawData>(dbConnection, gPSRawID);
 		}
 
     /// <summary>
@@ -877,7 +877,7 @@ namespace ObveDex.Mobile.DBManager.Tables
     {
       TblGPSRawData dummy = new TblGPSRawData();
 
-      return ((BaseTables)dummy).DeleteFromDB<TblGPSRawData>(dbConnection, searchCondition);
+      return dummy.DeleteFromDB<TblGPSRawData>(dbConnection, searchCondition);
     }
 
     /// <summary>
@@ -887,7 +887,7 @@ namespace ObveDex.Mobile.DBManager.Tables
     {
       TblGPSRawData dummy = new TblGPSRawData();
 
-      return ((BaseTables)dummy).GetPrimarykeyList<TblGPSRawData>(dbConnection, searchCondition, desc);
+      return dummy.GetPrimarykeyList<TblGPSRawData>(dbConnection, searchCondition, desc);
     }
     
 

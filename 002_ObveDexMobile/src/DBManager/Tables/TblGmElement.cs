@@ -211,7 +211,7 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static TblGmElement ReadFromDB(DBConnection dbConnection, int gmElementID)
         {
             var table = new TblGmElement();
-            return ((BaseTables)table).ReadFromDB<TblGmElement>(dbConnection, gmElementID);
+            return table.ReadFromDB<TblGmElement>(dbConnection, gmElementID);
         }
 
         /// <summary>
@@ -220,25 +220,25 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static List<TblGmElement> SearchDB(DBConnection dbConnection)
         {
             var table = new TblGmElement();
-            return ((BaseTables)table).SearchDB<TblGmElement>(dbConnection, null, table.GetOrderCommandUp());
+            return table.SearchDB<TblGmElement>(dbConnection, null, table.GetOrderCommandUp());
         }
 
         public static List<TblGmElement> SearchDB(DBConnection dbConnection, string searchCondition, string orderCondition)
         {
             var table = new TblGmElement();
-            return ((BaseTables)table).SearchDB<TblGmElement>(dbConnection, searchCondition, orderCondition);
+            return table.SearchDB<TblGmElement>(dbConnection, searchCondition, orderCondition);
         }
 
         public static int Count(DBConnection dbConnection, string searchCondition)
         {
             var table = new TblGmElement();
-            return ((BaseTables)table).Count<TblGmElement>(dbConnection, searchCondition);
+            return table.Count<TblGmElement>(dbConnection, searchCondition);
         }
 
         public static bool DeleteFromDB(DBConnection dbConnection, int gmElementID)
         {
             var table = new TblGmElement();
-            return ((BaseTables)table).DeleteFromDB<TblGmElement>(dbConnection, gmElementID);
+            return table.DeleteFromDB<TblGmElement>(dbConnection, gmElementID);
         }
 
         /// <summary>
@@ -247,13 +247,13 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static int DeleteFromDB(DBConnection dbConnection, string searchCondition)
         {
             var table = new TblGmElement();
-            return ((BaseTables)table).DeleteFromDB<TblGmElement>(dbConnection, searchCondition);
+            return table.DeleteFromDB<TblGmElement>(dbConnection, searchCondition);
         }
 
         public static List<int> GetPrimarykeyList(DBConnection dbConnection, string searchCondition, bool desc)
         {
             var table = new TblGmElement();
-            return ((BaseTables)table).GetPrimarykeyList<TblGmElement>(dbConnection, searchCondition, desc);
+            return table.GetPrimarykeyList<TblGmElement>(dbConnection, searchCondition, desc);
         }
 
         protected override void OnSetupParameters(DBConnection dbConnection, ref DbCommand sqlCommand, bool isUpdate)

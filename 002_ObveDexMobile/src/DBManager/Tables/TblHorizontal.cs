@@ -202,7 +202,7 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static TblHorizontal ReadFromDB(DBConnection dbConnection, int horizontalID)
         {
             var table = new TblHorizontal();
-            return ((BaseTables)table).ReadFromDB<TblHorizontal>(dbConnection, horizontalID);
+            return table.ReadFromDB<TblHorizontal>(dbConnection, horizontalID);
         }
 
         /// <summary>
@@ -211,25 +211,25 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static List<TblHorizontal> SearchDB(DBConnection dbConnection)
         {
             var table = new TblHorizontal();
-            return ((BaseTables)table).SearchDB<TblHorizontal>(dbConnection, null, table.GetOrderCommandUp());
+            return table.SearchDB<TblHorizontal>(dbConnection, null, table.GetOrderCommandUp());
         }
 
         public static List<TblHorizontal> SearchDB(DBConnection dbConnection, string searchCondition, string orderCondition)
         {
             var table = new TblHorizontal();
-            return ((BaseTables)table).SearchDB<TblHorizontal>(dbConnection, searchCondition, orderCondition);
+            return table.SearchDB<TblHorizontal>(dbConnection, searchCondition, orderCondition);
         }
 
         public static int Count(DBConnection dbConnection, string searchCondition)
         {
             var table = new TblHorizontal();
-            return ((BaseTables)table).Count<TblHorizontal>(dbConnection, searchCondition);
+            return table.Count<TblHorizontal>(dbConnection, searchCondition);
         }
 
         public static bool DeleteFromDB(DBConnection dbConnection, int horizontalID)
         {
             var table = new TblHorizontal();
-            return ((BaseTables)table).DeleteFromDB<TblHorizontal>(dbConnection, horizontalID);
+            return table.DeleteFromDB<TblHorizontal>(dbConnection, horizontalID);
         }
 
         /// <summary>
@@ -238,13 +238,13 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static int DeleteFromDB(DBConnection dbConnection, string searchCondition)
         {
             var table = new TblHorizontal();
-            return ((BaseTables)table).DeleteFromDB<TblHorizontal>(dbConnection, searchCondition);
+            return table.DeleteFromDB<TblHorizontal>(dbConnection, searchCondition);
         }
 
         public static List<int> GetPrimarykeyList(DBConnection dbConnection, string searchCondition, bool desc)
         {
             var table = new TblHorizontal();
-            return ((BaseTables)table).GetPrimarykeyList<TblHorizontal>(dbConnection, searchCondition, desc);
+            return table.GetPrimarykeyList<TblHorizontal>(dbConnection, searchCondition, desc);
         }
 
         protected override void OnSetupParameters(DBConnection dbConnection, ref DbCommand sqlCommand, bool isUpdate)

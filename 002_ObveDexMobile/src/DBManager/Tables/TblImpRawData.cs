@@ -121,7 +121,7 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static TblImpRawData ReadFromDB(DBConnection dbConnection, int impRawID)
         {
             var table = new TblImpRawData();
-            return ((BaseTables)table).ReadFromDB<TblImpRawData>(dbConnection, impRawID);
+            return table.ReadFromDB<TblImpRawData>(dbConnection, impRawID);
         }
 
         /// <summary>
@@ -130,25 +130,25 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static List<TblImpRawData> SearchDB(DBConnection dbConnection)
         {
             var table = new TblImpRawData();
-            return ((BaseTables)table).SearchDB<TblImpRawData>(dbConnection, null, table.GetOrderCommandUp());
+            return table.SearchDB<TblImpRawData>(dbConnection, null, table.GetOrderCommandUp());
         }
 
         public static List<TblImpRawData> SearchDB(DBConnection dbConnection, string searchCondition, string orderCondition)
         {
             var table = new TblImpRawData();
-            return ((BaseTables)table).SearchDB<TblImpRawData>(dbConnection, searchCondition, orderCondition);
+            return table.SearchDB<TblImpRawData>(dbConnection, searchCondition, orderCondition);
         }
 
         public static int Count(DBConnection dbConnection, string searchCondition)
         {
             var table = new TblImpRawData();
-            return ((BaseTables)table).Count<TblImpRawData>(dbConnection, searchCondition);
+            return table.Count<TblImpRawData>(dbConnection, searchCondition);
         }
 
         public static bool DeleteFromDB(DBConnection dbConnection, int impRawID)
         {
             var table = new TblImpRawData();
-            return ((BaseTables)table).DeleteFromDB<TblImpRawData>(dbConnection, impRawID);
+            return table.DeleteFromDB<TblImpRawData>(dbConnection, impRawID);
         }
 
         /// <summary>
@@ -157,7 +157,7 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static int DeleteFromDB(DBConnection dbConnection, string searchCondition)
         {
             var table = new TblImpRawData();
-            return ((BaseTables)table).DeleteFromDB<TblImpRawData>(dbConnection, searchCondition);
+            return table.DeleteFromDB<TblImpRawData>(dbConnection, searchCondition);
         }
 
         public bool AddToDB(DBConnection dbConnection)

@@ -111,7 +111,7 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static TblIntermediatePnt ReadFromDB(DBConnection dbConnection, int intermediatePntID)
         {
             var table = new TblIntermediatePnt();
-            return ((BaseTables)table).ReadFromDB<TblIntermediatePnt>(dbConnection, intermediatePntID);
+            return table.ReadFromDB<TblIntermediatePnt>(dbConnection, intermediatePntID);
         }
 
         /// <summary>
@@ -120,25 +120,25 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static List<TblIntermediatePnt> SearchDB(DBConnection dbConnection)
         {
             var table = new TblIntermediatePnt();
-            return ((BaseTables)table).SearchDB<TblIntermediatePnt>(dbConnection, null, table.GetOrderCommandUp());
+            return table.SearchDB<TblIntermediatePnt>(dbConnection, null, table.GetOrderCommandUp());
         }
 
         public static List<TblIntermediatePnt> SearchDB(DBConnection dbConnection, string searchCondition, string orderCondition)
         {
             var table = new TblIntermediatePnt();
-            return ((BaseTables)table).SearchDB<TblIntermediatePnt>(dbConnection, searchCondition, orderCondition);
+            return table.SearchDB<TblIntermediatePnt>(dbConnection, searchCondition, orderCondition);
         }
 
         public static int Count(DBConnection dbConnection, string searchCondition)
         {
             var table = new TblIntermediatePnt();
-            return ((BaseTables)table).Count<TblIntermediatePnt>(dbConnection, searchCondition);
+            return table.Count<TblIntermediatePnt>(dbConnection, searchCondition);
         }
 
         public static bool DeleteFromDB(DBConnection dbConnection, int intermediatePntID)
         {
             var table = new TblIntermediatePnt();
-            return ((BaseTables)table).DeleteFromDB<TblIntermediatePnt>(dbConnection, intermediatePntID);
+            return table.DeleteFromDB<TblIntermediatePnt>(dbConnection, intermediatePntID);
         }
 
         /// <summary>
@@ -147,13 +147,13 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static int DeleteFromDB(DBConnection dbConnection, string searchCondition)
         {
             var table = new TblIntermediatePnt();
-            return ((BaseTables)table).DeleteFromDB<TblIntermediatePnt>(dbConnection, searchCondition);
+            return table.DeleteFromDB<TblIntermediatePnt>(dbConnection, searchCondition);
         }
 
         public static List<int> GetPrimarykeyList(DBConnection dbConnection, string searchCondition, bool desc)
         {
             var table = new TblIntermediatePnt();
-            return ((BaseTables)table).GetPrimarykeyList<TblIntermediatePnt>(dbConnection, searchCondition, desc);
+            return table.GetPrimarykeyList<TblIntermediatePnt>(dbConnection, searchCondition, desc);
         }
 
         protected override void OnSetupParameters(DBConnection dbConnection, ref DbCommand sqlCommand, bool isUpdate)

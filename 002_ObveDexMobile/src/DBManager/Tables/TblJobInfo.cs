@@ -106,7 +106,7 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static TblJobInfo SearchDB(DBConnection dbConnection, string term)
         {
             var table = new TblJobInfo();
-            List<TblJobInfo> list = ((BaseTables)table).SearchDB<TblJobInfo>(dbConnection, null, table.GetOrderCommandUp());
+            List<TblJobInfo> list = table.SearchDB<TblJobInfo>(dbConnection, null, table.GetOrderCommandUp());
             return (list != null) ? list.Find(delegate (TblJobInfo input) { return input.Term == term; }) : null;
         }
 

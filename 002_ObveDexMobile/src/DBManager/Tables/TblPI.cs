@@ -83,7 +83,7 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static TblPI ReadFromDB(DBConnection dbConnection, int pI_ID)
         {
             var table = new TblPI();
-            return ((BaseTables)table).ReadFromDB<TblPI>(dbConnection, pI_ID);
+            return table.ReadFromDB<TblPI>(dbConnection, pI_ID);
         }
 
         /// <summary>
@@ -92,25 +92,25 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static List<TblPI> SearchDB(DBConnection dbConnection)
         {
             var table = new TblPI();
-            return ((BaseTables)table).SearchDB<TblPI>(dbConnection, null, table.GetOrderCommandUp());
+            return table.SearchDB<TblPI>(dbConnection, null, table.GetOrderCommandUp());
         }
 
         public static List<TblPI> SearchDB(DBConnection dbConnection, string searchCondition, string orderCondition)
         {
             var table = new TblPI();
-            return ((BaseTables)table).SearchDB<TblPI>(dbConnection, searchCondition, orderCondition);
+            return table.SearchDB<TblPI>(dbConnection, searchCondition, orderCondition);
         }
 
         public static int Count(DBConnection dbConnection, string searchCondition)
         {
             var table = new TblPI();
-            return ((BaseTables)table).Count<TblPI>(dbConnection, searchCondition);
+            return table.Count<TblPI>(dbConnection, searchCondition);
         }
 
         public static bool DeleteFromDB(DBConnection dbConnection, int pI_ID)
         {
             var table = new TblPI();
-            return ((BaseTables)table).DeleteFromDB<TblPI>(dbConnection, pI_ID);
+            return table.DeleteFromDB<TblPI>(dbConnection, pI_ID);
         }
 
         /// <summary>
@@ -119,13 +119,13 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static int DeleteFromDB(DBConnection dbConnection, string searchCondition)
         {
             var table = new TblPI();
-            return ((BaseTables)table).DeleteFromDB<TblPI>(dbConnection, searchCondition);
+            return table.DeleteFromDB<TblPI>(dbConnection, searchCondition);
         }
 
         public static List<int> GetPrimarykeyList(DBConnection dbConnection, string searchCondition, bool desc)
         {
             var table = new TblPI();
-            return ((BaseTables)table).GetPrimarykeyList<TblPI>(dbConnection, searchCondition, desc);
+            return table.GetPrimarykeyList<TblPI>(dbConnection, searchCondition, desc);
         }
 
         protected override void OnSetupParameters(DBConnection dbConnection, ref DbCommand sqlCommand, bool isUpdate)

@@ -138,7 +138,7 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static TblPVIPnt ReadFromDB(DBConnection dbConnection, int pVIPntID)
         {
             var table = new TblPVIPnt();
-            return ((BaseTables)table).ReadFromDB<TblPVIPnt>(dbConnection, pVIPntID);
+            return table.ReadFromDB<TblPVIPnt>(dbConnection, pVIPntID);
         }
 
         /// <summary>
@@ -147,25 +147,25 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static List<TblPVIPnt> SearchDB(DBConnection dbConnection)
         {
             var table = new TblPVIPnt();
-            return ((BaseTables)table).SearchDB<TblPVIPnt>(dbConnection, null, table.GetOrderCommandUp());
+            return table.SearchDB<TblPVIPnt>(dbConnection, null, table.GetOrderCommandUp());
         }
 
         public static List<TblPVIPnt> SearchDB(DBConnection dbConnection, string searchCondition, string orderCondition)
         {
             var table = new TblPVIPnt();
-            return ((BaseTables)table).SearchDB<TblPVIPnt>(dbConnection, searchCondition, orderCondition);
+            return table.SearchDB<TblPVIPnt>(dbConnection, searchCondition, orderCondition);
         }
 
         public static int Count(DBConnection dbConnection, string searchCondition)
         {
             var table = new TblPVIPnt();
-            return ((BaseTables)table).Count<TblPVIPnt>(dbConnection, searchCondition);
+            return table.Count<TblPVIPnt>(dbConnection, searchCondition);
         }
 
         public static bool DeleteFromDB(DBConnection dbConnection, int pVIPntID)
         {
             var table = new TblPVIPnt();
-            return ((BaseTables)table).DeleteFromDB<TblPVIPnt>(dbConnection, pVIPntID);
+            return table.DeleteFromDB<TblPVIPnt>(dbConnection, pVIPntID);
         }
 
         /// <summary>
@@ -174,13 +174,13 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static int DeleteFromDB(DBConnection dbConnection, string searchCondition)
         {
             var table = new TblPVIPnt();
-            return ((BaseTables)table).DeleteFromDB<TblPVIPnt>(dbConnection, searchCondition);
+            return table.DeleteFromDB<TblPVIPnt>(dbConnection, searchCondition);
         }
 
         public static List<int> GetPrimarykeyList(DBConnection dbConnection, string searchCondition, bool desc)
         {
             var table = new TblPVIPnt();
-            return ((BaseTables)table).GetPrimarykeyList<TblPVIPnt>(dbConnection, searchCondition, desc);
+            return table.GetPrimarykeyList<TblPVIPnt>(dbConnection, searchCondition, desc);
         }
 
         protected override void OnSetupParameters(DBConnection dbConnection, ref DbCommand sqlCommand, bool isUpdate)

@@ -64,7 +64,7 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static TblPointNameControl ReadFromDB(DBConnection dbConnection, int pointID)
         {
             var table = new TblPointNameControl();
-            return ((BaseTables)table).ReadFromDB<TblPointNameControl>(dbConnection, pointID);
+            return table.ReadFromDB<TblPointNameControl>(dbConnection, pointID);
         }
 
         /// <summary>
@@ -73,25 +73,25 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static List<TblPointNameControl> SearchDB(DBConnection dbConnection)
         {
             var table = new TblPointNameControl();
-            return ((BaseTables)table).SearchDB<TblPointNameControl>(dbConnection, null, table.GetOrderCommandUp());
+            return table.SearchDB<TblPointNameControl>(dbConnection, null, table.GetOrderCommandUp());
         }
 
         public static List<TblPointNameControl> SearchDB(DBConnection dbConnection, string searchCondition, string orderCondition)
         {
             var table = new TblPointNameControl();
-            return ((BaseTables)table).SearchDB<TblPointNameControl>(dbConnection, searchCondition, orderCondition);
+            return table.SearchDB<TblPointNameControl>(dbConnection, searchCondition, orderCondition);
         }
 
         public static int Count(DBConnection dbConnection, string searchCondition)
         {
             var table = new TblPointNameControl();
-            return ((BaseTables)table).Count<TblPointNameControl>(dbConnection, searchCondition);
+            return table.Count<TblPointNameControl>(dbConnection, searchCondition);
         }
 
         public static bool DeleteFromDB(DBConnection dbConnection, int pointID)
         {
             var table = new TblPointNameControl();
-            return ((BaseTables)table).DeleteFromDB<TblPointNameControl>(dbConnection, pointID);
+            return table.DeleteFromDB<TblPointNameControl>(dbConnection, pointID);
         }
 
         /// <summary>
@@ -100,7 +100,7 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static int DeleteFromDB(DBConnection dbConnection, string searchCondition)
         {
             var table = new TblPointNameControl();
-            return ((BaseTables)table).DeleteFromDB<TblPointNameControl>(dbConnection, searchCondition);
+            return table.DeleteFromDB<TblPointNameControl>(dbConnection, searchCondition);
         }
 
         public bool AddToDB(DBConnection dbConnection)

@@ -240,7 +240,7 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static TblRTKBaseData ReadFromDB(DBConnection dbConnection, int rTKBaseID)
         {
             var table = new TblRTKBaseData();
-            return ((BaseTables)table).ReadFromDB<TblRTKBaseData>(dbConnection, rTKBaseID);
+            return table.ReadFromDB<TblRTKBaseData>(dbConnection, rTKBaseID);
         }
 
         /// <summary>
@@ -249,25 +249,25 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static List<TblRTKBaseData> SearchDB(DBConnection dbConnection)
         {
             var table = new TblRTKBaseData();
-            return ((BaseTables)table).SearchDB<TblRTKBaseData>(dbConnection, null, table.GetOrderCommandUp());
+            return table.SearchDB<TblRTKBaseData>(dbConnection, null, table.GetOrderCommandUp());
         }
 
         public static List<TblRTKBaseData> SearchDB(DBConnection dbConnection, string searchCondition, string orderCondition)
         {
             var table = new TblRTKBaseData();
-            return ((BaseTables)table).SearchDB<TblRTKBaseData>(dbConnection, searchCondition, orderCondition);
+            return table.SearchDB<TblRTKBaseData>(dbConnection, searchCondition, orderCondition);
         }
 
         public static int Count(DBConnection dbConnection, string searchCondition)
         {
             var table = new TblRTKBaseData();
-            return ((BaseTables)table).Count<TblRTKBaseData>(dbConnection, searchCondition);
+            return table.Count<TblRTKBaseData>(dbConnection, searchCondition);
         }
 
         public static bool DeleteFromDB(DBConnection dbConnection, int rTKBaseID)
         {
             var table = new TblRTKBaseData();
-            return ((BaseTables)table).DeleteFromDB<TblRTKBaseData>(dbConnection, rTKBaseID);
+            return table.DeleteFromDB<TblRTKBaseData>(dbConnection, rTKBaseID);
         }
 
         /// <summary>
@@ -276,7 +276,7 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static int DeleteFromDB(DBConnection dbConnection, string searchCondition)
         {
             var table = new TblRTKBaseData();
-            return ((BaseTables)table).DeleteFromDB<TblRTKBaseData>(dbConnection, searchCondition);
+            return table.DeleteFromDB<TblRTKBaseData>(dbConnection, searchCondition);
         }
 
         public bool AddToDB(DBConnection dbConnection)

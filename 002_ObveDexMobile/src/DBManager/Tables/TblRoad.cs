@@ -119,7 +119,7 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static TblRoad ReadFromDB(DBConnection dbConnection, int roadID)
         {
             var table = new TblRoad();
-            return ((BaseTables)table).ReadFromDB<TblRoad>(dbConnection, roadID);
+            return table.ReadFromDB<TblRoad>(dbConnection, roadID);
         }
 
         /// <summary>
@@ -128,25 +128,25 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static List<TblRoad> SearchDB(DBConnection dbConnection)
         {
             var table = new TblRoad();
-            return ((BaseTables)table).SearchDB<TblRoad>(dbConnection, null, table.GetOrderCommandUp());
+            return table.SearchDB<TblRoad>(dbConnection, null, table.GetOrderCommandUp());
         }
 
         public static List<TblRoad> SearchDB(DBConnection dbConnection, string searchCondition, string orderCondition)
         {
             var table = new TblRoad();
-            return ((BaseTables)table).SearchDB<TblRoad>(dbConnection, searchCondition, orderCondition);
+            return table.SearchDB<TblRoad>(dbConnection, searchCondition, orderCondition);
         }
 
         public static int Count(DBConnection dbConnection, string searchCondition)
         {
             var table = new TblRoad();
-            return ((BaseTables)table).Count<TblRoad>(dbConnection, searchCondition);
+            return table.Count<TblRoad>(dbConnection, searchCondition);
         }
 
         public static bool DeleteFromDB(DBConnection dbConnection, int roadID)
         {
             var table = new TblRoad();
-            return ((BaseTables)table).DeleteFromDB<TblRoad>(dbConnection, roadID);
+            return table.DeleteFromDB<TblRoad>(dbConnection, roadID);
         }
 
         /// <summary>
@@ -155,13 +155,13 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static int DeleteFromDB(DBConnection dbConnection, string searchCondition)
         {
             var table = new TblRoad();
-            return ((BaseTables)table).DeleteFromDB<TblRoad>(dbConnection, searchCondition);
+            return table.DeleteFromDB<TblRoad>(dbConnection, searchCondition);
         }
 
         public static List<int> GetPrimarykeyList(DBConnection dbConnection, string searchCondition, bool desc)
         {
             var table = new TblRoad();
-            return ((BaseTables)table).GetPrimarykeyList<TblRoad>(dbConnection, searchCondition, desc);
+            return table.GetPrimarykeyList<TblRoad>(dbConnection, searchCondition, desc);
         }
 
         protected override void OnSetupParameters(DBConnection dbConnection, ref DbCommand sqlCommand, bool isUpdate)

@@ -85,7 +85,7 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static TblSoCoordItemInfo ReadFromDB(DBConnection dbConnection, int coordID)
         {
             var table = new TblSoCoordItemInfo();
-            return ((BaseTables)table).ReadFromDB<TblSoCoordItemInfo>(dbConnection, coordID);
+            return table.ReadFromDB<TblSoCoordItemInfo>(dbConnection, coordID);
         }
 
         /// <summary>
@@ -94,25 +94,25 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static List<TblSoCoordItemInfo> SearchDB(DBConnection dbConnection)
         {
             var table = new TblSoCoordItemInfo();
-            return ((BaseTables)table).SearchDB<TblSoCoordItemInfo>(dbConnection, null, table.GetOrderCommandUp());
+            return table.SearchDB<TblSoCoordItemInfo>(dbConnection, null, table.GetOrderCommandUp());
         }
 
         public static List<TblSoCoordItemInfo> SearchDB(DBConnection dbConnection, string searchCondition, string orderCondition)
         {
             var table = new TblSoCoordItemInfo();
-            return ((BaseTables)table).SearchDB<TblSoCoordItemInfo>(dbConnection, searchCondition, orderCondition);
+            return table.SearchDB<TblSoCoordItemInfo>(dbConnection, searchCondition, orderCondition);
         }
 
         public static int Count(DBConnection dbConnection, string searchCondition)
         {
             var table = new TblSoCoordItemInfo();
-            return ((BaseTables)table).Count<TblSoCoordItemInfo>(dbConnection, searchCondition);
+            return table.Count<TblSoCoordItemInfo>(dbConnection, searchCondition);
         }
 
         public static bool DeleteFromDB(DBConnection dbConnection, int coordID)
         {
             var table = new TblSoCoordItemInfo();
-            return ((BaseTables)table).DeleteFromDB<TblSoCoordItemInfo>(dbConnection, coordID);
+            return table.DeleteFromDB<TblSoCoordItemInfo>(dbConnection, coordID);
         }
 
         /// <summary>
@@ -121,7 +121,7 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static int DeleteFromDB(DBConnection dbConnection, string searchCondition)
         {
             var table = new TblSoCoordItemInfo();
-            return ((BaseTables)table).DeleteFromDB<TblSoCoordItemInfo>(dbConnection, searchCondition);
+            return table.DeleteFromDB<TblSoCoordItemInfo>(dbConnection, searchCondition);
         }
 
         public bool AddToDB(DBConnection dbConnection)

@@ -93,7 +93,7 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static TblSoItemInfo ReadFromDB(DBConnection dbConnection, int soItemID)
         {
             var table = new TblSoItemInfo();
-            return ((BaseTables)table).ReadFromDB<TblSoItemInfo>(dbConnection, soItemID);
+            return table.ReadFromDB<TblSoItemInfo>(dbConnection, soItemID);
         }
 
         /// <summary>
@@ -102,25 +102,25 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static List<TblSoItemInfo> SearchDB(DBConnection dbConnection)
         {
             var table = new TblSoItemInfo();
-            return ((BaseTables)table).SearchDB<TblSoItemInfo>(dbConnection, null, table.GetOrderCommandUp());
+            return table.SearchDB<TblSoItemInfo>(dbConnection, null, table.GetOrderCommandUp());
         }
 
         public static List<TblSoItemInfo> SearchDB(DBConnection dbConnection, string searchCondition, string orderCondition)
         {
             var table = new TblSoItemInfo();
-            return ((BaseTables)table).SearchDB<TblSoItemInfo>(dbConnection, searchCondition, orderCondition);
+            return table.SearchDB<TblSoItemInfo>(dbConnection, searchCondition, orderCondition);
         }
 
         public static int Count(DBConnection dbConnection, string searchCondition)
         {
             var table = new TblSoItemInfo();
-            return ((BaseTables)table).Count<TblSoItemInfo>(dbConnection, searchCondition);
+            return table.Count<TblSoItemInfo>(dbConnection, searchCondition);
         }
 
         public static bool DeleteFromDB(DBConnection dbConnection, int soItemID)
         {
             var table = new TblSoItemInfo();
-            return ((BaseTables)table).DeleteFromDB<TblSoItemInfo>(dbConnection, soItemID);
+            return table.DeleteFromDB<TblSoItemInfo>(dbConnection, soItemID);
         }
 
         /// <summary>
@@ -129,7 +129,7 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static int DeleteFromDB(DBConnection dbConnection, string searchCondition)
         {
             var table = new TblSoItemInfo();
-            return ((BaseTables)table).DeleteFromDB<TblSoItemInfo>(dbConnection, searchCondition);
+            return table.DeleteFromDB<TblSoItemInfo>(dbConnection, searchCondition);
         }
 
         public bool AddToDB(DBConnection dbConnection)

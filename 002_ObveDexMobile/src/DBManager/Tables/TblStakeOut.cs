@@ -73,7 +73,7 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static TblStakeOut ReadFromDB(DBConnection dbConnection, int stakeOutID)
         {
             var table = new TblStakeOut();
-            return ((BaseTables)table).ReadFromDB<TblStakeOut>(dbConnection, stakeOutID);
+            return table.ReadFromDB<TblStakeOut>(dbConnection, stakeOutID);
         }
 
         /// <summary>
@@ -82,25 +82,25 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static List<TblStakeOut> SearchDB(DBConnection dbConnection)
         {
             var table = new TblStakeOut();
-            return ((BaseTables)table).SearchDB<TblStakeOut>(dbConnection, null, table.GetOrderCommandUp());
+            return table.SearchDB<TblStakeOut>(dbConnection, null, table.GetOrderCommandUp());
         }
 
         public static List<TblStakeOut> SearchDB(DBConnection dbConnection, string searchCondition, string orderCondition)
         {
             var table = new TblStakeOut();
-            return ((BaseTables)table).SearchDB<TblStakeOut>(dbConnection, searchCondition, orderCondition);
+            return table.SearchDB<TblStakeOut>(dbConnection, searchCondition, orderCondition);
         }
 
         public static int Count(DBConnection dbConnection, string searchCondition)
         {
             var table = new TblStakeOut();
-            return ((BaseTables)table).Count<TblStakeOut>(dbConnection, searchCondition);
+            return table.Count<TblStakeOut>(dbConnection, searchCondition);
         }
 
         public static bool DeleteFromDB(DBConnection dbConnection, int stakeOutID)
         {
             var table = new TblStakeOut();
-            return ((BaseTables)table).DeleteFromDB<TblStakeOut>(dbConnection, stakeOutID);
+            return table.DeleteFromDB<TblStakeOut>(dbConnection, stakeOutID);
         }
 
         /// <summary>
@@ -109,7 +109,7 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static int DeleteFromDB(DBConnection dbConnection, string searchCondition)
         {
             var table = new TblStakeOut();
-            return ((BaseTables)table).DeleteFromDB<TblStakeOut>(dbConnection, searchCondition);
+            return table.DeleteFromDB<TblStakeOut>(dbConnection, searchCondition);
         }
 
         public bool AddToDB(DBConnection dbConnection)

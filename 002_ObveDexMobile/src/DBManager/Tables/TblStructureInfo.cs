@@ -109,7 +109,7 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static TblStructureInfo ReadFromDB(DBConnection dbConnection, int structureInfoID)
         {
             var table = new TblStructureInfo();
-            return ((BaseTables)table).ReadFromDB<TblStructureInfo>(dbConnection, structureInfoID);
+            return table.ReadFromDB<TblStructureInfo>(dbConnection, structureInfoID);
         }
 
         /// <summary>
@@ -118,25 +118,25 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static List<TblStructureInfo> SearchDB(DBConnection dbConnection)
         {
             var table = new TblStructureInfo();
-            return ((BaseTables)table).SearchDB<TblStructureInfo>(dbConnection, null, table.GetOrderCommandUp());
+            return table.SearchDB<TblStructureInfo>(dbConnection, null, table.GetOrderCommandUp());
         }
 
         public static List<TblStructureInfo> SearchDB(DBConnection dbConnection, string searchCondition, string orderCondition)
         {
             var table = new TblStructureInfo();
-            return ((BaseTables)table).SearchDB<TblStructureInfo>(dbConnection, searchCondition, orderCondition);
+            return table.SearchDB<TblStructureInfo>(dbConnection, searchCondition, orderCondition);
         }
 
         public static int Count(DBConnection dbConnection, string searchCondition)
         {
             var table = new TblStructureInfo();
-            return ((BaseTables)table).Count<TblStructureInfo>(dbConnection, searchCondition);
+            return table.Count<TblStructureInfo>(dbConnection, searchCondition);
         }
 
         public static bool DeleteFromDB(DBConnection dbConnection, int structureInfoID)
         {
             var table = new TblStructureInfo();
-            return ((BaseTables)table).DeleteFromDB<TblStructureInfo>(dbConnection, structureInfoID);
+            return table.DeleteFromDB<TblStructureInfo>(dbConnection, structureInfoID);
         }
 
         /// <summary>
@@ -145,13 +145,13 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static int DeleteFromDB(DBConnection dbConnection, string searchCondition)
         {
             var table = new TblStructureInfo();
-            return ((BaseTables)table).DeleteFromDB<TblStructureInfo>(dbConnection, searchCondition);
+            return table.DeleteFromDB<TblStructureInfo>(dbConnection, searchCondition);
         }
 
         public static List<int> GetPrimarykeyList(DBConnection dbConnection, string searchCondition, bool desc)
         {
             var table = new TblStructureInfo();
-            return ((BaseTables)table).GetPrimarykeyList<TblStructureInfo>(dbConnection, searchCondition, desc);
+            return table.GetPrimarykeyList<TblStructureInfo>(dbConnection, searchCondition, desc);
         }
 
         protected override void OnSetupParameters(DBConnection dbConnection, ref DbCommand sqlCommand, bool isUpdate)

@@ -111,7 +111,7 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static TblSubPitch ReadFromDB(DBConnection dbConnection, int subPitchID)
         {
             var table = new TblSubPitch();
-            return ((BaseTables)table).ReadFromDB<TblSubPitch>(dbConnection, subPitchID);
+            return table.ReadFromDB<TblSubPitch>(dbConnection, subPitchID);
         }
 
         /// <summary>
@@ -120,25 +120,25 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static List<TblSubPitch> SearchDB(DBConnection dbConnection)
         {
             var table = new TblSubPitch();
-            return ((BaseTables)table).SearchDB<TblSubPitch>(dbConnection, null, table.GetOrderCommandUp());
+            return table.SearchDB<TblSubPitch>(dbConnection, null, table.GetOrderCommandUp());
         }
 
         public static List<TblSubPitch> SearchDB(DBConnection dbConnection, string searchCondition, string orderCondition)
         {
             var table = new TblSubPitch();
-            return ((BaseTables)table).SearchDB<TblSubPitch>(dbConnection, searchCondition, orderCondition);
+            return table.SearchDB<TblSubPitch>(dbConnection, searchCondition, orderCondition);
         }
 
         public static int Count(DBConnection dbConnection, string searchCondition)
         {
             var table = new TblSubPitch();
-            return ((BaseTables)table).Count<TblSubPitch>(dbConnection, searchCondition);
+            return table.Count<TblSubPitch>(dbConnection, searchCondition);
         }
 
         public static bool DeleteFromDB(DBConnection dbConnection, int subPitchID)
         {
             var table = new TblSubPitch();
-            return ((BaseTables)table).DeleteFromDB<TblSubPitch>(dbConnection, subPitchID);
+            return table.DeleteFromDB<TblSubPitch>(dbConnection, subPitchID);
         }
 
         /// <summary>
@@ -147,13 +147,13 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static int DeleteFromDB(DBConnection dbConnection, string searchCondition)
         {
             var table = new TblSubPitch();
-            return ((BaseTables)table).DeleteFromDB<TblSubPitch>(dbConnection, searchCondition);
+            return table.DeleteFromDB<TblSubPitch>(dbConnection, searchCondition);
         }
 
         public static List<int> GetPrimarykeyList(DBConnection dbConnection, string searchCondition, bool desc)
         {
             var table = new TblSubPitch();
-            return ((BaseTables)table).GetPrimarykeyList<TblSubPitch>(dbConnection, searchCondition, desc);
+            return table.GetPrimarykeyList<TblSubPitch>(dbConnection, searchCondition, desc);
         }
 
         protected override void OnSetupParameters(DBConnection dbConnection, ref DbCommand sqlCommand, bool isUpdate)

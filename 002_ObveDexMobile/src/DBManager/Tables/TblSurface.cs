@@ -136,43 +136,43 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static TblSurface ReadFromDB(DBConnection dbConnection, int subPitchID)
         {
             TblSurface tblSurface = new TblSurface();
-            return ((BaseTables)tblSurface).ReadFromDB<TblSurface>(dbConnection, subPitchID);
+            return tblSurface.ReadFromDB<TblSurface>(dbConnection, subPitchID);
         }
 
         public static List<TblSurface> SearchDB(DBConnection dbConnection)
         {
             TblSurface tblSurface = new TblSurface();
-            return ((BaseTables)tblSurface).SearchDB<TblSurface>(dbConnection, null, tblSurface.GetOrderCommandUp());
+            return tblSurface.SearchDB<TblSurface>(dbConnection, null, tblSurface.GetOrderCommandUp());
         }
 
         public static List<TblSurface> SearchDB(DBConnection dbConnection, string searchCondition, string orderCondition)
         {
             TblSurface tblSurface = new TblSurface();
-            return ((BaseTables)tblSurface).SearchDB<TblSurface>(dbConnection, searchCondition, orderCondition);
+            return tblSurface.SearchDB<TblSurface>(dbConnection, searchCondition, orderCondition);
         }
 
         public static int Count(DBConnection dbConnection, string searchCondition)
         {
             TblSurface tblSurface = new TblSurface();
-            return ((BaseTables)tblSurface).Count<TblSurface>(dbConnection, searchCondition);
+            return tblSurface.Count<TblSurface>(dbConnection, searchCondition);
         }
 
         public static bool DeleteFromDB(DBConnection dbConnection, int subPitchID)
         {
             TblSurface tblSurface = new TblSurface();
-            return ((BaseTables)tblSurface).DeleteFromDB<TblSurface>(dbConnection, subPitchID);
+            return tblSurface.DeleteFromDB<TblSurface>(dbConnection, subPitchID);
         }
 
         public static int DeleteFromDB(DBConnection dbConnection, string searchCondition)
         {
             TblSurface tblSurface = new TblSurface();
-            return ((BaseTables)tblSurface).DeleteFromDB<TblSurface>(dbConnection, searchCondition);
+            return tblSurface.DeleteFromDB<TblSurface>(dbConnection, searchCondition);
         }
 
         public static List<int> GetPrimarykeyList(DBConnection dbConnection, string searchCondition, bool desc)
         {
             TblSurface tblSurface = new TblSurface();
-            return ((BaseTables)tblSurface).GetPrimarykeyList<TblSurface>(dbConnection, searchCondition, desc);
+            return tblSurface.GetPrimarykeyList<TblSurface>(dbConnection, searchCondition, desc);
         }
 
         public bool UpdateToDB(DBConnection dbConnection)

@@ -156,43 +156,43 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static TblSurfaceMeasurePnt ReadFromDB(DBConnection dbConnection, int surfaceMeasurePntID)
         {
             TblSurfaceMeasurePnt tblSurfaceMeasurePnt = new TblSurfaceMeasurePnt();
-            return ((BaseTables)tblSurfaceMeasurePnt).ReadFromDB<TblSurfaceMeasurePnt>(dbConnection, surfaceMeasurePntID);
+            return tblSurfaceMeasurePnt.ReadFromDB<TblSurfaceMeasurePnt>(dbConnection, surfaceMeasurePntID);
         }
 
         public static List<TblSurfaceMeasurePnt> SearchDB(DBConnection dbConnection)
         {
             TblSurfaceMeasurePnt tblSurfaceMeasurePnt = new TblSurfaceMeasurePnt();
-            return ((BaseTables)tblSurfaceMeasurePnt).SearchDB<TblSurfaceMeasurePnt>(dbConnection, null, tblSurfaceMeasurePnt.GetOrderCommandUp());
+            return tblSurfaceMeasurePnt.SearchDB<TblSurfaceMeasurePnt>(dbConnection, null, tblSurfaceMeasurePnt.GetOrderCommandUp());
         }
 
         public static List<TblSurfaceMeasurePnt> SearchDB(DBConnection dbConnection, string searchCondition, string orderCondition)
         {
             TblSurfaceMeasurePnt tblSurfaceMeasurePnt = new TblSurfaceMeasurePnt();
-            return ((BaseTables)tblSurfaceMeasurePnt).SearchDB<TblSurfaceMeasurePnt>(dbConnection, searchCondition, orderCondition);
+            return tblSurfaceMeasurePnt.SearchDB<TblSurfaceMeasurePnt>(dbConnection, searchCondition, orderCondition);
         }
 
         public static List<int> GetPrimarykeyList(DBConnection dbConnection, string searchCondition, bool desc)
         {
             TblSurfaceMeasurePnt tblSurfaceMeasurePnt = new TblSurfaceMeasurePnt();
-            return ((BaseTables)tblSurfaceMeasurePnt).GetPrimarykeyList<TblSurfaceMeasurePnt>(dbConnection, searchCondition, desc);
+            return tblSurfaceMeasurePnt.GetPrimarykeyList<TblSurfaceMeasurePnt>(dbConnection, searchCondition, desc);
         }
 
         public static int Count(DBConnection dbConnection, string searchCondition)
         {
             TblSurfaceMeasurePnt tblSurfaceMeasurePnt = new TblSurfaceMeasurePnt();
-            return ((BaseTables)tblSurfaceMeasurePnt).Count<TblSurfaceMeasurePnt>(dbConnection, searchCondition);
+            return tblSurfaceMeasurePnt.Count<TblSurfaceMeasurePnt>(dbConnection, searchCondition);
         }
 
         public static bool DeleteFromDB(DBConnection dbConnection, int surfaceMeasurePntID)
         {
             TblSurfaceMeasurePnt tblSurfaceMeasurePnt = new TblSurfaceMeasurePnt();
-            return ((BaseTables)tblSurfaceMeasurePnt).DeleteFromDB<TblSurfaceMeasurePnt>(dbConnection, surfaceMeasurePntID);
+            return tblSurfaceMeasurePnt.DeleteFromDB<TblSurfaceMeasurePnt>(dbConnection, surfaceMeasurePntID);
         }
 
         public static int DeleteFromDB(DBConnection dbConnection, string searchCondition)
         {
             TblSurfaceMeasurePnt tblSurfaceMeasurePnt = new TblSurfaceMeasurePnt();
-            return ((BaseTables)tblSurfaceMeasurePnt).DeleteFromDB<TblSurfaceMeasurePnt>(dbConnection, searchCondition);
+            return tblSurfaceMeasurePnt.DeleteFromDB<TblSurfaceMeasurePnt>(dbConnection, searchCondition);
         }
 
         /// <summary>

@@ -100,43 +100,43 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static TblSurfacePnts ReadFromDB(DBConnection dbConnection, int subPitchID)
         {
             TblSurfacePnts tblSurfacePnts = new TblSurfacePnts();
-            return ((BaseTables)tblSurfacePnts).ReadFromDB<TblSurfacePnts>(dbConnection, subPitchID);
+            return tblSurfacePnts.ReadFromDB<TblSurfacePnts>(dbConnection, subPitchID);
         }
 
         public static List<TblSurfacePnts> SearchDB(DBConnection dbConnection)
         {
             TblSurfacePnts tblSurfacePnts = new TblSurfacePnts();
-            return ((BaseTables)tblSurfacePnts).SearchDB<TblSurfacePnts>(dbConnection, null, tblSurfacePnts.GetOrderCommandUp());
+            return tblSurfacePnts.SearchDB<TblSurfacePnts>(dbConnection, null, tblSurfacePnts.GetOrderCommandUp());
         }
 
         public static List<TblSurfacePnts> SearchDB(DBConnection dbConnection, string searchCondition, string orderCondition)
         {
             TblSurfacePnts tblSurfacePnts = new TblSurfacePnts();
-            return ((BaseTables)tblSurfacePnts).SearchDB<TblSurfacePnts>(dbConnection, searchCondition, orderCondition);
+            return tblSurfacePnts.SearchDB<TblSurfacePnts>(dbConnection, searchCondition, orderCondition);
         }
 
         public static int Count(DBConnection dbConnection, string searchCondition)
         {
             TblSurfacePnts tblSurfacePnts = new TblSurfacePnts();
-            return ((BaseTables)tblSurfacePnts).Count<TblSurfacePnts>(dbConnection, searchCondition);
+            return tblSurfacePnts.Count<TblSurfacePnts>(dbConnection, searchCondition);
         }
 
         public static bool DeleteFromDB(DBConnection dbConnection, int subPitchID)
         {
             TblSurfacePnts tblSurfacePnts = new TblSurfacePnts();
-            return ((BaseTables)tblSurfacePnts).DeleteFromDB<TblSurfacePnts>(dbConnection, subPitchID);
+            return tblSurfacePnts.DeleteFromDB<TblSurfacePnts>(dbConnection, subPitchID);
         }
 
         public static int DeleteFromDB(DBConnection dbConnection, string searchCondition)
         {
             TblSurfacePnts tblSurfacePnts = new TblSurfacePnts();
-            return ((BaseTables)tblSurfacePnts).DeleteFromDB<TblSurfacePnts>(dbConnection, searchCondition);
+            return tblSurfacePnts.DeleteFromDB<TblSurfacePnts>(dbConnection, searchCondition);
         }
 
         public static List<int> GetPrimarykeyList(DBConnection dbConnection, string searchCondition, bool desc)
         {
             TblSurfacePnts tblSurfacePnts = new TblSurfacePnts();
-            return ((BaseTables)tblSurfacePnts).GetPrimarykeyList<TblSurfacePnts>(dbConnection, searchCondition, desc);
+            return tblSurfacePnts.GetPrimarykeyList<TblSurfacePnts>(dbConnection, searchCondition, desc);
         }
 
         public bool UpdateToDB(DBConnection dbConnection)

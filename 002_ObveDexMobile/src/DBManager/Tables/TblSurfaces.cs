@@ -81,43 +81,43 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static TblSurfaces ReadFromDB(DBConnection dbConnection, int subPitchID)
         {
             TblSurfaces tblSurfaces = new TblSurfaces();
-            return ((BaseTables)tblSurfaces).ReadFromDB<TblSurfaces>(dbConnection, subPitchID);
+            return tblSurfaces.ReadFromDB<TblSurfaces>(dbConnection, subPitchID);
         }
 
         public static List<TblSurfaces> SearchDB(DBConnection dbConnection)
         {
             TblSurfaces tblSurfaces = new TblSurfaces();
-            return ((BaseTables)tblSurfaces).SearchDB<TblSurfaces>(dbConnection, null, tblSurfaces.GetOrderCommandUp());
+            return tblSurfaces.SearchDB<TblSurfaces>(dbConnection, null, tblSurfaces.GetOrderCommandUp());
         }
 
         public static List<TblSurfaces> SearchDB(DBConnection dbConnection, string searchCondition, string orderCondition)
         {
             TblSurfaces tblSurfaces = new TblSurfaces();
-            return ((BaseTables)tblSurfaces).SearchDB<TblSurfaces>(dbConnection, searchCondition, orderCondition);
+            return tblSurfaces.SearchDB<TblSurfaces>(dbConnection, searchCondition, orderCondition);
         }
 
         public static int Count(DBConnection dbConnection, string searchCondition)
         {
             TblSurfaces tblSurfaces = new TblSurfaces();
-            return ((BaseTables)tblSurfaces).Count<TblSurfaces>(dbConnection, searchCondition);
+            return tblSurfaces.Count<TblSurfaces>(dbConnection, searchCondition);
         }
 
         public static bool DeleteFromDB(DBConnection dbConnection, int subPitchID)
         {
             TblSurfaces tblSurfaces = new TblSurfaces();
-            return ((BaseTables)tblSurfaces).DeleteFromDB<TblSurfaces>(dbConnection, subPitchID);
+            return tblSurfaces.DeleteFromDB<TblSurfaces>(dbConnection, subPitchID);
         }
 
         public static int DeleteFromDB(DBConnection dbConnection, string searchCondition)
         {
             TblSurfaces tblSurfaces = new TblSurfaces();
-            return ((BaseTables)tblSurfaces).DeleteFromDB<TblSurfaces>(dbConnection, searchCondition);
+            return tblSurfaces.DeleteFromDB<TblSurfaces>(dbConnection, searchCondition);
         }
 
         public static List<int> GetPrimarykeyList(DBConnection dbConnection, string searchCondition, bool desc)
         {
             TblSurfaces tblSurfaces = new TblSurfaces();
-            return ((BaseTables)tblSurfaces).GetPrimarykeyList<TblSurfaces>(dbConnection, searchCondition, desc);
+            return tblSurfaces.GetPrimarykeyList<TblSurfaces>(dbConnection, searchCondition, desc);
         }
 
         public bool UpdateToDB(DBConnection dbConnection)

@@ -195,7 +195,7 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static TblTSRawData ReadFromDB(DBConnection dbConnection, int tSRawID)
         {
             var table = new TblTSRawData();
-            return ((BaseTables)table).ReadFromDB<TblTSRawData>(dbConnection, tSRawID);
+            return table.ReadFromDB<TblTSRawData>(dbConnection, tSRawID);
         }
 
         /// <summary>
@@ -204,25 +204,25 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static List<TblTSRawData> SearchDB(DBConnection dbConnection)
         {
             var table = new TblTSRawData();
-            return ((BaseTables)table).SearchDB<TblTSRawData>(dbConnection, null, table.GetOrderCommandUp());
+            return table.SearchDB<TblTSRawData>(dbConnection, null, table.GetOrderCommandUp());
         }
 
         public static List<TblTSRawData> SearchDB(DBConnection dbConnection, string searchCondition, string orderCondition)
         {
             var table = new TblTSRawData();
-            return ((BaseTables)table).SearchDB<TblTSRawData>(dbConnection, searchCondition, orderCondition);
+            return table.SearchDB<TblTSRawData>(dbConnection, searchCondition, orderCondition);
         }
 
         public static int Count(DBConnection dbConnection, string searchCondition)
         {
             var table = new TblTSRawData();
-            return ((BaseTables)table).Count<TblTSRawData>(dbConnection, searchCondition);
+            return table.Count<TblTSRawData>(dbConnection, searchCondition);
         }
 
         public static bool DeleteFromDB(DBConnection dbConnection, int tSRawID)
         {
             var table = new TblTSRawData();
-            return ((BaseTables)table).DeleteFromDB<TblTSRawData>(dbConnection, tSRawID);
+            return table.DeleteFromDB<TblTSRawData>(dbConnection, tSRawID);
         }
 
         /// <summary>
@@ -231,7 +231,7 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static int DeleteFromDB(DBConnection dbConnection, string searchCondition)
         {
             var table = new TblTSRawData();
-            return ((BaseTables)table).DeleteFromDB<TblTSRawData>(dbConnection, searchCondition);
+            return table.DeleteFromDB<TblTSRawData>(dbConnection, searchCondition);
         }
 
         public bool AddToDB(DBConnection dbConnection)

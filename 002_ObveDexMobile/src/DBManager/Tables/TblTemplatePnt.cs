@@ -110,7 +110,7 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static TblTemplatePnt ReadFromDB(DBConnection dbConnection, int templatePntID)
         {
             var table = new TblTemplatePnt();
-            return ((BaseTables)table).ReadFromDB<TblTemplatePnt>(dbConnection, templatePntID);
+            return table.ReadFromDB<TblTemplatePnt>(dbConnection, templatePntID);
         }
 
         /// <summary>
@@ -119,25 +119,25 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static List<TblTemplatePnt> SearchDB(DBConnection dbConnection)
         {
             var table = new TblTemplatePnt();
-            return ((BaseTables)table).SearchDB<TblTemplatePnt>(dbConnection, null, table.GetOrderCommandUp());
+            return table.SearchDB<TblTemplatePnt>(dbConnection, null, table.GetOrderCommandUp());
         }
 
         public static List<TblTemplatePnt> SearchDB(DBConnection dbConnection, string searchCondition, string orderCondition)
         {
             var table = new TblTemplatePnt();
-            return ((BaseTables)table).SearchDB<TblTemplatePnt>(dbConnection, searchCondition, orderCondition);
+            return table.SearchDB<TblTemplatePnt>(dbConnection, searchCondition, orderCondition);
         }
 
         public static int Count(DBConnection dbConnection, string searchCondition)
         {
             var table = new TblTemplatePnt();
-            return ((BaseTables)table).Count<TblTemplatePnt>(dbConnection, searchCondition);
+            return table.Count<TblTemplatePnt>(dbConnection, searchCondition);
         }
 
         public static bool DeleteFromDB(DBConnection dbConnection, int templatePntID)
         {
             var table = new TblTemplatePnt();
-            return ((BaseTables)table).DeleteFromDB<TblTemplatePnt>(dbConnection, templatePntID);
+            return table.DeleteFromDB<TblTemplatePnt>(dbConnection, templatePntID);
         }
 
         /// <summary>
@@ -146,13 +146,13 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static int DeleteFromDB(DBConnection dbConnection, string searchCondition)
         {
             var table = new TblTemplatePnt();
-            return ((BaseTables)table).DeleteFromDB<TblTemplatePnt>(dbConnection, searchCondition);
+            return table.DeleteFromDB<TblTemplatePnt>(dbConnection, searchCondition);
         }
 
         public static List<int> GetPrimarykeyList(DBConnection dbConnection, string searchCondition, bool desc)
         {
             var table = new TblTemplatePnt();
-            return ((BaseTables)table).GetPrimarykeyList<TblTemplatePnt>(dbConnection, searchCondition, desc);
+            return table.GetPrimarykeyList<TblTemplatePnt>(dbConnection, searchCondition, desc);
         }
 
         protected override void OnSetupParameters(DBConnection dbConnection, ref DbCommand sqlCommand, bool isUpdate)

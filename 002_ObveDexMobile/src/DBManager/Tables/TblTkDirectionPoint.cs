@@ -119,7 +119,7 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static TblTkDirectionPoint ReadFromDB(DBConnection dbConnection, int dirPntID)
         {
             var table = new TblTkDirectionPoint();
-            return ((BaseTables)table).ReadFromDB<TblTkDirectionPoint>(dbConnection, dirPntID);
+            return table.ReadFromDB<TblTkDirectionPoint>(dbConnection, dirPntID);
         }
 
         /// <summary>
@@ -128,25 +128,25 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static List<TblTkDirectionPoint> SearchDB(DBConnection dbConnection)
         {
             var table = new TblTkDirectionPoint();
-            return ((BaseTables)table).SearchDB<TblTkDirectionPoint>(dbConnection, null, table.GetOrderCommandUp());
+            return table.SearchDB<TblTkDirectionPoint>(dbConnection, null, table.GetOrderCommandUp());
         }
 
         public static List<TblTkDirectionPoint> SearchDB(DBConnection dbConnection, string searchCondition, string orderCondition)
         {
             var table = new TblTkDirectionPoint();
-            return ((BaseTables)table).SearchDB<TblTkDirectionPoint>(dbConnection, searchCondition, orderCondition);
+            return table.SearchDB<TblTkDirectionPoint>(dbConnection, searchCondition, orderCondition);
         }
 
         public static int Count(DBConnection dbConnection, string searchCondition)
         {
             var table = new TblTkDirectionPoint();
-            return ((BaseTables)table).Count<TblTkDirectionPoint>(dbConnection, searchCondition);
+            return table.Count<TblTkDirectionPoint>(dbConnection, searchCondition);
         }
 
         public static bool DeleteFromDB(DBConnection dbConnection, int dirPntID)
         {
             var table = new TblTkDirectionPoint();
-            return ((BaseTables)table).DeleteFromDB<TblTkDirectionPoint>(dbConnection, dirPntID);
+            return table.DeleteFromDB<TblTkDirectionPoint>(dbConnection, dirPntID);
         }
 
         /// <summary>
@@ -155,13 +155,13 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static int DeleteFromDB(DBConnection dbConnection, string searchCondition)
         {
             var table = new TblTkDirectionPoint();
-            return ((BaseTables)table).DeleteFromDB<TblTkDirectionPoint>(dbConnection, searchCondition);
+            return table.DeleteFromDB<TblTkDirectionPoint>(dbConnection, searchCondition);
         }
 
         public static List<int> GetPrimarykeyList(DBConnection dbConnection, string searchCondition, bool desc)
         {
             var table = new TblTkDirectionPoint();
-            return ((BaseTables)table).GetPrimarykeyList<TblTkDirectionPoint>(dbConnection, searchCondition, desc);
+            return table.GetPrimarykeyList<TblTkDirectionPoint>(dbConnection, searchCondition, desc);
         }
 
         protected override void OnSetupParameters(DBConnection dbConnection, ref DbCommand sqlCommand, bool isUpdate)

@@ -221,7 +221,7 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static TblTkMeasureData ReadFromDB(DBConnection dbConnection, int msrPntID)
         {
             var table = new TblTkMeasureData();
-            return ((BaseTables)table).ReadFromDB<TblTkMeasureData>(dbConnection, msrPntID);
+            return table.ReadFromDB<TblTkMeasureData>(dbConnection, msrPntID);
         }
 
         /// <summary>
@@ -230,25 +230,25 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static List<TblTkMeasureData> SearchDB(DBConnection dbConnection)
         {
             var table = new TblTkMeasureData();
-            return ((BaseTables)table).SearchDB<TblTkMeasureData>(dbConnection, null, table.GetOrderCommandUp());
+            return table.SearchDB<TblTkMeasureData>(dbConnection, null, table.GetOrderCommandUp());
         }
 
         public static List<TblTkMeasureData> SearchDB(DBConnection dbConnection, string searchCondition, string orderCondition)
         {
             var table = new TblTkMeasureData();
-            return ((BaseTables)table).SearchDB<TblTkMeasureData>(dbConnection, searchCondition, orderCondition);
+            return table.SearchDB<TblTkMeasureData>(dbConnection, searchCondition, orderCondition);
         }
 
         public static int Count(DBConnection dbConnection, string searchCondition)
         {
             var table = new TblTkMeasureData();
-            return ((BaseTables)table).Count<TblTkMeasureData>(dbConnection, searchCondition);
+            return table.Count<TblTkMeasureData>(dbConnection, searchCondition);
         }
 
         public static bool DeleteFromDB(DBConnection dbConnection, int msrPntID)
         {
             var table = new TblTkMeasureData();
-            return ((BaseTables)table).DeleteFromDB<TblTkMeasureData>(dbConnection, msrPntID);
+            return table.DeleteFromDB<TblTkMeasureData>(dbConnection, msrPntID);
         }
 
         /// <summary>
@@ -257,13 +257,13 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static int DeleteFromDB(DBConnection dbConnection, string searchCondition)
         {
             var table = new TblTkMeasureData();
-            return ((BaseTables)table).DeleteFromDB<TblTkMeasureData>(dbConnection, searchCondition);
+            return table.DeleteFromDB<TblTkMeasureData>(dbConnection, searchCondition);
         }
 
         public static List<int> GetPrimarykeyList(DBConnection dbConnection, string searchCondition, bool desc)
         {
             var table = new TblTkMeasureData();
-            return ((BaseTables)table).GetPrimarykeyList<TblTkMeasureData>(dbConnection, searchCondition, desc);
+            return table.GetPrimarykeyList<TblTkMeasureData>(dbConnection, searchCondition, desc);
         }
 
         protected override void OnSetupParameters(DBConnection dbConnection, ref DbCommand sqlCommand, bool isUpdate)

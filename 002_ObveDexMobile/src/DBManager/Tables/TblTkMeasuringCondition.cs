@@ -202,7 +202,7 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static TblTkMeasuringCondition ReadFromDB(DBConnection dbConnection, int msrCndID)
         {
             var table = new TblTkMeasuringCondition();
-            return ((BaseTables)table).ReadFromDB<TblTkMeasuringCondition>(dbConnection, msrCndID);
+            return table.ReadFromDB<TblTkMeasuringCondition>(dbConnection, msrCndID);
         }
 
         /// <summary>
@@ -211,25 +211,25 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static List<TblTkMeasuringCondition> SearchDB(DBConnection dbConnection)
         {
             var table = new TblTkMeasuringCondition();
-            return ((BaseTables)table).SearchDB<TblTkMeasuringCondition>(dbConnection, null, table.GetOrderCommandUp());
+            return table.SearchDB<TblTkMeasuringCondition>(dbConnection, null, table.GetOrderCommandUp());
         }
 
         public static List<TblTkMeasuringCondition> SearchDB(DBConnection dbConnection, string searchCondition, string orderCondition)
         {
             var table = new TblTkMeasuringCondition();
-            return ((BaseTables)table).SearchDB<TblTkMeasuringCondition>(dbConnection, searchCondition, orderCondition);
+            return table.SearchDB<TblTkMeasuringCondition>(dbConnection, searchCondition, orderCondition);
         }
 
         public static int Count(DBConnection dbConnection, string searchCondition)
         {
             var table = new TblTkMeasuringCondition();
-            return ((BaseTables)table).Count<TblTkMeasuringCondition>(dbConnection, searchCondition);
+            return table.Count<TblTkMeasuringCondition>(dbConnection, searchCondition);
         }
 
         public static bool DeleteFromDB(DBConnection dbConnection, int msrCndID)
         {
             var table = new TblTkMeasuringCondition();
-            return ((BaseTables)table).DeleteFromDB<TblTkMeasuringCondition>(dbConnection, msrCndID);
+            return table.DeleteFromDB<TblTkMeasuringCondition>(dbConnection, msrCndID);
         }
 
         /// <summary>
@@ -238,13 +238,13 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static int DeleteFromDB(DBConnection dbConnection, string searchCondition)
         {
             var table = new TblTkMeasuringCondition();
-            return ((BaseTables)table).DeleteFromDB<TblTkMeasuringCondition>(dbConnection, searchCondition);
+            return table.DeleteFromDB<TblTkMeasuringCondition>(dbConnection, searchCondition);
         }
 
         public static List<int> GetPrimarykeyList(DBConnection dbConnection, string searchCondition, bool desc)
         {
             var table = new TblTkMeasuringCondition();
-            return ((BaseTables)table).GetPrimarykeyList<TblTkMeasuringCondition>(dbConnection, searchCondition, desc);
+            return table.GetPrimarykeyList<TblTkMeasuringCondition>(dbConnection, searchCondition, desc);
         }
 
         protected override void OnSetupParameters(DBConnection dbConnection, ref DbCommand sqlCommand, bool isUpdate)

@@ -122,7 +122,7 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static List<TblTransCoord> SearchDB(DBConnection dbConnection)
         {
             var table = new TblTransCoord();
-            return ((BaseTables)table).SearchDB<TblTransCoord>(dbConnection, null, table.GetOrderCommandUp());
+            return table.SearchDB<TblTransCoord>(dbConnection, null, table.GetOrderCommandUp());
         }
 
         /// <summary>
@@ -131,7 +131,7 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static int DeleteAllFromDB(DBConnection dbConnection)
         {
             var table = new TblTransCoord();
-            return ((BaseTables)table).DeleteFromDB<TblTransCoord>(dbConnection, (string)null);
+            return table.DeleteFromDB<TblTransCoord>(dbConnection, (string)null);
         }
 
         protected override void OnSetupParameters(DBConnection dbConnection, ref DbCommand sqlCommand, bool isUpdate)

@@ -69,7 +69,7 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static TblTransCoordInfo ReadFromDB(DBConnection dbConnection)
         {
             var table = new TblTransCoordInfo();
-            List<TblTransCoordInfo> list = ((BaseTables)table).SearchDB<TblTransCoordInfo>(dbConnection, null, table.GetOrderCommandUp());
+            List<TblTransCoordInfo> list = table.SearchDB<TblTransCoordInfo>(dbConnection, null, table.GetOrderCommandUp());
             return (list != null) ? list[0] : null;
         }
 

@@ -119,7 +119,7 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static TblVertical ReadFromDB(DBConnection dbConnection, int verticalID)
         {
             var table = new TblVertical();
-            return ((BaseTables)table).ReadFromDB<TblVertical>(dbConnection, verticalID);
+            return table.ReadFromDB<TblVertical>(dbConnection, verticalID);
         }
 
         /// <summary>
@@ -128,25 +128,25 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static List<TblVertical> SearchDB(DBConnection dbConnection)
         {
             var table = new TblVertical();
-            return ((BaseTables)table).SearchDB<TblVertical>(dbConnection, null, table.GetOrderCommandUp());
+            return table.SearchDB<TblVertical>(dbConnection, null, table.GetOrderCommandUp());
         }
 
         public static List<TblVertical> SearchDB(DBConnection dbConnection, string searchCondition, string orderCondition)
         {
             var table = new TblVertical();
-            return ((BaseTables)table).SearchDB<TblVertical>(dbConnection, searchCondition, orderCondition);
+            return table.SearchDB<TblVertical>(dbConnection, searchCondition, orderCondition);
         }
 
         public static int Count(DBConnection dbConnection, string searchCondition)
         {
             var table = new TblVertical();
-            return ((BaseTables)table).Count<TblVertical>(dbConnection, searchCondition);
+            return table.Count<TblVertical>(dbConnection, searchCondition);
         }
 
         public static bool DeleteFromDB(DBConnection dbConnection, int verticalID)
         {
             var table = new TblVertical();
-            return ((BaseTables)table).DeleteFromDB<TblVertical>(dbConnection, verticalID);
+            return table.DeleteFromDB<TblVertical>(dbConnection, verticalID);
         }
 
         /// <summary>
@@ -155,13 +155,13 @@ namespace ObveDex.Mobile.DBManager.Tables
         public static int DeleteFromDB(DBConnection dbConnection, string searchCondition)
         {
             var table = new TblVertical();
-            return ((BaseTables)table).DeleteFromDB<TblVertical>(dbConnection, searchCondition);
+            return table.DeleteFromDB<TblVertical>(dbConnection, searchCondition);
         }
 
         public static List<int> GetPrimarykeyList(DBConnection dbConnection, string searchCondition, bool desc)
         {
             var table = new TblVertical();
-            return ((BaseTables)table).GetPrimarykeyList<TblVertical>(dbConnection, searchCondition, desc);
+            return table.GetPrimarykeyList<TblVertical>(dbConnection, searchCondition, desc);
         }
 
         protected override void OnSetupParameters(DBConnection dbConnection, ref DbCommand sqlCommand, bool isUpdate)
