@@ -624,7 +624,7 @@ namespace ObveDex.Mobile.DBManager
             XElement syuboBase = MakeSyuboHeaderBase(dataCenter, first.RTKBaseID.Value, "SyuboHeaderBase");
             xml.Add(syuboBase);
 
-            XElement syuboRover = MakeSyuboHeaderRover((DbGPSRawData)first, "SyuboHeaderRover");
+            XElement syuboRover = MakeSyuboHeaderRover(first, "SyuboHeaderRover");
             xml.Add(syuboRover);
 
             foreach (var item in rawList)
@@ -1248,7 +1248,7 @@ namespace ObveDex.Mobile.DBManager
             // station, the coordinate system and the geoid. Rows with one use the stored value.
             if (data.CoordID == null)
             {
-                GNSSRawData rawData = RawDataControl.ConvertToDc(dataCenter.DBConnection, (DbGPSRawData)data);
+                GNSSRawData rawData = RawDataControl.ConvertToDc(dataCenter.DBConnection, data);
                 coord = dataCenter.CurrentStation.GetTargetCoordinate(dataCenter.JobInfo.CoordinateSystemNo,
                     rawData, dataCenter.JobInfo.GeoidFilePath);
                 localXValue = AppResources.ToString(coord.N, 0.001);
@@ -1722,7 +1722,7 @@ namespace ObveDex.Mobile.DBManager
             XElement headerBase = MakeSyuboHeaderBase(dataCenter, firstRaw.RTKBaseID.Value, "StakeoutHeaderBase");
             xml.Add(headerBase);
 
-            XElement headerRover = MakeSyuboHeaderRover((DbGPSRawData)firstRaw, "StakeoutHeaderRover");
+            XElement headerRover = MakeSyuboHeaderRover(firstRaw, "StakeoutHeaderRover");
             xml.Add(headerRover);
 
             // Rows are written only when the two lists have the same length, so they can be paired

@@ -2583,8 +2583,8 @@ namespace ObveDex.Mobile.DBManager
 			{
 				// Calc width between two dots.
 				Distance Width = (composedPnt.LocationType == LocationType.Left) ?
-					(Distance)(prevPnt.CLOffset - composedPnt.CLOffset) : (Distance)(composedPnt.CLOffset - prevPnt.CLOffset);
-				Distance HCHG = (Distance)(composedPnt.H - prevPnt.H);
+					prevPnt.CLOffset - composedPnt.CLOffset : composedPnt.CLOffset - prevPnt.CLOffset;
+				Distance HCHG = composedPnt.H - prevPnt.H;
 				// The percent test depends on the schema version, so one slope type can be written
 				// in different ways.
 				if (XmlExportHelper.GetSloptTypePercent(composedPnt.SlopeType, schemaVersion))
