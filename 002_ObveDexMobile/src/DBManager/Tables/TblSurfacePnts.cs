@@ -207,10 +207,10 @@ namespace ObveDex.Mobile.DBManager.Tables
             this._ID = SqlTool.GetInt(reader, base.KeyName, "ID");
             // N, E and Z are read one at a time and then combined into a new Coordinate, replacing
             // any earlier one.
-            double d = (double)SqlTool.GetDistance(reader, base.KeyName, "N");
-            double d2 = (double)SqlTool.GetDistance(reader, base.KeyName, "E");
-            double d3 = (double)SqlTool.GetDistance(reader, base.KeyName, "Z");
-            this._Coord = new Coordinate(d, d2, d3);
+            double n = (double)SqlTool.GetDistance(reader, base.KeyName, "N");
+            double e = (double)SqlTool.GetDistance(reader, base.KeyName, "E");
+            double z = (double)SqlTool.GetDistance(reader, base.KeyName, "Z");
+            this._Coord = new Coordinate(n, e, z);
         }
 
         /// <summary>
