@@ -288,7 +288,7 @@ namespace ObveDex.Mobile.Common
         {
 			// Adds one radian, not one unit of any display unit.
 			if (!lhs.HasValue)	return DataEmpty;
-			return (double)lhs.AngleValue + 1;
+			return lhs.AngleValue + 1;
         }
 
 		//-------------------------------------
@@ -299,7 +299,7 @@ namespace ObveDex.Mobile.Common
         public static Angle operator --(Angle lhs)
         {
 			if (!lhs.HasValue)	return DataEmpty;
-			return (double)lhs.AngleValue - 1;
+			return lhs.AngleValue - 1;
         }
 
 		//-------------------------------------
@@ -313,7 +313,7 @@ namespace ObveDex.Mobile.Common
 			// If either side is empty, the result is empty. The same rule applies to the other
 			// binary operators.
 			if (!lhs.HasValue || !rhs.HasValue)	return DataEmpty;
-			return (double)lhs.AngleValue + rhs.AngleValue;
+			return lhs.AngleValue + rhs.AngleValue;
         }
 
 		//-------------------------------------
@@ -325,7 +325,7 @@ namespace ObveDex.Mobile.Common
         public static Angle operator -(Angle lhs, Angle rhs)
         {
 			if (!lhs.HasValue || !rhs.HasValue)	return DataEmpty;
-			return (double)lhs.AngleValue - rhs.AngleValue;
+			return lhs.AngleValue - rhs.AngleValue;
         }
 
 		//-------------------------------------
@@ -337,7 +337,7 @@ namespace ObveDex.Mobile.Common
         public static Angle operator *(Angle lhs, Angle rhs)
         {
 			if (!lhs.HasValue || !rhs.HasValue)	return DataEmpty;
-			return (double)lhs.AngleValue * rhs.AngleValue;
+			return lhs.AngleValue * rhs.AngleValue;
         }
 
 		//-------------------------------------
@@ -350,7 +350,7 @@ namespace ObveDex.Mobile.Common
         {
 			if (!lhs.HasValue || !rhs.HasValue)	return DataEmpty;
 			// A zero divisor gives infinity or NaN; no exception is thrown.
-			return (double)lhs.AngleValue / rhs.AngleValue;
+			return lhs.AngleValue / rhs.AngleValue;
         }
 
 		//-------------------------------------
@@ -363,7 +363,7 @@ namespace ObveDex.Mobile.Common
         {
 			if (!lhs.HasValue || !rhs.HasValue)	return DataEmpty;
 			// The result takes the sign of lhs, which Normalization relies on.
-			return (double)lhs.AngleValue % rhs.AngleValue;
+			return lhs.AngleValue % rhs.AngleValue;
         }
 
 		//-------------------------------------

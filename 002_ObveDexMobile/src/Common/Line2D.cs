@@ -205,9 +205,9 @@ namespace ObveDex.Mobile.Common
 
             // A = N1 - N2, B = E2 - E1, C = E2*N1 - E1*N2 makes both points satisfy Ax + By = C
             // with x = E and y = N. Example: (E0,N0) and (E2,N1) gives A = -1, B = 2, C = 2.
-            m_A = (double)(cdStart.N.Value - cdEnd.N.Value);
-            m_B = (double)(cdEnd.E.Value - cdStart.E.Value);
-            m_C = (double)(cdEnd.E.Value * cdStart.N.Value - cdStart.E.Value * cdEnd.N.Value);
+            m_A = cdStart.N.Value - cdEnd.N.Value;
+            m_B = cdEnd.E.Value - cdStart.E.Value;
+            m_C = cdEnd.E.Value * cdStart.N.Value - cdStart.E.Value * cdEnd.N.Value;
 
             // Near-zero coefficients are judged against CalcAccuracy (1e-5), not exact zero, so
             // nearly axis-aligned lines are still classed as parallel.
@@ -241,7 +241,7 @@ namespace ObveDex.Mobile.Common
                 // Ｅ軸を平行な線(N軸を交差)
                 m_A = 1.0;
                 m_B = 0.0;
-                m_C = (double)cdPoint.E.Value;
+                m_C = cdPoint.E.Value;
                 ret = Line2D.Status.ParallelN;
             }
             else if ((Math.Abs(dblAzimuth - (Math.PI / 2.0)) <= CalcAccuracy) ||
@@ -250,7 +250,7 @@ namespace ObveDex.Mobile.Common
                 // Ｎ軸を平行な線(E軸を交差)
                 m_A = 0.0;
                 m_B = 1.0;
-                m_C = (double)cdPoint.N.Value;
+                m_C = cdPoint.N.Value;
                 ret = Line2D.Status.ParallelE;
             }
             else

@@ -87,7 +87,7 @@ namespace ObveDex.Mobile.Common
                     throw new IndexOutOfRangeException();
                 }
 
-                m_matrix[ColN, RowN] = (double)value;
+                m_matrix[ColN, RowN] = value;
             }
         }
 

@@ -86,7 +86,7 @@ namespace ObveDex.Mobile.Common
             }
             set
             {
-                SetData(value, App.AppResources.ToString((Pressure)value));
+                SetData(value, App.AppResources.ToString(value));
             }
         }
 

@@ -85,7 +85,7 @@ namespace ObveDex.Mobile.Common
             }
             set
             {
-                SetData(value, App.AppResources.ToString((Temperature)value));
+                SetData(value, App.AppResources.ToString(value));
             }
         }
 
