@@ -644,7 +644,7 @@ namespace ObveDex.Mobile.Common
             
             Distance d = data - (Distance)((int)(main * mod));
 
-            Distance addDist = d - (Distance)((int)((int)d));
+            Distance addDist = d - (Distance)((int)d);
 
             // Decimals are appended only when the fraction is not zero after measurement rounding.
             if (!IsIntegerNumber(addDist))
@@ -670,7 +670,7 @@ namespace ObveDex.Mobile.Common
         {
             // Rounded first so floating noise such as 245.0000001 still counts as whole.
             Distance data = RoundEx.Round(input, ConstantData.DistanceUnit, ConstantData.DistanceMeasureRound);
-            if (data - (Distance)((int)((int)data)) == 0)
+            if (data - (Distance)((int)data) == 0)
             {
                 return true;
             }
@@ -749,7 +749,7 @@ namespace ObveDex.Mobile.Common
         private static string ToStringSPCumulativeDist(Distance data, DistanceUnit distanceUnit, string prefix)
         {
             // Fraction after measurement rounding decides whether the name shows decimals.
-            Distance addDist = RoundEx.Round(data - (Distance)((int)((int)data)), distanceUnit, ConstantData.DistanceMeasureRound);
+            Distance addDist = RoundEx.Round(data - (Distance)((int)data), distanceUnit, ConstantData.DistanceMeasureRound);
             string cumulativeDistStr = string.Empty;
             if (addDist != 0)
             {
