@@ -332,8 +332,8 @@ namespace ObveDex.Mobile.Calculation
                 {
                     double k = m_K1;
                     return new Coordinate(
-                        (Distance)(m_Start.N + (Math.Sin(m_Tangent0 + k * s) - Math.Sin(m_Tangent0)) / k),
-                        (Distance)(m_Start.E - (Math.Cos(m_Tangent0 + k * s) - Math.Cos(m_Tangent0)) / k));
+                        m_Start.N + (Math.Sin(m_Tangent0 + k * s) - Math.Sin(m_Tangent0)) / k,
+                        m_Start.E - (Math.Cos(m_Tangent0 + k * s) - Math.Cos(m_Tangent0)) / k);
                 }
                 // クロソイドは Simpson 則で積分する
                 int n = Math.Max(16, 2 * (int)Math.Ceiling(s / 0.5));
@@ -346,7 +346,7 @@ namespace ObveDex.Mobile.Calculation
                     sumN += w * Math.Cos(t);
                     sumE += w * Math.Sin(t);
                 }
-                return new Coordinate((Distance)(m_Start.N + sumN * h / 3.0), (Distance)(m_Start.E + sumE * h / 3.0));
+                return new Coordinate(m_Start.N + sumN * h / 3.0, m_Start.E + sumE * h / 3.0);
             }
 
             /// <summary>
@@ -407,8 +407,8 @@ namespace ObveDex.Mobile.Calculation
 
             private static Coordinate Move(Coordinate origin, double bearing, double length)
             {
-                return new Coordinate((Distance)(origin.N + length * Math.Cos(bearing)),
-                                      (Distance)(origin.E + length * Math.Sin(bearing)));
+                return new Coordinate(origin.N + length * Math.Cos(bearing),
+                                      origin.E + length * Math.Sin(bearing));
             }
         }
 

@@ -339,7 +339,7 @@ namespace ObveDex.Mobile.Common.Calculation
             // Ax + By = C（x = E, y = N）への垂線の足
             double norm = line.A * line.A + line.B * line.B;
             double d = (line.A * coord.E + line.B * coord.N - line.C) / norm;
-            intersect = new Coordinate((Distance)(coord.N - line.B * d), (Distance)(coord.E - line.A * d));
+            intersect = new Coordinate(coord.N - line.B * d, coord.E - line.A * d);
             return Status.General;
         }
 
@@ -1024,7 +1024,7 @@ namespace ObveDex.Mobile.Common.Calculation
                 {
                     return false;
                 }
-                double turn = Angle.Normalization((Angle)((Center.CalcDirectionAngle(coord) - CenterBearing1) * Math.Sign(Radius)));
+                double turn = Angle.Normalization((Center.CalcDirectionAngle(coord) - CenterBearing1) * Math.Sign(Radius));
                 if (turn * Math.Abs(Radius) <= ArcLength)
                 {
                     length = turn * Math.Abs(Radius);
@@ -1112,7 +1112,7 @@ namespace ObveDex.Mobile.Common.Calculation
             {
                 return z1;
             }
-            return (Distance)(z1 + (z2 - z1) * length / total);
+            return z1 + (z2 - z1) * length / total;
         }
 
         /// <summary>

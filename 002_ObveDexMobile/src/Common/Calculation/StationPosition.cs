@@ -206,17 +206,17 @@ namespace ObveDex.Mobile.Common.Calculation
             }
 
             KnownLineResult result = new KnownLineResult();
-            double omega = Angle.Normalization((Angle)(lineAngle - localAngle));
+            double omega = Angle.Normalization(lineAngle - localAngle);
             result.deltaHA = (Angle)omega;
             double bearing = pt1.rawDataInfo.ha + omega;
             Distance z = Distance.DataEmpty;
             if (pt1.coordinate.Z.HasValue && !double.IsNaN(pt1.rawDataInfo.vd))
             {
-                z = (Distance)(pt1.coordinate.Z + ValueOrZero(pt1.rawDataInfo.th) - pt1.rawDataInfo.vd - ValueOrZero(heightInstrument));
+                z = pt1.coordinate.Z + ValueOrZero(pt1.rawDataInfo.th) - pt1.rawDataInfo.vd - ValueOrZero(heightInstrument);
             }
             result.tsPos = new Coordinate(
-                (Distance)(pt1.coordinate.N - pt1.rawDataInfo.hd * Math.Cos(bearing)),
-                (Distance)(pt1.coordinate.E - pt1.rawDataInfo.hd * Math.Sin(bearing)),
+                pt1.coordinate.N - pt1.rawDataInfo.hd * Math.Cos(bearing),
+                pt1.coordinate.E - pt1.rawDataInfo.hd * Math.Sin(bearing),
                 z);
             return result;
         }
