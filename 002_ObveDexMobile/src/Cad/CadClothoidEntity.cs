@@ -292,7 +292,7 @@ namespace ObveDex.Mobile.Cad
 
             // R*L at the far end, which equals A*A. Each series denominator below is a fixed
             // factor times a power of this value.
-            double l = (double)((Common.Distance)m_Radius * ((Common.Distance)m_Length + (Common.Distance)m_OriginOffset));
+            double l = (double)((Common.Distance)m_Radius * (m_Length + (Common.Distance)m_OriginOffset));
             double times = l;
 
             // realization of speed by ignoring an error
@@ -317,7 +317,7 @@ namespace ObveDex.Mobile.Cad
             m_StartOfsY = y;
 
             // In the case of changing direction over 90 degrees
-            if (Math.Abs((double)((((Common.Distance)m_Length + (Common.Distance)m_OriginOffset) / (Common.Distance)(2f * Math.Abs(m_Radius))) -
+            if (Math.Abs((double)(((m_Length + (Common.Distance)m_OriginOffset) / (Common.Distance)(2f * Math.Abs(m_Radius))) -
                          ((Common.Distance)(m_OriginOffset / (2f * Math.Max(Math.Abs((double)StartRadius), Math.Abs((double)EndRadius))))))
                          ) > (Math.PI / 2.0d))
             {
@@ -341,7 +341,7 @@ namespace ObveDex.Mobile.Cad
             // distance from the spiral origin.
             length += m_OriginOffset;
 
-            if (length < 0 || length > (double)((Common.Distance)m_Length + (Common.Distance)m_OriginOffset))
+            if (length < 0 || length > (double)(m_Length + (Common.Distance)m_OriginOffset))
             {
                 // Out-of-range positions give a zero offset, which means the start point, rather
                 // than throwing.

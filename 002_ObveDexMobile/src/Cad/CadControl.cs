@@ -3620,7 +3620,7 @@ namespace ObveDex.Mobile.Cad
 
             // Pixels outside the drawing area are dropped, because the dot routines do not clip.
             if (x >= 0 && x <= m_DrawingWidth - 1 && y >= 0 && y <= m_DrawingHeight - 1)
-                gr.SetPixel((int)x, (int)y, color);
+                gr.SetPixel(x, y, color);
         }
 
         /// <summary>
