@@ -475,7 +475,7 @@ namespace ObveDex.Mobile.Common
 
             // Reference type 0 measures from P1 and any other value from P2; the Z of the
             // difference is written to the log.
-            SurveyCoordinate coordRef = (int)OffsetLogicData.ReferencePositionType == 0 ? OffsetLogicData.CoordP1 : OffsetLogicData.CoordP2;
+            SurveyCoordinate coordRef = OffsetLogicData.ReferencePositionType == ReferencePositionType.StartPoint ? OffsetLogicData.CoordP1 : OffsetLogicData.CoordP2;
             Coordinate coordDiff = RoundCalc.Subtract(stakeoutInfo.MeasureCoordinate.Coordinate, coordRef.Coordinate);
             bool isEndPoint = OffsetLogicData.ReferencePositionType == ReferencePositionType.EndPoint;
 
