@@ -206,7 +206,6 @@ namespace ObveDex.Mobile.DataExchange
             }
 
             // 選択された一覧がない場合、処理を抜けます //
-            // #BUG022
             var selectItems = Data.ScanList.FindAll(input => input.IsSelected == true);
             // Hidden rows count too, because the check runs over ScanList and not the displayed
             // list.

@@ -153,7 +153,7 @@
         DxfPair pair;
         while ((pair = ReadEntitySignature(dr)) != null)
         {
-          //#63 ATTDEFは読まない
+          //ATTDEFは読まない
           if (string.Compare(pair.Data, "ATTDEF", true) == 0)
           {
             DxfEntityBase.SkipEntity(dr);
