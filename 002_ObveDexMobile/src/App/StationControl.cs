@@ -581,7 +581,7 @@ namespace ObveDex.Mobile.App {
                                         DbCoordinate.SearchDB(instance.DBConnection, (int) rawData.CoordID);
                                     if (deleteCoord != null) {
                                         deleteCoord.DeleteFromDB(instance.DBConnection);
-                                        CoordinateControl.RemoveFromGlobalList(instance, (DbCoordBase) deleteCoord);
+                                        CoordinateControl.RemoveFromGlobalList(instance, deleteCoord);
                                     }
                                 }
                             }

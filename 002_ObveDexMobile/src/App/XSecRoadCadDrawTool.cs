@@ -351,7 +351,7 @@ namespace ObveDex.Mobile.App
 			XSectionCadControl xSectionCadcontrol = (cadControl as XSectionCadControl);
 			if (SetCadControlEntitySelected(this.DataCenter, e.EntityList, xSection, this.ListData, ref xSectionCadcontrol))
 			{
-				cadControl = (CadControl)xSectionCadcontrol;
+				cadControl = xSectionCadcontrol;
 				return true;
 			}
 			return false;
