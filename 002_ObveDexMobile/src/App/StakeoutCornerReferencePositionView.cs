@@ -257,7 +257,7 @@ namespace ObveDex.Mobile.App
 
         private static Coordinate Along(Coordinate corner, double[] u, double length)
         {
-            return new Coordinate((Distance)(corner.N + u[1] * length), (Distance)(corner.E + u[0] * length), corner.Z);
+            return new Coordinate(corner.N + u[1] * length, corner.E + u[0] * length, corner.Z);
         }
 
         /// <summary>
@@ -370,7 +370,7 @@ namespace ObveDex.Mobile.App
             for (int i = 0; i < steps.Count; i++)
             {
                 double a = start + sign * steps[i];
-                result.CornerCutOffPtArray[i] = new Coordinate((Distance)(center.N + r * Math.Sin(a)), (Distance)(center.E + r * Math.Cos(a)), corner.Z);
+                result.CornerCutOffPtArray[i] = new Coordinate(center.N + r * Math.Sin(a), center.E + r * Math.Cos(a), corner.Z);
             }
             result.circleInfo = new CircleInfo { center = center, Radius = r, ArcLength = arcLength };
             return true;

@@ -267,7 +267,7 @@ namespace ObveDex.Mobile.App
                 // does not repeat the end point. Example: arc 25, pitch 10 gives 3. If the pitch
                 // is longer than the arc, this gives 1 and only the start and end points are
                 // produced.
-                divNum = (int)Math.Ceiling((double)((Distance)param.CurveOffsetResult.ArcLength / pitch) - 1.0E-9);
+                divNum = (int)Math.Ceiling((double)(param.CurveOffsetResult.ArcLength / pitch) - 1.0E-9);
                 return CalcDivisionCurveMain(param, divNum, pitch, ref list);
             }
             return false;

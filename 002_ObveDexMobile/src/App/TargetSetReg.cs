@@ -734,7 +734,7 @@ namespace ObveDex.Mobile.App
             }
 
             record.LogOutTargetSet(data.AverageCount, data.PrismConst,
-                1.0, data.TargetTypeStr, (Distance)data.HeightTarget, data.Accuracy.ToString(), cor.Temperature, cor.Pressure);
+                1.0, data.TargetTypeStr, data.HeightTarget, data.Accuracy.ToString(), cor.Temperature, cor.Pressure);
         }
         #region パス
 

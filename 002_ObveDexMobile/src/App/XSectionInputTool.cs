@@ -35,8 +35,8 @@ namespace ObveDex.Mobile.App
             {
                 // 横断方向（進行方向の右向き）へ幅だけ離れた位置
                 double right = (double)xSection.DirectionAzimuth;
-                point.Coordinate = new Coordinate((Distance)(xSection.CenterCoordinate.N + cl * Math.Cos(right)),
-                                                  (Distance)(xSection.CenterCoordinate.E + cl * Math.Sin(right)), point.Height);
+                point.Coordinate = new Coordinate(xSection.CenterCoordinate.N + cl * Math.Cos(right),
+                                                  xSection.CenterCoordinate.E + cl * Math.Sin(right), point.Height);
             }
             return point;
         }
