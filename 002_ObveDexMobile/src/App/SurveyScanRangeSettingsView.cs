@@ -72,7 +72,7 @@ namespace ObveDex.Mobile.App
             {
                 // The cast throws if ItemBool is null; the catch reports that as an unexpected
                 // error instead of letting it leave the event handler.
-                ViewScanRangeMinimum.Enabled = (bool)ViewScanRangeMinimum.ItemBool;
+                ViewScanRangeMinimum.Enabled = ViewScanRangeMinimum.ItemBool;
             }
             catch (Exception ex)
             {
@@ -91,7 +91,7 @@ namespace ObveDex.Mobile.App
         {
             try
             {
-                ViewScanRangeMaximum.Enabled = (bool)ViewScanRangeMaximum.ItemBool;
+                ViewScanRangeMaximum.Enabled = ViewScanRangeMaximum.ItemBool;
             }
             catch (Exception ex)
             {

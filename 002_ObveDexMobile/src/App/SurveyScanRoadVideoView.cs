@@ -73,7 +73,7 @@ namespace ObveDex.Mobile.App
                 // 値の取得
                 scanData.FrameType = Brimeto.Ssi.Interfaces.Utilities.Types.FrameType.FrameTypeAll; //強制的に3in1
                 Scan.DensityType = scanData.DensityType = ViewDensityType.Item;
-                Scan.PanoramaType = scanData.PanoramaType = (ScanData.Panorama_Type)ViewPanoramaType.Item;
+                Scan.PanoramaType = scanData.PanoramaType = ViewPanoramaType.Item;
                 Scan.Length = ViewLength.Item;
                 Scan.Slope = ViewSlope.Item;
                 // 値の書きこみ

@@ -68,7 +68,7 @@ namespace ObveDex.Mobile.App
 
 			// Falls back to Face1 when no traverse data was passed, so the title can still be
 			// built.
-			TraverseData.FaceDirectionType faceDirection = this.TraverseData != null ? (TraverseData.FaceDirectionType)this.TraverseData.FaceDirection : TraverseData.FaceDirectionType.Face1;
+			TraverseData.FaceDirectionType faceDirection = this.TraverseData != null ? this.TraverseData.FaceDirection : TraverseData.FaceDirectionType.Face1;
 			this.ViewTitle = this.GetTitleStringEx(faceDirection);
 		}
 		#endregion // Constructor

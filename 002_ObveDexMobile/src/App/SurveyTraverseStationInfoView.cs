@@ -101,7 +101,7 @@ namespace ObveDex.Mobile.App
                         // The previous station's name is used as the backsight.
                         ViewBackSightName.Item = dbTkStation.StationName;
 
-                        traverseStation.WeatherCode = (WeatherCode) dbTkStation.WeatherCode;
+                        traverseStation.WeatherCode = dbTkStation.WeatherCode;
                         traverseStation.WindCode = (WindScale) dbTkStation.WindScale;
                         traverseStation.Temparature = dbTkStation.Temperature;
                         traverseStation.Pressure = dbTkStation.Pressure;

@@ -570,8 +570,8 @@ namespace ObveDex.Mobile.App
 					// the spread calculations.
 					if (bhHaV != null && shHaV != null)
 					{
-						itemPointItem.HaBaikak = ((int?)bhHaV + shHaV);
-						itemPointItem.HaKakusa = ((int?)bhHaV - shHaV);
+						itemPointItem.HaBaikak = (bhHaV + shHaV);
+						itemPointItem.HaKakusa = (bhHaV - shHaV);
 					}
 					else
 					{

@@ -175,7 +175,7 @@ namespace ObveDex.Mobile.App
 		/// </summary>
 		private static UInt32 MakeLParam(int loWord, int hiWord)
 		{
-			return (UInt32)(((UInt16)loWord) | (((UInt32)((UInt16)hiWord)) << 16));
+			return ((UInt16)loWord) | (((UInt32)((UInt16)hiWord)) << 16);
 		}
 
 
@@ -292,11 +292,11 @@ namespace ObveDex.Mobile.App
 
 		private static void GetParam(int input, out int lParam, out int hParam)
 		{
-			lParam = (int)(input & 0x0000ffff);
+			lParam = input & 0x0000ffff;
 			// The shift is arithmetic; the 0xffff mask drops the sign bits so the result is 0 to
 			// 65535.
 			int tempUint = input >> 16;
-			hParam = (int)(tempUint & 0xffff);
+			hParam = tempUint & 0xffff;
 		}
 
 		/// <summary>

@@ -218,7 +218,7 @@ namespace ObveDex.Mobile.App
 
 		private static UInt32 MakeLParam(int loWord, int hiWord)
 		{
-			return (UInt32)(((UInt16)loWord) | (((UInt32)((UInt16)hiWord)) << 16));
+			return ((UInt16)loWord) | (((UInt32)((UInt16)hiWord)) << 16);
 		}
 
 		/// <summary>

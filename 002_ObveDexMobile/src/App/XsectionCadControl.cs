@@ -620,11 +620,11 @@ namespace ObveDex.Mobile.App
 				//手前と先で傾きが上か下かで、始終点の取り方を適宜変更する
 				if (clOffset0 > clOffset1)
 				{
-					info = CalcXSectionLineInfo(cpList[(int)pl.DataHandle + 1], cpList[(int)pl.DataHandle]);
+					info = CalcXSectionLineInfo(cpList[pl.DataHandle + 1], cpList[pl.DataHandle]);
 				}
 				else
 				{
-					info = CalcXSectionLineInfo(cpList[(int)pl.DataHandle], cpList[(int)pl.DataHandle + 1]);
+					info = CalcXSectionLineInfo(cpList[pl.DataHandle], cpList[pl.DataHandle + 1]);
 				}
 
 				if (info != null)
