@@ -232,7 +232,7 @@ namespace ObveDex.Mobile.App
                 // Width is shown unsigned with a separate side choice but stored signed. Right
                 // (index 0) keeps it positive and left negates it, so width 3.5 on the left is
                 // stored as -3.5.
-                prmIO.Width = data.OffsetWidth = ((int)ViewRightLeft.Item == 0) ? ViewWidth.Item : ((-1) * ViewWidth.Item);
+                prmIO.Width = data.OffsetWidth = (ViewRightLeft.Item == RightLeft.Right) ? ViewWidth.Item : ((-1) * ViewWidth.Item);
                 prmIO.DiffHeight = data.DiffHeight = ViewDiffHeight.Item;
                 prmIO.Slope = data.Slope = ViewSlope.Item;
                 prmIO.SlopeRatio = data.SlopeRatio = ViewSlopeRatio.Item;
