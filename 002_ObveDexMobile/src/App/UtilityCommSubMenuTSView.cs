@@ -553,7 +553,7 @@ namespace ObveDex.Mobile.App
             return vd;
         }
         /// <summary>
-        /// 機器情報選択画面　#85
+        /// 機器情報選択画面
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
