@@ -141,13 +141,13 @@ namespace ObveDex.Mobile.App
                     // 表示テキスト作成
                     Station station = DataCenter.CurrentStation;
                     // The difference output is kept for the log; the texts are used for display.
-                    if (StationBSCheckView.CreateViewString(TSRawData, station, out m_DiffAngle, out string text1, out string text2, out string text3))
+                    if (StationBSCheckView.CreateViewString(TSRawData, station, out m_DiffAngle, out string horizontalAngleText, out string backSightText, out string diffAngleText))
                     {
                         // The three rows match the titles set in OnPageCreated: horizontal angle,
                         // backsight and error.
-                        MeasurePageList[0].DataList[0].TextData = text1;
-                        MeasurePageList[0].DataList[1].TextData = text2;
-                        MeasurePageList[0].DataList[2].TextData = text3;
+                        MeasurePageList[0].DataList[0].TextData = horizontalAngleText;
+                        MeasurePageList[0].DataList[1].TextData = backSightText;
+                        MeasurePageList[0].DataList[2].TextData = diffAngleText;
                     }
                     DispDataChanged?.Invoke(this, EventArgs.Empty);     // 表示更新を要求
                 }
@@ -158,12 +158,12 @@ namespace ObveDex.Mobile.App
             }
         }
 
-        private static bool CreateViewString(TSRawData tsRawData, Station station, out Angle diffAngle, out string text1, out string text2, out string text3)
+        private static bool CreateViewString(TSRawData tsRawData, Station station, out Angle diffAngle, out string horizontalAngleText, out string backSightText, out string diffAngleText)
         {
             if ((tsRawData != null) && (station != null))
             {
-                text1 = AppResources.ToStringHA(tsRawData.HorizontalAngle, station.BackSightAngle);
-                text2 = AppResources.ToStringHA(station.BackSightAngle, station.BackSightAngle);
+                horizontalAngleText = AppResources.ToStringHA(tsRawData.HorizontalAngle, station.BackSightAngle);
+                backSightText = AppResources.ToStringHA(station.BackSightAngle, station.BackSightAngle);
                 // The difference is wrapped into the range -π to π, so 359° against 1° reads as
                 // -2°, not 358°.
                 diffAngle = tsRawData.HorizontalAngle - station.BackSightAngle;
@@ -175,12 +175,12 @@ namespace ObveDex.Mobile.App
                 {
                     diffAngle += (Angle)(Math.PI * 2);
                 }
-                text3 = AppResources.ToString(diffAngle);
+                diffAngleText = AppResources.ToString(diffAngle);
                 return true;
             }
             // With null input the texts are empty and the difference is DataEmpty.
             diffAngle = Angle.DataEmpty;
-            text1 = text2 = text3 = string.Empty;
+            horizontalAngleText = backSightText = diffAngleText = string.Empty;
             return false;
         }
 
