@@ -59,8 +59,8 @@ namespace ObveDex.Mobile.App
                 TraversePointData svyPnt = new TraversePointData();
                 // An averaging count of zero still gets one item, so item 0 always exists for the
                 // first round.
-                int num = (traverseNumH == 0) ? 1 : traverseNumH;
-                for (int i = 0; i < num; i++)
+                int itemCount = (traverseNumH == 0) ? 1 : traverseNumH;
+                for (int i = 0; i < itemCount; i++)
                 {
                     TraversePointItemData item = new TraversePointItemData();
                     svyPnt.PointItemList.Add(item);
@@ -81,7 +81,7 @@ namespace ObveDex.Mobile.App
             if (svyPoint != null)
             {
                 // Round numbers start at 1, and item slots start at 0.
-                int num = traverseTSRawData.TsuikaiNumber - 1;
+                int itemIndex = traverseTSRawData.TsuikaiNumber - 1;
                 if (traverseTSRawData.Face1)
                 {
                     // Control data and the record kind are set only by the first-round Face 1
@@ -94,11 +94,11 @@ namespace ObveDex.Mobile.App
                         svyPoint.RecordKind = recKind;
                     }
 
-                    svyPoint.SetItemDataF1(num, traverseTSRawData);
+                    svyPoint.SetItemDataF1(itemIndex, traverseTSRawData);
                 }
                 else
                 {
-                    svyPoint.SetItemDataF2(num, traverseTSRawData);
+                    svyPoint.SetItemDataF2(itemIndex, traverseTSRawData);
                 }
             }
         }
@@ -117,8 +117,8 @@ namespace ObveDex.Mobile.App
             if (index == pointBackList.Count)
             {
                 TraversePointData svyPnt = new TraversePointData();
-                int num = (traverseNumH == 0) ? 1 : traverseNumH;
-                for (int i = 0; i < num; i++)
+                int itemCount = (traverseNumH == 0) ? 1 : traverseNumH;
+                for (int i = 0; i < itemCount; i++)
                 {
                     TraversePointItemData item = new TraversePointItemData();
                     svyPnt.PointItemList.Add(item);
@@ -130,14 +130,14 @@ namespace ObveDex.Mobile.App
             TraversePointData svyPoint = Util.Find(pointBackList, index);
             if (svyPoint != null)
             {
-                int num = traverseTSRawData.TsuikaiNumber - 1;
+                int itemIndex = traverseTSRawData.TsuikaiNumber - 1;
                 if (traverseTSRawData.Face1)
                 {
-                    svyPoint.SetItemDataF1(num, traverseTSRawData);
+                    svyPoint.SetItemDataF1(itemIndex, traverseTSRawData);
                 }
                 else
                 {
-                    svyPoint.SetItemDataF2(num, traverseTSRawData);
+                    svyPoint.SetItemDataF2(itemIndex, traverseTSRawData);
                 }
             }
         }
@@ -198,10 +198,10 @@ namespace ObveDex.Mobile.App
         {
             if (!string.IsNullOrEmpty(pointName) && (pointDataList != null))
             {
-                int num = pointDataList.FindIndex((TraversePointData input) => input.PointName == pointName);
+                int foundIndex = pointDataList.FindIndex((TraversePointData input) => input.PointName == pointName);
                 // A name is a duplicate only when another point holds it. The point being edited
                 // may keep its own name. An empty name never counts as a duplicate.
-                return ((0 <= num) && (num != pointIndex));
+                return ((0 <= foundIndex) && (foundIndex != pointIndex));
             }
             return false;
         }
@@ -1658,13 +1658,13 @@ namespace ObveDex.Mobile.App
         {
             if (pointBackList != null)
             {
-                int num = pointBackList.FindIndex((TraversePointData input) => input.TkSurveyType == tkSurveyType);
+                int foundIndex = pointBackList.FindIndex((TraversePointData input) => input.TkSurveyType == tkSurveyType);
                 // A type that is not found returns the list count, one past the end. Callers use
                 // that value to append, or test it against Count before indexing. A null list
                 // returns 0.
-                if ((0 <= num) && (num < pointBackList.Count))
+                if ((0 <= foundIndex) && (foundIndex < pointBackList.Count))
                 {
-                    return num;
+                    return foundIndex;
                 }
                 else
                 {
