@@ -415,7 +415,7 @@ namespace ObveDex.Mobile.App
                 {
                     (CadPointEntity, int) pointEntiy0 = pointEntiy;
                     CadPointEntity cadPoint = pointEntiy0.Item1;
-                    int num = pointEntiy0.Item2;
+                    int entityIndex = pointEntiy0.Item2;
                     if (cadPoint.Name == pt.PointCtrl.PointName)
                     {
                         break;
@@ -423,7 +423,7 @@ namespace ObveDex.Mobile.App
                     // Drawn only after reaching the last entity without finding a name match. When
                     // the control has no point entities, the inner loop never runs and nothing is
                     // drawn.
-                    if (num == entityList.Count - 1)
+                    if (entityIndex == entityList.Count - 1)
                     {
                         DrawableType iconType = SurfaceMeasureData.GetIcon(SurfaceMeasureData.GetNavType(pt.HeightDiff, minTol, maxTol));
                         cadDraw.DrawPoint(pt.PointCtrl.PointName, pt.CoordValue, pt.CoordID, AppResources.GetImage(iconType), string.Empty);

@@ -455,15 +455,15 @@ namespace ObveDex.Mobile.App
                 if (data != null)
                 {
                     // The caption follows the same end test as DoWork: "Complete" when the end
-                    // number reaches TraverseNumH, otherwise the next number (num + 1).
-                    int num = TraverseDataTool.GetEndTraverseNum(data);
-                    if (num == data.CurrentTraverseConformPrm.TraverseNumH)
+                    // number reaches TraverseNumH, otherwise the next number (endTraverseNum + 1).
+                    int endTraverseNum = TraverseDataTool.GetEndTraverseNum(data);
+                    if (endTraverseNum == data.CurrentTraverseConformPrm.TraverseNumH)
                     {
                         return Properties.Resources.CommonCaption_Complete;
                     }
                     else
                     {
-                        return string.Format(Properties.Resources.SurveyTraverseTraverse_NextTo, (num + 1));
+                        return string.Format(Properties.Resources.SurveyTraverseTraverse_NextTo, (endTraverseNum + 1));
                     }
                 }
                 return string.Empty;

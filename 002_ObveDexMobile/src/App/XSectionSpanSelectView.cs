@@ -158,8 +158,8 @@ namespace ObveDex.Mobile.App
                 System.Collections.Generic.List<DBManager.DbGmElement> listGM = dataCenter.CoordinateControlList.ListGM;
                 // For a list of 5 elements this picks index 4 for the end point and index 0 for
                 // the start; for an empty list the end index is -1.
-                int num = flag ? listGM.Count - 1 : 0;
-                DBManager.DbGmElement gm = Common.Util.Find(listGM, num);
+                int elementIndex = flag ? listGM.Count - 1 : 0;
+                DBManager.DbGmElement gm = Common.Util.Find(listGM, elementIndex);
                 if (gm != null)
                 {
                     int pntID = flag ? gm.EndPntID : gm.StartPntID;
