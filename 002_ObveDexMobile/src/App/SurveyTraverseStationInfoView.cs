@@ -297,7 +297,7 @@ namespace ObveDex.Mobile.App
                 debugPrm.Read();
                 // The angle is only set when CommWay is 0, after waiting up to 5000 for autofocus,
                 // and it is set to 0.
-                if (debugPrm.CommWay == 0)
+                if (debugPrm.CommWay == CommWay.Same)
                 {
                     // 指向する前にオートフォーカスを待つ
                     await tsControl.IsFinishedAutoFocusing(5000);
