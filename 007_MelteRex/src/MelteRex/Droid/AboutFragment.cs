@@ -57,7 +57,7 @@ namespace MelteRex.Droid
         {
             this.OnInitializeControls(input, this.ContentList, null);
 
-            this.Image.Source = (System.Windows.Media.ImageSource)AppResources.GetImage(DrawableType.AboutLogo);
+            this.Image.Source = AppResources.GetImage(DrawableType.AboutLogo);
             return null;
         }
 

@@ -685,7 +685,7 @@ namespace MelteRex.Droid
                 }
                 #endregion
 
-                var baseAct = (BaseActivity)activity;
+                var baseAct = activity;
                 if (baseAct != null)
                 {
                     if (ConnectInstrumnetStylePrmIO.IsGNSS)

@@ -50,7 +50,7 @@ namespace MelteRex.Droid
 
         public List<SelectItemData> PopupMenuMap
         {
-            get { return ((BaseDetailMapView)Instance).PopupMenuMap; }
+            get { return Instance.PopupMenuMap; }
         }
 
         /// <summary>

@@ -282,7 +282,7 @@ namespace MelteRex.Droid
                         // been taken yet.
                         if (surfaceMeasureView.MeasureOK == false)
                         {
-                            this.SetViewEnabled((int)BaseMeasureFragment.Resource.Id.buttonOK, surfaceMeasureView.InitialButtonOKEnabled);
+                            this.SetViewEnabled(BaseMeasureFragment.Resource.Id.buttonOK, surfaceMeasureView.InitialButtonOKEnabled);
                             surfaceMeasureView.ButtonOK.Enabled = surfaceMeasureView.InitialButtonOKEnabled;
                         }
                     }
@@ -347,16 +347,16 @@ namespace MelteRex.Droid
                     // 測定前は「同時」を押させたくない
                     var flag = (instance.MeasureOK || instance.InitialButtonOKEnabled) && enabled;
                     this.OnMsrControlsStateChangeButtonOKFlag(ref flag);
-                    this.SetViewEnabled((int)BaseMeasureFragment.Resource.Id.buttonOK, flag);
+                    this.SetViewEnabled(BaseMeasureFragment.Resource.Id.buttonOK, flag);
                     instance.ButtonOK.Enabled = flag;
                     this.EnabledButtonLeft = enabled;
 
                     var buttonModel = this.ButtonModel as MeasureButtonModel;
-                    this.SetViewEnabled((int)BaseMeasureFragment.Resource.Id.textHT, enabled);
-                    this.SetViewEnabled((int)BaseMeasureFragment.Resource.Id.textPrism, enabled);
-                    this.SetViewEnabled((int)BaseMeasureFragment.Resource.Id.imageHT, enabled);
-                    this.SetViewEnabled((int)BaseMeasureFragment.Resource.Id.imagePrism, enabled);
-                    this.SetViewEnabled((int)BaseMeasureFragment.Resource.Id.textPtName, enabled);
+                    this.SetViewEnabled(BaseMeasureFragment.Resource.Id.textHT, enabled);
+                    this.SetViewEnabled(BaseMeasureFragment.Resource.Id.textPrism, enabled);
+                    this.SetViewEnabled(BaseMeasureFragment.Resource.Id.imageHT, enabled);
+                    this.SetViewEnabled(BaseMeasureFragment.Resource.Id.imagePrism, enabled);
+                    this.SetViewEnabled(BaseMeasureFragment.Resource.Id.textPtName, enabled);
 
                     // During a measurement the center button turns into an abort button.
                     this.ButtonCenterCaption = enabled

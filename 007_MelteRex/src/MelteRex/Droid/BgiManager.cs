@@ -359,7 +359,7 @@ namespace MelteRex.Droid
                 // The control is created for the view's CadControlType before the view draws into
                 // it.
                 CadControl cadControl = GetCadControl(CadControlImageView, Instance.CadControlType);
-                ((BaseDetailMapView)Instance).OnCadControlDrawBase(cadControl);
+                Instance.OnCadControlDrawBase(cadControl);
                 // Painting starts only when the image view exists; the dialog is dismissed
                 // afterwards.
                 if (CadControlImageView != null)

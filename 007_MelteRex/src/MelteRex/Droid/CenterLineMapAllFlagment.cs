@@ -26,7 +26,7 @@ namespace MelteRex.Droid
                 // is shown.
                 if (planCenterLineMapAllView != null)
                 {
-                    ((BaseDetailMapView)planCenterLineMapAllView).OnClearSelectData();
+                    planCenterLineMapAllView.OnClearSelectData();
                 }
             }
             catch (Exception e)

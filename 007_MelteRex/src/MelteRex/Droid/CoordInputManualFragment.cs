@@ -35,7 +35,7 @@ namespace MelteRex.Droid
                     // cast to Dimention unchecked.
                     if (ParcelableData != null)
                     {
-                        ((BaseCoordInputView)instance).SetDimention((Dimention)ParcelableData.Int);
+                        instance.SetDimention((Dimention)ParcelableData.Int);
                     }
                 }
             }

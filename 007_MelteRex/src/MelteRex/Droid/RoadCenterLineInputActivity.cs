@@ -555,7 +555,7 @@ namespace MelteRex.Droid
                 RoadPlanCenterLineBrakeListView.PopupMenuItem id = 0;
                 if (SelectItemData.GetMenuItem(sender, ref id))
                 {
-                    switch ((RoadPlanCenterLineBrakeListView.PopupMenuItem)id)
+                    switch (id)
                     {
                         case RoadPlanCenterLineBrakeListView.PopupMenuItem.Detail:
                             ItemMenuClick_Detail(this, EventArgs.Empty);
@@ -823,7 +823,7 @@ namespace MelteRex.Droid
                 RoadPlanCenterLineGmElementListView.PopupMenuItem id = 0;
                 if (SelectItemData.GetMenuItem(sender, ref id))
                 {
-                    switch ((RoadPlanCenterLineGmElementListView.PopupMenuItem)id)
+                    switch (id)
                     {
                         case RoadPlanCenterLineGmElementListView.PopupMenuItem.Detail:
                             ItemMenuClick_Detail(this, EventArgs.Empty);

@@ -168,7 +168,7 @@ namespace MelteRex.Droid
                 if (selectView != null && listView != null)
                 {
                     selectView.DoWork(align, db.Horizontal);
-                    ((BaseView)listView).OnInitialzeView();
+                    listView.OnInitialzeView();
                     // Refreshing the controls touches UI, so it is marshalled back to the
                     // dispatcher thread.
                     this.Dispatcher.Invoke(new Action(delegate
@@ -271,7 +271,7 @@ namespace MelteRex.Droid
             {
                 if (this.SelectData != null && this.Instance != null)
                 {
-                    int index = GetSelectedIndex(this.SelectData, ((BaseView)this.Instance).ViewList);
+                    int index = GetSelectedIndex(this.SelectData, this.Instance.ViewList);
                     ParcelableData pData = new ParcelableData();
                     // ID 1 is set alongside the row index for the detail view; the shown code does
                     // not read it.
@@ -358,7 +358,7 @@ namespace MelteRex.Droid
                 ParcelableData pData = new ParcelableData();
                 pData.ID = data.Item.GmElem.GmElementID;
                 pData.Index = -1;
-                int index = GetSelectedIndex(this.SelectData, ((BaseView)this.Instance).ViewList);
+                int index = GetSelectedIndex(this.SelectData, this.Instance.ViewList);
                 switch (method)
                 {
                     case HorizontalMethod.InputElements:
@@ -439,7 +439,7 @@ namespace MelteRex.Droid
                 ViewGmElemList data = this.SelectData as ViewGmElemList;
                 if (data != null)
                 {
-                    int index = GetSelectedIndex(data, ((BaseView)this.Instance).ViewList);
+                    int index = GetSelectedIndex(data, this.Instance.ViewList);
                     // The row index goes with the element point so the view can locate it in its
                     // sequence.
                     bool ret = await listView.DeleteElemData(data.Item.ElemPnt, index);
@@ -485,7 +485,7 @@ namespace MelteRex.Droid
             ViewIPList data = this.SelectData as ViewIPList;
             if (data != null)
             {
-                int index = GetSelectedIndex(this.SelectData, ((BaseView)this.Instance).ViewList);
+                int index = GetSelectedIndex(this.SelectData, this.Instance.ViewList);
                 ParcelableData pData = new ParcelableData();
                 pData.Index = index;
                 pData.ID = data.Item.PI_ID;
@@ -525,7 +525,7 @@ namespace MelteRex.Droid
             ViewGmElemList data = this.SelectData as ViewGmElemList;
             if (data != null)
             {
-                int index = GetSelectedIndex(this.SelectData, ((BaseView)this.Instance).ViewList);
+                int index = GetSelectedIndex(this.SelectData, this.Instance.ViewList);
                 ParcelableData pData = new ParcelableData();
                 pData.Index = index;
                 pData.ID = data.Item.GmElem.GmElementID;

@@ -67,7 +67,7 @@ namespace MelteRex.Droid
             {
                 if (this.SelectData != null && this.Instance != null)
                 {
-                    int index = GetSelectedIndex(this.SelectData, ((BaseView)this.Instance).ViewList);
+                    int index = GetSelectedIndex(this.SelectData, this.Instance.ViewList);
                     ParcelableData pData = new ParcelableData();
                     pData.Index = index;
                     base.StartFragmentEx(typeof(RoadPlanCenterLinePlusDetailFragment), pData, null);

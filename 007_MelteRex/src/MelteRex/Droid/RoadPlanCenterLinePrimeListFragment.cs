@@ -25,7 +25,7 @@ namespace MelteRex.Droid
             RoadPlanCenterLinePrimeListView primeListView = this.Instance as RoadPlanCenterLinePrimeListView;
             if (primeListView != null)
             {
-                ((BaseView)primeListView).OnInitialzeView();
+                primeListView.OnInitialzeView();
                 ReinitializeControls(primeListView);
             }
             base.OnResume();
@@ -107,7 +107,7 @@ namespace MelteRex.Droid
             {
                 if (this.SelectData != null && this.Instance != null)
                 {
-                    int index = GetSelectedIndex(this.SelectData, ((BaseView)this.Instance).ViewList);
+                    int index = GetSelectedIndex(this.SelectData, this.Instance.ViewList);
                     ParcelableData pData = new ParcelableData();
                     pData.Index = index;
                     base.StartFragmentEx(typeof(RoadPlanCenterLinePrimeDetailFragment), pData, null);
@@ -141,7 +141,7 @@ namespace MelteRex.Droid
                     // Toggling changes which rows exist, so the view is rebuilt. The options menu
                     // is invalidated so its item shows the new toggle state.
                     listView.VisibleElementPnt = !listView.VisibleElementPnt;
-                    ((BaseView)listView).OnInitialzeView();
+                    listView.OnInitialzeView();
                     ReinitializeControls(listView);
                     Activity.InvalidateOptionsMenu();
                 }
@@ -162,7 +162,7 @@ namespace MelteRex.Droid
                     // This follows the same rebuild and menu-refresh order as the element-point
                     // toggle.
                     listView.VisibleIntermediatePnt = !listView.VisibleIntermediatePnt;
-                    ((BaseView)listView).OnInitialzeView();
+                    listView.OnInitialzeView();
                     ReinitializeControls(listView);
                     Activity.InvalidateOptionsMenu();
                 }

@@ -96,7 +96,7 @@ namespace MelteRex.Droid
                     // calls can reach it even if initialization throws partway.
                     this.CadControlImageView = cadControlImageView;
 
-                    cadControlImageView.CadControlInitialize(((BaseDetailMapView)baseDetailMapView).CadControlType);
+                    cadControlImageView.CadControlInitialize(baseDetailMapView.CadControlType);
 
                     // The timer only sets IsTimered; selecting an entity clears it again, so the
                     // flag tells whether a tick has come since the last selection.
@@ -407,19 +407,19 @@ namespace MelteRex.Droid
             // to 1, 10 or 100 m steps, e.g. 30 m stays 30, 456 becomes 450 and 1234 becomes 1200.
             if (0 <= (double)meter && (double)meter < 1)
             {
-                return AppResources.ToString((Distance)meter, 0.1);
+                return AppResources.ToString(meter, 0.1);
             }
             else if (1 <= (double)meter && (double)meter < 100)
             {
-                return ToString((Distance)meter, 1);
+                return ToString(meter, 1);
             }
             else if (100 <= (double)meter && (double)meter < 1000)
             {
-                return ToString((Distance)meter, 10);
+                return ToString(meter, 10);
             }
             else
             {
-                return ToString((Distance)meter, 100);
+                return ToString(meter, 100);
             }
         }
 

@@ -129,7 +129,7 @@ namespace MelteRex.Droid
                 var param = new ParcelableData();
                 // The choice of 4 or 1 is made only from IsFormCtrl; the selection screen receives
                 // it in Int.
-                param.Int =  ((BaseStationData)GlobalData.StationResectionPointLogicData).IsFormCtrl ? 4 : 1;
+                param.Int =  GlobalData.StationResectionPointLogicData.IsFormCtrl ? 4 : 1;
                 StartFragmentEx(typeof(StationResectionPointCoordSelectFragment), param);
             }
             catch (Exception ex)

@@ -85,7 +85,7 @@ namespace MelteRex.Droid
                                 // Touch state is ended before zooming, so the new window is
                                 // applied without a drag still in progress.
                                 cadControl.OnTuchUp();
-                                cadControl.ZoomWindow((Coordinate)zoomRange[0], (Coordinate)zoomRange[1]);
+                                cadControl.ZoomWindow(zoomRange[0], zoomRange[1]);
                             }
                         );
                     }

@@ -143,7 +143,7 @@ namespace MelteRex.Droid
             if (GlobalData.IsJobRetrun && ubv != null)
             {
                 GlobalData.IsJobRetrun = false;
-                ((UtilityBubbleView)ubv).OnJobReturn();
+                ubv.OnJobReturn();
             }
         }
 

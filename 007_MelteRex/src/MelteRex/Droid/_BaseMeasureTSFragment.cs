@@ -68,7 +68,7 @@ namespace MelteRex.Droid
 
                 if (Instance is BaseMeasureTSView instance)
                 {
-                    ((ViewObject)instance.PointName).ReadStack();
+                    instance.PointName.ReadStack();
 
                     if (GlobalData.TSControl != null)
                     {
