@@ -454,7 +454,7 @@ namespace ProjectSally.Controls
 
             int steps12 = (int)Math.Ceiling((t2Ha - t1Ha) / _stepAngleRad);
             int steps23 = (int)Math.Ceiling((t3Ha - t1Ha) / _stepAngleRad);
-            List<double> vaFromT2T3 = new List<double>((int)Math.Floor((t3Ha - t2Ha) / _stepAngleRad) + (int)steps23);
+            List<double> vaFromT2T3 = new List<double>((int)Math.Floor((t3Ha - t2Ha) / _stepAngleRad) + steps23);
             List<double> vaFromT1T3 = new List<double>(steps23);
 
             var t1P = new Avd(t1Ha, t1Va, 0);

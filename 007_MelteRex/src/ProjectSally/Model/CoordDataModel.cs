@@ -149,7 +149,7 @@ namespace ProjectSally.Model
 
             if (coords.Count() > 0)
             {
-                if (Logicross.Database.Database.InsertOrUpdate((IEnumerable<DbCoordinateExt>)coords) == false)
+                if (Logicross.Database.Database.InsertOrUpdate(coords) == false)
                 {
                     return false;
                 }

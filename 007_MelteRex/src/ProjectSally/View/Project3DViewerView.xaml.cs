@@ -1340,29 +1340,29 @@ namespace ProjectSally.View
                 {
                     // Colour by scan and colour by station share AllCoColor and differ only by
                     // IsStationScanColor. The other modes leave that flag as it was.
-                    regCommon.ScanColorMode = (int)SdeColorMode.AllCoColor;
+                    regCommon.ScanColorMode = SdeColorMode.AllCoColor;
                     regCommon.IsStationScanColor = false;
                     this.ScanColor.Icon = Application.Current.Resources["Icon-ScanColor-Scan"] as Viewbox;
                 }
                 else if (button == this.ButtonStationColor)
                 {
-                    regCommon.ScanColorMode = (int)SdeColorMode.AllCoColor;
+                    regCommon.ScanColorMode = SdeColorMode.AllCoColor;
                     regCommon.IsStationScanColor = true;
                     this.ScanColor.Icon = Application.Current.Resources["Icon-ScanColor-Station"] as Viewbox;
                 }
                 else if (button == this.ButtonGrayScaleIntensity)
                 {
-                    regCommon.ScanColorMode = (int)SdeColorMode.Grayscale;
+                    regCommon.ScanColorMode = SdeColorMode.Grayscale;
                     this.ScanColor.Icon = Application.Current.Resources["Icon-ScanColor-Grayscale"] as Viewbox;
                 }
                 else if (button == this.ButtonColorCodedIntensity)
                 {
-                    regCommon.ScanColorMode = (int)SdeColorMode.Rgb;
+                    regCommon.ScanColorMode = SdeColorMode.Rgb;
                     this.ScanColor.Icon = Application.Current.Resources["Icon-ScanColor-Color"] as Viewbox;
                 }
                 else if (button == this.ButtonColorHeight)
                 {
-                    regCommon.ScanColorMode = (int)SdeColorMode.Height;
+                    regCommon.ScanColorMode = SdeColorMode.Height;
                     this.ScanColor.Icon = Application.Current.Resources["Icon-ScanColor-Height"] as Viewbox;
                 }
 

@@ -853,7 +853,7 @@ namespace ProjectSally.Common.File
                                     FrameType = (ScanType)data.FrameType,
                                     ScanID = string.Format("{0:X8}", id),
                                     AtDistance = data.AtDistance,
-                                    Overlap = ((int)data.Overlap).ToString(),
+                                    Overlap = data.Overlap.ToString(),
                                     Resolution = "0",
                                     FixedExposure = data.FixedExposure,
                                     NumberOfImages = panoramaDatas.Count(),
