@@ -548,7 +548,7 @@ namespace SiteMeasure
             {
                 // This expects at least one activity. With none, topActivity is null and the Guid
                 // access below throws.
-                var topActivity = (WpfActivity)Activities.LastOrDefault();
+                var topActivity = Activities.LastOrDefault();
                 fragment.Parent = topActivity;
                 WpfFragment topFragment = null;
                 if (Fragments.ContainsKey(topActivity.Guid) && Fragments[topActivity.Guid].Any())

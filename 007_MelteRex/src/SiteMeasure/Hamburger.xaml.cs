@@ -53,12 +53,12 @@ namespace SiteMeasure
                                 if (item.IsVisibleSubMenu)
                                 {
                                     item.IsVisibleSubMenu = false;
-                                    ((BaseViewObject)item).Image = AppResources.GetImage(DrawableType.Expansion);
+                                    item.Image = AppResources.GetImage(DrawableType.Expansion);
                                 }
                             }
                         }
                         view.SelectedItem.IsVisibleSubMenu = !view.SelectedItem.IsVisibleSubMenu;
-                        ((BaseViewObject)view.SelectedItem).Image = view.SelectedItem.IsVisibleSubMenu ? AppResources.GetImage(DrawableType.ExpansionUp) : AppResources.GetImage(DrawableType.Expansion);
+                        view.SelectedItem.Image = view.SelectedItem.IsVisibleSubMenu ? AppResources.GetImage(DrawableType.ExpansionUp) : AppResources.GetImage(DrawableType.Expansion);
                     }
                 }
             }
