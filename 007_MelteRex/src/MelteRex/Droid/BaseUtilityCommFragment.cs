@@ -142,8 +142,8 @@ public abstract class BaseUtilityCommFragment : BaseFragment
 		{
 			// A false result from the subclass's pre-connect work ends the flow without connecting
 			// or showing an error.
-			bool num = await OnDoWork();
-			if (!num)
+			bool workRes = await OnDoWork();
+			if (!workRes)
 			{
 				Progress.Dismiss();
 				return;
