@@ -149,7 +149,7 @@ namespace MelteRex.Droid
                         case BaseHardwareControlMoterView.MenuItem.LockAndGo:
                             ItemMenuClick_LockAndGo(this, EventArgs.Empty);
                             break;
-                        //ビジョンステータス表示切り替え JIRA 1272対応
+                        //ビジョンステータス表示切り替え
                         case BaseHardwareControlMoterView.MenuItem.StatusLight:
                             ItemMenuClick_StatusLight(this, EventArgs.Empty);
                             break;
@@ -606,7 +606,7 @@ namespace MelteRex.Droid
         }
 
         /// <summary>
-        /// ビジョンステータス表示切り替え JIRA 1272対応 クリック処理
+        /// ビジョンステータス表示切り替え クリック処理
         /// </summary>
         /// <param name="sender">イベント発生源</param>
         /// <param name="e">イベント情報</param>
