@@ -479,7 +479,7 @@ namespace MelteRex.Droid {
         {
             var obj = new ParcelableData();
             // Opens the measurement settings with ID 129.
-            obj.ID = 129;
+            obj.ID = MeasureSettingID;
             this.OnMeasureSettingClick(obj);
         }
 

@@ -210,7 +210,7 @@ namespace MelteRex.Droid
             try
             {
                 // The ID passed to the cross-section settings screen is a fixed value.
-                ParcelableData data = new ParcelableData() { ID = 129 };
+                ParcelableData data = new ParcelableData() { ID = MeasureSettingID };
                 this.StartFragment(typeof(SurveyXSectionMeasureSettingTSFragment), data);
             }
             catch (Exception ex)

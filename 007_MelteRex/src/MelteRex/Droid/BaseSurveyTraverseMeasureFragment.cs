@@ -80,7 +80,7 @@ namespace MelteRex.Droid
                             GlobalData.SelectData.TraverseTSRawData.PointName = instance.PointName.Item;
                             var parcelableData = new ParcelableData()
                             {
-                                ID = 128,
+                                ID = ManualMeasureID,
                                 Bool = false
                             };
                             StartFragment(typeof(SurveyTraverseMeasureManualFragment), parcelableData);
@@ -143,7 +143,7 @@ namespace MelteRex.Droid
                         GlobalData.SelectData.TraverseTSRawData.PointName = instance.PointName.Item;
                         var parcelableData = new ParcelableData()
                         {
-                            ID = 128,
+                            ID = ManualMeasureID,
                             Bool = true
                         };
                         StartFragment(typeof(SurveyTraverseMeasureManualFragment), parcelableData);
@@ -170,7 +170,7 @@ namespace MelteRex.Droid
                     var parcelableData = GetResultExtraEx(data);
                     if (parcelableData != null)
                     {
-                        if (parcelableData.ID == 128)
+                        if (parcelableData.ID == ManualMeasureID)
                         { 
                             OnManualMeasureCompleted(GlobalData.SelectData.TraverseTSRawData);
                             // OK stays enabled if a measurement is held or the view enables it at
@@ -178,7 +178,7 @@ namespace MelteRex.Droid
                             instance.ButtonOK.Enabled = instance.MeasureOK || instance.InitialButtonOKEnabled;
                             EnabledButtonOK = instance.MeasureOK || instance.InitialButtonOKEnabled;
                         }
-                        else if (parcelableData.ID == 129)
+                        else if (parcelableData.ID == MeasureSettingID)
                         {
                             instance.OnMsrSettingsChanged(GlobalData.TargetSetData);
                         }

@@ -142,7 +142,7 @@ namespace MelteRex.Droid
 
                     // ID 128 marks a return from ManualMeasureFragment, as set by the OK and
                     // measure buttons. ID 129 marks a return from measurement settings.
-                    if (addonData?.ID == 128)
+                    if (addonData?.ID == ManualMeasureID)
                     {
                         OnManualMeasureCompleted(GlobalData.SelectData.TSRawData);
 
@@ -152,7 +152,7 @@ namespace MelteRex.Droid
                         instance.ButtonOK.Enabled = flag;
                         EnabledButtonOK = flag;
                     }
-                    else if (addonData?.ID == 129)
+                    else if (addonData?.ID == MeasureSettingID)
                     {
                         instance.OnMsrSettingsChanged(GlobalData.TargetSetData);
 
@@ -232,7 +232,7 @@ namespace MelteRex.Droid
                     {
                         // マニュアル測定
                         var obj = new ParcelableData();
-                        obj.ID = 128;
+                        obj.ID = ManualMeasureID;
                         StartFragment(typeof(ManualMeasureFragment), obj);
                     }
                     else
@@ -270,7 +270,7 @@ namespace MelteRex.Droid
 
                         // マニュアル測定
                         var obj = new ParcelableData();
-                        obj.ID = 128;
+                        obj.ID = ManualMeasureID;
                         StartFragment(typeof(ManualMeasureFragment), obj);
                     }
                     else
