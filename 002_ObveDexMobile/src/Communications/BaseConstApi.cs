@@ -78,7 +78,7 @@ namespace ObveDex.Mobile.Communications
             commandItem.GetFunction(sensor, GetBatteryInUseInThread, null);
             // GetFunction must run first, because the value is read from the same CommandItem
             // afterwards.
-            batteryId = (uint)commandItem.GetCommand<uint>(0);
+            batteryId = commandItem.GetCommand<uint>(0);
             return true;
         }
 
@@ -116,7 +116,7 @@ namespace ObveDex.Mobile.Communications
         {
             CommandItem commandItem = new CommandItem();
             commandItem.GetFunction(sensor, GetBatteryLevelInThread, null);
-            level = (uint)commandItem.GetCommand<uint>(0);
+            level = commandItem.GetCommand<uint>(0);
             return true;
         }
         /// <summary>

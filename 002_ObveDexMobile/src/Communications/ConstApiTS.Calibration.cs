@@ -553,13 +553,13 @@ namespace ObveDex.Mobile.Communications
                     // Brimeto 360 targets are rebuilt with continuous ID checking. MultiTrack
                     // targets get ID checking off. Both are set to active.
                     brimeto360Target.CheckIdMode = Brimeto360CheckIdMode.Continuous;
-                    ((IPrismAdvancedTarget)brimeto360Target).WorkingMode = WorkingMode.Active;
+                    brimeto360Target.WorkingMode = WorkingMode.Active;
                 }
                 IBrimetoMultiTrackTarget multiTrackTarget = prismIdTarget as IBrimetoMultiTrackTarget;
                 if (multiTrackTarget != null)
                 {
                     multiTrackTarget.CheckIdMode = BrimetoMultiTrackCheckIdMode.Off;
-                    ((IPrismAdvancedTarget)prismIdTarget).WorkingMode = WorkingMode.Active;
+                    prismIdTarget.WorkingMode = WorkingMode.Active;
                 }
                 prismIdTarget.TargetId = TargetID;
                 // Rebuilding the original target ends the swap, so Status is reset.
@@ -575,7 +575,7 @@ namespace ObveDex.Mobile.Communications
                 {
                     // The type and ID are captured from the input before the passive target is
                     // returned, so CreateOriginalTarget can restore them.
-                    TargetType = ((ITarget)input).TargetType;
+                    TargetType = input.TargetType;
                     TargetID = input.TargetId;
                     Status = true;
                     return prismAdvancedTarget;

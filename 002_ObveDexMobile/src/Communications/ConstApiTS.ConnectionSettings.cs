@@ -42,12 +42,12 @@ namespace ObveDex.Mobile.Communications
                     var radio = (IConnectionParameterRadioCommonSettings)sensor.CreateConnectionParameter(ConnectionParameterType.RadioCommonSettings);
                     radio.Channel = orionInfo.iRadioChannel;
                     radio.NetworkId = orionInfo.iRadioAddress;
-                    connPars.Add((IConnectionParameter)radio);
+                    connPars.Add(radio);
                     var serial = (IConnectionParameterSerialSettings)sensor.CreateConnectionParameter(ConnectionParameterType.SerialSettings);
                     // The serial port number is read from iRadioSerialPort here as in every
                     // branch, so one setting serves radio, cable and Bluetooth alike.
                     serial.Port = orionInfo.iRadioSerialPort;
-                    connPars.Add((IConnectionParameter)serial);
+                    connPars.Add(serial);
                     cs = new ConnectionSettings(ConnectionType.Radio, connPars);
                 }
                 else if (orionInfo.bEnableSerial)
@@ -87,12 +87,12 @@ namespace ObveDex.Mobile.Communications
                     var radio = (IConnectionParameterRadioCommonSettings)sensor.CreateConnectionParameter(ConnectionParameterType.RadioCommonSettings);
                     radio.Channel = orionInfo.iRadioChannel;
                     radio.NetworkId = orionInfo.iRadioAddress;
-                    connPars.Add((IConnectionParameter)radio);
+                    connPars.Add(radio);
                     // Unlike the serial fallback, this branch uses direct casts and no IsSupported
                     // check, so an unsupported sensor throws here instead of returning null.
                     var bluetooth = (IConnectionParameterBluetoothSocketSettings)sensor.CreateConnectionParameter(ConnectionParameterType.BluetoothAutoFind);
                     bluetooth.BluetoothParameter = bluetooth.CreateBluetoothParameter(orionInfo.iRadioSerialPort);
-                    connPars.Add((IConnectionParameter)bluetooth);
+                    connPars.Add(bluetooth);
                     cs = new ConnectionSettings(ConnectionType.RadioBT, connPars);
                 }
                 else if (orionInfo.bEnableWiFi)
