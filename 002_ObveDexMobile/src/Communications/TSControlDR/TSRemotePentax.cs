@@ -253,7 +253,7 @@ namespace ObveDex.Mobile.Communications.TSControlDR
             string hhStr = "HHD +"
                            + string.Format("{0:0000}.{1}.{2}", (int)ha.ToDegree(), ha.ToString("%m"), ha.ToString("%s"));
 
-            hhStr = hhStr + (char)EXT_CODE;
+            hhStr = hhStr + EXT_CODE;
             return SendDataCommand(hhStr);
             }
         }

@@ -170,7 +170,7 @@ namespace ObveDex.Mobile.Communications.TSControlDR
 					msrData.SD = Math.Abs(vem);
 					if (vem < 0D)
 					{
-						msrData.VA = (double)Math.PI;
+						msrData.VA = Math.PI;
 					}
 					else
 					{

@@ -1476,13 +1476,13 @@ namespace ObveDex.Mobile.Communications.TSControlDR
                             // other digit falls back to TARGET_PR. SetTargetType only ever sends
                             // "0" or "2".
                             case "2":
-                                targetType = (TsMsrTargetType)(TsMsrTargetType.TARGET_Pr1);
+                                targetType = TsMsrTargetType.TARGET_Pr1;
                                 break;
                             case "0":
-                                targetType = (TsMsrTargetType)(TsMsrTargetType.TARGET_Seesheet);
+                                targetType = TsMsrTargetType.TARGET_Seesheet;
                                 break;
                             default:
-                                targetType = (TsMsrTargetType)(TsMsrTargetType.TARGET_PR);
+                                targetType = TsMsrTargetType.TARGET_PR;
                                 break;
                         }
                     }
