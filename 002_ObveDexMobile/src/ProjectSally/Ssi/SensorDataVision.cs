@@ -44,7 +44,7 @@ namespace ProjectSally.Ssi
             {
                 ICameraFeatureVideo feature = data.GetFeature<ICameraFeatureVideo>();
                 var param = data.GetInput<IEnumerable<IVideoCaptureParameter>>();
-                feature.BeginChangeVideo(param, new AsyncCallback(BeginChangeVideoCompleted), (CommandItem)data);
+                feature.BeginChangeVideo(param, new AsyncCallback(BeginChangeVideoCompleted), data);
 
                 return true;
             }
@@ -125,7 +125,7 @@ namespace ProjectSally.Ssi
             {
                 ICameraFeatureVideo feature = data.GetFeature<ICameraFeatureVideo>();
                 var param = data.GetInput<IEnumerable<IVideoCaptureParameter>>();
-                feature.BeginStartVideo(param, new AsyncCallback(BeginStartVideoCompleted), (CommandItem)data);
+                feature.BeginStartVideo(param, new AsyncCallback(BeginStartVideoCompleted), data);
 
                 return true;
             }
@@ -235,7 +235,7 @@ namespace ProjectSally.Ssi
             if (CheckFeature(data.Feature))
             {
                 ICameraFeatureVideo feature = data.GetFeature<ICameraFeatureVideo>();
-                feature.BeginStopVideo(new AsyncCallback(BeginStopVideoCompleted), (CommandItem)data);
+                feature.BeginStopVideo(new AsyncCallback(BeginStopVideoCompleted), data);
 
                 return true;
             }
@@ -345,7 +345,7 @@ namespace ProjectSally.Ssi
             {
                 ICameraFeatureImage feature = data.GetFeature<ICameraFeatureImage>();
                 var param = data.GetInput<IEnumerable<IImageCaptureParameter>>();
-                feature.BeginCaptureImage(param, new AsyncCallback(BeginCaptureImageCompleted), (CommandItem)data);
+                feature.BeginCaptureImage(param, new AsyncCallback(BeginCaptureImageCompleted), data);
 
                 return true;
             }
@@ -663,7 +663,7 @@ namespace ProjectSally.Ssi
             {
                 ICameraFeaturePanorama feature = data.GetFeature<ICameraFeaturePanorama>();
                 var param = data.GetInput<List<IPanoramicCaptureParameter>>();
-                feature.BeginStartPanorama(param, new AsyncCallback(BeginStartPanoramaCompleted), (CommandItem)data);
+                feature.BeginStartPanorama(param, new AsyncCallback(BeginStartPanoramaCompleted), data);
                 // This flag is set only after the begin call returns, so an immediate completion
                 // can still see it false and skip EndStartPanorama.
                 _startPanorama = true;
