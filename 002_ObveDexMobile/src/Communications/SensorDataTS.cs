@@ -4505,7 +4505,7 @@ namespace ObveDex.Mobile.Communications
                 {
                     if (m_MsrMode == (TSControl.MsrMode)(-1))
                     {
-                        if ((int)TargetSetReg.ReadCurrent().Accuracy == 0)
+                        if (TargetSetReg.ReadCurrent().Accuracy == MeasureAccuracy.Accurate)
                         {
                             m_MsrMode = TSControl.MsrMode.MSR_ACCURATE;
                         }

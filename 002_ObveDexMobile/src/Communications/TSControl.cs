@@ -2558,7 +2558,7 @@ namespace ObveDex.Mobile.Communications
 				Coordinate coordinate = station.InstrumentCoordinate;
 				coordinate.Z += station.InstrumnetHeightData.HeightTrue;
 				targetCoord.Z += targetHeight;
-				if ((int)BasicCalc2D.GetAngleDistFromCoord(coordinate, targetCoord, out angdist) == 0)
+				if (BasicCalc2D.GetAngleDistFromCoord(coordinate, targetCoord, out angdist) == BasicCalc2D.Status.Success)
 				{
 					if (station.InstrumentCoordinate.Z == Distance.DataEmpty || targetCoord.Z == Distance.DataEmpty)
 					{
@@ -2608,7 +2608,7 @@ namespace ObveDex.Mobile.Communications
 				coordinate.Z += TSControl.Station.InstrumnetHeightData.HeightTrue;
 				targetCoord.Z += targetHeight;
 				AngleDist angleDist;
-				if ((int)BasicCalc2D.GetAngleDistFromCoord(coordinate, targetCoord, out angleDist) != 0)
+				if (BasicCalc2D.GetAngleDistFromCoord(coordinate, targetCoord, out angleDist) != BasicCalc2D.Status.Success)
 				{
 					result = false;
 				}
