@@ -4775,28 +4775,28 @@ namespace ObveDex.Mobile.Communications
 			/// </summary>
 			public static byte[] ConvertDataToBytes(TSControl.SCRATCHPADDATA scratchpadData)
 			{
-				ushort num = 0;
-				byte[] array = new byte[4096];
+				ushort dataLength = 0;
+				byte[] scs900Block = new byte[4096];
 				using (MemoryStream memoryStream = new MemoryStream())
 				{
 					using (BinaryWriter binaryWriter = new BinaryWriter(memoryStream))
 					{
 						binaryWriter.Write(Encoding.ASCII.GetBytes("SCS900"));
-						// num tracks the bytes written into the SCS900 block and becomes its
+						// dataLength tracks the bytes written into the SCS900 block and becomes its
 						// length prefix, so every write below must add exactly the size it wrote.
-						num += 6;
+						dataLength += 6;
 						binaryWriter.Write((byte)scratchpadData.iMajorVersion);
 						binaryWriter.Write((byte)scratchpadData.iMinorVersion);
 						// Major and minor versions are cut to one byte each and the build number
 						// to 16 bits; larger values wrap.
 						binaryWriter.Write((ushort)scratchpadData.iBuildNumber);
-						num += 4;
+						dataLength += 4;
 						DateTime dateTime = scratchpadData.dateTime;
 						// The timestamp is 10 ASCII digits, YYMMDDhhmm, with the year cut to two
 						// digits. For example 2021-03-04 05:06 becomes "2103040506"; seconds are
 						// dropped.
 						string text = dateTime.Year.ToString().Substring(2, 2);
-						string text2 = string.Concat(new string[]
+						string timestamp = string.Concat(new string[]
 						{
 							text,
 							dateTime.Month.ToString("00"),
@@ -4804,34 +4804,34 @@ namespace ObveDex.Mobile.Communications
 							dateTime.Hour.ToString("00"),
 							dateTime.Minute.ToString("00")
 						});
-						binaryWriter.Write(Encoding.ASCII.GetBytes(text2));
-						num += 10;
+						binaryWriter.Write(Encoding.ASCII.GetBytes(timestamp));
+						dataLength += 10;
 						if (scratchpadData.mcDataValid)
 						{
-							TSControl.ScratchpadData.WriteMCData(binaryWriter, scratchpadData, ref num);
+							TSControl.ScratchpadData.WriteMCData(binaryWriter, scratchpadData, ref dataLength);
 						}
-						array = memoryStream.ToArray();
+						scs900Block = memoryStream.ToArray();
 					}
 				}
-				byte[] array2 = new byte[4096];
-				using (MemoryStream memoryStream2 = new MemoryStream())
+				byte[] output = new byte[4096];
+				using (MemoryStream outputStream = new MemoryStream())
 				{
-					using (BinaryWriter binaryWriter2 = new BinaryWriter(memoryStream2))
+					using (BinaryWriter outputWriter = new BinaryWriter(outputStream))
 					{
 						// Writes the ushort length prefix that GetDataFromBytes checks against the
 						// bytes that remain.
-						binaryWriter2.Write(num);
-						binaryWriter2.Write(array, 0, (int)num);
+						outputWriter.Write(dataLength);
+						outputWriter.Write(scs900Block, 0, (int)dataLength);
 						if (scratchpadData.pNonSCS900Data != null)
 						{
 							// BinaryWriter.Write(string) adds its own 7-bit-encoded length prefix;
 							// GetDataFromBytes never decodes this trailing text.
-							binaryWriter2.Write(scratchpadData.pNonSCS900Data);
+							outputWriter.Write(scratchpadData.pNonSCS900Data);
 						}
-						array2 = memoryStream2.ToArray();
+						output = outputStream.ToArray();
 					}
 				}
-				return array2;
+				return output;
 			}
 
 			private static byte[] WriteUnicodeString(string sName, int length)
@@ -4947,83 +4947,83 @@ namespace ObveDex.Mobile.Communications
 					{
 						using (BinaryReader binaryReader = new BinaryReader(memoryStream))
 						{
-							int num = rawData.Length;
-							while (num > 0)
+							int bytesLeft = rawData.Length;
+							while (bytesLeft > 0)
 							{
-								ushort num2 = 0;
+								ushort blockLength = 0;
 								try
 								{
-									num2 = binaryReader.ReadUInt16();
+									blockLength = binaryReader.ReadUInt16();
 								}
 								catch (Exception)
 								{
 								}
-								if (num2 == 0)
+								if (blockLength == 0)
 								{
 									break;
 								}
 								// The 2 accounts for the length field just read; a block claiming
 								// more than what remains would read past the end, so parsing stops
 								// instead.
-								if ((int)num2 > num - 2)
+								if ((int)blockLength > bytesLeft - 2)
 								{
 									break;
 								}
-								num -= 2;
-								num -= (int)num2;
-								int num3 = (int)num2;
+								bytesLeft -= 2;
+								bytesLeft -= (int)blockLength;
+								int blockBytesLeft = (int)blockLength;
 								// ReadChars uses the reader's default UTF-8 encoding, which gives
 								// one char per byte for the ASCII tag written by
 								// ConvertDataToBytes.
-								string a = new string(binaryReader.ReadChars(6));
-								num3 -= 6;
-								if (a == "SCS900")
+								string tag = new string(binaryReader.ReadChars(6));
+								blockBytesLeft -= 6;
+								if (tag == "SCS900")
 								{
 									byte iMajorVersion = binaryReader.ReadByte();
 									byte iMinorVersion = binaryReader.ReadByte();
 									ushort iBuildNumber = binaryReader.ReadUInt16();
-									num3 -= 4;
+									blockBytesLeft -= 4;
 									result.iMajorVersion = (int)iMajorVersion;
 									result.iMinorVersion = (int)iMinorVersion;
 									result.iBuildNumber = (int)iBuildNumber;
 									char[] bytes = binaryReader.ReadChars(10);
 									result.dateTime = TSControl.ScratchpadData.ByteToDateTime(bytes);
-									num3 -= 10;
+									blockBytesLeft -= 10;
 									// Indexed by record type, which ReadRecordData limits to
 									// 1..12, so 13 slots cover every type it can report as read.
 									bool[] array = new bool[13];
 									// Each record inside the SCS900 block is a ushort payload
-									// length, a one-byte type, then the payload; num3 is reduced
+									// length, a one-byte type, then the payload; blockBytesLeft is reduced
 									// by 2 + 1 + payload for each.
-									while (num3 > 0)
+									while (blockBytesLeft > 0)
 									{
-										ushort num4 = binaryReader.ReadUInt16();
-										num3 -= 2;
-										int num5 = -1;
-										if (TSControl.ScratchpadData.ReadRecordData(binaryReader, ref result, out num5))
+										ushort recordLength = binaryReader.ReadUInt16();
+										blockBytesLeft -= 2;
+										int recordType = -1;
+										if (TSControl.ScratchpadData.ReadRecordData(binaryReader, ref result, out recordType))
 										{
-											array[num5] = true;
+											array[recordType] = true;
 										}
 										else
 										{
 											// Unknown or out-of-range record types are skipped by
 											// their declared length, so new record types do not
 											// break parsing.
-											binaryReader.ReadBytes((int)num4);
+											binaryReader.ReadBytes((int)recordLength);
 										}
-										num3--;
-										num3 -= (int)num4;
+										blockBytesLeft--;
+										blockBytesLeft -= (int)recordLength;
 									}
 									// Machine-control data counts as valid only when records 1 to
 									// 4 were all present; record 12 is optional.
 									result.mcDataValid = (array[1] && array[2] && array[3] && array[4]);
 								}
-								else if (a == "OEM001")
+								else if (tag == "OEM001")
 								{
 									// OEM001 blocks are read past without decoding; a block with
 									// any other tag has its body left unread, so the next length
 									// is read from inside that body.
-									binaryReader.ReadBytes(num3);
+									binaryReader.ReadBytes(blockBytesLeft);
 								}
 							}
 						}
@@ -5050,16 +5050,16 @@ namespace ObveDex.Mobile.Communications
 				{
 					return DateTime.MinValue;
 				}
-				string s = text.Substring(0, 2);
-				string s2 = text.Substring(2, 2);
-				string s3 = text.Substring(4, 2);
-				string s4 = text.Substring(6, 2);
-				string s5 = text.Substring(8, 2);
-				int year = 2000 + int.Parse(s);
-				int month = int.Parse(s2);
-				int day = int.Parse(s3);
-				int hour = int.Parse(s4);
-				int minute = int.Parse(s5);
+				string yearText = text.Substring(0, 2);
+				string monthText = text.Substring(2, 2);
+				string dayText = text.Substring(4, 2);
+				string hourText = text.Substring(6, 2);
+				string minuteText = text.Substring(8, 2);
+				int year = 2000 + int.Parse(yearText);
+				int month = int.Parse(monthText);
+				int day = int.Parse(dayText);
+				int hour = int.Parse(hourText);
+				int minute = int.Parse(minuteText);
 				int second = 0;
 				DateTime result;
 				try
@@ -5081,11 +5081,11 @@ namespace ObveDex.Mobile.Communications
 					using (BinaryReader binaryReader = new BinaryReader(memoryStream, Encoding.Unicode))
 					{
 						string text = new string(binaryReader.ReadChars(16));
-						int num = text.IndexOf('\0');
+						int terminatorIndex = text.IndexOf('\0');
 						// A name with no terminator, or one that starts with '\0', comes back
 						// empty, because the cut is made only when a '\0' is found after the first
 						// character.
-						text = ((num > 0) ? text.Substring(0, num) : string.Empty);
+						text = ((terminatorIndex > 0) ? text.Substring(0, terminatorIndex) : string.Empty);
 						result = text;
 					}
 				}
@@ -5104,8 +5104,7 @@ namespace ObveDex.Mobile.Communications
 				{
 					return false;
 				}
-				int num = type;
-				switch (num)
+				switch (type)
 				{
 				case 1:
 				{
