@@ -238,50 +238,50 @@ namespace ObveDex.Mobile.Communications
 				}
 				if (exp is InvalidCalibrationPositionException)
 				{
-					InvalidCalibrationPositionException ex2 = exp as InvalidCalibrationPositionException;
-					if (ex2.IsDistanceOutOfRange)
+					InvalidCalibrationPositionException positionException = exp as InvalidCalibrationPositionException;
+					if (positionException.IsDistanceOutOfRange)
 					{
 						result = Resources.CalibrationErrorMessage_IsDistanceOutOfRange;
 					}
 					else
 					{
-						if (ex2.IsVerticalAngleOutOfRange)
+						if (positionException.IsVerticalAngleOutOfRange)
 						{
 							result = Resources.CalibrationErrorMessage_IsVerticalAngleOutOfRange;
 						}
 						else
 						{
-							if (ex2.IsInternalAccuracyOutOfRange)
+							if (positionException.IsInternalAccuracyOutOfRange)
 							{
 								result = Resources.CalibrationErrorMessage_IsInternalAccuracyOutOfRange;
 							}
 							else
 							{
-								if (ex2.IsTargetTooSmall)
+								if (positionException.IsTargetTooSmall)
 								{
 									result = Resources.CalibrationErrorMessage_IsTargetTooSmall;
 								}
 								else
 								{
-									if (ex2.IsTargetEnvironmentDisturbed)
+									if (positionException.IsTargetEnvironmentDisturbed)
 									{
 										result = Resources.CalibrationErrorMessage_IsTargetEnvironmentDisturbed;
 									}
 									else
 									{
-										if (ex2.IsInstrumentTooMuchTilted)
+										if (positionException.IsInstrumentTooMuchTilted)
 										{
 											result = Resources.CalibrationErrorMessage_IsInstrumentTooMuchTilted;
 										}
 										else
 										{
-											if (ex2.IsLaserSignalTooWeak)
+											if (positionException.IsLaserSignalTooWeak)
 											{
 												result = Resources.CalibrationErrorMessage_IsLaserSignalTooWeak;
 											}
 											else
 											{
-												if (ex2.IsStrongAmbientLightDetected)
+												if (positionException.IsStrongAmbientLightDetected)
 												{
 													result = Resources.CalibrationErrorMessage_IIsStrongAmbientLightDetected;
 												}
@@ -289,7 +289,7 @@ namespace ObveDex.Mobile.Communications
 												{
 													// An unstable instrument reuses the tilt-not-stable
 													// message.
-													if (ex2.IsInstrumentUnstable)
+													if (positionException.IsInstrumentUnstable)
 													{
 														result = Resources.CompensatorCalibrationErrorMessage_IsTiltNotStable;
 													}
@@ -1368,9 +1368,9 @@ namespace ObveDex.Mobile.Communications
 			else
 			{
 				SensorDataTS sensorDataTS = SensorDataTS.GetInstance();
-				double num = 0.0;
-				sensorDataTS.GetPPM(ref num);
-				result = num;
+				double ppm = 0.0;
+				sensorDataTS.GetPPM(ref ppm);
+				result = ppm;
 			}
 			return result;
 		}
@@ -1388,9 +1388,9 @@ namespace ObveDex.Mobile.Communications
 			else
 			{
 				SensorDataTS sensorDataTS = SensorDataTS.GetInstance();
-				double num = 0.0;
-				sensorDataTS.GetPPM((Temperature)temp, (Pressure)press, ref num);
-				result = num;
+				double ppm = 0.0;
+				sensorDataTS.GetPPM((Temperature)temp, (Pressure)press, ref ppm);
+				result = ppm;
 			}
 			return result;
 		}
@@ -1823,9 +1823,9 @@ namespace ObveDex.Mobile.Communications
 				SensorDataTS sensorDataTS = SensorDataTS.GetInstance();
 				// Any queued distance-shot message is deleted after stopping, so a stale shot is
 				// not delivered once measuring has ended.
-				bool result2 = sensorDataTS.MeasureStopDist(true);
+				bool stopped = sensorDataTS.MeasureStopDist(true);
 				sensorDataTS.DeleteMessage_DistanceShot();
-				result = result2;
+				result = stopped;
 			}
 			return result;
 		}
@@ -1857,9 +1857,9 @@ namespace ObveDex.Mobile.Communications
 			else
 			{
 				SensorDataTS sensorDataTS = SensorDataTS.GetInstance();
-				bool result2 = sensorDataTS.MeasureStopDist(waitOne);
+				bool stopped = sensorDataTS.MeasureStopDist(waitOne);
 				sensorDataTS.DeleteMessage_DistanceShot();
-				result = result2;
+				result = stopped;
 			}
 			return result;
 		}
@@ -3561,9 +3561,9 @@ namespace ObveDex.Mobile.Communications
 
 		public static bool GetControllerLocation(ref Coordinate location)
 		{
-			double d = double.NaN;
-			double d2 = double.NaN;
-			TSControl.GetControllerLocation(out d, out d2);
+			double latitude = double.NaN;
+			double longitude = double.NaN;
+			TSControl.GetControllerLocation(out latitude, out longitude);
 			return false;
 		}
 
