@@ -115,7 +115,7 @@ namespace ObveDex.Mobile.Communications.TSControlDR
 			bool result = false;
 			// Temporarily forces angle polling on, and waits up to 2 s for a fresh poll to
 			// succeed. The previous setting is restored even on failure.
-			bool num = angleUpdateEnabledField;
+			bool wasAngleUpdateEnabled = angleUpdateEnabledField;
 			try
 			{
 				angleUpdateEnabledField = true;
@@ -128,7 +128,7 @@ namespace ObveDex.Mobile.Communications.TSControlDR
 			}
 			finally
 			{
-				angleUpdateEnabledField = num;
+				angleUpdateEnabledField = wasAngleUpdateEnabled;
 			}
 			return result;
 		}
@@ -140,16 +140,16 @@ namespace ObveDex.Mobile.Communications.TSControlDR
 			{
 				return false;
 			}
-			Mobile.Common.Distance prismConst2 = PrismConst;
+			Mobile.Common.Distance appPrismConst = PrismConst;
 			// When the instrument and the app differ by more than EPSILON, the user decides.
 			// Accepting with the data recorder writes the app value to the instrument. Otherwise
 			// the app adopts the instrument value.
-			if (System.Math.Abs((double)(prismConst2 - prismConst)) > EPSILON)
+			if (System.Math.Abs((double)(appPrismConst - prismConst)) > EPSILON)
 			{
 				DoYouSetData doYouSetData = new DoYouSetData();
-				if (System.Math.Abs((double)(prismConst2 - prismConst)) > EPSILON)
+				if (System.Math.Abs((double)(appPrismConst - prismConst)) > EPSILON)
 				{
-					doYouSetData.SetPrismConst(prismConst2, prismConst);
+					doYouSetData.SetPrismConst(appPrismConst, prismConst);
 				}
 				bool flag = DoYouSetValuesInTS(doYouSetData);
 				SyncData = doYouSetData;
@@ -239,8 +239,8 @@ namespace ObveDex.Mobile.Communications.TSControlDR
 				text = "0" + text;
 			}
 			string command = string.Format("{0}+{1} ", "PUT/21..04", text);
-			string text2 = SendRecvCommand(command, "?", mode: false);
-			return !string.IsNullOrEmpty(text2);
+			string response = SendRecvCommand(command, "?", mode: false);
+			return !string.IsNullOrEmpty(response);
 		}
 
 		public override bool MeasureStartDist(TsMsrMode msrMode)
@@ -313,23 +313,23 @@ namespace ObveDex.Mobile.Communications.TSControlDR
 				{
 					return;
 				}
-				int num = 0;
+				int measureCount = 0;
 				Mobile.Common.Distance distance = 0.0;
 				while (!measureStopField)
 				{
 					// An averageCountField of zero means measuring continues until stopped. Any
 					// other value stops after that many successful readings.
-					if (averageCountField != 0 && num >= averageCountField)
+					if (averageCountField != 0 && measureCount >= averageCountField)
 					{
 						break;
 					}
-					WriteLog("TSRemoteLeica::MeasureStart() [Log] Measure Count = " + num);
+					WriteLog("TSRemoteLeica::MeasureStart() [Log] Measure Count = " + measureCount);
 					// A measurement command is sent only when DiffMilliseconds(400) reports true,
 					// and the timer is restarted after every successful reading.
 					if (DiffMilliseconds(400) && SendRecvMeasureCommand(timeoutForData))
 					{
 						TSRemoteBase.DiffMillisecondsInit();
-						num++;
+						measureCount++;
 						if (averageCountField != 0)
 						{
 							lock (fieldSycObject)
@@ -394,23 +394,23 @@ namespace ObveDex.Mobile.Communications.TSControlDR
 					return false;
 				}
 				string endSymbol = SelectEndSymbol();
-				string text2 = ReadLine(null, endSymbol, timeoutForData);
-				WriteLog("TSRemoteLeica::MeasureStartDist() [Read] Message = " + text2);
-				Match match = RegexSlopeDistance(text2);
+				string received = ReadLine(null, endSymbol, timeoutForData);
+				WriteLog("TSRemoteLeica::MeasureStartDist() [Read] Message = " + received);
+				Match match = RegexSlopeDistance(received);
 				if (match == null)
 				{
 					return false;
 				}
 				if (match.Success)
 				{
-					string value = match.Groups["SD"].Value;
-					string value2 = match.Groups["VA"].Value;
-					string value3 = match.Groups["HA"].Value;
+					string sdValue = match.Groups["SD"].Value;
+					string vaValue = match.Groups["VA"].Value;
+					string haValue = match.Groups["HA"].Value;
 					lock (fieldSycObject)
 					{
-						measureDistDataField.SD = ConvertToDistance(value);
-						measureDistDataField.VA = ConvertToAngle(value2);
-						measureDistDataField.HA = ConvertToAngle(value3);
+						measureDistDataField.SD = ConvertToDistance(sdValue);
+						measureDistDataField.VA = ConvertToAngle(vaValue);
+						measureDistDataField.HA = ConvertToAngle(haValue);
 						measureDistStatusField.HasDistData = true;
 						if (haOffsetStationField.HasValue)
 						{
@@ -477,11 +477,11 @@ namespace ObveDex.Mobile.Communications.TSControlDR
 			// The distance is scaled by 1000 and then by 10, and padded to eight digits. For
 			// example, 0.0175 becomes "+00000175" and -0.0344 becomes "-00000344". A negative
 			// value already carries its own "-", which is why text is empty in that case.
-			string text2 = $"{distance * 10.0:00000000}";
-			string command = $"{"PUT/58..16"}{text}{text2} ";
+			string digits = $"{distance * 10.0:00000000}";
+			string command = $"{"PUT/58..16"}{text}{digits} ";
 			WriteLog("TSRemoteLeica::SetPrismConst [Write] Message = " + command);
-			string text3 = SendRecvCommand(command, "?", mode: false);
-			return !string.IsNullOrEmpty(text3);
+			string response = SendRecvCommand(command, "?", mode: false);
+			return !string.IsNullOrEmpty(response);
 		}
 
 		public override bool MeasureStopDist()
@@ -570,11 +570,11 @@ namespace ObveDex.Mobile.Communications.TSControlDR
 						Match match = regex.Match(text);
 						if (match.Success)
 						{
-							string value = match.Groups["VA"].Value;
-							string value2 = match.Groups["HA"].Value;
-							Mobile.Common.Angle va = ConvertToAngle(value);
-							Mobile.Common.Angle angle = ConvertToAngle(value2);
-							bool flag2 = false;
+							string vaValue = match.Groups["VA"].Value;
+							string haValue = match.Groups["HA"].Value;
+							Mobile.Common.Angle va = ConvertToAngle(vaValue);
+							Mobile.Common.Angle angle = ConvertToAngle(haValue);
+							bool angleChanged = false;
 							lock (fieldSycObject)
 							{
 								if (haOffsetStationField.HasValue)
@@ -587,13 +587,13 @@ namespace ObveDex.Mobile.Communications.TSControlDR
 								{
 									measureAngleDataField.VA = va;
 									measureAngleDataField.HA = angle;
-									flag2 = true;
+									angleChanged = true;
 								}
 							}
 							// Signals success on every matched reply, even an unchanged one,
 							// because CheckConnect waits on this event.
 							angleDataReadyField.Set();
-							if (flag2)
+							if (angleChanged)
 							{
 								OnAngleChanged();
 							}
