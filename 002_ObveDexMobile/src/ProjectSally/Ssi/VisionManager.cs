@@ -336,7 +336,7 @@ namespace ProjectSally.Ssi
             return false;
         }
 
-        private static bool ChangeZoomByFocusMode(int item2, Action callback)
+        private static bool ChangeZoomByFocusMode(int setting, Action callback)
         {
             if (Sensor != null
                 && Sensor.ConnectionState == Brimeto.Ssi.Connection.ConnectionState.Connected)
@@ -353,7 +353,7 @@ namespace ProjectSally.Ssi
                 // completes, so the new distance is not overridden by autofocus.
                 ChangeFocusMode(FocusMode.Lock, () =>
                 {
-                    SetFocus(item2 - 100);
+                    SetFocus(setting - 100);
                     callback?.Invoke();
                 });
 
@@ -363,7 +363,7 @@ namespace ProjectSally.Ssi
         }
 
         /// <summary>輝度変更(標準カメラのみ)</summary>
-        public static bool ChangeBrightness(int num)
+        public static bool ChangeBrightness(int brightness)
         {
             try
             {
@@ -381,11 +381,11 @@ namespace ProjectSally.Ssi
                         // True means the request was sent. CurrentBrightness changes only when the
                         // device confirms it, so callers should read the value back from the
                         // VideoStatus event.
-                        currentVision.StartVideo(CurrentZoomLevel, num, CurrentSharpness, CurrentWhiteBalance, VideoQuality, CurrentFrameRate, result =>
+                        currentVision.StartVideo(CurrentZoomLevel, brightness, CurrentSharpness, CurrentWhiteBalance, VideoQuality, CurrentFrameRate, result =>
                         {
                             if (result)
                             {
-                                CurrentBrightness = num;
+                                CurrentBrightness = brightness;
                                 SensorManager.Notify(SensorEventType.VideoStatus, new VideoStatus(CurrentZoomLevel, CurrentSharpness, CurrentBrightness, (int)CurrentWhiteBalance));
                             }
                         });
@@ -402,7 +402,7 @@ namespace ProjectSally.Ssi
         }
 
         /// <summary>鮮鋭度変更(標準カメラのみ)</summary>
-        public static bool ChangeSharpness(int num)
+        public static bool ChangeSharpness(int sharpness)
         {
             try
             {
@@ -420,11 +420,11 @@ namespace ProjectSally.Ssi
                         // The same confirm-then-store rule applies to sharpness. The device may
                         // quietly leave out a value outside its range, while the stored value
                         // still changes.
-                        currentVision.StartVideo(CurrentZoomLevel, CurrentBrightness, num, CurrentWhiteBalance, VideoQuality, CurrentFrameRate, result =>
+                        currentVision.StartVideo(CurrentZoomLevel, CurrentBrightness, sharpness, CurrentWhiteBalance, VideoQuality, CurrentFrameRate, result =>
                         {
                             if (result)
                             {
-                                CurrentSharpness = num;
+                                CurrentSharpness = sharpness;
                                 SensorManager.Notify(SensorEventType.VideoStatus, new VideoStatus(CurrentZoomLevel, CurrentSharpness, CurrentBrightness, (int)CurrentWhiteBalance));
                             }
                         });
