@@ -807,7 +807,7 @@ namespace ObveDex.Mobile.Communications.TSControlDR
         {
             // The ACK/NACK frame is SOH R T code BCC EOT CR LF. The zero at index 4 is a
             // placeholder for the checksum.
-            byte[] buf = new byte[] { SOH, (byte)'R', (byte)'T', code, 0, EOT, CR, (byte)'\n' };
+            byte[] buf = new byte[] { SOH, (byte)'R', (byte)'T', code, 0, EOT, CR, LF };
             // The checksum is taken over indices 1 to 3 only (R, T and the code byte).
             buf[IndexOfAcksBCC] = CalcBcc(buf, IndexOfSender, IndexOfAcksBCC);
             commObjectField.Write(Encoding.ASCII.GetString(buf, 0, buf.Length));
