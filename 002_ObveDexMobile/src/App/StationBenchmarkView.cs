@@ -1,139 +1,203 @@
 using ObveDex.Mobile.Common;
-using static ObveDex.Mobile.App.StationBenchMarkPrmIO;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+
 
 namespace ObveDex.Mobile.App
 {
     /// <summary>
-    /// 基準点入力の機器高の計算結果を持つクラス
+    /// Input screen for benchmark setup, holding the benchmark point, the instrument height and how
+    /// that height is taken.
     /// </summary>
-    public class StationBenchmarkLogicData : BaseStationData
+    public class StationBenchmarkView : BaseReferencePositionView
     {
-        /// <summary>
-        /// コンストラクタ
-        /// </summary>
-        /// <param name="dataCenter"></param>
-        /// <param name="isFormCtrl"></param>
-        public StationBenchmarkLogicData(DataCenter dataCenter, bool isFormCtrl) : base(dataCenter)
+        private StationBenchmarkView() : base() { }
+
+        public StationBenchmarkView(StationBenchmarkLogicData data) : this()
         {
-            // Starts from the current instrument position and name, which CalcInstZ later keeps.
-            this.CoordInst = new SurveyCoordinate(dataCenter.CurrentStation.InstrumentCoordinate);
-            this.CoordInst.PointName = dataCenter.CurrentStation.InstrumentName;
-            this.AngleBS = dataCenter.CurrentStation.BackSightAngle;
-            StationBenchMarkPrmIO prmIO = new StationBenchMarkPrmIO();
-            prmIO.Read();
-            this.SetParameter(prmIO);
-            this.IsFormCtrl = isFormCtrl;
+            Initialize(data.DataCenter);
+            Data = data;
+            // The control/BM point choice is reset on every new screen; CheckViewData sets it
+            // again.
+            Data.IsUseControlAndBMPoint = StationCoordCheckTool.ControlAndBMPointType.Reset;
+            SetSearchPointType(Data.IsFormCtrl);
         }
 
         /// <summary>
-        /// 基準点の座標
+        /// View初期化
         /// </summary>
-        public SurveyCoordinate CoordBenchmark
+        private void Initialize(DataCenter dataCenter)
         {
-            get;
-            set;
+            ViewList = new List<BaseViewObject>();
+            ViewTitle = Properties.Resources.StationSubMenu_Benchmark;
+            LayoutType = LayoutType.Normal;
+
+            ViewCoordBM = new ViewSurveyCoordinate(dataCenter);
+            ViewCoordBM.TextMain = Properties.Resources.StationDetail_BMPoint;                          // "BMポイント";
+            // The stack path keeps earlier benchmark entries for reselection.
+            ViewCoordBM.StackPath = StackTool.GetStackPath(dataCenter, @"Station\CoordBM");
+            ViewList.Add(ViewCoordBM);
+
+            // "器械高"
+            ViewHeightInst = new ViewDistance();
+            ViewHeightInst.TextMain = Properties.Resources.StationDetail_HeightInstrument;
+            ViewHeightInst.ImageItemStack = AppResources.GetImage(DrawableType.UnderArrow);
+            ViewHeightInst.StackPath = StackTool.GetStackPath(null, @"Station\InstHieght");
+            ViewList.Add(ViewHeightInst);
+            // "器械高図"、"プリズム定数"、"中心高"取得 
+            ViewHeightInstWay = new ViewInstrumentHeightWay();
+            // The height-way view is linked to ViewHeightInst so it can fill in the instrument
+            // height.
+            ViewHeightInstWay.SetInstance(ViewHeightInst, false);
+            ViewList.Add(ViewHeightInstWay);
         }
 
-        /// <summary>
-        /// 基準点入力で求める値の種類
-        /// </summary>
-        public BenchMarkWay BenchMarkWay
+        private void SetSearchPointType(bool mode)
         {
-            get;
-            set;
+            // In control mode the point search is limited to control points; otherwise all points
+            // can be chosen.
+            CoordSelectModule.Type type = mode ? CoordSelectModule.Type.Control : CoordSelectModule.Type.All;
+            ViewCoordBM.SearchPointType = type;
         }
 
+        private StationBenchmarkLogicData Data { get; set; }
+        public ViewSurveyCoordinate ViewCoordBM { get; private set; }
+        public ViewDistance ViewHeightInst { get; private set; }
+        public ViewInstrumentHeightWay ViewHeightInstWay { get; private set; }
+
         /// <summary>
-        /// 基準点入力の情報を設定する。
+        /// 設置を実行
         /// </summary>
-        /// <param name="prm"></param>
         /// <returns></returns>
-        public bool SetParameter(StationBenchMarkPrmIO prm)
+        public async Task<bool> DoWork()
         {
-            // Clears any earlier height data and result, sets 3D, and takes the method from the
-            // saved setting.
-            if (prm != null)
+            // The inputs are copied into Data and saved to the stack and the registry before
+            // validation, so they are kept even if a check fails.
+            StationBenchmarkLogicData data = Data;
+            GetViewData(ref data);
+            ViewCoordBM.WriteStack();
+            ViewHeightInstWay.WriteReg();
+            return await CheckViewData(data);
+        }
+
+        /// <summary>
+        /// 画面から入力データを取得
+        /// </summary>
+        /// <param name="data"></param>
+        private void GetViewData(ref StationBenchmarkLogicData data)
+        {
+            if (data != null)
             {
-                this.InstrumnetHeightData.Clear();
-                this.Dimention = Dimention.Dimention_3D;
-                this.CoordBenchmark = new SurveyCoordinate();
-                this.BenchMarkWay = prm.BenchMarkType;
+                data.CoordBenchmark = ViewCoordBM.Item;
+                data.InstrumnetHeightData.Copy(ViewHeightInstWay.InstrumnetHeightData);
+            }
+        }
+
+        /// <summary>
+        /// 入力データをチェック
+        /// </summary>
+        /// <param name="data"></param>
+        /// <returns></returns>
+        private static async Task<bool> CheckViewData(StationBenchmarkLogicData data)
+        {
+            if (data == null)
+            {
+                MesBox.ShowWarning(Properties.Resources.CommonMessage_DataEmptyReturnMenu);
+                return false;
+            }
+            // The checks run in order and the first failure shows its warning and returns false.
+            Distance height;
+
+            height = data.InstrumnetHeightData.Height;
+            if (height == Distance.DataEmpty)
+            {
+                // '器械高');
+                MesBox.ShowWarning(Properties.Resources.StationMessage_InputInstHeight);
+                return false;
+            }
+            // データ未入力設定
+            if (data.CoordBenchmark == null || data.CoordBenchmark.IsEmpty())
+            {
+                // "測点を選択してください";
+                MesBox.ShowWarning(Properties.Resources.StationMessage_SelectBMCoord);
+                return false;
+            }
+            // The benchmark must not share X and Y with the instrument point, because the setup
+            // has no horizontal separation to work from.
+            if (RoundCalc.Equals2D(data.DataCenter.CurrentStation.InstrumentCoordinate, data.CoordBenchmark.Coordinate))
+            {
+                // "器械点と同一座標の為、設置できません";
+                MesBox.ShowWarning(Properties.Resources.StationMessage_SameCoordBM);
+                return false;
+            }
+            // Benchmark setup needs a height, so a point with no Z is rejected.
+            if (data.CoordBenchmark.Coordinate.Z == Distance.DataEmpty)
+            {
+                // 高さ無しデータではNG
+                MesBox.ShowWarning(Properties.Resources.StationMessage_NotHgtData_NotGo);
+                return false;
+            }
+            // ベンチマーク名称が既知点名称にて使用していないか
+            if (!StationControl.CanUseTheCoordinateForBenchMark(data.DataCenter, data.DataCenter.CurrentStation.StationID, data.CoordBenchmark))
+            {
+                MesBox.ShowWarning(Properties.Resources.StationMessage_NotUseBMSurveyCoord);
+                return false;
+            }
+            bool isUseSameName = true;
+            StationCoordCheckTool tool = new StationCoordCheckTool(isUseSameName);
+            // This check may ask the user and returns false if declined; only on success is the
+            // control/BM choice recorded.
+            if (await tool.CheckCoordinate_ControlOrBMPoint(data.DataCenter, data.CoordBenchmark))
+            {
+                data.IsUseControlAndBMPoint = tool.IsUseControlAndBMPoint;
                 return true;
             }
             return false;
         }
-    }
 
-    /// <summary>
-    /// 基準点入力の保存データを管理するクラス
-    /// </summary>
-    public class StationBenchMarkPrmIO
-    {
         /// <summary>
-        /// 基準点入力で求める値の種類
+        /// 初期化：器械高
         /// </summary>
-        public enum BenchMarkWay : int
+        public override void OnInitialzeView()
         {
-            CalcInstZ = 0,      // 標高
-            CalcInstHi = 1,     // 機械高
+            StationBenchmarkLogicData data = Data;
+            if (data != null)
+            {
+                // The instrument height is loaded from the registry each time the view is
+                // initialized.
+                data.InstrumnetHeightData.ReadReg();
+                ViewHeightInstWay.InstrumnetHeightData = data.InstrumnetHeightData;
+                // The benchmark is only filled in when empty, so a point the user already picked
+                // is not overwritten.
+                if (data.CoordBenchmark.IsEmpty())
+                {
+                    // 入力されていない場合のみ初期化する
+                    ViewCoordBM.Item = data.CoordBenchmark;
+                }
+            }
         }
 
         /// <summary>
-        /// 保存データをレジストリに書込む際の
-        /// キー名
+        /// 入力データを取得
         /// </summary>
-        private const string keyName = "App\\StationSetup";
-
-        /// <summary>
-        /// 基準点入力で求める値の種類の値名
-        /// </summary>
-        private const string BenchMarkWayReg = "BenchMarkWay";
-
-        /// <summary>
-        /// 基準点入力で記録しているデータ
-        /// </summary>
-        private class DefaultValue
+        public override void OnGetViewData()
         {
-            /// <summary>
-            /// When nothing is stored, the instrument elevation is computed by default.
-            /// </summary>
-            public static readonly BenchMarkWay BenchMarkWay = BenchMarkWay.CalcInstZ; // 標高
+            StationBenchmarkLogicData data = Data;
+            GetViewData(ref data);
         }
 
         /// <summary>
-        /// コンストラクタ
+        ///　指定アイテムに対して、入力データをスタックに登録
         /// </summary>
-        public StationBenchMarkPrmIO()
+        /// <param name="item"></param>
+        public override async Task OnSetStackItems(SelectItemData item)
         {
-            this.BenchMarkType = DefaultValue.BenchMarkWay;
-        }
-
-        /// <summary>
-        /// 基準点入力で求める値の種類
-        /// </summary>
-        public BenchMarkWay BenchMarkType
-        {
-            get;
-            set;
-        }
-
-        /// <summary>
-        /// レジストリから取り出して保存する。
-        /// </summary>
-        public void Read()
-        {
-            // An unread or missing registry value falls back to the elevation method.
-            this.BenchMarkType = RegistryMgr.GetValue(keyName, BenchMarkWayReg
-                , DefaultValue.BenchMarkWay);
-        }
-
-        /// <summary>
-        /// レジストリへ書き込む。
-        /// </summary>
-        public void Write()
-        {
-            RegistryMgr.SetValue(keyName, BenchMarkWayReg
-                , this.BenchMarkType, DefaultValue.BenchMarkWay);
+            // Only the instrument height field takes stack items; other selections are ignored.
+            if (SelItem == ViewHeightInst)
+            {
+                // 器械高（長さ）
+                await ViewHeightInst.SetStackItem(item);
+            }
         }
     }
 }
