@@ -106,7 +106,7 @@ namespace ObveDex.Mobile.App
                 {
                     if (_MeasureDataCount == 0)
                     {
-                        ((TSRawData)TraverseTSRawData).Copy(receivedData);
+                        TraverseTSRawData.Copy(receivedData);
                     }
                     else
                     {
@@ -182,7 +182,7 @@ namespace ObveDex.Mobile.App
                 if (TraverseAngleUpdate)
                 {
                     // Duplicate for V&H Data
-                    ((TSRawData)TraverseTSRawData).Copy(TSRawData);
+                    TraverseTSRawData.Copy(TSRawData);
                 }
 
                 // Face detection runs only when IsFaceChange is set. Listeners hear only on an
