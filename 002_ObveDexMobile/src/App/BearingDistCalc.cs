@@ -65,7 +65,7 @@ namespace ObveDex.Mobile.App
                     MesBox.ShowError(Properties.Resources.CommonMessage_CalculationFailed);
                     return false;
                 }
-                Distance endDist = (Distance)(cumulative + gm.Length);
+                Distance endDist = cumulative + gm.Length;
                 RoadPositionInfo info = RoadCalculator.CalcCoordinate(endDist, (Distance)0.0, new List<DbElementPnt> { start },
                                                                       new List<DbGmElement> { gm }, null, true, true);
                 if (info == null)

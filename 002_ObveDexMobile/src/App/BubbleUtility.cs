@@ -356,7 +356,7 @@ namespace ObveDex.Mobile.App
       int targetY = Max(tiltY, _ScaleMaxXY);
 
       targetX = (int)(ratio * targetX * -1) + pointXY.Left;
-      targetY = (int)((int)(ratio * targetY)) + pointXY.Top - yOffset;
+      targetY = (int)(ratio * targetY) + pointXY.Top - yOffset;
       return new Point(targetX, targetY);
     }
 
@@ -382,7 +382,7 @@ namespace ObveDex.Mobile.App
       bool isYPlus = false;
 
       targetX = (int)(ratio * targetX * -1);
-      targetY = (int)((int)(ratio * targetY)* -1);
+      targetY = (int)(ratio * targetY)* -1;
 
       if (!isXPlus)
       {

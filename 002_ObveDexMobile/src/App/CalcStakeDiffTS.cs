@@ -71,7 +71,7 @@ namespace ObveDex.Mobile.App
       }
 
       width = (Distance)(dx * dy2 - dy * dx2);
-      width = (Distance)((-width) / (Distance)length2);
+      width = (-width) / (Distance)length2;
 
 
       length = (Distance)(dy * dy2 + dx * dx2);

@@ -610,7 +610,7 @@ namespace ObveDex.Mobile.App
             {
                 double interval = Horizontal.IntervalMain;
                 Horizontal.StartStationNO = (int)Math.Floor(start / interval + 1.0E-9);
-                Horizontal.StartAddDist = (Distance)(start - Horizontal.StartStationNO * interval);
+                Horizontal.StartAddDist = start - Horizontal.StartStationNO * interval;
                 double end = start + length;
                 Horizontal.EndStationNO = (int)Math.Floor(end / interval + 1.0E-9);
                 Horizontal.EndAddDist = (Distance)(end - Horizontal.EndStationNO * interval);

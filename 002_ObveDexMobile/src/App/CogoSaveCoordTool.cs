@@ -403,7 +403,7 @@ namespace ObveDex.Mobile.App
 
 			// The absolute width keeps the slope sign tied to the height difference only,
 			// whichever side of the center the point lies.
-			slope =  (Distance)((verticalDistance / Math.Abs(width)) * 100);
+			slope =  (verticalDistance / Math.Abs(width)) * 100;
 		}
 
 		/// <summary>

@@ -180,11 +180,11 @@ namespace ObveDex.Mobile.App
                     // 編集のデータ取得
                     var data2 = DbXRadialMeasurePole.SearchDB(dataCenter.DBConnection, this.EditPointID);
 
-                    this.ViewRightLeft.Item = StakeoutRoadSelectPointView.GetRealRightLeft(dataCenter, (Distance)data2.OffsetW);
+                    this.ViewRightLeft.Item = StakeoutRoadSelectPointView.GetRealRightLeft(dataCenter, data2.OffsetW);
                     // Side is stored in the sign of OffsetW, so the screen shows the magnitude and
                     // the side separately.
                     this.ViewWidth.Item = (Distance)Math.Abs(data2.OffsetW);
-                    this.ViewHeight.Item = (Distance)data2.OffsetH;
+                    this.ViewHeight.Item = data2.OffsetH;
 
                     // 点名
                     this.ViewPointName.TextData = GetPointNameEdit(dataCenter, data2);
@@ -801,16 +801,16 @@ namespace ObveDex.Mobile.App
             // or height does not zero the offset.
             if (poleWidth == Distance.DataEmpty)
             {
-                poleWidth = (Distance)pole.OffsetW;
+                poleWidth = pole.OffsetW;
             }
             if (poleHeight == Distance.DataEmpty)
             {
-                poleHeight = (Distance)pole.OffsetH;
+                poleHeight = pole.OffsetH;
             }
             // Only the first pole takes the screen values; poles after it keep their own offsets
             // and get new coordinates only.
-            width = (!isNext) ? poleWidth : (Distance)pole.OffsetW;
-            height = (!isNext) ? poleHeight : (Distance)pole.OffsetH;
+            width = (!isNext) ? poleWidth : pole.OffsetW;
+            height = (!isNext) ? poleHeight : pole.OffsetH;
         }
 
         /// <summary>

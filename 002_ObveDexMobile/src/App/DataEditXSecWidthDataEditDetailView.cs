@@ -269,9 +269,9 @@ namespace ObveDex.Mobile.App
                 var str = xSecEditData.ToStringPole(pnt.XSTapeOffsetID);
                 ListTool.AddList(Properties.Resources.CommonDetail_PointName, str, ref viewList);
 
-                ListTool.AddList(Properties.Resources.DataEditXSecWidth_DetailPoleH, (Distance)pnt.OffsetH, ref viewList);
+                ListTool.AddList(Properties.Resources.DataEditXSecWidth_DetailPoleH, pnt.OffsetH, ref viewList);
 
-                ListTool.AddList(Properties.Resources.DataEditXSecWidth_DetailPoleW, (Distance)pnt.OffsetW, ref viewList);
+                ListTool.AddList(Properties.Resources.DataEditXSecWidth_DetailPoleW, pnt.OffsetW, ref viewList);
             }
         }
 

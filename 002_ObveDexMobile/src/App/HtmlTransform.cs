@@ -94,7 +94,7 @@ namespace ObveDex.Mobile.App
                         if (reader.ReadToFollowing(RootElementName))
                         {
                             // For All, no dates are set and every record passes the time test.
-                            bool timeSearch = ((LogSettings.RangeType)logSetting.ShowRange != LogSettings.RangeType.All);
+                            bool timeSearch = (logSetting.ShowRange != LogSettings.RangeType.All);
                             WriteLoop(reader, writer, logSetting, timeSearch);
                         }
                     }

@@ -515,7 +515,7 @@ namespace ObveDex.Mobile.App
         /// </summary>
         private static Coordinate Move(Coordinate origin, double bearing, double length)
         {
-            return new Coordinate((Distance)(origin.N + length * Math.Cos(bearing)), (Distance)(origin.E + length * Math.Sin(bearing)));
+            return new Coordinate(origin.N + length * Math.Cos(bearing), origin.E + length * Math.Sin(bearing));
         }
 
         /// <summary>

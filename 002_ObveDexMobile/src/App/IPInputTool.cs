@@ -60,7 +60,7 @@ namespace ObveDex.Mobile.App
             List<Coordinate> vertices = GetVertices(tool, list);
             double dir = GetIncomingDirection(tool, vertices, prev) + (double)ia;
             Coordinate from = vertices[prev];
-            var coord = new Coordinate((Distance)(from.N + length * Math.Cos(dir)), (Distance)(from.E + length * Math.Sin(dir)));
+            var coord = new Coordinate(from.N + length * Math.Cos(dir), from.E + length * Math.Sin(dir));
             if (prev == 0)
             {
                 DbElementPnt bp = tool.ElementPntList[0];
@@ -150,7 +150,7 @@ namespace ObveDex.Mobile.App
                 // IP法（交角）の最初の IP は始点の方向角と距離で決まるので、次の IP へ向け直します。
                 DbElementPnt bp = tool.ElementPntList[0];
                 tool.AddStartPoint(bp, CoordinateControl.ConvertToSurveyCoordinate(bp), tool.Horizontal.CumulativeDist,
-                                   bp.CoordValue.CalcDirectionAngle(list[0].CoordValue), (Distance)bp.CoordValue.CalcHorizontalDistance(list[0].CoordValue));
+                                   bp.CoordValue.CalcDirectionAngle(list[0].CoordValue), bp.CoordValue.CalcHorizontalDistance(list[0].CoordValue));
             }
             DbPI.DeleteFromDB(tool.DataCenter.DBConnection, target.PI_ID, true);
             return await Rebuild(tool, list, curves);

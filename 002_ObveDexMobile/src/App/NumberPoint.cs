@@ -56,14 +56,14 @@ namespace ObveDex.Mobile.App
         {
             this.CumulativeDist = cumulativeDist;
             double baseCumulative = (double)horizontal.CumulativeDist;
-            int baseStation = (int)horizontal.StartStationNO;
+            int baseStation = horizontal.StartStationNO;
             double baseAdd = (double)horizontal.StartAddDist;
             foreach (DbBrake brake in brakeList)
             {
                 if ((double)brake.CumulativeDist <= (double)cumulativeDist + Tolerance)
                 {
                     baseCumulative = (double)brake.CumulativeDist;
-                    baseStation = (int)brake.AfterStationNO;
+                    baseStation = brake.AfterStationNO;
                     baseAdd = (double)brake.AfterAddDist;
                 }
             }

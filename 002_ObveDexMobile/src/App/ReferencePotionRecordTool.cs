@@ -160,7 +160,7 @@ namespace ObveDex.Mobile.App
 				tsRawData.CoordID = coordinate.CoordID;
 				tsRawData.PointName = coordinate.PointName;
 				tsRawData.PointCode = coordinate.PointCode;
-				tsRawData.PointID = (int)id;
+				tsRawData.PointID = id;
 
 				RawDataControl.AddToDB_TSRawData(dataCenter, tsRawData);
 
@@ -199,7 +199,7 @@ namespace ObveDex.Mobile.App
 				gnssRawData.CoordID = coordinate.CoordID;
 				gnssRawData.PointName = coordinate.PointName;
 				gnssRawData.PointCode = coordinate.PointCode;
-				gnssRawData.PointID = (int)id;
+				gnssRawData.PointID = id;
 
 				RawDataControl.AddToDB_GNSSRawData(dataCenter, ref gnssRawData);
 

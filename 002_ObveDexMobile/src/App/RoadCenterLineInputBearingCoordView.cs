@@ -100,7 +100,7 @@ namespace ObveDex.Mobile.App
                 return string.Empty;
             }
             int stationNO = (int)Math.Floor(cumulativeDist / pitch + 1.0E-9);
-            Distance addDist = (Distance)(cumulativeDist - stationNO * (double)pitch);
+            Distance addDist = cumulativeDist - stationNO * (double)pitch;
             return RoadPointName.ToString(stationNO, addDist, pitch, dataCenter.PointPrefixInfo.PrefixNO, dataCenter.PointDspStyle);
         }
 
