@@ -116,7 +116,7 @@ namespace ObveDex.Mobile.App
         /// Builds one "title&lt;tabs&gt;:  value" line ending in CRLF; for example ("Serial", 1,
         /// "{1}") gives "Serial\t:  {1}\r\n".
         /// </summary>
-        private static string CreateInstInformation(string title, int tabuNum, string input2)
+        private static string CreateInstInformation(string title, int tabuNum, string value)
         {
             var temp = title;
             for (int i = 0; i < tabuNum; i++)
@@ -124,7 +124,7 @@ namespace ObveDex.Mobile.App
                 temp = temp + "\t";
             }
             temp = temp + ":  ";
-            temp = temp + input2;
+            temp = temp + value;
             temp = temp + "\r\n";
             return temp;
         }

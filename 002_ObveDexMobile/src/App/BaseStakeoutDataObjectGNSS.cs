@@ -109,9 +109,9 @@ namespace ObveDex.Mobile.App
             // never enters or leaves Over.
             if ((ScaleLange.Level0 < ScaleLangeCurrent) && (ScaleLangeCurrent <= ScaleLange.Level3))
             {
-                ScaleLange num = ScaleLangeCurrent - 1;
-                ScaleLangeCurrent = num;
-                SetScaleLange(num);
+                ScaleLange scaleLange = ScaleLangeCurrent - 1;
+                ScaleLangeCurrent = scaleLange;
+                SetScaleLange(scaleLange);
                 return true;
             }
             return false;
@@ -124,9 +124,9 @@ namespace ObveDex.Mobile.App
             // Only Level0 to Level2 can step up. Level3 and Over return false.
             if ((ScaleLange.Level0 <= ScaleLangeCurrent) && (ScaleLangeCurrent < ScaleLange.Level3))
             {
-                ScaleLange num2 = ScaleLangeCurrent + 1;
-                ScaleLangeCurrent = num2;
-                SetScaleLange(num2);
+                ScaleLange scaleLange = ScaleLangeCurrent + 1;
+                ScaleLangeCurrent = scaleLange;
+                SetScaleLange(scaleLange);
                 return true;
             }
             return false;

@@ -339,14 +339,14 @@ namespace ObveDex.Mobile.App
 			{
 				foreach (TrianglePoint value in item.TrianglePointList)
 				{
-					Distance value2 = Common.Calculation.BasicCalc3D.GetTriangleArea3D(new Coordinate[]
+					Distance triangleArea = Common.Calculation.BasicCalc3D.GetTriangleArea3D(new Coordinate[]
 						{
 						item.GetCoordListCoordinage(value.ano),
 						item.GetCoordListCoordinage(value.bno),
 						item.GetCoordListCoordinage(value.cno)
 						});
 					// The surface area is the sum of the 3D areas of the triangles.
-					item.Areas3D += value2;
+					item.Areas3D += triangleArea;
 				}
 				return true;
 			}

@@ -178,16 +178,16 @@ namespace ObveDex.Mobile.App
                 if (this.EditPointID > 0)
                 {
                     // 編集のデータ取得
-                    var data2 = DbXRadialMeasurePole.SearchDB(dataCenter.DBConnection, this.EditPointID);
+                    var poleData = DbXRadialMeasurePole.SearchDB(dataCenter.DBConnection, this.EditPointID);
 
-                    this.ViewRightLeft.Item = StakeoutRoadSelectPointView.GetRealRightLeft(dataCenter, data2.OffsetW);
+                    this.ViewRightLeft.Item = StakeoutRoadSelectPointView.GetRealRightLeft(dataCenter, poleData.OffsetW);
                     // Side is stored in the sign of OffsetW, so the screen shows the magnitude and
                     // the side separately.
-                    this.ViewWidth.Item = (Distance)Math.Abs(data2.OffsetW);
-                    this.ViewHeight.Item = data2.OffsetH;
+                    this.ViewWidth.Item = (Distance)Math.Abs(poleData.OffsetW);
+                    this.ViewHeight.Item = poleData.OffsetH;
 
                     // 点名
-                    this.ViewPointName.TextData = GetPointNameEdit(dataCenter, data2);
+                    this.ViewPointName.TextData = GetPointNameEdit(dataCenter, poleData);
                 }
                 else
                 {
@@ -867,11 +867,11 @@ namespace ObveDex.Mobile.App
                 if (data != null)
                 {
                     // 参照のポールは削除させない
-                    var index2 = (!data.IsReverse) ? index + 1 : index - 1;
-                    var data2 = Util.Find(listData, index2);
-                    if (data2 != null)
+                    var nextIndex = (!data.IsReverse) ? index + 1 : index - 1;
+                    var nextData = Util.Find(listData, nextIndex);
+                    if (nextData != null)
                     {
-                        if (data2.XRadialMeasurePole != null)
+                        if (nextData.XRadialMeasurePole != null)
                         {
                             // 編集エラー
                             MesBox.ShowWarning(Properties.Resources.SurveyXSectionWidthMessage_NotDeleteRefPoint);

@@ -1345,8 +1345,8 @@ namespace ObveDex.Mobile.App
 
                             if (index >= 0)
                             {
-                                int index2 = (index == 0) ? 1 : 0;
-                                ComposedPoint pntRef = Util.Find(targetData.ComposedPointList, index2);
+                                int refIndex = (index == 0) ? 1 : 0;
+                                ComposedPoint pntRef = Util.Find(targetData.ComposedPointList, refIndex);
                                 if (pntRef != null)
                                 {
                                     return SetupToComposedPoint_FromRef(pntRef, data.XSectionType, data.WorkerType, data.FormCtrlControl, ref data);
@@ -1519,8 +1519,8 @@ namespace ObveDex.Mobile.App
                         // Index 0 pairs with index 1, and any other index pairs with index 0. The
                         // same rule pairs the two ends of a width, slope-length or depth item in
                         // SetupBothData.
-                        int index2 = (index == 0) ? 1 : 0;
-                        pntRef = Util.Find(pntList, index2);
+                        int refIndex = (index == 0) ? 1 : 0;
+                        pntRef = Util.Find(pntList, refIndex);
 
                         if (pntRef != null)
                         {

@@ -39,8 +39,8 @@ namespace ObveDex.Mobile.App
             StationID = ObveDex.Mobile.Common.RegistryMgr.GetValue<int>(RootPathReg, StationIDReg, -1);
             // The flag is stored as an int; only exactly 1 counts as true, so any other stored
             // value reads back as false.
-            int num = ObveDex.Mobile.Common.RegistryMgr.GetValue<int>(RootPathReg, StationUseCPandBMReg, 0);
-            this.StationUseCPandBM = num == 1;
+            int storedValue = ObveDex.Mobile.Common.RegistryMgr.GetValue<int>(RootPathReg, StationUseCPandBMReg, 0);
+            this.StationUseCPandBM = storedValue == 1;
             this.RoadSelectedIndex = ObveDex.Mobile.Common.RegistryMgr.GetValue<int>(RootPathReg, RoadSelectedIndexReg, -1);
             this.XSectTypeSelectedIndex = ObveDex.Mobile.Common.RegistryMgr.GetValue<int>(RootPathReg, XSetTypeSelectedIndexReg, -1);
             this.SurfacesID = ObveDex.Mobile.Common.RegistryMgr.GetValue<int>(RootPathReg, SurfacesIDReg, -1);
@@ -75,8 +75,8 @@ namespace ObveDex.Mobile.App
         {
             ObveDex.Mobile.Common.RegistryMgr.SetValue<int>(RootPathReg, StationIDReg, stationID);
             // Stored as 1 or 0 to match the int comparison in Read.
-            int num = useControlAndBMPoint == true ? 1 : 0;
-            ObveDex.Mobile.Common.RegistryMgr.SetValue<int>(RootPathReg, StationUseCPandBMReg, num);
+            int storedValue = useControlAndBMPoint == true ? 1 : 0;
+            ObveDex.Mobile.Common.RegistryMgr.SetValue<int>(RootPathReg, StationUseCPandBMReg, storedValue);
         }
 
         public static void WriteRoadSelectedIndex(int roadSelectedIndex)

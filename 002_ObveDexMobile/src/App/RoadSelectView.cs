@@ -235,8 +235,8 @@ namespace ObveDex.Mobile.App
 					{
 						// Marks the job's active road as current, and separately restores the road
 						// last selected in JobLogic, which may be a different one.
-						RoadSelectView.View_RoadSelect item2 = this.ViewRoadList.Find((RoadSelectView.View_RoadSelect input) => input.Horizontal.HorizontalID == currentHorizontalID);
-						this.InitialzeHorizontal(currentHorizontalID, item2);
+						RoadSelectView.View_RoadSelect currentRoad = this.ViewRoadList.Find((RoadSelectView.View_RoadSelect input) => input.Horizontal.HorizontalID == currentHorizontalID);
+						this.InitialzeHorizontal(currentHorizontalID, currentRoad);
 						RoadSelectView.View_RoadSelect view_RoadSelect = this.ViewRoadList.Find((RoadSelectView.View_RoadSelect input) => input.Horizontal.HorizontalID == this.JobLogic.Horizontal.HorizontalID);
 						if (view_RoadSelect != null)
 						{
@@ -413,8 +413,7 @@ namespace ObveDex.Mobile.App
 				if ((object)item is XSectType)
 				{
 					XSectType xSectType = (object)item as XSectType;
-					SelectItemData item2 = new SelectItemData(xSectType, xSectType.Name);
-					base.StackList.Add(item2);
+					base.StackList.Add(new SelectItemData(xSectType, xSectType.Name));
 				}
 			}
 
