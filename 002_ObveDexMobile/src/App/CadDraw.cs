@@ -240,7 +240,7 @@ namespace ObveDex.Mobile.App
             lineEntity.ColorNumber = (int)colorNum;
             // A LineWidth whose int value is 0 maps to a width of 2, and any other value maps to
             // 4.
-            lineEntity.LineWidth = (((int)lineWidth) == 0 ? 2 : 4);
+            lineEntity.LineWidth = (lineWidth == LineWidth.Regular ? 2 : 4);
             CadControl.AddEntity(lineEntity);
             return lineEntity;
         }

@@ -720,7 +720,7 @@ namespace ObveDex.Mobile.App
             lg.LogOutAtrb(AtrNo.CogoDiv_Way, (int)data.DivisionWay);
             // Way 0 is the plane split by count and logs the number of parts. Every other way logs
             // the pitch.
-            if ((int)data.DivisionWay == 0)
+            if (data.DivisionWay == BaseStakeoutDivisionLogic.Division_Way.Division)
             {   //  平面均等分割
                 lg.LogOutValue<Int32>(AtrNo.CogoDiv_Num, data.DivisionNum);
             }
