@@ -128,24 +128,24 @@ namespace Brimeto.Sil.SpatialImageProvider
 
         public void PointToPixel(double x, double y, double z, out double normalizedColumn, out double normalizedRow)
         {
-            Vector3D value = _image.AngleToPixel(new Vector3D(x, y, z));
-            ImageToNormalizedPixel(value, out normalizedColumn, out normalizedRow);
+            Vector3D imagePixel = _image.AngleToPixel(new Vector3D(x, y, z));
+            ImageToNormalizedPixel(imagePixel, out normalizedColumn, out normalizedRow);
         }
 
         public void PointToPixelExtrapolated(double x, double y, double z, out double normalizedColumn, out double normalizedRow)
         {
-            Vector3D value = _image.AngleToPixelExtrapolated(new Vector3D(x, y, z));
-            ImageToNormalizedPixel(value, out normalizedColumn, out normalizedRow);
+            Vector3D imagePixel = _image.AngleToPixelExtrapolated(new Vector3D(x, y, z));
+            ImageToNormalizedPixel(imagePixel, out normalizedColumn, out normalizedRow);
         }
 
         public void PixelToPoint(double normalizedColumn, double normalizedRow, double distanceToSubjectInMeter, out double x, out double y, out double z)
         {
-            Vector3D value = NormalizedToImagePixel(normalizedColumn, normalizedRow);
-            Vector3D direction = _image.PixelToAngle(value);
-            Vector3D vector3D = CalculateVectorSphereIntersection(_image.LensPosition(), direction, distanceToSubjectInMeter);
-            x = vector3D.X;
-            y = vector3D.Y;
-            z = vector3D.Z;
+            Vector3D imagePixel = NormalizedToImagePixel(normalizedColumn, normalizedRow);
+            Vector3D direction = _image.PixelToAngle(imagePixel);
+            Vector3D point = CalculateVectorSphereIntersection(_image.LensPosition(), direction, distanceToSubjectInMeter);
+            x = point.X;
+            y = point.Y;
+            z = point.Z;
         }
 
         private static Vector3D CalculateVectorSphereIntersection(Vector3D pos, Vector3D dir, double radius)
@@ -154,13 +154,13 @@ namespace Brimeto.Sil.SpatialImageProvider
             // sphere of the given radius around the origin in the forward direction. With pos at
             // the origin, t reduces to radius (provided dir has unit length). If the sphere is not
             // reached, the discriminant goes negative and every coordinate becomes NaN.
-            double a = -(pos.X * dir.X) - (pos.Y * dir.Y) - (pos.Z * dir.Z);
-            double a2 = Math.Pow(pos.X * dir.X + pos.Y * dir.Y + pos.Z * dir.Z, 2.0);
-            double a3 = pos.X * pos.X + pos.Y * pos.Y + pos.Z * pos.Z;
-            double a4 = radius * radius;
-            double value = Math.Sqrt(a2 - a3 + a4);
-            double num = a + value;
-            return pos + num * dir;
+            double tNearest = -(pos.X * dir.X) - (pos.Y * dir.Y) - (pos.Z * dir.Z);
+            double dotSquared = Math.Pow(pos.X * dir.X + pos.Y * dir.Y + pos.Z * dir.Z, 2.0);
+            double posLengthSquared = pos.X * pos.X + pos.Y * pos.Y + pos.Z * pos.Z;
+            double radiusSquared = radius * radius;
+            double discriminantRoot = Math.Sqrt(dotSquared - posLengthSquared + radiusSquared);
+            double t = tNearest + discriminantRoot;
+            return pos + t * dir;
         }
 
         public void PixelToAngles(double normalizedColumn, double normalizedRow, double distanceToSubject, out double ha, out double va)
@@ -177,15 +177,15 @@ namespace Brimeto.Sil.SpatialImageProvider
 
         public void PixelToDirection(double normalizedColumn, double normalizedRow, out double lensPosX, out double lensPosY, out double lensPosZ, out double pixelDirX, out double pixelDirY, out double pixelDirZ)
         {
-            Vector3D vector3D = NormalizedToImagePixel(normalizedColumn, normalizedRow);
-            Vector3D vector3D2 = _image.PixelToAngle(vector3D);
-            Vector3D vector3D3 = _image.LensPosition();
-            lensPosX = vector3D3.X;
-            lensPosY = vector3D3.Y;
-            lensPosZ = vector3D3.Z;
-            pixelDirX = vector3D2.X;
-            pixelDirY = vector3D2.Y;
-            pixelDirZ = vector3D2.Z;
+            Vector3D imagePixel = NormalizedToImagePixel(normalizedColumn, normalizedRow);
+            Vector3D pixelDirection = _image.PixelToAngle(imagePixel);
+            Vector3D lensPosition = _image.LensPosition();
+            lensPosX = lensPosition.X;
+            lensPosY = lensPosition.Y;
+            lensPosZ = lensPosition.Z;
+            pixelDirX = pixelDirection.X;
+            pixelDirY = pixelDirection.Y;
+            pixelDirZ = pixelDirection.Z;
         }
 
         public void PrincipalPointPixel(out double normalizedColumn, out double normalizedRow)
