@@ -274,5 +274,18 @@ namespace ObveDexMobile.Tests
             prm.Read();
             Assert.Equal(UtilityCommSubMenuTSView.ConnectionInstrumnetType.BrimetoSPS, prm.ConnectInstrumnetStyle);
         }
+
+        [Fact]
+        public void GnssCoordinatePageKeepsItsHeightItem()
+        {
+            // Nothing stored: the second GNSS page shows X, Y and the height (H with a geoid file).
+            var page = new MeasureItemGNSSPrmIO(true).ReadPrm(1, BaseMeasureItemPrmIO.ModeType.NormalGNSS);
+            Assert.Equal(MeasureDataTool.MeasureViewItemsType.H, page.ListItem[2]);
+            // Its defaults saved without a geoid file read back with h.
+            var prm = new MeasureItemGNSSPrmIO(false);
+            Assert.True(prm.SetDefaultPrm(2, BaseMeasureItemPrmIO.ModeType.NormalGNSS));
+            page = prm.ReadPrm(1, BaseMeasureItemPrmIO.ModeType.NormalGNSS);
+            Assert.Equal(MeasureDataTool.MeasureViewItemsType.h, page.ListItem[2]);
+        }
     }
 }

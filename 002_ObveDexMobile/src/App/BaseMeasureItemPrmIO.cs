@@ -676,7 +676,7 @@ namespace ObveDex.Mobile.App
         /// <summary>
         /// These codes are what the settings hold; changing one strands saved values. It must stay
         /// the exact inverse of IntToItemsType. Codes run 0-10 for optical, 50-55 for TS mode,
-        /// 101-106 for GNSS.
+        /// 101-108 for GNSS.
         /// </summary>
         private static int ItemsTypeToInt(MeasureViewItemsType input)
         {
@@ -707,6 +707,8 @@ namespace ObveDex.Mobile.App
                 case MeasureViewItemsType.GeoidH: return 104;
                 case MeasureViewItemsType.VDOP: return 105;
                 case MeasureViewItemsType.HDOP: return 106;
+                case MeasureViewItemsType.h: return 107;
+                case MeasureViewItemsType.H: return 108;
 
                 default: return -1;
             }
@@ -741,6 +743,8 @@ namespace ObveDex.Mobile.App
                 case 104: return MeasureViewItemsType.GeoidH;
                 case 105: return MeasureViewItemsType.VDOP;
                 case 106: return MeasureViewItemsType.HDOP;
+                case 107: return MeasureViewItemsType.h;
+                case 108: return MeasureViewItemsType.H;
 
                 default: return MeasureViewItemsType.None;
             }
