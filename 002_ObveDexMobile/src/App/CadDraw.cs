@@ -562,9 +562,7 @@ namespace ObveDex.Mobile.App
                 {
                     if (ic != null)
                     {
-                        // The image is fetched but not assigned, so the icon keeps its existing
-                        // image and only the location and layer change.
-                        AppResources.GetImage(iconType);
+                        ic.Icon = AppResources.GetImage(iconType);
                         ic.Location = coord;
                         if (m_LayerName != String.Empty)
                         {
