@@ -96,12 +96,12 @@ namespace ObveDex.Mobile.App
 			// null TSRawData.
 			ViewPointName.Item = TSRawData.PointName;
 			ViewList.Add(ViewPointName);
+			ViewHeightTarget.Item = TSRawData.TargetHeight;
 			// The target height row is shown only when the current station has a height. Without a
-			// Z the target height has no use, and the item keeps its default.
+			// Z the row is hidden, and the reading's own target height is saved.
 			if (DataCenter.CurrentStation.InstrumentCoordinate.Z != Distance.DataEmpty)
 			{
 				ViewHeightTarget.TextMain = Properties.Resources.CommonHeight_Target;
-				ViewHeightTarget.Item = TSRawData.TargetHeight;
 				ViewList.Add(ViewHeightTarget);
 			}
 
