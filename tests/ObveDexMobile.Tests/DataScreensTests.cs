@@ -287,5 +287,16 @@ namespace ObveDexMobile.Tests
             page = prm.ReadPrm(1, BaseMeasureItemPrmIO.ModeType.NormalGNSS);
             Assert.Equal(MeasureDataTool.MeasureViewItemsType.h, page.ListItem[2]);
         }
+
+        [Fact]
+        public void TraverseLevelStoredAsNoneReadsAsTheDefaultLevel()
+        {
+            // A traverse setting saved before any level was chosen stores None.
+            var prm = new TraverseConformPrmIO(TSControl.JPGradeType.Class1) { TkSurveyType = TkSurveyType.Traverse };
+            prm.WriteParam();
+            prm.ReadLevelSurvey(TkSurveyType.Traverse);
+            Assert.Equal(TraverseConformPrm.Level.Class2, prm.LevelSurvey);
+            TraverseConformPrmIO.Initalize();
+        }
     }
 }

@@ -135,14 +135,14 @@ namespace ObveDex.Mobile.App
             // A stored None falls back to the default level; a missing value takes the default
             // directly.
             LevelTraverse = RegistryMgr.GetValue<Level>(LevelKey, RegLevelTraverse, DefaultValue.LevelTraverse);
-            Level levelTraverse = LevelTraverse;
-            // The grade limit must be applied before the switch below, which hands the adjusted
-            // value to LevelSurvey when the survey type is Traverse.
-            CheckJPClassAndSetLevel(JPGrade, ref levelTraverse);
             if (LevelTraverse == Level.None)
             {
                 LevelTraverse = DefaultValue.LevelTraverse;
             }
+            Level levelTraverse = LevelTraverse;
+            // The grade limit must be applied before the switch below, which hands the adjusted
+            // value to LevelSurvey when the survey type is Traverse.
+            CheckJPClassAndSetLevel(JPGrade, ref levelTraverse);
 
             LevelBrder = RegistryMgr.GetValue<Level>(LevelKey, RegLevelBrder, DefaultValue.LevelBrder);
             if (LevelBrder == Level.None)
