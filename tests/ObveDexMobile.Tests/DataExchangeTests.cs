@@ -213,5 +213,19 @@ namespace ObveDexMobile.Tests
             Assert.Equal(4.0, (double)result.FromXSection, 9);
             Assert.Equal((8.0, 1.0), (Math.Round((double)result.ReflectPoint.N, 9), Math.Round((double)result.ReflectPoint.E, 9)));
         }
+
+        [Fact]
+        public void SavedUsbDriveThatIsGoneSelectsTheMainDevice()
+        {
+            // Built without its constructor, which loads WPF; the list is the one it makes with a stick in E:.
+            var devices = (View_USBDevice)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(View_USBDevice));
+            devices.StackList = new List<SelectItemData>
+            {
+                new SelectItemData(new USBTool.DeviceInfo(USBTool.DeviceType.MainDevice, "C:", string.Empty), "Main"),
+                new SelectItemData(new USBTool.DeviceInfo(USBTool.DeviceType.USBMemory, @"E:\", "DATA"), "USB:DATA (E:)"),
+            };
+            Assert.Equal(1, devices.FindIndex(@"e:\export"));
+            Assert.Equal(0, devices.FindIndex(@"F:\export"));
+        }
     }
 }

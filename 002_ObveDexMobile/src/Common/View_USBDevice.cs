@@ -116,7 +116,7 @@ namespace ObveDex.Mobile.Common
                             // "e:\data" matches "E:".
                             if (rootPath.ToUpper() == usbPath.Substring(0, 2).ToUpper())
                             {
-                                break;
+                                return index;
                             }
                             // Only DeviceInfo entries are counted, so the index stays aligned with
                             // the list as long as every entry holds a DeviceInfo.
@@ -125,7 +125,7 @@ namespace ObveDex.Mobile.Common
                     }
                 }
             }
-            return index;
+            return 0;
         }
     }
 }
