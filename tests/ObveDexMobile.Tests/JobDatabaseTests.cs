@@ -44,5 +44,37 @@ namespace ObveDexMobile.Tests
                 File.Delete(path);
             }
         }
+
+        [Fact]
+        public void GnssPointTypeIsStoredAndReadBackAlsoInAJobMadeBeforeItsColumn()
+        {
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".db");
+            var db = new DBConnection();
+            try
+            {
+                Assert.True(db.Create(path, DBConnection.DataBaseType.SQLight));
+                var raw = new TblGPSRawData { PointType = 64 };
+                Assert.True(raw.AddToDB(db));
+                Assert.Equal(64, TblGPSRawData.ReadFromDB(db, raw.GPSRawID).PointType);
+
+                // A job written before the column existed gets it when opened, and its old rows read 0.
+                using (var command = BaseTables.CreateCommand(db, "ALTER TABLE GPSRawData DROP COLUMN PointType"))
+                {
+                    command.ExecuteNonQuery();
+                }
+                db.Close();
+                db = new DBConnection();
+                Assert.True(db.Open(path, DBConnection.DataBaseType.SQLight));
+                Assert.Equal(0, TblGPSRawData.ReadFromDB(db, raw.GPSRawID).PointType);
+                raw.PointType = 8;
+                Assert.True(raw.UpdateToDB(db));
+                Assert.Equal(8, TblGPSRawData.ReadFromDB(db, raw.GPSRawID).PointType);
+            }
+            finally
+            {
+                db.Close();
+                File.Delete(path);
+            }
+        }
     }
 }

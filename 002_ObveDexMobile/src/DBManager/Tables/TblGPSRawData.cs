@@ -781,7 +781,7 @@ namespace ObveDex.Mobile.DBManager.Tables
                           "(PointID, Latitude, Longitude, WgsHgt, NumSatellite, " +
                           "MsrDate, CoordID, AntennaID, AntennaHeight, "+
                           "AntennaTotalHeight, RMS, " +
-                          "PDOP, HDOP, VDOP, " +
+                          "PDOP, HDOP, VDOP, PointType, " +
                           "EpocNum, SatelliteG, SatelliteJ, " +
                           "SatelliteR, SatelliteE, SatelliteC, " +
                           "ReceiverID, ReceiverName, ElevationMask, MinSVs, EnableL5, " +
@@ -796,7 +796,7 @@ namespace ObveDex.Mobile.DBManager.Tables
                         "VALUES " +
                           "(@PointID, @Latitude, @Longitude, @WgsHgt, @NumSatellite, " +
                           "@MsrDate, @CoordID, @AntennaID, @AntennaHeight, @AntennaTotalHeight, @RMS, " +
-                          "@PDOP, @HDOP, @VDOP, " +
+                          "@PDOP, @HDOP, @VDOP, @PointType, " +
                           "@EpocNum, @SatelliteG, @SatelliteJ, " +
                           "@SatelliteR, @SatelliteE, @SatelliteC, " +
                           "@ReceiverID, @ReceiverName, @ElevationMask, @MinSVs, @EnableL5, " +
@@ -901,7 +901,7 @@ namespace ObveDex.Mobile.DBManager.Tables
                           "PointID = @PointID, Latitude = @Latitude, Longitude = @Longitude, WgsHgt = @WgsHgt, NumSatellite = @NumSatellite, " +
                           "MsrDate = @MsrDate, CoordID = @CoordID, AntennaID = @AntennaID, AntennaHeight = @AntennaHeight, " +
                           "AntennaTotalHeight = @AntennaTotalHeight, RMS = @RMS, " +
-                          "PDOP = @PDOP, HDOP = @HDOP, VDOP = @VDOP, " +
+                          "PDOP = @PDOP, HDOP = @HDOP, VDOP = @VDOP, PointType = @PointType, " +
                           "EpocNum = @EpocNum, SatelliteG = @SatelliteG, SatelliteJ = @SatelliteJ,  " +
                           "SatelliteR = @SatelliteR,  SatelliteE = @SatelliteE, SatelliteC = @SatelliteC, " +
                           "ReceiverID = @ReceiverID, ReceiverName = @ReceiverName, ElevationMask = @ElevationMask, MinSVs = @MinSVs, " +
@@ -981,6 +981,7 @@ namespace ObveDex.Mobile.DBManager.Tables
 			SqlTool.SetParameters(dbConnection, ref sqlCommand, "@PDOP", SqlTool.DBItemType.Double, true);
 			SqlTool.SetParameters(dbConnection, ref sqlCommand, "@HDOP", SqlTool.DBItemType.Double, true);
 			SqlTool.SetParameters(dbConnection, ref sqlCommand, "@VDOP", SqlTool.DBItemType.Double, true);
+			SqlTool.SetParameters(dbConnection, ref sqlCommand, "@PointType", SqlTool.DBItemType.Int, true);
 			SqlTool.SetParameters(dbConnection, ref sqlCommand, "@EpocNum", SqlTool.DBItemType.Int, true);
 			SqlTool.SetParameters(dbConnection, ref sqlCommand, "@SatelliteG", SqlTool.DBItemType.Int, true);
 			SqlTool.SetParameters(dbConnection, ref sqlCommand, "@SatelliteJ", SqlTool.DBItemType.Int, true);
@@ -1052,6 +1053,7 @@ namespace ObveDex.Mobile.DBManager.Tables
 			SqlTool.SetObject(sqlCommand, "@PDOP", convInput.pdopField);
 			SqlTool.SetObject(sqlCommand, "@HDOP", convInput.hdopField);
 			SqlTool.SetObject(sqlCommand, "@VDOP", convInput.vdopField);
+			SqlTool.SetObject(sqlCommand, "@PointType", convInput.pointTypeField);
 			SqlTool.SetObject(sqlCommand, "@EpocNum", convInput.epocNumField);
 			SqlTool.SetObject(sqlCommand, "@SatelliteG", convInput.satelliteGField);
 			SqlTool.SetObject(sqlCommand, "@SatelliteJ", convInput.satelliteJField);
@@ -1117,6 +1119,7 @@ namespace ObveDex.Mobile.DBManager.Tables
 			pdopField = SqlTool.GetDoubleNull(reader, KeyName, "PDOP");
 			hdopField = SqlTool.GetDoubleNull(reader, KeyName, "HDOP");
 			vdopField = SqlTool.GetDoubleNull(reader, KeyName, "VDOP");
+			pointTypeField = SqlTool.GetInt(reader, KeyName, "PointType");
 			epocNumField = SqlTool.GetIntNull(reader, KeyName, "EpocNum");
 			satelliteGField = SqlTool.GetIntNull(reader, KeyName, "SatelliteG");
 			satelliteJField = SqlTool.GetIntNull(reader, KeyName, "SatelliteJ");
@@ -1189,6 +1192,7 @@ namespace ObveDex.Mobile.DBManager.Tables
 			SqlCreate.AddItem(ref sqlCreates, "PDOP", SqlTool.DBItemType.Double, true);
 			SqlCreate.AddItem(ref sqlCreates, "HDOP", SqlTool.DBItemType.Double, true);
 			SqlCreate.AddItem(ref sqlCreates, "VDOP", SqlTool.DBItemType.Double, true);
+			SqlCreate.AddItem(ref sqlCreates, "PointType", SqlTool.DBItemType.Int, true);
 			SqlCreate.AddItem(ref sqlCreates, "EpocNum", SqlTool.DBItemType.Int, true);
 			SqlCreate.AddItem(ref sqlCreates, "SatelliteG", SqlTool.DBItemType.Int, true);
 			SqlCreate.AddItem(ref sqlCreates, "SatelliteJ", SqlTool.DBItemType.Int, true);
@@ -1250,6 +1254,7 @@ namespace ObveDex.Mobile.DBManager.Tables
       list.Add(new ColumnItem("PDOP", SqlTool.DBItemType.Double));
       list.Add(new ColumnItem("HDOP", SqlTool.DBItemType.Double));
       list.Add(new ColumnItem("VDOP", SqlTool.DBItemType.Double));
+      list.Add(new ColumnItem("PointType", SqlTool.DBItemType.Int));
       list.Add(new ColumnItem("SatelliteG", SqlTool.DBItemType.Int));
       list.Add(new ColumnItem("SatelliteJ", SqlTool.DBItemType.Int));
       list.Add(new ColumnItem("SatelliteR", SqlTool.DBItemType.Int));
