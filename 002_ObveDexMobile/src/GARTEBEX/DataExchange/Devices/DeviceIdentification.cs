@@ -640,7 +640,7 @@ namespace GARTEBEX.DataExchange.Devices
                         subtype = _geoXT6000Datalogger;
                         break;
                     case "88951-2":
-                        subtype = _geoXH6000Datalogger;
+                        subtype = _geoXT6000Datalogger;
                         break;
                     case "88952-2":
                         subtype = _geoXT6000Datalogger;
