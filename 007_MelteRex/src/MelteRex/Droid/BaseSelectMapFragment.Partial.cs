@@ -364,7 +364,7 @@ namespace MelteRex.Droid
                 {
                     var cadControlBase = GetCadControl(CadControlImageView, detailMap.CadControlType);
                     // Null when the control for the current type is not a road control; the
-                    // handlers that take it check for null, except the background one.
+                    // handlers that take it check for null.
                     var cadControl = (cadControlBase) as RoadCadControl;
                     var cadControlPrmIO = GlobalData.DataCenter.CadControlPrmIO;
 
@@ -572,11 +572,9 @@ namespace MelteRex.Droid
         /// <param name="cadControlPrmIO"></param>
         protected void CadControl_VisiblelBackGround(ref RoadCadControl cadControl, ref CadControlPrmIO cadControlPrmIO)
         {
-            if (cadControlPrmIO != null)
+            if (cadControl != null && cadControlPrmIO != null)
             {
                 cadControlPrmIO.BackGround = !cadControlPrmIO.BackGround;
-                // Unlike the other handlers, cadControl is not checked for null here, so a
-                // non-road control throws and the error ends up in the menu handler's catch.
                 cadControl.SetVisibleBackGroundLayer( cadControlPrmIO.BackGround);
                 cadControlPrmIO.Write();
             }
