@@ -169,6 +169,7 @@ namespace MelteRex.Droid
                         // the same fields back.
                         data.Int = xSecAllData.XMeasureTapeOffset.XSTapeOffsetID;
                         data.ID = xSecAllData.XMeasureTapeOffset.XMeasurePntID;
+                        data.Pressure = xSecWidthData.XMeasurePnts.XMeasurePntsID;
                         data.String = ObveDex.Mobile.App.XSecWidthEditData.ToStringPole(xSecWidthData.ListAllData, xSecAllData.XMeasureTapeOffset.XSTapeOffsetID);
 
                         // 画面表示
