@@ -229,6 +229,11 @@ namespace MelteRex.Droid
 							FinishFragmentEx(null);
 						}));
 					}
+					else
+					{
+						// The check has shown its warning; the dialog is closed and the screen stays open.
+						this.Dispatcher.Invoke((Action)(() => Progress?.Dismiss()));
+					}
 				});
 			}
 			catch(Exception ex)
