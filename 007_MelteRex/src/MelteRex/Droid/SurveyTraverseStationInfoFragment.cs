@@ -73,6 +73,28 @@ namespace MelteRex.Droid
         }
 
         /// <summary>
+        /// Checks and stores the station tab's input as that tab's [OK] does, for the [OK] of the
+        /// sibling tabs; true when the tabs hold no station tab.
+        /// </summary>
+        internal static bool DoWorkStationTab(WpfFragment parentFragment)
+        {
+            var tabFragment = parentFragment as WpfTabFragment;
+            if (tabFragment != null)
+            {
+                foreach (var item in tabFragment.TabFragments)
+                {
+                    var stationFragment = item as SurveyTraverseStationInfoFragment;
+                    if (stationFragment != null)
+                    {
+                        var viewModel = stationFragment.Instance as SurveyTraverseStationInfoView;
+                        return viewModel != null && viewModel.DoWork(true);
+                    }
+                }
+            }
+            return true;
+        }
+
+        /// <summary>
         /// 基準点情報入力完了時の処理
         /// </summary>
         private async void DoWork()
