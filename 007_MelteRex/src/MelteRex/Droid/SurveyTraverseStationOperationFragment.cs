@@ -50,6 +50,12 @@ namespace MelteRex.Droid
                 // 親クラス呼び出し
                 base.OnButtonOKClick(sender, e);
 
+                // The station tab's input is checked and stored first, as the station tab's OK does.
+                if (!SurveyTraverseStationInfoFragment.DoWorkStationTab(ParentFragment))
+                {
+                    return;
+                }
+
                 //【補足】トータルステーション操作プログレスダイアログ表示
                 Progress = new CustomProgressDialog(this.Activity);
                 // 測定中ダイアログ表示
