@@ -141,6 +141,9 @@ namespace ProjectSally.Sde
                 if (_stream != null && _isScanRunning)
                 {
                     Logicross.Logger.Trace("Sde: Cancel scan.");
+                    // Cleared before waiting, so batches that still arrive are dropped instead of
+                    // reaching the stream while it closes.
+                    _isScanRunning = false;
                     _scanDataProcessingQueue.WaitForIdle();
                     // Closing a stream with no points is avoided by first adding one placeholder
                     // point at the origin.
@@ -152,7 +155,6 @@ namespace ProjectSally.Sde
                     ScanId scan = _stream.Close();
                     _scans.Add(scan);
                     _stream.Dispose();
-                    _isScanRunning = false;
                     _stream = null;
                     DeleteScan();
                 }
