@@ -167,5 +167,26 @@ namespace SiteMeasure.Tests
             Assert.False(next.IsValid);
             Assert.Null(CoordDataModel.GetNextPoint(99998));
         }
+
+        [Fact]
+        public void HeldHorizontalAngleIsKeptWhileNewAnglesArrive()
+        {
+            var model = MeasureDataModel.Instance();
+            model.Set(new Brimeto.Ssi.HaVaAngles(1.0, 1.5));
+            model.HoldStart();
+            try
+            {
+                model.Set(new Brimeto.Ssi.HaVaAngles(2.0, 1.25));
+
+                Assert.Equal((1.0, 1.0, 2 * Math.PI - 1.0), (model.RawHA, model.HA, model.HL));
+                Assert.Equal(1.25, model.RawVA);
+            }
+            finally
+            {
+                model.HoldEnd();
+            }
+            model.Set(new Brimeto.Ssi.HaVaAngles(2.0, 1.25));
+            Assert.Equal(2.0, model.HA);
+        }
     }
 }

@@ -212,6 +212,7 @@ namespace ProjectSally.Model
         /// </summary>
         public void Set(HaVaAngles angles)
         {
+            var heldHa = _rawHa;
             _rawHa = angles.HorizontalAngle;
             _rawVa = angles.VerticalAngle;
 
@@ -219,6 +220,10 @@ namespace ProjectSally.Model
             // HA and VA, so that both hold the corrected values.
             KenteiOffset();
 
+            if (_isHold)
+            {
+                _rawHa = heldHa;
+            }
             _ha = _rawHa;
             _va = AngUtil.VerticalAngleOffset(_rawVa);
 
@@ -232,8 +237,8 @@ namespace ProjectSally.Model
                 });
             }
 
-            // While held, the horizontal angle is still stored but its change is not raised, so
-            // bound displays keep the old value until the next update outside the hold.
+            // While held, the horizontal angle keeps its held value and is not raised, so bound
+            // displays keep the old value until the next update outside the hold.
             if (!_isHold)
             {
                 RaisePropertyChanged(nameof(RawHA));
