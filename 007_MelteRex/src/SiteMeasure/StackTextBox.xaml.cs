@@ -160,6 +160,9 @@ namespace SiteMeasure
                                 // user in the box with the old value restored.
                                 e.Handled = true;
                                 Text = oldVal;
+                                // A rejection without a warning brings no follow-up focus loss,
+                                // so the next edit must not be skipped.
+                                _isShowing = Device.IsShowingMessageBox;
                                 return;
                             }
                             else
