@@ -251,26 +251,32 @@ namespace ObveDex.Mobile.Communications
                 catch (Brimeto.Ssi.NotConnectedException ex)
                 {
                     MesBox.ShowUnexpected(ex);
+                    ret = false;
                 }
                 catch (Brimeto.Ssi.SensorBusyException ex)
                 {
                     MesBox.ShowUnexpected(ex);
+                    ret = false;
                 }
                 catch (Brimeto.Ssi.OperationNotSupportedException ex)
                 {
                     MesBox.ShowUnexpected(ex);
+                    ret = false;
                 }
                 catch (Brimeto.Ssi.OperationTimeoutException ex)
                 {
                     MesBox.ShowUnexpected(ex);
+                    ret = false;
                 }
                 catch (Brimeto.Ssi.DriverException ex)
                 {
                     MesBox.ShowUnexpected(ex);
+                    ret = false;
                 }
                 catch (Brimeto.Ssi.SensorException ex)
                 {
                     MesBox.ShowUnexpected(ex);
+                    ret = false;
                 }
                 catch (Brimeto.Ssi.SsiException ex)
                 {
