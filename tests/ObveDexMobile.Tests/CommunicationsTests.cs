@@ -5,6 +5,7 @@ using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
 using ObveDex.Mobile.Communications;
+using ObveDex.Mobile.Communications.TSControlDR;
 using Xunit;
 using PortData = ObveDex.Mobile.Communications.SerialPortTool.SerialPortData;
 
@@ -140,6 +141,17 @@ namespace ObveDexMobile.Tests
             {
                 listener.Stop();
             }
+        }
+
+        [Fact]
+        public void APortCheckThatCannotStartLeavesThePortFree()
+        {
+            // The placeholder driver, used until a model is chosen, starts on no port.
+            var remote = new TSRemoteDummy();
+            var port = new BaseSerialPort { PortName = "COM250" };
+            Assert.False(remote.CheckSerialPort(port));
+            Assert.False(remote.IsConnect);
+            Assert.False(remote.Connect(port, false, false, false));
         }
     }
 }

@@ -325,9 +325,9 @@ namespace ObveDex.Mobile.Communications.TSControlDR
                         }
 
                         commObjectField.WriteRetry = true;
-
-                        Disconnect();
                     }
+
+                    Disconnect();
                 }
                 else
                 {
