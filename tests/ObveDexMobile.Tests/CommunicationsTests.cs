@@ -1,9 +1,15 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
+using Brimeto.Ssi;
+using Brimeto.Ssi.Connection;
+using Brimeto.Ssi.Interfaces.Gnss.Satellites;
 using ObveDex.Mobile.Communications;
 using ObveDex.Mobile.Communications.TSControlDR;
 using Xunit;
@@ -141,6 +147,60 @@ namespace ObveDexMobile.Tests
             {
                 listener.Stop();
             }
+        }
+
+        /// <summary>A connected sensor that is also its own satellite interface.</summary>
+        public interface IRecordedSensor : ISensor, ISsiSatellites { }
+
+        /// <summary>Notes the name of each call made to the sensor and answers with an empty value.</summary>
+        public class RecordingSensor : DispatchProxy
+        {
+            public readonly List<string> Calls = new List<string>();
+
+            protected override object Invoke(MethodInfo method, object[] args)
+            {
+                lock (Calls) { Calls.Add(method.Name); }
+                if (method.Name == "get_ConnectionState") return ConnectionState.Connected;
+                if (method.Name == "GetInterface") return this;
+                return method.ReturnType.IsValueType && method.ReturnType != typeof(void) ? Activator.CreateInstance(method.ReturnType) : null;
+            }
+
+            public bool Called(string name)
+            {
+                lock (Calls) { return Calls.Exists(call => call.Contains(name)); }
+            }
+        }
+
+        /// <summary>Runs the command thread on a recording sensor, as after a connect.</summary>
+        private sealed class OnRecordingSensor : SensorManagerCommon
+        {
+            public static void Run(Action<RecordingSensor> test)
+            {
+                IRecordedSensor sensor = DispatchProxy.Create<IRecordedSensor, RecordingSensor>();
+                Sensor = sensor;
+                CommandThread.Start();
+                try
+                {
+                    test((RecordingSensor)(object)sensor);
+                }
+                finally
+                {
+                    CommandThread.Abort();
+                    Sensor = null;
+                }
+            }
+        }
+
+        [Fact]
+        public void StoppingSatelliteStreamingStopsIt()
+        {
+            OnRecordingSensor.Run(recorder =>
+            {
+                SensorDataGNSS.GetInstance().StopSatelliteStreaming();
+                SpinWait.SpinUntil(() => recorder.Called("SatelliteStreaming"), 3000);
+                Assert.True(recorder.Called("StopSatelliteStreaming"));
+                Assert.False(recorder.Called("StartSatelliteStreaming"));
+            });
         }
 
         [Fact]
