@@ -203,6 +203,25 @@ namespace ObveDexMobile.Tests
             });
         }
 
+        /// <summary>A driver whose instrument cannot set its horizontal angle, so a rotation is kept as an offset.</summary>
+        private sealed class SoftwareHARemote : TSRemoteBase
+        {
+            public SoftwareHARemote(double rawHA) { measureAngleDataField.HA = rawHA; }
+            protected override bool Initialize() => false;
+            protected override bool CheckConnect() => false;
+            public override bool MeasureStartDist(TsMsrMode msrMode) => false;
+            public override bool MeasureStopDist() => false;
+        }
+
+        [Fact]
+        public void TwoRotationsOfASoftwareHorizontalAngleAddUp()
+        {
+            var remote = new SoftwareHARemote(Math.PI / 6);
+            remote.RotateHAngle(Math.PI / 6);
+            remote.RotateHAngle(Math.PI / 6);
+            Assert.Equal(Math.PI / 2, (double)remote.MeasureAngleData.HA, 9);
+        }
+
         [Fact]
         public void APortCheckThatCannotStartLeavesThePortFree()
         {

@@ -717,9 +717,9 @@ namespace ObveDex.Mobile.Communications.TSControlDR
             Angle tmpHangle;
             lock (fieldSycObject)
             {
-                tmpHangle = measureAngleDataField.HA;
+                tmpHangle = this.MeasureAngleData.HA;
             }
-            // Rotation is relative to the current raw HA, not to the offset-adjusted value.
+            // Rotation is relative to the HA as shown, so a software offset already set is kept.
             Angle targetAngle = Angle.Normalization(tmpHangle + rotateAngle);
             this.SetHAngle(targetAngle);
         }
