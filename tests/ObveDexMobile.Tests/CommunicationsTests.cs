@@ -10,6 +10,7 @@ using System.Threading.Tasks;
 using Brimeto.Ssi;
 using Brimeto.Ssi.Connection;
 using Brimeto.Ssi.Interfaces.Gnss.Satellites;
+using Brimeto.Ssi.Interfaces.WifiConfiguration;
 using ObveDex.Mobile.Communications;
 using ObveDex.Mobile.Communications.TSControlDR;
 using Xunit;
@@ -201,6 +202,23 @@ namespace ObveDexMobile.Tests
                 Assert.True(recorder.Called("StopSatelliteStreaming"));
                 Assert.False(recorder.Called("StartSatelliteStreaming"));
             });
+        }
+
+        /// <summary>A connected sensor that is also its own Wi-Fi configuration interface.</summary>
+        public interface IWifiSensor : ISensor, ISsiWifiConfiguration { }
+
+        /// <summary>A recording sensor whose Wi-Fi settings hold no parameters, so no channel entry.</summary>
+        public class NoChannelWifiSensor : RecordingSensor
+        {
+            protected override object Invoke(MethodInfo method, object[] args) =>
+                method.Name == "GetWifiSettings" ? new WifiSettings(new IWifiParameter[0]) : base.Invoke(method, args);
+        }
+
+        [Fact]
+        public void WifiSettingsWithoutAChannelSupportNoChannels()
+        {
+            IWifiSensor sensor = DispatchProxy.Create<IWifiSensor, NoChannelWifiSensor>();
+            Assert.Empty(ConstApiTS.GetListSupportedWifiChannels(sensor));
         }
 
         /// <summary>A driver whose instrument cannot set its horizontal angle, so a rotation is kept as an offset.</summary>

@@ -37,10 +37,9 @@ namespace ObveDex.Mobile.Communications
                 if (wifiConfiguration != null)
                 {
                     // Takes the first Wi-Fi parameter of type Channel. If the settings have none,
-                    // the cast yields null and ListSupportedChannels throws, so this method does
-                    // not return null in that case.
+                    // no channel is supported and an empty list is returned.
                     return (wifiConfiguration.GetWifiSettings().Parameters.FirstOrDefault(x => x.Type == WifiParameterType.Channel) as IWifiParameterChannel)
-                    .ListSupportedChannels().ToList();
+                    ?.ListSupportedChannels().ToList() ?? new List<Channel>();
                 }
             }
 
