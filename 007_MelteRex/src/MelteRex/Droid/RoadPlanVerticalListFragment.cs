@@ -209,13 +209,13 @@ namespace MelteRex.Droid
 		/// <summary>
 		/// 縦断テーブル計算処理
 		/// </summary>
-		private void DoVerticalCalc()
+		private async void DoVerticalCalc()
 		{
 			try
 			{
-				// The calculation runs off the UI thread, so a throw inside it is not caught by
-				// the surrounding catch.
-				System.Threading.Tasks.Task.Run(() => {
+				// The calculation runs off the UI thread and is awaited, so a throw inside it
+				// reaches the catch below, which runs back on the UI thread.
+				await System.Threading.Tasks.Task.Run(() => {
 					VerticalTool.CalcCenterLineElevation(GlobalData.DataCenter);
 					//----------------
 					//メインウィンドウ更新
