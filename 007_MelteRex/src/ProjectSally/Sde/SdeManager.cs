@@ -246,15 +246,15 @@ namespace ProjectSally.Sde
         public static bool FinishScan(out string fileName, out int scanCount, double range)
         {
             bool result = false;
-            // Read before the queue drains, so points still queued when this is called are not
-            // counted.
-            scanCount = (int)_totalScanCount;
-            _isScanRunning = false;
             fileName = "";
             if (_stream != null)
             {
                 Logicross.Logger.Trace("Sde: Finish scan.");
                 _scanDataProcessingQueue.WaitForIdle();
+                // Cleared only after the drain, so batches still queued when this is called are
+                // stored; batches that arrive later are dropped instead of reaching the stream
+                // while it closes.
+                _isScanRunning = false;
                 if (_pointCount == 0)
                 {
                     result = true;
@@ -283,6 +283,8 @@ namespace ProjectSally.Sde
                 // Joined with ';' in the same format DeleteScan(string) splits.
                 fileName = string.Join(";", _scans.Select(x => x.FilePath));
             }
+            // Read after the queue has drained, so the count includes the points stored from it.
+            scanCount = (int)_totalScanCount;
             _stream = null;
             return result;
         }
