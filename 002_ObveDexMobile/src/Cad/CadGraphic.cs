@@ -163,15 +163,15 @@ namespace ObveDex.Mobile.Cad
         /// <returns>The size of a string drawn in the specified font.</returns>
         public SizeF MeasureString(string text, Font font)
         {
-            if (!string.IsNullOrEmpty(text) && font != null)
+            if (this.Canvas != null && !string.IsNullOrEmpty(text) && font != null)
             {
                 // ToSize truncates each dimension, so a measured 12.7 x 15.2 comes back as 12 x
-                // 15; callers get whole pixels in a SizeF. Canvas is not null-checked here.
+                // 15; callers get whole pixels in a SizeF.
                 Size szFont = this.Canvas.MeasureString(text, font).ToSize();
                 return new SizeF(szFont.Width, szFont.Height);
             }
 
-            // Empty or null text, or a null font, measures as zero rather than throwing.
+            // Empty or null text, a null font, or no canvas measures as zero rather than throwing.
             return new SizeF(0, 0);
         }
 
@@ -442,11 +442,10 @@ namespace ObveDex.Mobile.Cad
                 // The third and fourth arguments hold the width and height of each rectangle.
                 var rect = new Rectangle(srcRect.X, srcRect.Y, srcRect.Width, srcRect.Height);
                 var rect2 = new Rectangle(destRect.X, destRect.Y, destRect.Width, destRect.Height);
-                if (bitmap.Bitmap != null)
+                if (this.Canvas != null && bitmap.Bitmap != null)
                 {
                     // rect2, built from destRect, is passed as the destination and rect, built from
                     // srcRect, as the source, measured in srcUnit.
-                    // Canvas is not null-checked here.
                     this.Canvas.DrawImage(bitmap.Bitmap, rect2, rect, srcUnit);
                 }
             }
