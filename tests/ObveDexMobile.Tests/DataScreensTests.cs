@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using ObveDex.Mobile.App;
 using ObveDex.Mobile.Common;
 using ObveDex.Mobile.Communications;
@@ -156,6 +157,23 @@ namespace ObveDexMobile.Tests
             Assert.True(TsuikaiDataControl.AddTsuikaiPoint(dc, station2, ref face2, ref condition2));
             Assert.True(TsuikaiDataControl.DeleteTsuikaiPoint(dc, face2));
             Assert.Null(TsuikaiDataControl.GetTsuikaiDirectionPointListByName(dc, station2, "P2"));
+            dc.DBConnection.Close();
+        }
+
+        [Fact]
+        public void ReopenedTraverseStationTakesTheStationBeforeItAsBacksight()
+        {
+            DataCenter dc = NewJob();
+            var t1 = new TsuikaiStation { InstrumentName = "T1" };
+            var t2 = new TsuikaiStation { InstrumentName = "T2" };
+            Assert.True(TsuikaiDataControl.AddTsuikaiStation(dc, t1));
+            Assert.True(TsuikaiDataControl.AddTsuikaiStation(dc, t2));
+
+            // The station screen's previous station (its constructor loads WPF images, so the lookup is called):
+            // a new station follows T2, and T2 opened again follows T1, whose name becomes its backsight.
+            var lastStation = typeof(SurveyTraverseStationInfoView).GetMethod("GetLastStation", BindingFlags.NonPublic | BindingFlags.Static);
+            Assert.Equal("T2", ((DbTkStation)lastStation.Invoke(null, new object[] { dc, 0 })).StationName);
+            Assert.Equal("T1", ((DbTkStation)lastStation.Invoke(null, new object[] { dc, t2.StationID })).StationName);
             dc.DBConnection.Close();
         }
 

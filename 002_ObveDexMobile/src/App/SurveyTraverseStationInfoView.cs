@@ -135,9 +135,9 @@ namespace ObveDex.Mobile.App
             List<DbTkStation> list = TraverseStationTool.GetListStation(dataCenter);
             if (list != null)
             {
-                // The first row is used when no station ID is given or when its ID matches;
-                // otherwise the second row is returned. Util.Find with index 1 is used for that
-                // row.
+                // The list runs newest first. A new station (ID 0) takes the newest row; a reopened
+                // station that is the newest row takes the row stored before it (index 1), and
+                // otherwise the newest row is returned.
                 DbTkStation dbTkStation = Util.Find(list, 0);
                 if (stationID == 0)
                 {
@@ -145,9 +145,9 @@ namespace ObveDex.Mobile.App
                 }
                 else if (dbTkStation.StationID == stationID)
                 {
-                    return dbTkStation;
+                    return Util.Find(list, 1);
                 }
-                return Util.Find(list, 1);
+                return dbTkStation;
             }
             return null;
         }
