@@ -262,9 +262,10 @@ namespace ProjectSally.ViewModel
 
         private void TurnVerticalFront()
         {
-            // Chooses the front-facing vertical angle for the current face; throws if no camera
-            // container is present.
-            ServoManager.TurnToVertical((VisionManager.Container.IsImageFlipped ? 270d : 90d).ToRadians(), null);
+            // Chooses the front-facing vertical angle for the current face. Without a camera
+            // container the image is taken as not flipped, as FineMove assumes defaults, so the
+            // turn still works.
+            ServoManager.TurnToVertical((VisionManager.Container?.IsImageFlipped == true ? 270d : 90d).ToRadians(), null);
         }
 
         /// <summary>
